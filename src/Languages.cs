@@ -1,0 +1,6 @@
+namespace DeviceMan
+{
+    public static partial class Languages
+    {
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics.Eventing.Reader;
+using System.IO.Ports;
+using System.Timers;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+using static TS19.TCrypto;
+using static TS19.TDevice;
+using static TS19.TFile;
+using static TS19.TParse;
+using static TS19.TStatistics;
+using static TS19.TString;
+using static TS19.TUI;
+using Timer = System.Timers.Timer;
+
+namespace DeviceMan;
+
+public partial class MainForm : Form
+{
+  public delegate void ApplicationProgrammingDataReceivedDelegate(byte[] RecBytes, int ALength);
+
+  public delegate void DeviceManager_ByteReceivedEventHandler(byte AByte);
+
+  public delegate void DeviceManager_ConnectionEventHandler(bool IsConnected);
+
+  public delegate void DeviceManager_DataReceivedEventHandler(string AString);
+
+  public delegate void DeviceManager_DateTimeCorrectEventHandler(bool IsCorrect);
+
+  public delegate void DeviceManager_LowLevelDataReceivedEventHandler(byte[] ABuffer);
+
+  public delegate void DeviceManager_SystemTimerEventHandler();
+
+  public delegate void DeviceManager_UpdateDiagsEventHandler(object AObject);
+
+  public delegate void DeviceManager_UpdateParamsEventHandler(bool F_ShowWarnings);
+
+  public delegate void MainFormDeviceConnectionDelegate(IntPtr DevData, IntPtr DevMessage);
+}
