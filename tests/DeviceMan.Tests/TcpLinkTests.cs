@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DeviceMan;
+using Xunit;
+
+namespace DeviceMan.Tests
+{
+  // The TCP/IP connect job: TCPPortClass against a listener on this machine.
+  public class TcpLinkTests
+  {
+    static bool WaitFor(Func<bool> ACondition, int AMilliseconds = 5000) {
+      var ADeadline = DateTime.Now.AddMilliseconds(AMilliseconds);
+      while (DateTime.Now < ADeadline) {
+        if (ACondition()) return true;
+        Thread.Sleep(20);
+      }
+      return ACondition();
+    }
+
+    static string ReadFromPeer(NetworkStream AStream, int ACount) {
+      var ABuffer = new byte[ACount];
+      int ARead = 0;
+      AStream.ReadTimeout = 5000;
+      while (ARead < ACount) {
+        int n = AStream.Read(ABuffer, ARead, ACount - ARead);
+        if (n == 0) break;
+        ARead += n;
+      }
+      return Encoding.ASCII.GetString(ABuffer, 0, ARead);
+    }
+
+    [Fact]
+    public void Connects_and_passes_bytes_both_ways() {
+      var AListener = new TcpListener(IPAddress.Loopback, 0);
+      AListener.Start();
+      var APort = new TCPPortClass(new Control());
+      try {
+        APort.DoStart(new tTCPPortParameters { AAddress = "127.0.0.1", APort = ((IPEndPoint)AListener.LocalEndpoint).Port });
+        using (var APeer = AListener.AcceptTcpClient()) {
+          Assert.True(WaitFor(() => APort.IsConnected));
+          Assert.StartsWith("Connected 127.0.0.1:", APort.Status);
+
+          APort.SendString("RFS\r");
+          Assert.Equal("RFS\r", ReadFromPeer(APeer.GetStream(), 4));
+
+          var AReply = Encoding.ASCII.GetBytes("INF: OK\r\n");
+          APeer.GetStream().Write(AReply, 0, AReply.Length);
+          var sb = new StringBuilder();
+          Assert.True(WaitFor(() => { sb.Append(APort.GetReceivedASCIIString()); return sb.ToString() == "INF: OK\r\n"; }));
+        }
+      }
+      finally {
+        APort.DoStop();
+        AListener.Stop();
+      }
+      Assert.True(WaitFor(() => !APort.IsConnected));
+    }
+
+    [Fact]
+    public void Answers_the_password_prompt_before_it_reports_connected() {
+      var AListener = new TcpListener(IPAddress.Loopback, 0);
+      AListener.Start();
+      var APort = new TCPPortClass(new Control());
+      try {
+        var AParams = new tTCPPortParameters { AAddress = "127.0.0.1", APort = ((IPEndPoint)AListener.LocalEndpoint).Port, F_Password = true, Password = Encoding.ASCII.GetBytes("secret") };
+        APort.DoStart(AParams);
+        using (var APeer = AListener.AcceptTcpClient()) {
+          var APrompt = Encoding.ASCII.GetBytes("Password ? ");
+          APeer.GetStream().Write(APrompt, 0, APrompt.Length);
+          Assert.Equal("secret\r", ReadFromPeer(APeer.GetStream(), 7));
+          Assert.True(WaitFor(() => APort.IsConnected));
+        }
+      }
+      finally {
+        APort.DoStop();
+        AListener.Stop();
+      }
+    }
+  }
+}
