@@ -10,6 +10,14 @@ namespace DeviceMan
    {
       public TApplication Application;          //APPLICATION type
 
+      //Application codes of the IS1001-MC system boards, compared directly with the ushort AppCode fields
+      public static class TAppCode
+      {
+         public const ushort ac1001MASTERCONTROLLER_I_6176 = 0x1820;     //IS1001-MC controller
+         public const ushort ac1001DUAL1002DIRECTBOARD_6192 = 0x1830;    //IS1001 node reader
+         public const ushort ac1001GATEWAY_6208 = 0x1840;                //IS1001-MC CBG gateway
+      }
+
       public struct TApplication
       {
          //Bootloader version (thos values are given by application file)
@@ -30,6 +38,17 @@ namespace DeviceMan
          public uint AppRecordsCount;
          public ushort CPUType;
          public ushort AppCRC;
+         //Application codes (the values of AppCode, see DecodeVersionStr)
+         public enum TAppCode : ushort
+         {
+            IS1001_Reader = 0x1830,
+            USB_Logger = 0x1841
+         }
+         public enum TApplicationCode : ushort
+         {
+            AC_IS1001_MUX = 0x1833,
+            AC_IS1001_MUX_ASB = 0x1864
+         }
          public static string DecodeVersionStr(ushort AAppCode, ushort AAppSubCode, ushort AMajVer, ushort AMinVer, ushort ABuild)
          {
             switch (AAppCode)
