@@ -586,7 +586,7 @@ namespace DeviceMan
       }
     }
 
-    private void ShowPercent(long ACurrent, long ATotal, bool F_Red)
+    private void ShowPercent(long ACurrent, long ATotal, bool F_Red = false)
     {
       long AValue;
       int i, f;

@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+
+namespace DeviceMan
+{
+    /// <summary>
+    /// Asks for the serial number that addresses the IS1001 board to be reprogrammed over the local
+    /// bus. The two text lines tell the user what the number is for. OK closes the dialog only when
+    /// the entry is a whole number from 0 to 65535; anything else is refused and the dialog stays open.
+    /// The caller checks the range it accepts.
+    /// </summary>
+    public partial class FormSerial : Form
+    {
+        private ushort FSerialNumber;
+
+        public FormSerial()
+        {
+            InitializeComponent();
+        }
+
+        public string SerialText1
+        {
+            get { return labelSerialText1.Text; }
+            set { labelSerialText1.Text = value; }
+        }
+
+        public string SerialText2
+        {
+            get { return labelSerialText2.Text; }
+            set { labelSerialText2.Text = value; }
+        }
+
+        /// <summary>
+        /// Setting it fills the entry box; after OK it holds the number entered.
+        /// </summary>
+        public ushort SerialNumber
+        {
+            get { return FSerialNumber; }
+            set
+            {
+                FSerialNumber = value;
+                textBoxSerialNumber.Text = value.ToString();
+            }
+        }
+
+        private void buttonOK_Click(object sender, EventArgs e)
+        {
+            if (ushort.TryParse(textBoxSerialNumber.Text.Trim(), out ushort ASerialNumber))
+            {
+                FSerialNumber = ASerialNumber;
+                errorProvider.SetError(textBoxSerialNumber, "");
+                DialogResult = DialogResult.OK;
+            }
+            else
+            {
+                errorProvider.SetError(textBoxSerialNumber, "Enter the serial number as a number from 0 to 65535.");
+                textBoxSerialNumber.Focus();
+                textBoxSerialNumber.SelectAll();
+            }
+        }
+    }
+}
