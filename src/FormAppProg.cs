@@ -652,9 +652,7 @@ namespace DeviceMan
       RecQueue.Enqueue(tUtils.SubArray(AData, 0, ALength));
     }
 
-    public delegate void IsConnectedDelegate();
     public event IsConnectedDelegate IsConnectedEvent;
-    public delegate void DataSendDelegate(ref byte[] AData, out int ALength);
     public event DataSendDelegate DataSendEvent;
   }
 }

@@ -14,28 +14,9 @@ namespace DeviceMan
 {
    public partial class MainForm : Form
    {
-      private FProcess AProcessForm;
-
       // USBLoggerIS1001 **************************************************
 
-      private bool Settings_USBLoggerIS1001_KeepDirectConnectionOpen;
-
-      // Event Handlers
-      private DeviceManager_SystemTimerEventHandler DeviceManager_USBLoggerIS1001_SystemTimerEvent;
-      private DeviceManager_ByteReceivedEventHandler DeviceManager_USBLoggerIS1001_ByteReceivedEvent;
-      private DeviceManager_DataReceivedEventHandler DeviceManager_USBLoggerIS1001_DataReceivedEvent;
-      private DeviceManager_LowLevelDataReceivedEventHandler DeviceManager_USBLoggerIS1001_LowLevelDataReceivedEvent;
-      private DeviceManager_UpdateParamsEventHandler DeviceManager_USBLoggerIS1001_IS1001_UpdateParamsEvent;
-      private DeviceManager_DateTimeCorrectEventHandler DeviceManager_USBLoggerIS1001_IS1001_DateTimeCorrectEvent;
-
-      private tAppSettings AppSettings;
-      private SettingsManager_USBLogger.tSettings Settings_USBLoggerIS1001_Logger;
-      private SettingsManager_IS1001.tSettings Settings_USBLoggerIS1001_IS1001;
-
       // Must be static since it can be changed outside
-      private static bool F_LiveDiagsActive;
-      private static bool F_TrafBoxHideTransmitted;
-      private static bool F_TrafBoxHideReceived;
       private static Velnoria_FirmwareAutoUpdates DeviceManager_FirmwareAutoUpdates;
 
       // Settings -> Reader Configuration Tab -> Memory --------------------------------------------------------------------------

@@ -80,7 +80,6 @@ namespace DeviceMan
         private static DateTime DeviceManager_LastTimeUpdatesCheck = DateTime.MinValue;
 
         private static tFirmwareUpdatesDownloader DeviceManager_UpdatesDownloader = new tFirmwareUpdatesDownloader();
-        private static Biomark_FirmwareAutoUpdates DeviceManager_FirmwareAutoUpdates = new Biomark_FirmwareAutoUpdates();
 
         /// <summary>
         /// There are 12 node slots, each starting with the defaults in tNodeSettings.

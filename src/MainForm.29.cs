@@ -510,13 +510,6 @@ namespace DeviceMan
 
         #region ASR650: Erase Memory
         /// <summary>
-        /// Shared erase state, written by the diagnostics handler and read by the wait loop.
-        /// </summary>
-        bool F_EraseFinished = false;
-        bool F_EraseActive = false;
-        bool F_EraseCanceled = false;
-
-        /// <summary>
         /// Starts diagnostics and watches the erase flag reported in the diagnostic data. The erase
         /// counts as finished only after the flag has been seen true and then false.
         /// </summary>

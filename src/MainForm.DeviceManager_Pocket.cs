@@ -7,13 +7,6 @@ namespace DeviceMan
 {
     public partial class MainForm : Form
     {
-        /// <summary>
-        /// Only one progress form is tracked at a time; a new setting call replaces the reference.
-        /// </summary>
-        private FProcess AProcessForm = null;
-
-        private DeviceManager_DataReceivedEventHandler DeviceManager_Pocket_DataReceivedEvent;
-
         private void DeviceManager_PocketReader_SetStoreTempToMemoryEnabledParam
         (
             bool F_Enabled

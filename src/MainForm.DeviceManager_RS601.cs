@@ -10,31 +10,6 @@ namespace DeviceMan
 {
     public partial class MainForm : Form
     {
-        #region DeviceManager Event Handlers
-        private DeviceManager_ConnectionEventHandler DeviceManager_RS601_ConnectionEvent;
-        private DeviceManager_DataReceivedEventHandler DeviceManager_RS601_DataReceivedEvent;
-        private DeviceManager_UpdateParamsEventHandler DeviceManager_RS601_UpdateParamsEvent;
-        private DeviceManager_DateTimeCorrectEventHandler DeviceManager_RS601_DateTimeCorrectEvent;
-
-        private bool IsConnected { get => DeviceManager_RS601 != null && DeviceManager_RS601.Port.IsOpen; }
-
-        #endregion
-
-        #region DeviceManager Variables
-        // Device Controls Menu variables
-        // RS601
-        private TabControl tabControlDeviceControlRS601;
-        private Panel panelDeviceControlRS601Comm;
-        private Panel panelDeviceControlRS601Display;
-        private Panel panelDeviceControlRS601Reader;
-        private Panel panelDeviceControlRS601Memory;
-        private SettingsManager_Pocket.tSettings Settings_Pocket;
-        private List<CheckBox> DeviceControlAccordionControls_RS601;
-        private tDeviceControlAccordion DeviceControlAccordion_RS601;
-        private SettingsManager_RS601.tSettings Settings_RS601;
-
-        #endregion
-
         /// <summary>
         /// Actions to perform when the system timer fires
         /// </summary>
