@@ -145,7 +145,7 @@ namespace DeviceMan
         private static TLantronix Lantronix = new TLantronix();
 
         public static bool F_CommToAppProg = false;
-        public static bool F_EnableBiomarkLowLevelProtocol = false;
+        public static bool F_EnableVelnoriaLowLevelProtocol = false;
         public static bool F_EnableAgridentBytesProtocol = false;
 
         private static bool LastByteCR = false;
