@@ -22,7 +22,7 @@ using InTheHand.Net.Bluetooth.AttributeIds;
 using InTheHand.Net.Sockets;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 using DeviceMan.Properties;
-using ERR_CODES = System.Collections.Generic.List<System.KeyValuePair<ushort, string>>;
+using ERR_CODES = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<ushort, string>>;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;

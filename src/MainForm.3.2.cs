@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using TS19;
 
 namespace DeviceMan
 {
@@ -15,7 +14,7 @@ namespace DeviceMan
         /// Warns the user before the update dialog opens if the reader or ASB board information is
         /// missing or does not match. Saying No to any of these warnings cancels the update.
         /// </summary>
-        private void DeviceManager_IS1001MUX_StartReaderUpdate(TS19.TS19 SuggestedLocalFirmwareUpdate)
+        private void DeviceManager_IS1001MUX_StartReaderUpdate(TS19 SuggestedLocalFirmwareUpdate)
         {
             try
             {
@@ -84,14 +83,14 @@ namespace DeviceMan
 
                 AFirmwareUpdate.FormatUpdateDescription += (string AFileName) =>
                 {
-                    TS19.TS19 TempTS19 = new TS19.TS19();
+                    TS19 TempTS19 = new TS19();
                     // A load that returns an empty string counts as success. Files that fail to
                     // load show no description.
                     return TempTS19.LoadFromFile(AFileName).Length == 0 ? TempTS19.Application.VersionStr : null;
                 };
                 AFirmwareUpdate.ValidateFirmwareFile += (string AFileName) =>
                 {
-                    TS19.TS19 TempTS19 = new TS19.TS19();
+                    TS19 TempTS19 = new TS19();
                     return TempTS19.LoadFromFile(AFileName);
                 };
 
@@ -99,7 +98,7 @@ namespace DeviceMan
                 // finished attempt, or a No on the memory-erase warning, ends it through break.
                 while(AFirmwareUpdate.ShowDialog() == DialogResult.OK)
                 {
-                    TS19.TS19 BinTS19 = new TS19.TS19();
+                    TS19 BinTS19 = new TS19();
                     if(AFirmwareUpdate.SelectedFilePath != null && AFirmwareUpdate.SelectedFilePath.Length > 0 && BinTS19.LoadFromFile(AFirmwareUpdate.SelectedFilePath).Length == 0)
                     {
                         if(Settings_IS1001MUX != null)
