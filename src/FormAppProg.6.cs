@@ -1,10 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
-using InTheHand.Net.Ports;
-using InTheHand.Net.Sockets;
 
 namespace DeviceMan
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using DigiBulk;
 using System.IO;
       
 namespace DeviceMan

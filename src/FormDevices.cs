@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
-using InTheHand.Net;
 
 namespace DeviceMan {
     public partial class FormDevices : Form {

@@ -9,9 +9,6 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows.Forms;
-using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
-using InTheHand.Net.Bluetooth;
 using static DeviceMan.MainForm;
 using static DeviceMan.SettingsManager_Layouts;
 

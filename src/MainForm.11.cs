@@ -16,8 +16,6 @@ using System.Drawing;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
-using InTheHand.Net;
-using InTheHand.Net.Sockets;
 
 namespace DeviceMan
 {

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 using System.IO.Ports;
 
-using SettingsManager_Layouts;
+using static DeviceMan.SettingsManager_Layouts;
 
 namespace DeviceMan
 {

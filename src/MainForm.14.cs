@@ -5,10 +5,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using DataManager;
 using DeviceMan.Properties;
-using SettingsManager;
-using SettingsManager_Layouts;
+using static DeviceMan.SettingsManager_Layouts;
 
 namespace DeviceMan
 {

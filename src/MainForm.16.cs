@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 using System.Threading;
-using BFC;
-using BFC.Streaming;
-using InTheHand.Net.Sockets;
 
 // IPA *****************************************************************************************
 namespace DeviceMan

@@ -20,11 +20,7 @@ using System.Management;
 using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
-using InTheHand.Net.Sockets;
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
 using System.Reflection;
-using DocumentFormat.OpenXml.Packaging;
 
 namespace DeviceMan
 {

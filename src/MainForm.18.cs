@@ -1,5 +1,3 @@
-using DeviceMan.DeviceManager;
-using InTheHand.Net.Sockets;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

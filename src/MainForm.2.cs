@@ -1,10 +1,8 @@
 using DeviceMan.Properties;
-using DocumentFormat.OpenXml.Packaging;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Deployment.Application;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
@@ -18,9 +16,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Serialization;
-using static DeviceMan.CommunicationServicesWiFi;
 
 namespace DeviceMan
 {

@@ -3,7 +3,6 @@
  * bound read-only columns.
  */
 using System;
-using System.Deployment.Application;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -14,18 +14,9 @@ using System.Net.Sockets;
 using System.Resources;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization;
-using System.Windows.Forms.DataVisualization.Charting;
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
-using InTheHand.Net.Bluetooth.AttributeIds;
-using InTheHand.Net.Sockets;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 using DeviceMan.Properties;
 using ERR_CODES = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<ushort, string>>;
-using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
-using DocumentFormat.OpenXml.Spreadsheet;
 using System.Security.Policy;
 
 namespace DeviceMan

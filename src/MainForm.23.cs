@@ -8,7 +8,6 @@ using System.IO;
 using System.Data;
 using ADODB;
 using ADOX;
-using System.Deployment.Application;
 using System.Threading.Tasks;
 using System.Data.OleDb;
 using System.Management;

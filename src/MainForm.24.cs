@@ -11,14 +11,8 @@ using System.Windows.Forms;
 using System.IO.Ports;
 using System.Threading;
 using System.Threading.Tasks;
-using InTheHand.Net;
-using InTheHand.Net.Sockets;
-using InTheHand.Net.Bluetooth;
-using InTheHand.Net.Bluetooth.AttributeIds;
-using InTheHand.Net.Bluetooth.Msft;
 using System.Management;
 using Microsoft.Win32;
-using static DeviceMan.Lantronix;
 
 namespace DeviceMan
 {

@@ -9,30 +9,19 @@ using System.Runtime.InteropServices;
 
 using DeviceMan.Properties;
 
-using InTheHand.Net;
-using InTheHand.Net.Sockets;
-using InTheHand.Net.Bluetooth;
 
 using IO = System.IO;
 using File = System.IO.File;
 
 using System.Management;
 
-using CodeColorizer;
 
 using System.CodeDom;
 using Microsoft.CSharp;
 
-using SettingsManager_Layouts;
-using SettingsManager_WiFi;
-using SettingsManager_SIMCardAPNDatabase;
-using SettingsManager_CloudOperator;
+using static DeviceMan.SettingsManager_Layouts;
 
-using ApplicationUpdatesManager;
-using CloudCommunicationManager;
 
-using OpenXMLExcelManager;
-using FormFormatCommon;
 
 
 namespace DeviceMan {

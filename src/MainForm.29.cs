@@ -1,10 +1,6 @@
 using DeviceMan.Properties;
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
-using InTheHand.Net.Sockets;
 using System;
 using System.Data.SqlTypes;
-using System.Deployment.Application;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO.Ports;
@@ -13,9 +9,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
-using static DeviceMan.BLE;
-using static DeviceMan.DataLibrary;
 
 namespace DeviceMan
 {

@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using InTheHand.Net.Sockets;
 using System.Windows.Forms;
 using System.Threading;
 using System.Globalization;
-using InTheHand.Net;
 using System.Management;
-using InTheHand.Net.Bluetooth;
 using System.Drawing.Imaging;
-using Windows.ApplicationModel.Background;
-using Windows.Security.Authentication.Identity;
 using System.Deployment.Internal;
-using System.Deployment.Application;
 
 namespace DeviceMan
 {

@@ -3,16 +3,8 @@ using System.Diagnostics.Eventing.Reader;
 using System.IO.Ports;
 using System.Timers;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using static TS19.TCrypto;
-using static TS19.TDevice;
-using static TS19.TFile;
-using static TS19.TParse;
-using static TS19.TStatistics;
-using static TS19.TString;
-using static TS19.TUI;
 using Timer = System.Timers.Timer;
 
 namespace DeviceMan;

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Threading;
 using System.Xml.Serialization;
 
-using Velnoria;
-using Velnoria.REDACTED.v2;
 
 namespace DeviceMan
 {

@@ -5,17 +5,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using DeviceMan.DeviceManager;
 using DeviceMan.Properties;
-using DeviceBase;
-using GenericInformationToolkit.UI;
-using DeviceMan.DeviceManager.SettingsManager_GPRPlus;
-using ControlLib;
-using SettingsManager_Layouts;
-using GenericInformationToolkit;
-using DeviceMan.DeviceManager.SettingsManager_GPR5000Plus;
-using DeviceMan.DeviceManager.SettingsManager_GPR5000;
-using DeviceMan.DeviceManager.SettingsManager_CircuitCode;
+using static DeviceMan.SettingsManager_Layouts;
 
 namespace DeviceMan
 {

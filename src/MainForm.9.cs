@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using SettingsManager_HPRPlus;
-using SettingsManager_Layouts;
+using static DeviceMan.SettingsManager_HPRPlus;
+using static DeviceMan.SettingsManager_Layouts;
 
 namespace DeviceMan
 {

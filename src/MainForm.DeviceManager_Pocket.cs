@@ -1,4 +1,4 @@
-using SettingsManager_Pocket;
+using static DeviceMan.SettingsManager_Pocket;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;

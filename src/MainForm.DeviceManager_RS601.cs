@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using SettingsManager_RS601;
+using static DeviceMan.SettingsManager_RS601;
 
 namespace DeviceMan
 {

@@ -1,5 +1,3 @@
-using InTheHand.Net;
-using InTheHand.Net.Sockets;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

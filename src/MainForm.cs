@@ -1,5 +1,4 @@
 using System;
-using System.Deployment.Application;
 using System.IO.Ports;
 using System.Management;
 using System.Net.Sockets;

@@ -8,10 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-using PlottingApp;
-using PlottingApp.Properties;
 
-using InTheHand.Net.Bluetooth;
 
 namespace DeviceMan
 {

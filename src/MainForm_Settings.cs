@@ -1,5 +1,4 @@
 using DeviceMan.Properties;
-using InTheHand.Net.Bluetooth;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,9 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.XPath;
-using static DeviceMan.Elevation;
 
 namespace DeviceMan
 {

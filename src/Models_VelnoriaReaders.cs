@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
-using static TS19.TApplication;
-using static TS19.TString;
+using static DeviceMan.TS19.TApplication;
 
 namespace DeviceMan;
 

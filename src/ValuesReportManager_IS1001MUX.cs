@@ -1,5 +1,4 @@
 using System;
-using InTheHand.Net.Sockets;
 using System.Windows.Forms;
 using System.Timers;
 

@@ -12,9 +12,9 @@ using System.Linq;
 using System.Media;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using SettingsManager_Layouts;
-using SettingsManager_GPRPlus;
-using SettingsManager_HPRLite;
+using static DeviceMan.SettingsManager_Layouts;
+using static DeviceMan.SettingsManager_GPRPlus;
+using static DeviceMan.SettingsManager_HPRLite;
 
 #pragma warning disable CA1416
 

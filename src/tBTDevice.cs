@@ -1,5 +1,4 @@
 using InTheHand.Net.Sockets;
-using InTheHand.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;

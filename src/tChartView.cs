@@ -8,7 +8,6 @@
  * invoke the public Action fields, and CaptureChartImage hides them while it renders the panel to
  * a bitmap.
  */
-using ZALDETORUtils;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
