@@ -389,7 +389,7 @@ namespace DeviceMan
                 APanelTitleContainer.Controls.Add(APanelTitle);
                 var ATitleLabel = new VelnoriaLabel_DeviceType()
                 {
-                    Text = tReader.ReaderTypeStr[(int)tReader.tReaderType.IS1001_Reader],
+                    Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.IS1001],
                     BackColor = Color.Transparent,
                     Dock = DockStyle.Fill,
                     TabIndex = 0,

@@ -473,7 +473,7 @@ namespace DeviceMan
                 VelnoriaLabel_DeviceType ATitleLabel = new VelnoriaLabel_DeviceType();
                 // The title is looked up by casting the reader type to an int index into the
                 // type-name array.
-                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.TReaderType.IS1001MUX];
+                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.IS1001MUX];
                 ATitleLabel.BackColor = System.Drawing.Color.Transparent;
                 ATitleLabel.Dock = DockStyle.Fill;
                 ATitleLabel.TabIndex = 0;

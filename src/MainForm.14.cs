@@ -512,7 +512,7 @@ namespace DeviceMan
                 panelBar.Controls.Add(ATitlePanel);
 
                 var ATitleLabel = new VelnoriaLabel_DeviceType();
-                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.tReaderType.BioProbe];
+                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.BioProbe];
                 ATitleLabel.BackColor = Color.Transparent;
                 ATitleLabel.Dock = System.Windows.Forms.DockStyle.Fill;
                 ATitleLabel.TabIndex = 0;

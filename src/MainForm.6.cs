@@ -93,7 +93,7 @@ namespace DeviceMan
         AHeaderPanel.Controls.Add(AHeaderBackPanel);
         VelnoriaLabel_DeviceType ATitleLabel = new VelnoriaLabel_DeviceType()
         {
-          Text = tReader.ReaderTypeStr[(int)TReaderType.BPR3001],
+          Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.BPR3001],
           BackColor = Color.Transparent,
           Dock = DockStyle.Fill,
           TabIndex = 0,

@@ -405,7 +405,7 @@ namespace DeviceMan
                 PanelMenuTitleStrip.Controls.Add(PanelMenuTitleTint);
 
                 VelnoriaLabel_DeviceType TitleLabelDeviceManager = new VelnoriaLabel_DeviceType();
-                TitleLabelDeviceManager.Text = tReader.ReaderTypeStr[(int)tReader.tReaderType.RTHPRLite];
+                TitleLabelDeviceManager.Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.HPRLite];
                 TitleLabelDeviceManager.BackColor = Color.Transparent;
                 TitleLabelDeviceManager.Dock = DockStyle.Fill;
                 TitleLabelDeviceManager.TabIndex = 0;
