@@ -23,7 +23,7 @@ namespace DeviceMan
 			Int32 i = 0;
 
 			// The button text starts empty. The date/time event handler below sets it.
-			SingleButtonCommand SetDateTimeCommand = new SingleButtonCommand(i++, "", () => { DeviceManager_IS1001MUX_SetDateTimeAsync(SettingsManager_IS1001MUX.tMessageType.MTShort); }
+			SingleButtonCommand SetDateTimeCommand = new SingleButtonCommand(i++, "", () => { DeviceManager_IS1001MUX_SetDateTimeAsync(tMessageType.MTShort); }
 			);
 
  			NumericParameter ReaderIDParam = new NumericParameter(i++, Settings_IS1001MUX.ReaderID, (SettingsManager_BaseParam SettingsParam, Decimal SetValue) => { DoSendString(SettingsParam.Command(SetValue)); }
