@@ -364,7 +364,7 @@ namespace DeviceMan
 		        borderColor = Color.LightGray;
 		        painTicker.Tick += new EventHandler(paintTicker_Tick);
 		        painTicker.Interval = 1;
-                OnCol = VelnoriaColorTable.Pantone383C();
+                OnCol = VelnoriaColorTable.Pantone383C(255);
                 OffCol = Color.DarkGray;
 		        ForeColor = Color.White;
                 OnTex = "";
@@ -716,7 +716,16 @@ namespace DeviceMan
             }
         }
 
-        public class StatusParameter : Panel
+        /// <summary>
+        /// A settings row bound to one parameter. Settings can be pointed at another parameter of
+        /// the same kind after the row is built, and the row then sends for that one.
+        /// </summary>
+        public class BaseParam : Panel
+        {
+            public SettingsManager_BaseParam Settings { get; set; }
+        }
+
+        public class StatusParameter : BaseParam
         {
             private ParameterTitleLabel ALabelTitle;
             private ParameterStatusLabel ALabelValue;
@@ -726,8 +735,17 @@ namespace DeviceMan
                 set { this.Size = new System.Drawing.Size(0, value); }
             }
 
+            /// <summary>
+            /// Shows the row greyed out while it stays visible.
+            /// </summary>
+            public bool VisibleDisable
+            {
+                set { SetEnabled(!value); }
+            }
+
             public StatusParameter(int ATabIndex, SettingsManager_TextParam StatusParam)
             {
+                this.Settings = StatusParam;
                 this.TabIndex = ATabIndex;
                 this.Dock = DockStyle.Top;
                 this.Size = new System.Drawing.Size(0, 24);
@@ -840,7 +858,7 @@ namespace DeviceMan
             }
         }
 
-        public class ComboBoxParameter : Panel
+        public class ComboBoxParameter : BaseParam
         {
             private bool eventsEnabled;
             private ParameterTitleLabel ALabelTitle;
@@ -853,8 +871,20 @@ namespace DeviceMan
                 set { this.AComboBoxPanel.ParamWidth = value; }
             }
 
+            private ToolTip toolTip;
+            public string paramToolTip
+            {
+                set
+                {
+                    if (toolTip == null) toolTip = new ToolTip();
+                    toolTip.SetToolTip(this.ALabelTitle, value);
+                    toolTip.SetToolTip(this.comboBox, value);
+                }
+            }
+
             public ComboBoxParameter(int ATabIndex, SettingsManager_ChoiceParam SettingsParam, Action<SettingsManager_ChoiceParam, int> SetCommand)
             {
+                this.Settings = SettingsParam;
                 this.TabIndex = ATabIndex;
                 this.Dock = DockStyle.Top;
                 this.Size = new System.Drawing.Size(0, 32);
@@ -869,7 +899,7 @@ namespace DeviceMan
                 this.comboBox.SelectedIndexChanged += (object sender, EventArgs e) => {
                     if (eventsEnabled)
                     {
-                        SetCommand?.Invoke(SettingsParam, this.comboBox.ParamValue);
+                        SetCommand?.Invoke((SettingsManager_ChoiceParam)this.Settings, this.comboBox.ParamValue);
                     }
                 };
 
@@ -972,7 +1002,7 @@ namespace DeviceMan
             }
         }
 
-        public class NumericParameter : Panel
+        public class NumericParameter : BaseParam
         {
             private int InternalTabIndex;
             private ParameterNumericUpDown numericUpDown;
@@ -984,8 +1014,17 @@ namespace DeviceMan
                 set { ANumericPanel.ParamWidth = value; }
             }
 
+            /// <summary>
+            /// The value shown until the device reports one.
+            /// </summary>
+            public decimal ParamDefaultValue
+            {
+                set { this.numericUpDown.ParamValue = value; }
+            }
+
             public NumericParameter(int ATabIndex, SettingsManager_BaseParam SettingsParam, Action<SettingsManager_BaseParam, decimal> SetCommand)
             {
+                this.Settings = SettingsParam;
 	            this.TabIndex = ATabIndex;
 	            this.Dock = DockStyle.Top;
 	            this.Size = new System.Drawing.Size(0, 32);
@@ -1005,7 +1044,7 @@ namespace DeviceMan
                             await Task.Delay(10);
                             this.Invoke((MethodInvoker)(() =>
                             {
-                                SetCommand?.Invoke(SettingsParam, this.numericUpDown.ParamValue);
+                                SetCommand?.Invoke(this.Settings, this.numericUpDown.ParamValue);
                             }));
                         });
                         e.SuppressKeyPress = true;
@@ -1024,7 +1063,7 @@ namespace DeviceMan
 
                 ParameterRightAllignedPanel AButtonSetPanel = new ParameterRightAllignedPanel(40, 4, InternalTabIndex++);
                 AButtonSetPanel.SuspendLayout();
-                AButtonSetPanel.Controls.Add(new ParameterButton(0, "Set", (object sender, EventArgs e) => { SetCommand?.Invoke(SettingsParam, this.numericUpDown.ParamValue); }));
+                AButtonSetPanel.Controls.Add(new ParameterButton(0, "Set", (object sender, EventArgs e) => { SetCommand?.Invoke(this.Settings, this.numericUpDown.ParamValue); }));
                 AButtonSetPanel.ResumeLayout();
 
                 this.SuspendLayout();
@@ -1194,7 +1233,7 @@ namespace DeviceMan
             }
         }
 
-        public class ToggleSwitchParameter : Panel
+        public class ToggleSwitchParameter : BaseParam
         {
             private bool eventsEnabled;
             private ParameterToggleSwitch toggleSwitch;
@@ -1212,6 +1251,7 @@ namespace DeviceMan
 
             public ToggleSwitchParameter(int ATabIndex, SettingsManager_ToggleSwitchParam SettingsParam, Action<SettingsManager_ToggleSwitchParam, bool> SetCommand)
             {
+                this.Settings = SettingsParam;
 	            this.TabIndex = ATabIndex;
 	            this.Dock = DockStyle.Top;
 	            this.Size = new System.Drawing.Size(0, 32);
@@ -1233,7 +1273,7 @@ namespace DeviceMan
                     Dock = DockStyle.Right,
                     Padding = new Padding(0, 6, 0, 0),
                     Font = new Font("Microsoft Sans Serif", 7f, FontStyle.Regular),
-                    ForeColor = VelnoriaColorTable.Pantone383C(),
+                    ForeColor = VelnoriaColorTable.Pantone383C(255),
                     BackColor = Color.Transparent
                 };
 
@@ -1250,7 +1290,7 @@ namespace DeviceMan
                         // The state label is only updated here when events are on, which is why
                         // UpdateValue sets it itself.
                         labelState.Text = this.toggleSwitch.ParamValue ? textOn.ToUpper() : textOff.ToUpper();
-                        SetCommand?.Invoke(SettingsParam, this.toggleSwitch.ParamValue);
+                        SetCommand?.Invoke((SettingsManager_ToggleSwitchParam)this.Settings, this.toggleSwitch.ParamValue);
                     }
                 };
                 this.toggleSwitch.Dock = DockStyle.Left;
@@ -1283,7 +1323,7 @@ namespace DeviceMan
             }
         }
 
-        public class SliderParameter : Panel
+        public class SliderParameter : BaseParam
         {
             private int InternalTabIndex;
 
@@ -1309,8 +1349,14 @@ namespace DeviceMan
                 set { StatusLabel.Width = value; }
             }
 
+            /// <summary>
+            /// Called with the value when the user lets go of the slider.
+            /// </summary>
+            public Action<SettingsManager_BaseParam, decimal> OnMouseUpUser { get; set; }
+
             public SliderParameter(int ATabIndex, bool F_ButtonCommand, SettingsManager_BaseParam SettingsParam, FormatStatusLineDelegate FormatStatusLine, Action<SettingsManager_BaseParam, decimal> SetCommand)
             {
+                this.Settings = SettingsParam;
 	            this.TabIndex = ATabIndex;
 	            this.Dock = DockStyle.Top;
 	            this.Size = new System.Drawing.Size(0, 32);
@@ -1328,7 +1374,7 @@ namespace DeviceMan
                 {
                     if (!F_ButtonCommand)
                     {
-                        SetCommand?.Invoke(SettingsParam, trackBar.ParamValue);
+                        SetCommand?.Invoke(this.Settings, trackBar.ParamValue);
                     }
                     // StatusLabel is created later in the constructor, so this null check covers
                     // Scroll events that arrive before it exists.
@@ -1337,6 +1383,8 @@ namespace DeviceMan
                         StatusLabel.Text = formatStatusLine(this.trackBar.ParamValue);
                     }
                 };
+
+                this.trackBar.MouseUp += (object sender, MouseEventArgs e) => { OnMouseUpUser?.Invoke(this.Settings, this.trackBar.ParamValue); };
 
                 this.ATrackPanel = new ParameterRightAllignedPanel(80, 6, InternalTabIndex++);
                 this.ATrackPanel.SuspendLayout();
@@ -1363,7 +1411,7 @@ namespace DeviceMan
                 {
                     this.ASetButton = new ParameterRightAllignedPanel(40, 4, InternalTabIndex++);
                     this.ASetButton.SuspendLayout();
-                    this.ASetButton.Controls.Add(new ParameterButton(0, "Set", (object sender, EventArgs e) => { SetCommand?.Invoke(SettingsParam, this.trackBar.ParamValue); }));
+                    this.ASetButton.Controls.Add(new ParameterButton(0, "Set", (object sender, EventArgs e) => { SetCommand?.Invoke(this.Settings, this.trackBar.ParamValue); }));
                     this.ASetButton.ResumeLayout();
                     this.Controls.Add(this.ASetButton);
                 }
@@ -1421,7 +1469,7 @@ namespace DeviceMan
             }
         }
 
-        public class SingleButtonCommand : Panel
+        public class SingleButtonCommand : BaseParam
         {
             private ParameterButton AParameterButton;
             public SingleButtonCommand(int ATabIndex, string ButtonText, Action OnSetClick)
@@ -1728,7 +1776,7 @@ namespace DeviceMan
             {
                 if (sender is System.Windows.Forms.CheckBox)
                 {
-                    (sender as System.Windows.Forms.CheckBox).ForeColor = VelnoriaColorTable.Pantone315C();
+                    (sender as System.Windows.Forms.CheckBox).ForeColor = VelnoriaColorTable.Pantone315C(255);
                 }
             }
 
@@ -1736,6 +1784,11 @@ namespace DeviceMan
             /// The checkboxes whose bit is set in AMask are enabled and shown bold; the others are
             /// disabled and shown regular. This uses a 64-bit test, unlike the 16-bit value mask.
             /// </summary>
+            public ulong CheckEnabled
+            {
+                set { SetChecksEnabled(value); }
+            }
+
             public void SetChecksEnabled(ulong AMask)
             {
                 foreach (ParameterCheckBox ACheckBox in CheckBoxList)
@@ -1748,6 +1801,72 @@ namespace DeviceMan
                         ACheckBox.SetEnabled(((long)AMask & (1L << BitIndex)) != 0L);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The Advanced button of a settings panel. It folds the panel down to the height it had
+        /// when linked and opens it again to the height of all its rows.
+        /// </summary>
+        public class AppParamAdvancedButton : System.Windows.Forms.CheckBox
+        {
+            private Panel associatedPanel;
+            private int collapsedHeight;
+
+            public Panel AssociatedPanel
+            {
+                set
+                {
+                    associatedPanel = value;
+                    collapsedHeight = value.Height;
+                }
+            }
+
+            public AppParamAdvancedButton()
+            {
+                this.Text = "Advanced";
+                this.Appearance = Appearance.Button;
+                this.UseVisualStyleBackColor = true;
+                this.CheckedChanged += (object sender, EventArgs e) =>
+                {
+                    if (associatedPanel == null) return;
+                    // Opened, the panel adds the height of every row docked at its top.
+                    int AHeight = collapsedHeight;
+                    if (this.Checked)
+                        foreach (Control c in associatedPanel.Controls)
+                            if (c.Dock == DockStyle.Top) AHeight += c.Height;
+                    associatedPanel.Height = AHeight;
+                };
+            }
+        }
+
+        /// <summary>
+        /// One group of application parameters: its key, title, category path and description.
+        /// </summary>
+        public class ApplicationParameter
+        {
+            public string paramKey;
+            public string paramTitle;
+            public string paramCategory;
+            public string paramDescription;
+
+            public ApplicationParameter(string AKey)
+            {
+                paramKey = AKey;
+            }
+        }
+
+        /// <summary>
+        /// Kept in a tab page's Tag: the page and the panel that shows its parameters.
+        /// </summary>
+        public class AppTabPageData
+        {
+            public TabPage tabPage;
+            public Panel tabPageParamViewerPanel;
+
+            public AppTabPageData(TabPage ATabPage)
+            {
+                tabPage = ATabPage;
             }
         }
 
