@@ -1,6 +1,3 @@
-using DocumentFormat.OpenXml.Wordprocessing;
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
 using System;
 using System.Collections.Concurrent;
@@ -18,24 +15,12 @@ using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization.Json;
-using System.Runtime.Serialization.Json.Biomark;
-using System.Runtime.Serialization.Json.Merck;
-using System.Runtime.Serialization.Json.SenseHubAPI;
-using System.Runtime.Serialization.Json.StockList;
-using System.Runtime.Serialization.Json.Trace.multipleTables;
-using System.Runtime.Serialization.Json.Trace.simpleData;
-using System.Runtime.Serialization.Json.Trace.simpleData.trace;
-using System.Runtime.Serialization.Json.Trace.simpleData.trace.post;
-using System.Runtime.Serialization.Json.Trace.simpleData.traceV2;
-using System.Runtime.Serialization.Json.Trace.simpleData.traceV2.post;
-using System.Runtime.Serialization.Json.Trace.simpleData.url;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 
@@ -80,7 +65,6 @@ namespace DeviceMan
         private static DateTime DeviceManager_LastTimeUpdatesCheck = DateTime.MinValue;
 
         private static tFirmwareUpdatesDownloader DeviceManager_UpdatesDownloader = new tFirmwareUpdatesDownloader();
-        private static Biomark_FirmwareAutoUpdates DeviceManager_FirmwareAutoUpdates = new Biomark_FirmwareAutoUpdates();
 
         /// <summary>
         /// There are 12 node slots, each starting with the defaults in tNodeSettings.
@@ -146,7 +130,7 @@ namespace DeviceMan
         private static TLantronix Lantronix = new TLantronix();
 
         public static bool F_CommToAppProg = false;
-        public static bool F_EnableBiomarkLowLevelProtocol = false;
+        public static bool F_EnableVelnoriaLowLevelProtocol = false;
         public static bool F_EnableAgridentBytesProtocol = false;
 
         private static bool LastByteCR = false;
