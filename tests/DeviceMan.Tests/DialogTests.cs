@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -78,6 +80,36 @@ namespace DeviceMan.Tests
       });
       Assert.False(F_ModemOffered);
       Assert.Null(ANoModem.F_ModemConnection);
+    }
+
+    [Fact]
+    public void ReportASR650_saves_the_report_it_was_given() {
+      string AFileName = Path.Combine(Path.GetTempPath(), "ASR650_" + Guid.NewGuid().ToString("N") + ".html");
+      const string APage = "<html><body><h1>ASR650 Status Report</h1><p>S/N: 258</p></body></html>";
+      var AReportForm = new FReportASR650 { DefaultFileName = "ASR650_258", HTMLPage = APage };
+      string AOfferedName = null;
+      DoShowDialog(AReportForm, () => {
+        // The save dialog is modal too; the user types the file name into it and presses Save.
+        var AUserInSaveDialog = new System.Windows.Forms.Timer { Interval = 200 };
+        AUserInSaveDialog.Tick += (s, e) => {
+          foreach (Form ASaveDialog in Application.OpenForms) {
+            if (ASaveDialog.Text != "Save ASR650 Status Report") continue;
+            AUserInSaveDialog.Stop();
+            foreach (Control c in ASaveDialog.Controls) {
+              if (c is ComboBox && c.Text.StartsWith("ASR650_")) { AOfferedName = c.Text; c.Text = AFileName; }
+            }
+            foreach (Control c in ASaveDialog.Controls) if (c is Button && c.Text == "Save") ((Button)c).PerformClick();
+            return;
+          }
+        };
+        AUserInSaveDialog.Start();
+        Find<Button>(AReportForm, "buttonSave").PerformClick();
+        AUserInSaveDialog.Dispose();
+        Find<Button>(AReportForm, "buttonClose").PerformClick();
+      });
+      Assert.Equal("ASR650_258", AOfferedName);
+      Assert.Equal(APage, File.ReadAllText(AFileName));
+      File.Delete(AFileName);
     }
   }
 }
