@@ -34,6 +34,15 @@ namespace DeviceMan
       StatusColor = AStatusColor;
       }
     //---------------------------------------------------------------------------
+    /// <summary>
+    /// The end states a live diagnostics run reports. They are single shared objects, so a
+    /// reported state is recognised by comparing it with these.
+    /// </summary>
+    public static readonly tLiveDiagsStatus LDSIdle = new tLiveDiagsStatus("Idle", Color.LightGray);
+    public static readonly tLiveDiagsStatus LDSSuccess = new tLiveDiagsStatus("Completed", Color.LightGreen);
+    public static readonly tLiveDiagsStatus LDSUser = new tLiveDiagsStatus("Stopped by user", Color.LightGray);
+    public static readonly tLiveDiagsStatus LDSError = new tLiveDiagsStatus("Communication error", Color.LightCoral);
+    //---------------------------------------------------------------------------
     } // class tLiveDiagsStatus
 
   /// <summary>

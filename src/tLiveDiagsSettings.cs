@@ -35,5 +35,19 @@ namespace DeviceMan
       BufferLength = 10;
       }
     //---------------------------------------------------------------------
+    /// <summary>
+    /// A copy of the values the diagnostics commands are built from, for keeping apart from the
+    /// object the diagnostics window goes on changing.
+    /// </summary>
+    public tLiveDiagsSettings CommandBytes()
+      {
+      return new tLiveDiagsSettings()
+        {
+        F_Running = F_Running,
+        UpdatePeriod = UpdatePeriod,
+        BufferLength = BufferLength
+        };
+      }
+    //---------------------------------------------------------------------
     } // class tLiveDiagsSettings
   } // namespace DeviceMan
