@@ -222,7 +222,7 @@ namespace DeviceMan
     /// Each table and chart clears its own data before being removed from its panel and its list.
     /// F_FirstTimeSelected is reset so that the next charted parameter is auto-selected again.
     /// </summary>
-    private void DoClearAll()
+    public void DoClearAll()
     {
       foreach (tTableView item in tablesList)
       {
@@ -238,6 +238,30 @@ namespace DeviceMan
       chartsList.Clear();
       F_FirstTimeSelected = false;
     }
+
+    /// <summary>
+    /// Marks a boundary between data groups with a thin bar of AColor below the tables shown so
+    /// far. A bar is not put right after another bar, so repeated calls with no new table between
+    /// them add nothing; DoClearAll removes the bars with the tables.
+    /// </summary>
+    public void AddSeparator(Color AColor)
+    {
+      if (panelTables.Controls.Count > 0 && panelTables.Controls[0].Tag as string == SeparatorTag)
+      {
+        return;
+      }
+      Panel ASeparator = new Panel()
+      {
+        Dock = DockStyle.Top,
+        Height = 2,
+        BackColor = AColor,
+        Tag = SeparatorTag
+      };
+      panelTables.Controls.Add(ASeparator);
+      ASeparator.BringToFront();
+    }
+
+    const string SeparatorTag = "Separator";
 
     /// <summary>
     /// Bytes only go into the terminal queue here; TrafBox.DoProcessTraf handles them on the next

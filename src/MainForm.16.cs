@@ -292,10 +292,10 @@ namespace DeviceMan
          var DoLiveDiagsEvent = SettingsManager_IS1001.StartLiveDiagsAsync(AppThread.Token, AppSettings.LiveDiagsSettings,
             () => { this.Invoke(new MethodInvoker(delegate () { DoHalfDuplexConnectAsyncGUI(); })); },
             (tLiveDiagsStatus ALiveDiagsStatus) => { this.Invoke(new MethodInvoker(delegate () {
-               ALiveDiagsForm.LiveDiagsStatus = ALiveDiagsStatus;
+               ALiveDiagsForm.DoProcessStatus(ALiveDiagsStatus);
             })); },
             (tLiveDiagsData ALiveDiagsData) => { this.Invoke(new MethodInvoker(delegate () {
-               ALiveDiagsForm.LiveDiagsData = ALiveDiagsData;
+               ALiveDiagsForm.DoProcessDiags(ALiveDiagsData);
             })); },
             () => { this.Invoke(new MethodInvoker(delegate () { ALiveDiagsForm.Close(); })); }
             );

@@ -18,7 +18,6 @@ using InTheHand.Net.Bluetooth.AttributeIds;
 using InTheHand.Net.Bluetooth.Msft;
 using System.Management;
 using Microsoft.Win32;
-using static DeviceMan.Lantronix;
 
 namespace DeviceMan
 {

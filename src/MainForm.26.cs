@@ -850,13 +850,13 @@ namespace DeviceMan
                 case tReader.ReaderType.HPR: // HPR 
                     switch (AppSettings.DateFormat)
                     {
-                        case tAppSettings.DateTimeFormat.mmddyy:
+                        case (int)tAppSettings.tDateFormat.MDY:
                             DoSendString("s 7 0\r\n");
                             break;
-                        case tAppSettings.DateTimeFormat.ddmmyy:
+                        case (int)tAppSettings.tDateFormat.DMY:
                             DoSendString("s 7 1\r\n");
                             break;
-                        case tAppSettings.DateTimeFormat.yymmdd:
+                        case (int)tAppSettings.tDateFormat.ISO:
                             DoSendString("s 7 2\r\n");
                             break;
                         default:
@@ -873,13 +873,13 @@ namespace DeviceMan
                 case tReader.ReaderType.GPRPlus: // GPR Plus
                     switch (AppSettings.DateFormat)
                     {
-                        case tAppSettings.DateTimeFormat.mmddyy:
+                        case (int)tAppSettings.tDateFormat.MDY:
                             DoSendString("s 4 1\r\n");
                             break;
-                        case tAppSettings.DateTimeFormat.ddmmyy:
+                        case (int)tAppSettings.tDateFormat.DMY:
                             DoSendString("s 4 2\r\n");
                             break;
-                        case tAppSettings.DateTimeFormat.yymmdd:
+                        case (int)tAppSettings.tDateFormat.ISO:
                             DoSendString("s 4 3\r\n");
                             break;
                         default:

@@ -259,13 +259,13 @@ namespace DeviceMan
                     // box is owned by the active form so it appears above the diagnostics window.
                     if ((Status == tLiveDiagsStatus.LDSSuccess) || (Status == tLiveDiagsStatus.LDSIdle) || (Status == tLiveDiagsStatus.LDSUser)) { System.Windows.Forms.MessageBox.Show((Form.ActiveForm != null) ? Form.ActiveForm : this, "All tag locations have been scanned.", "Live Diagnostics", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information); }
                     else if (Status == tLiveDiagsStatus.LDSError) { System.Windows.Forms.MessageBox.Show((Form.ActiveForm != null) ? Form.ActiveForm : this, "Communications error during scan...", "Live Diagnostics", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error); }
-                }, (tLiveDiagsData LDData) => { ALiveDiagsForm.AddToDisplayQueue(LDData); }, () => { ALiveDiagsForm.ClearLines(); });
+                }, (tLiveDiagsData LDData) => { ALiveDiagsForm.DoProcessDiags(LDData); }, () => { ALiveDiagsForm.DoClearAll(); });
             ALiveDiagsForm.OnClosingEvent += () => { cts.Cancel(); };
             ALiveDiagsForm.OnSendByteEvent += DoSendByte;
             ALiveDiagsForm.OnSettingsChangedEvent += LiveDiagsEvent.SettingsChangedEvent;
             // A null settings object is ignored. Otherwise the command bytes are persisted
             // immediately, so the next session starts with them.
-            ALiveDiagsForm.OnSettingsChangedEvent += (tLiveDiagsSettings Settings) => { if (Settings != null) { AppSettings.LiveDiagsSettings = Settings.CommandBytes(); AppSettings.Save(); } };
+            ALiveDiagsForm.OnSettingsChangedEvent += (tLiveDiagsSettings Settings) => { if (Settings != null) { AppSettings.LiveDiagsSettings = Settings.CommandBytes(); AppSettings_Store(); } };
             DeviceManager_IS1001MC_SystemTimerEvent += ALiveDiagsForm.SystemTimerEvent;
             DeviceManager_IS1001MC_ByteReceivedEvent += ALiveDiagsForm.ByteReceivedEvent;
             DeviceManager_IS1001MC_ByteReceivedEvent += LiveDiagsEvent.ByteReceivedEvent;

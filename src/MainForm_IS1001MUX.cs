@@ -428,14 +428,14 @@ namespace DeviceMan
                 {
                     this.Invoke(new MethodInvoker(() =>
                     {
-                        ALiveDiagsForm?.SetStatus(ALiveDiagsStatus);
+                        ALiveDiagsForm?.DoProcessStatus(ALiveDiagsStatus);
                     }));
                 },
                 (tLiveDiagsData ALiveDiagsData) =>
                 {
                     this.Invoke(new MethodInvoker(() =>
                     {
-                        ALiveDiagsForm?.AddNewData(ALiveDiagsData);
+                        ALiveDiagsForm?.DoProcessDiags(ALiveDiagsData);
                     }));
                 },
                 () =>
