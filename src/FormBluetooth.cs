@@ -696,6 +696,30 @@ namespace DeviceMan
                 this.Invoke((MethodInvoker)BLEEnumerationCompletedUI);
             }
         }
+
+        /// <summary>
+        /// Every BLE device in range has been reported once; the watcher goes on reporting
+        /// changes until it is stopped.
+        /// </summary>
+        private void BLEEnumerationCompletedUI()
+        {
+            MessageUI("Bluetooth LE devices in range listed");
+        }
+
+        /// <summary>
+        /// Called on a watcher thread once a stop has completed, or when the watcher was aborted.
+        /// The form may already be closed by then, and the message is then dropped.
+        /// </summary>
+        private void BLEDeviceStopped(DeviceWatcher sender, object arg)
+        {
+            try
+            {
+                MessageUI("Bluetooth LE search stopped");
+            }
+            catch
+            {
+            }
+        }
         #endregion
 
         #region BLE control methods - starting and stopping the BLE watcher
