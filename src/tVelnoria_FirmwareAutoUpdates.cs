@@ -60,6 +60,7 @@ namespace DeviceMan
     public List<Velnoria_FirmwareAutoUpdateFile> Logger_USB;
     public List<Velnoria_FirmwareAutoUpdateFile> Board_BioProbe;
     public List<Velnoria_FirmwareAutoUpdateFile> Board_Measuring;
+    public List<Velnoria_FirmwareAutoUpdateFile> Reader_Agrident;
     
     /// <summary>
     /// Lists start empty so that groups missing from the XML still enumerate without a null check.
@@ -77,6 +78,7 @@ namespace DeviceMan
       Logger_USB = new List<Velnoria_FirmwareAutoUpdateFile>();
       Board_BioProbe = new List<Velnoria_FirmwareAutoUpdateFile>();
       Board_Measuring = new List<Velnoria_FirmwareAutoUpdateFile>();
+      Reader_Agrident = new List<Velnoria_FirmwareAutoUpdateFile>();
     }
     
     /// <summary>
@@ -97,6 +99,7 @@ namespace DeviceMan
         Ret.AddRange(Logger_USB);
         Ret.AddRange(Board_BioProbe);
         Ret.AddRange(Board_Measuring);
+        Ret.AddRange(Reader_Agrident);
       
       return Ret;
     }
