@@ -28,13 +28,6 @@ namespace DeviceMan
 {
     public partial class MainForm : Form
     {
-      public class tCombinedDataReceivedEvent
-      {
-        public DeviceManager_DataReceivedEventHandler DataReceivedEvent;
-        public DeviceManager_LowLevelDataReceivedEventHandler LowLevelDataReceivedEvent;
-      }
-
-
         public class tLiveDiagsCombinedEvent
         {
             public Action<tLiveDiagsSettings> SettingsChangedEvent;

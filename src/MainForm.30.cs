@@ -30,4 +30,10 @@ public partial class MainForm : Form
   public delegate void DeviceManager_UpdateParamsEventHandler(bool F_ShowWarnings);
 
   public delegate void MainFormDeviceConnectionDelegate(IntPtr DevData, IntPtr DevMessage);
+
+  public class tCombinedDataReceivedEvent
+  {
+    public DeviceManager_DataReceivedEventHandler DataReceivedEvent;
+    public DeviceManager_LowLevelDataReceivedEventHandler LowLevelDataReceivedEvent;
+  }
 }
