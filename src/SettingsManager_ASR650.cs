@@ -316,6 +316,14 @@ namespace DeviceMan
             public override decimal DefaultValue { get { return 4; } }
             public override string[] Values { get { return new string[] { "Fixed 100ms FDX / 20ms HDX", "Fixed 70ms  FDX / 20ms HDX", "Fixed 50ms  FDX / 20ms HDX", "Custom Timing", "Variable" }; } }
 
+            // The indexes of Values by scan mode: the three fixed timings from slow to turbo, the
+            // custom timing and the standard (variable) one.
+            public const int SlowAdvanced = 0;
+            public const int FastAdvanced = 1;
+            public const int TurboAdvanced = 2;
+            public const int Custom = 3;
+            public const int Standard = 4;
+
             public override string Command(decimal AValue)
             {
                 switch ((int)AValue)
