@@ -6,14 +6,10 @@ namespace DeviceMan
         private bool paramDetected = false;
         // The index of the chosen value and the highest index; MainForm reads both directly.
         internal decimal paramValue;
-        internal decimal paramValueMax;
+        internal decimal paramValueMax { get { return (Values != null) ? Values.Length - 1 : 0; } }
 
         // Constructors
-        public SettingsManager_ChoiceParam() : base()
-        {
-            paramValue = DefaultValue;
-            paramValueMax = (Values != null) ? Values.Length - 1 : 0;
-        }
+        public SettingsManager_ChoiceParam() : base() { paramValue = DefaultValue; }
 
         // Common Constant Properties
         /// <summary>
