@@ -83,6 +83,40 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
+    public void FirmwareUpdate_refuses_the_file_its_validation_refuses_and_returns_the_chosen_one() {
+      string ADir = Path.Combine(Path.GetTempPath(), "devman-fwu-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(ADir);
+      var AFiles = new List<string>();
+      foreach (var AName in new[] { "reader_v1.s19", "reader_v2.s19", "other_device.s19" }) {
+        AFiles.Add(Path.Combine(ADir, AName));
+        File.WriteAllText(AFiles[AFiles.Count - 1], AName);
+      }
+      var APresent = new List<tPresentFirmwareListItem> { new tPresentFirmwareListItem { Firmware = "Reader v1", UpToDate = false } };
+      var AForm = new FFirmwareUpdate(APresent, AFiles, AFiles[0], ".s19 files (*.s19)|*.s19");
+      AForm.FormatUpdateDescription += (AFileName) => File.ReadAllText(AFileName).StartsWith("reader") ? "Reader firmware" : null;
+      AForm.ValidateFirmwareFile += (AFileName) => File.ReadAllText(AFileName).StartsWith("reader") ? "" : "Firmware file is for another device.";
+
+      bool F_FirstTaken = false, F_BadTaken = true;
+      string ABadReason = "";
+      var AResult = DoShowDialog(AForm, () => {
+        var AUpdates = Find<ListView>(AForm, "listViewUpdates");
+        var AOK = Find<Button>(AForm, "buttonOK");
+        F_FirstTaken = AOK.Enabled && AForm.SelectedFilePath == AFiles[0];
+        AUpdates.Items[2].Selected = true;
+        F_BadTaken = AOK.Enabled || AForm.SelectedFilePath.Length > 0;
+        ABadReason = Find<Label>(AForm, "labelFileStatus").Text;
+        AUpdates.Items[1].Selected = true;
+        AOK.PerformClick();
+      });
+      Directory.Delete(ADir, true);
+      Assert.True(F_FirstTaken);
+      Assert.False(F_BadTaken);
+      Assert.Equal("Firmware file is for another device.", ABadReason);
+      Assert.Equal(DialogResult.OK, AResult);
+      Assert.Equal(AFiles[1], AForm.SelectedFilePath);
+    }
+
+    [Fact]
     public void ReportASR650_saves_the_report_it_was_given() {
       string AFileName = Path.Combine(Path.GetTempPath(), "ASR650_" + Guid.NewGuid().ToString("N") + ".html");
       const string APage = "<html><body><h1>ASR650 Status Report</h1><p>S/N: 258</p></body></html>";
