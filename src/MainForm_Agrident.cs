@@ -97,7 +97,7 @@ namespace DeviceMan
             DeviceManager_Agrident_LowLevelDataReceivedEvent -= InSettingsManager.LowLevelDataReceivedEvent;
         }
 
-        void DeviceManager_Agrident_DownloadTagsASync(string ATitle, string AProcessName, ushort BlockSize, Action<List<tTag>> OnTagsReceived, Action<bool, bool, string> OnComplete)
+        void DeviceManager_Agrident_DownloadTagsASync(string ATitle, string AProcessName, ushort BlockSize, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, bool, string> OnComplete)
         {
             CancellationTokenSource cts = new CancellationTokenSource();
             AProcessForm = new FProcess(ATitle)
@@ -137,7 +137,7 @@ namespace DeviceMan
                         }
                     }));
                 },
-                (List<tTag> TagsList) =>
+                (List<tDecodedTag> TagsList) =>
                 {
                     // Unlike the IS1001-MUX download, OnTagsReceived is called without a null
                     // check, so callers must pass a handler.
