@@ -586,7 +586,7 @@ namespace DeviceMan
       }
     }
 
-    private void ShowPercent(long ACurrent, long ATotal, bool F_Red)
+    private void ShowPercent(long ACurrent, long ATotal, bool F_Red = false)
     {
       long AValue;
       int i, f;
@@ -652,9 +652,7 @@ namespace DeviceMan
       RecQueue.Enqueue(tUtils.SubArray(AData, 0, ALength));
     }
 
-    public delegate void IsConnectedDelegate();
     public event IsConnectedDelegate IsConnectedEvent;
-    public delegate void DataSendDelegate(ref byte[] AData, out int ALength);
     public event DataSendDelegate DataSendEvent;
   }
 }

@@ -1,10 +1,6 @@
 using DeviceMan.Properties;
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
-using InTheHand.Net.Sockets;
 using System;
 using System.Data.SqlTypes;
-using System.Deployment.Application;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO.Ports;
@@ -13,9 +9,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
-using static DeviceMan.BLE;
-using static DeviceMan.DataLibrary;
 
 namespace DeviceMan
 {
@@ -509,13 +502,6 @@ namespace DeviceMan
         #endregion
 
         #region ASR650: Erase Memory
-        /// <summary>
-        /// Shared erase state, written by the diagnostics handler and read by the wait loop.
-        /// </summary>
-        bool F_EraseFinished = false;
-        bool F_EraseActive = false;
-        bool F_EraseCanceled = false;
-
         /// <summary>
         /// Starts diagnostics and watches the erase flag reported in the diagnostic data. The erase
         /// counts as finished only after the flag has been seen true and then false.
