@@ -117,6 +117,31 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
+    public void TagConverter_converts_tag_IDs_between_formats_and_refuses_what_is_not_one() {
+      var AConverter = new FTagConverter();
+      var AResults = new List<string>();
+      DoShowDialog(AConverter, () => {
+        var AFormat = Find<ComboBox>(AConverter, "comboBoxFormat");
+        var AConvert = Find<Button>(AConverter, "buttonConvert");
+        var AList = Find<ListView>(AConverter, "listViewResult");
+        foreach (var AInput in new[] { "DEC|999 000000012345", "HEX|1D60075BCD15", "DEC|", "DEC|982 00012345678X" }) {
+          var AParts = AInput.Split('|');
+          AFormat.SelectedItem = Enum.Parse(typeof(tTagClass.tTagDisplayFormat), AParts[0]);
+          Find<TextBox>(AConverter, "textBoxTagID").Text = AParts[1];
+          AConvert.PerformClick();
+          string AShown = Find<Label>(AConverter, "labelResult").Text;
+          foreach (ListViewItem AItem in AList.Items) AShown += AItem.SubItems[0].Text + "=" + AItem.SubItems[1].Text + ";";
+          AResults.Add(AShown);
+        }
+        Find<Button>(AConverter, "buttonClose").PerformClick();
+      });
+      Assert.Equal("HEX=3E7 0000003039;DEC=999 000000012345;", AResults[0]);
+      Assert.Equal("HEX=1D6 00075BCD15;DEC=470 000123456789;", AResults[1]);
+      Assert.Equal("\"\" is not a valid DEC tag ID.", AResults[2]);
+      Assert.Equal("\"982 00012345678X\" is not a valid DEC tag ID.", AResults[3]);
+    }
+
+    [Fact]
     public void ReportASR650_saves_the_report_it_was_given() {
       string AFileName = Path.Combine(Path.GetTempPath(), "ASR650_" + Guid.NewGuid().ToString("N") + ".html");
       const string APage = "<html><body><h1>ASR650 Status Report</h1><p>S/N: 258</p></body></html>";
