@@ -45,6 +45,50 @@ namespace DeviceMan.Tests
       return null;
     }
 
+    // A reply as the ASR650 sends it: STX, to F0 from FF, the escaped payload, the CRC-8 from 0 over
+    // all of that (escaped when it is a control byte), ETX.
+    static byte[] ASR650Reply(params byte[] APayload) {
+      var AFrame = new List<byte> { 0x02, 0xF0, 0xFF };
+      AFrame.AddRange(APayload);
+      byte ACheck = 0;
+      foreach (byte b in AFrame) ACheck = tCRC8.DoCRC8_CCITT(ACheck, b);
+      if (SettingsManager_ASR650.IsControlChar(ACheck)) { AFrame.Add(0x10); ACheck = tCRC8.DoCRC8_CCITT(ACheck, 0x10); }
+      AFrame.Add(ACheck);
+      AFrame.Add(0x03);
+      return AFrame.ToArray();
+    }
+
+    // A frame through the receive decoder, handed on as MainForm does: its data in Base64.
+    static string DoDecode(byte[] AFrame) {
+      var AFrames = new List<byte[]>();
+      var AProtocol = new tCommProtocolClass();
+      foreach (byte b in AFrame) AProtocol.AgridentProtocol(b, (AData, ARaw) => AFrames.Add(AData));
+      Assert.Single(AFrames);
+      return Convert.ToBase64String(AFrames[0]);
+    }
+
+    [Fact]
+    public void ASR650_setting_goes_out_as_an_escaped_CRC8_frame_and_its_reply_is_read_back() {
+      // Antennas 5 and 10: the mask 0x0210 goes out low byte first, and both bytes are control bytes.
+      var AAntennas = new SettingsManager_ASR650.tActiveAntennas();
+      var AFrame = Convert.FromBase64String(AAntennas.Command(0x0210));
+      Assert.Equal(new byte[] { 0x02, 0xFF, 0xF0, 0xC1, 0x10, 0x10, 0x10, 0x02 }, AFrame.Take(8).ToArray());
+      Assert.Equal(0x03, AFrame.Last());
+      // The decoder takes the frame, so its CRC is right, and the escapes come off.
+      Assert.Equal(new byte[] { 0xF0, 0xC1, 0x10, 0x02 }, Convert.FromBase64String(DoDecode(AFrame)));
+      // Frames whose CRC is a control byte carry it escaped, and are taken too.
+      var AEscaped = Enumerable.Range(1, 239).Select(i => Convert.FromBase64String(new SettingsManager_ASR650.tReaderID().Command(i))).Where(f => f.Length == 9).ToList();
+      Assert.NotEmpty(AEscaped);
+      foreach (var f in AEscaped) Assert.Equal(0x10, f[6]);
+      foreach (var f in AEscaped) DoDecode(f);
+
+      // The reader answers 0xC2 with the mask, escaped the same way.
+      AAntennas.ParseValue(DoDecode(ASR650Reply(0x06, 0xC2, 0x10, 0x10, 0x10, 0x02)));
+      Assert.True(AAntennas.ParamValid);
+      Assert.Equal(0x0210, AAntennas.ParamValue);
+      Assert.Equal("5-10", AAntennas.ParamValueStr);
+    }
+
     [Fact]
     public void Measuring_board_settings_are_read_from_its_full_status_report() {
       var ASent = DoReadSettings<SettingsManager_MeasuringBoard.tSettings>((Send, Done) => SettingsManager_MeasuringBoard.StartReadingSettingsAsync(CancellationToken.None, null, Send, null, Done),
