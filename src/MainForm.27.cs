@@ -28,14 +28,6 @@ namespace DeviceMan
 {
     public partial class MainForm : Form
     {
-        public class tLiveDiagsCombinedEvent
-        {
-            public Action<tLiveDiagsSettings> SettingsChangedEvent;
-            public DeviceManager_ByteReceivedEventHandler ByteReceivedEvent;
-            public DeviceManager_DataReceivedEventHandler DataReceivedEvent;
-            public DeviceManager_LowLevelDataReceivedEventHandler LowLevelDataReceivedEvent;
-        }
-
         [StructLayout(LayoutKind.Sequential)]
         public class SP_DEVINFO_DATA
         {

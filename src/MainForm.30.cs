@@ -36,4 +36,12 @@ public partial class MainForm : Form
     public DeviceManager_DataReceivedEventHandler DataReceivedEvent;
     public DeviceManager_LowLevelDataReceivedEventHandler LowLevelDataReceivedEvent;
   }
+
+  public class tLiveDiagsCombinedEvent
+  {
+    public Action<tLiveDiagsSettings> SettingsChangedEvent;
+    public DeviceManager_ByteReceivedEventHandler ByteReceivedEvent;
+    public DeviceManager_DataReceivedEventHandler DataReceivedEvent;
+    public DeviceManager_LowLevelDataReceivedEventHandler LowLevelDataReceivedEvent;
+  }
 }

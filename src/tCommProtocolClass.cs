@@ -12,7 +12,7 @@ namespace DeviceMan
         /// This decoder state is static and shared by every instance, so only one byte stream can
         /// be decoded at a time.
         /// </summary>
-        private static byte LowLevelMessageIndex = 0;
+        private static ushort LowLevelMessageIndex = 0;
         private static ushort LowLevelMessageLength = 0;
         private static byte[] LowLevelMessage = new byte[65536];
         private static ushort LowLevelMessageCRC = 0;
