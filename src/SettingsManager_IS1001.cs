@@ -1,0 +1,831 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using static DeviceMan.MainForm;
+
+namespace DeviceMan
+{
+    /// <summary>
+    /// Reads an IS1001 reader's settings from its full status report and runs its jobs. The
+    /// exchanges the whole IS1001 family shares (the full status report, date/time, reset to
+    /// defaults, memory erase, the framed tag download and the live diagnostics loop) are kept
+    /// here too, and the IS1001-MUX and IS1001-MC managers run them with their own names.
+    /// </summary>
+    public class SettingsManager_IS1001
+    {
+        #region UI and code separator
+
+        /// <summary>
+        /// Reader ID
+        /// </summary>
+        public class tReaderID : SettingsManager_IntParam
+        {
+            public override string Title => "Reader ID:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 255;
+            public override decimal DefaultValue => 0;
+            /// <summary>
+            /// A value of 12 gives the command "RID12\r".
+            /// </summary>
+            public override string Command(decimal AValue) => "RID" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingStrings => new string[] { "  Reader ID:" };
+        }
+
+        /// <summary>
+        /// Reader Beeper
+        /// </summary>
+        public class tReaderBeeper : SettingsManager_ToggleSwitchParam
+        {
+            public override string Title => "Reader Beeper:";
+            public override string[] Values => new string[] { "Disabled", "Enabled" };
+            public override string Command(bool AValue) => "RBP" + (AValue ? "1" : "0") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Reader Beeper:" };
+        }
+
+        /// <summary>
+        /// Tag Display Format. The indexes are those of tTagClass.TagDisplayFormat: 0 is HEX.
+        /// </summary>
+        public class tTagDisplayFormat : SettingsManager_ChoiceParam
+        {
+            public override string Title => "Tag Display Format:";
+            public override string[] Values => new string[] { "HEX", "DEC" };
+            /// <summary>
+            /// The choice goes out as its index, so DEC gives "TDF1\r".
+            /// </summary>
+            public override string Command(decimal AValue) => "TDF" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingStrings => new string[] { "  Tag Display Format:" };
+        }
+
+        /// <summary>
+        /// Operation Mode
+        /// </summary>
+        public class tOperationMode : SettingsManager_ChoiceParam
+        {
+            public override string Title => "Operation Mode:";
+            public override string[] Values => new string[] { "Standby", "Scan" };
+            public override string Command(decimal AValue) => "OPM" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingStrings => new string[] { "  Operation Mode:" };
+        }
+
+        /// <summary>
+        /// Sync Mode, in the order the diagnostics report numbers the modes.
+        /// </summary>
+        public class tSyncMode : SettingsManager_ChoiceParam
+        {
+            public override string Title => "Sync Mode:";
+            public override string[] Values => new string[] { "Standalone", "Master", "Sec. Master", "Slave" };
+            public override string Command(decimal AValue) => "SYM" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingStrings => new string[] { "  Sync Mode:" };
+        }
+
+        /// <summary>
+        /// Auto Standby Activation (low) Voltage. Both voltages go out together in the "RSV"
+        /// command MainForm builds, so neither has a command of its own. A 12V reader reports 10
+        /// and 11 volts, so the range starts there; MainForm keeps 16 - 24 and 17 - 25 for the
+        /// others.
+        /// </summary>
+        public class tAutoStandbyVoltageLow : SettingsManager_IntParam
+        {
+            public override string Title => "Auto Standby Activation Voltage:";
+            public override decimal MinimumValue => 10;
+            public override decimal MaximumValue => 24;
+            public override decimal DefaultValue => 18;
+            public override string[] ParsingUnits => new string[] { "V" };
+            public override string[] ParsingStrings => new string[] { "  Auto Standby Activation Voltage:" };
+        }
+
+        /// <summary>
+        /// Auto Standby Deactivation (high) Voltage
+        /// </summary>
+        public class tAutoStandbyVoltageHigh : SettingsManager_IntParam
+        {
+            public override string Title => "Auto Standby Deactivation Voltage:";
+            public override decimal MinimumValue => 11;
+            public override decimal MaximumValue => 25;
+            public override decimal DefaultValue => 20;
+            public override string[] ParsingUnits => new string[] { "V" };
+            public override string[] ParsingStrings => new string[] { "  Auto Standby Deactivation Voltage:" };
+        }
+
+        /// <summary>
+        /// Standby Start Time, in whole hours of the day. The report gives it as "07:00"; the
+        /// minutes are cut off as a unit. It goes out with the duration in MainForm's "RPS"
+        /// command.
+        /// </summary>
+        public class tStandbyStartTime : SettingsManager_IntParam
+        {
+            public override string Title => "Standby Start Time:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 23;
+            public override decimal DefaultValue => 0;
+            public override string[] ParsingUnits => new string[] { ":00" };
+            public override string[] ParsingStrings => new string[] { "  Standby Start Time:" };
+        }
+
+        /// <summary>
+        /// Standby Duration, in whole hours, given as "03:00".
+        /// </summary>
+        public class tStandbyDuration : SettingsManager_IntParam
+        {
+            public override string Title => "Standby Duration:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 23;
+            public override decimal DefaultValue => 0;
+            public override string[] ParsingUnits => new string[] { ":00" };
+            public override string[] ParsingStrings => new string[] { "  Standby Duration:" };
+        }
+
+        /// <summary>
+        /// Idling Time
+        /// </summary>
+        public class tIdlingTime : SettingsManager_IntParam
+        {
+            public override string Title => "Idling Time:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 60;
+            public override decimal DefaultValue => 0;
+            public override string Command(decimal AValue) => "RIT" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingUnits => new string[] { "Min" };
+            public override string[] ParsingStrings => new string[] { "  Idling Time:" };
+        }
+
+        /// <summary>
+        /// Reader Model, such as "IS1001" or "IS1001-12V". It is only read.
+        /// </summary>
+        public class tReaderModel : SettingsManager_TextParam
+        {
+            public override string Title => "Reader Model:";
+            public override string Command(string AValue) => "";
+            public override string[] ParsingStrings => new string[] { "  Reader Model:" };
+        }
+
+        /// <summary>
+        /// Network Mode. 0 is an MTS network node, which MainForm offers to switch to standalone
+        /// with "rnms".
+        /// </summary>
+        public class tNetworkMode : SettingsManager_ChoiceParam
+        {
+            public override string Title => "Network Mode:";
+            public override string[] Values => new string[] { "MTS Node", "Standalone" };
+            public override string Command(decimal AValue) { return (AValue == 0) ? "RNMN\r" : "RNMS\r"; }
+            public override string[] ParsingStrings => new string[] { "  Network Mode:" };
+        }
+
+        /// <summary>
+        /// Noise Reports Delay
+        /// </summary>
+        public class tNoiseReportsDelay : SettingsManager_IntParam
+        {
+            public override string Title => "Noise Reports Delay:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 1440;
+            public override decimal DefaultValue => 0;
+            public override string Command(decimal AValue) => "RND" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingUnits => new string[] { "Min" };
+            public override string[] ParsingStrings => new string[] { "  Noise Reports Delay:" };
+        }
+
+        /// <summary>
+        /// Status Reports Delay
+        /// </summary>
+        public class tStatusReportsDelay : SettingsManager_IntParam
+        {
+            public override string Title => "Status Reports Delay:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 1440;
+            public override decimal DefaultValue => 0;
+            public override string Command(decimal AValue) => "RSD" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingUnits => new string[] { "Min" };
+            public override string[] ParsingStrings => new string[] { "  Status Reports Delay:" };
+        }
+
+        /// <summary>
+        /// Store Tags To Memory
+        /// </summary>
+        public class tStoreTagsToMemory : SettingsManager_ToggleSwitchParam
+        {
+            public override string Title => "Store Tags To Memory:";
+            public override string[] Values => new string[] { "Disabled", "Enabled" };
+            public override string Command(bool AValue) => "MST" + (AValue ? "1" : "0") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Store Tags To Memory:" };
+        }
+
+        /// <summary>
+        /// Store VTT Results To Memory
+        /// </summary>
+        public class tStoreVTTToMemory : SettingsManager_ToggleSwitchParam
+        {
+            public override string Title => "Store VTT Results To Memory:";
+            public override string[] Values => new string[] { "Disabled", "Enabled" };
+            public override string Command(bool AValue) => "MSV" + (AValue ? "1" : "0") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Store VTT Results To Memory:" };
+        }
+
+        /// <summary>
+        /// Store Status Reports To Memory
+        /// </summary>
+        public class tStoreStatRepMemory : SettingsManager_ToggleSwitchParam
+        {
+            public override string Title => "Store Status Reports To Memory:";
+            public override string[] Values => new string[] { "Disabled", "Enabled" };
+            public override string Command(bool AValue) => "MSS" + (AValue ? "1" : "0") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Store Status Reports To Memory:" };
+        }
+
+        public class tSettings
+        {
+            // params
+            public tReaderID ReaderID = new tReaderID();
+            public tReaderBeeper ReaderBeeper = new tReaderBeeper();
+            public tTagDisplayFormat TagDisplayFormat = new tTagDisplayFormat();
+            public tOperationMode OperationMode = new tOperationMode();
+            public tSyncMode SyncMode = new tSyncMode();
+            public tAutoStandbyVoltageLow AutoStandbyVoltageLow = new tAutoStandbyVoltageLow();
+            public tAutoStandbyVoltageHigh AutoStandbyVoltageHigh = new tAutoStandbyVoltageHigh();
+            public tStandbyStartTime StandbyStartTime = new tStandbyStartTime();
+            public tStandbyDuration StandbyDuration = new tStandbyDuration();
+            public tIdlingTime IdlingTime = new tIdlingTime();
+            public tReaderModel ReaderModel = new tReaderModel();
+            public tNetworkMode NetworkMode = new tNetworkMode();
+            public tNoiseReportsDelay NoiseReportsDelay = new tNoiseReportsDelay();
+            public tStatusReportsDelay StatusReportsDelay = new tStatusReportsDelay();
+            public tStoreTagsToMemory StoreTagsToMemory = new tStoreTagsToMemory();
+            public tStoreVTTToMemory StoreVTTToMemory = new tStoreVTTToMemory();
+            public tStoreStatRepMemory StoreStatRepMemory = new tStoreStatRepMemory();
+
+            /// <summary>
+            /// These are the parameters that incoming status lines are matched against, and they
+            /// decide the Detected and Valid results.
+            /// </summary>
+            private List<SettingsManager_BaseParam> ParamsList;
+
+            public tSettings()
+            {
+                ParamsList = new List<SettingsManager_BaseParam>() {
+                    // params
+                    ReaderID,
+                    ReaderBeeper,
+                    TagDisplayFormat,
+                    OperationMode,
+                    SyncMode,
+                    AutoStandbyVoltageLow,
+                    AutoStandbyVoltageHigh,
+                    StandbyStartTime,
+                    StandbyDuration,
+                    IdlingTime,
+                    ReaderModel,
+                    NetworkMode,
+                    NoiseReportsDelay,
+                    StatusReportsDelay,
+                    StoreTagsToMemory,
+                    StoreVTTToMemory,
+                    StoreStatRepMemory };
+            }
+
+            /// <summary>
+            /// This is set as soon as a read starts, whatever its outcome.
+            /// </summary>
+            public bool SettingsChecked = false;
+            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
+            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
+            public bool AllValid => ParamsList.All(x => x.ParamValid);
+            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
+            public tVelnoriaReaderInformation ReaderInformation = new tVelnoriaReaderInformation();
+            private string errorMessage = string.Empty;
+            public string ErrorMessage
+            {
+                get
+                {
+                    // An explicit error, such as an exception or a cancellation, takes precedence
+                    // over the messages derived from detection.
+                    if (errorMessage.Length > 0) return errorMessage;
+                    if (!AnyDetected) return "IS1001 reader not responding.";
+                    if (!AllDetected) return "Connected IS1001 reader firmware version is outdated or not supported by Velnoria Device Manager.";
+                    if (!AllValid) return "Some IS1001 reader settings were reported not available.";
+                    return "Unknown error.";
+                }
+                set { errorMessage = value; }
+            }
+        }
+
+        /// <summary>
+        /// Asks for the full status report ("\rRFS\r") and reads it up to "READER: End Of Full
+        /// Status Report". IsSuccess is true only when that line arrived. The caller must attach
+        /// the returned handlers to the port's receive events; OnComplete is always invoked
+        /// exactly once.
+        /// </summary>
+        public static tCombinedDataReceivedEvent StartReadingSettingsAsync(CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, tSettings> OnComplete)
+        {
+            tSettings ASettings = new tSettings();
+            ASettings.SettingsChecked = true;
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
+
+            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
+            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
+            Task.Factory.StartNew(() =>
+            {
+                bool IsSuccess = false;
+                try
+                {
+                    OnActiveChanged?.Invoke(true);
+                    IsSuccess = DoReadFullStatusReport(ct, RecQueue, OnSendString, "READER: End Of Full Status Report", (RecString) =>
+                    {
+                        // The firmware and date/time lines go to the reader information rather
+                        // than to the parameters.
+                        if (RecString.Contains("  Reader Firmware Version:"))
+                            ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
+                        else if (DoParseDateTimeLine(RecString, out DateTime ADateTime))
+                            ASettings.ReaderInformation.PresentDateTime = ADateTime;
+                        else ASettings.ParseValue(RecString);
+                    });
+                    if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TAppCode.IS1001_Reader;
+                }
+                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading IS1001 reader settings:\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
+                    OnActiveChanged?.Invoke(false);
+                    OnComplete?.Invoke(IsSuccess, ASettings);
+                }
+            });
+            return tCombinedDataReceivedEvent;
+        }
+
+        public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
+            return DoStartSettingDateTime(ct, "IS1001 reader", ADateTime, OnSendString, OnActiveChanged, OnComplete);
+        }
+
+        public static DeviceManager_DataReceivedEventHandler StartResettingParametersToDefaultAsync(CancellationToken ct, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<string> OnStatus, Action<bool, string> OnComplete)
+        {
+            return DoStartResettingParametersToDefault(ct, "IS1001 reader", OnSendString, OnActiveChanged, OnStatus, OnComplete);
+        }
+
+        public static DeviceManager_DataReceivedEventHandler StartErasingEntireMemoryAsync(CancellationToken ct, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
+            return DoStartErasing(ct, "IS1001 reader", "MEE\r", "memory", OnSendString, OnActiveChanged, OnComplete);
+        }
+
+        /// <summary>
+        /// Downloads the tags in batches of BlockSize records from the bank position
+        /// AStartPosition on; see DoStartDownloadingTags.
+        /// </summary>
+        public static tCombinedDataReceivedEvent StartDownloadingTagsAsync(CancellationToken ct, ushort BlockSize, int AStartPosition, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
+        {
+            return DoStartDownloadingTags(ct, "IS1001 reader", BlockSize, AStartPosition, OnSendByte, OnStatus, OnTagsReceived, OnComplete);
+        }
+
+        /// <summary>
+        /// The IS1001 is reached through the USB Data Logger, which has no command of its own for
+        /// the diagnostics: OnConnect opens the logger's direct channel to the reader, and the
+        /// reader then sends its diagnostics report frames by itself. They come as the IS1001-MUX
+        /// report with only antenna 1. The channel is opened again on resume and after a
+        /// communication error. OnClose closes the window when the diagnostics end on their own.
+        /// </summary>
+        public static tLiveDiagsCombinedEvent StartLiveDiagsAsync(CancellationToken ct, tLiveDiagsSettings ALiveDiagsSettings, Action OnConnect, Action<tLiveDiagsStatus> OnStatus, Action<tLiveDiagsData> OnDiagsData, Action OnClose)
+        {
+            return DoStartLiveDiags(ct, ALiveDiagsSettings, null, null,
+                (ABuffer) => SettingsManager_IS1001MUX.DoCreateLiveDiagsData(ABuffer, (ushort)TS19.TApplication.TAppCode.IS1001_Reader, "IS1001", 1),
+                OnConnect, null, OnStatus, OnDiagsData, OnClose);
+        }
+        #endregion
+
+        #region IS1001 family exchanges
+
+        /// <summary>
+        /// A text reply is waited for this long; the wait starts again with every line.
+        /// </summary>
+        internal const int ReplyTimeout = 3000;
+        /// <summary>
+        /// An erase reports its progress, so the wait starts again with every line; 20 s, as the
+        /// erase timer of the Tag Memory Manager allows.
+        /// </summary>
+        internal const int EraseTimeout = 20000;
+
+        /// <summary>
+        /// Waits until the line has been quiet for 10 consecutive 10 ms polls, about 100 ms. Any
+        /// line received resets the count and is discarded, so leftover output is not taken for
+        /// the reply. False when cancelled.
+        /// </summary>
+        internal static bool DoWaitForQuietLine(CancellationToken ct, ConcurrentQueue<string> RecQueue)
+        {
+            int i = 0;
+            while (i < 10)
+            {
+                i++;
+                Thread.Sleep(10);
+                if (ct.IsCancellationRequested) return false;
+                while (RecQueue.TryDequeue(out _)) i = 0;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends "\rRFS\r" and hands each line of the report to OnLine until the exact end line
+        /// AEndOfReport. True when the end line arrived.
+        /// </summary>
+        internal static bool DoReadFullStatusReport(CancellationToken ct, ConcurrentQueue<string> RecQueue, Action<string> OnSendString, string AEndOfReport, Action<string> OnLine)
+        {
+            if (!DoWaitForQuietLine(ct, RecQueue)) return false;
+            DateTime LastReceived = DateTime.Now;
+            OnSendString?.Invoke("\rRFS\r");
+            while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+            {
+                if (RecQueue.TryDequeue(out string RecString))
+                {
+                    LastReceived = DateTime.Now;
+                    if (RecString.Equals(AEndOfReport)) return true;
+                    OnLine(RecString);
+                }
+                else Thread.Sleep(50);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Reads the clock line of the full status report and of "RDT": "  Date/Time: 2024-03-05
+        /// 14:05:09".
+        /// </summary>
+        internal static bool DoParseDateTimeLine(string AString, out DateTime ADateTime)
+        {
+            ADateTime = DateTime.MinValue;
+            const string ALabel = "  Date/Time:";
+            if ((AString == null) || !AString.Contains(ALabel)) return false;
+            return DateTime.TryParseExact(AString.Substring(AString.IndexOf(ALabel) + ALabel.Length).Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ADateTime);
+        }
+
+        /// <summary>
+        /// Sends "SDT" with the date and time ("SDT2024-03-05,14:05:09\r"), then asks "RDT" and
+        /// succeeds when the clock the device reports is within a minute of the time sent, the
+        /// tolerance the settings read uses to call the clock correct.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartSettingDateTime(CancellationToken ct, string ADeviceName, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            Task.Factory.StartNew(() =>
+            {
+                bool IsSuccess = false;
+                string AMessage = DoUpper(ADeviceName) + " not responding.";
+                try
+                {
+                    OnActiveChanged?.Invoke(true);
+                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+
+                    DateTime Started = DateTime.Now;
+                    OnSendString?.Invoke("SDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture) + "\r");
+                    OnSendString?.Invoke("RDT\r");
+                    DateTime LastReceived = DateTime.Now;
+                    while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+                    {
+                        if (RecQueue.TryDequeue(out string RecString))
+                        {
+                            LastReceived = DateTime.Now;
+                            if (DoParseDateTimeLine(RecString, out DateTime AReaderDateTime))
+                            {
+                                // The device clock has moved on by the time taken since the set.
+                                DateTime AExpected = ADateTime + (DateTime.Now - Started);
+                                IsSuccess = Math.Abs((AReaderDateTime - AExpected).TotalMinutes) <= 1.0;
+                                AMessage = IsSuccess ? DoUpper(ADeviceName) + " date/time set to " + ADateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "." :
+                                                       DoUpper(ADeviceName) + " date/time was not set; it reports " + AReaderDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ".";
+                                break;
+                            }
+                        }
+                        else Thread.Sleep(50);
+                    }
+                }
+                catch (Exception E) { IsSuccess = false; AMessage = "Exception while setting " + ADeviceName + " date/time:\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
+                    OnActiveChanged?.Invoke(false);
+                    OnComplete?.Invoke(IsSuccess, AMessage);
+                }
+            });
+            return new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+        }
+
+        /// <summary>
+        /// Sends "FDP" and succeeds on the device's "Factory Default Parameters Restored" line.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartResettingParametersToDefault(CancellationToken ct, string ADeviceName, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<string> OnStatus, Action<bool, string> OnComplete)
+        {
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            Task.Factory.StartNew(() =>
+            {
+                bool IsSuccess = false;
+                string AMessage = DoUpper(ADeviceName) + " not responding.";
+                try
+                {
+                    OnActiveChanged?.Invoke(true);
+                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+
+                    OnSendString?.Invoke("FDP\r");
+                    OnStatus?.Invoke("Waiting for " + ADeviceName + " to restore its default parameters...");
+                    DateTime Started = DateTime.Now;
+                    while ((!ct.IsCancellationRequested) && (Started.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+                    {
+                        if (RecQueue.TryDequeue(out string RecString))
+                        {
+                            if (RecString.ToLower().Contains("factory default parameters restored"))
+                            {
+                                IsSuccess = true;
+                                AMessage = DoUpper(ADeviceName) + " parameters reset to factory defaults.";
+                                break;
+                            }
+                        }
+                        else Thread.Sleep(50);
+                    }
+                }
+                catch (Exception E) { IsSuccess = false; AMessage = "Exception while resetting " + ADeviceName + " parameters:\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
+                    OnActiveChanged?.Invoke(false);
+                    OnComplete?.Invoke(IsSuccess, AMessage);
+                }
+            });
+            return new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+        }
+
+        /// <summary>
+        /// Sends the erase command and its "Y" confirmation, as the Tag Memory Manager sends
+        /// "MEE\r\nY\r\n", and reads the replies as it does: a line with "eras" and "complete"
+        /// ends it, a "%" line is progress and a "cancel" line means the device gave up.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartErasing(CancellationToken ct, string ADeviceName, string ACommand, string AMemoryName, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            Task.Factory.StartNew(() =>
+            {
+                bool IsSuccess = false;
+                string AMessage = DoUpper(ADeviceName) + " not responding.";
+                try
+                {
+                    OnActiveChanged?.Invoke(true);
+                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+
+                    OnSendString?.Invoke(ACommand);
+                    OnSendString?.Invoke("Y\r");
+                    DateTime LastReceived = DateTime.Now;
+                    while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(EraseTimeout) > DateTime.Now))
+                    {
+                        if (RecQueue.TryDequeue(out string RecString))
+                        {
+                            LastReceived = DateTime.Now;
+                            string ALower = RecString.ToLower();
+                            if (ALower.Contains("eras") && ALower.Contains("complete"))
+                            {
+                                IsSuccess = true;
+                                AMessage = DoUpper(ADeviceName) + " " + AMemoryName + " erased.";
+                                break;
+                            }
+                            if (ALower.Contains("cancel"))
+                            {
+                                AMessage = DoUpper(ADeviceName) + " " + AMemoryName + " erase was cancelled.";
+                                break;
+                            }
+                        }
+                        else Thread.Sleep(50);
+                    }
+                }
+                catch (Exception E) { IsSuccess = false; AMessage = "Exception while erasing " + ADeviceName + " " + AMemoryName + ":\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
+                    OnActiveChanged?.Invoke(false);
+                    OnComplete?.Invoke(IsSuccess, AMessage);
+                }
+            });
+            return new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+        }
+
+        private static string DoUpper(string AName) => (AName.Length > 0) ? char.ToUpper(AName[0]) + AName.Substring(1) : AName;
+
+        /// <summary>
+        /// The low-level command the family answers with its live diagnostics report.
+        /// </summary>
+        internal const byte CommandLiveDiags = 0x70;
+        /// <summary>
+        /// The low-level command that asks for a batch of stored tag records; the batch comes
+        /// back with the same code.
+        /// </summary>
+        internal const byte CommandReadTags = 0x71;
+        internal const int TagRecordSize = 16;
+        internal const int TagsBatchHeaderSize = 7;
+
+        /// <summary>
+        /// A low-level command frame: 0xA5, the frame length, 0xA4, the command, its data and CR.
+        /// The live diagnostics command has no data and gives A5 05 A4 70 0D, the frame the code
+        /// sends for the IS1001-MC and ASR650 diagnostics. The replies come back in the frames
+        /// tCommProtocolClass decodes.
+        /// </summary>
+        public static byte[] CreateCommandFrame(byte ACommand, params byte[] AData)
+        {
+            List<byte> AFrame = new List<byte>() { 0xA5, (byte)(5 + AData.Length), 0xA4, ACommand };
+            AFrame.AddRange(AData);
+            AFrame.Add(0x0D);
+            return AFrame.ToArray();
+        }
+
+        /// <summary>
+        /// One 16-byte tag record of a batch: the 6 ID bytes least significant first (as
+        /// tTagClass.DoIsoTagIDToStr takes them), the scan date and time as year - 2000, month,
+        /// day, hour, minute, second, the reader ID, the antenna, and the temperature in tenths of
+        /// a degree, high byte first (0 when the tag sent none). A date that is no date is left at
+        /// DateTime.MinValue.
+        /// </summary>
+        internal static tDecodedTag DoDecodeTagRecord(byte[] ABuffer, int AIndex, uint ASerialNum)
+        {
+            tDecodedTag ATag = new tDecodedTag();
+            for (int i = 5; i >= 0; i--) ATag.TagID = (ATag.TagID << 8) | ABuffer[AIndex + i];
+            try { ATag.ScanDateTime = new DateTime(2000 + ABuffer[AIndex + 6], ABuffer[AIndex + 7], ABuffer[AIndex + 8], ABuffer[AIndex + 9], ABuffer[AIndex + 10], ABuffer[AIndex + 11]); }
+            catch (ArgumentOutOfRangeException) { ATag.ScanDateTime = DateTime.MinValue; }
+            ATag.ReaderID = ABuffer[AIndex + 12];
+            ATag.AntennaID = ABuffer[AIndex + 13];
+            ATag.Temperature = tTagClass.DoTemperatureFromISOTag(ABuffer[AIndex + 14], ABuffer[AIndex + 15]) / 10.0;
+            ATag.SerialNum = ASerialNum;
+            return ATag;
+        }
+
+        /// <summary>
+        /// Asks for BlockSize records from the bank position APosition on, with the command
+        /// 0x71 and the position (4 bytes) and the count (2 bytes), high byte first. The device
+        /// answers with one frame: 0x71, the position, the number of records N (both as sent) and
+        /// N records. Each batch goes to OnTagsReceived; the next one is asked from the position
+        /// after it, and a batch shorter than BlockSize is the last. A request goes out at most 3
+        /// times before the download fails. A record's serial number is its bank position + 1.
+        /// </summary>
+        internal static tCombinedDataReceivedEvent DoStartDownloadingTags(CancellationToken ct, string ADeviceName, ushort BlockSize, int AStartPosition, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
+        {
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
+            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
+            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
+            Task.Factory.StartNew(() =>
+            {
+                bool IsSuccess = false;
+                string AMessage = DoUpper(ADeviceName) + " not responding.";
+                string AProcessStr = "Downloading tags from " + ADeviceName + " memory...";
+                try
+                {
+                    OnStatus?.Invoke(true, AProcessStr);
+                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+
+                    int APosition = AStartPosition;
+                    int ATotal = 0;
+                    bool F_Finished = false;
+                    while (!F_Finished && !ct.IsCancellationRequested)
+                    {
+                        byte[] ABatch = null;
+                        for (int ATry = 0; (ATry < 3) && (ABatch == null) && !ct.IsCancellationRequested; ATry++)
+                        {
+                            while (LowLevelRecQueue.TryDequeue(out _)) ;
+                            foreach (byte AByte in CreateCommandFrame(CommandReadTags, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(BlockSize >> 8), (byte)BlockSize))
+                                OnSendByte?.Invoke(AByte);
+                            DateTime Requested = DateTime.Now;
+                            while ((ABatch == null) && !ct.IsCancellationRequested && (Requested.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+                            {
+                                if (LowLevelRecQueue.TryDequeue(out byte[] AFrame))
+                                {
+                                    // Only the batch of this position counts, and only when its
+                                    // length agrees with its record count.
+                                    if ((AFrame.Length >= TagsBatchHeaderSize) && (AFrame[0] == CommandReadTags) &&
+                                        ((AFrame[1] << 24 | AFrame[2] << 16 | AFrame[3] << 8 | AFrame[4]) == APosition) &&
+                                        (AFrame.Length == TagsBatchHeaderSize + (AFrame[5] << 8 | AFrame[6]) * TagRecordSize))
+                                        ABatch = AFrame;
+                                }
+                                else Thread.Sleep(10);
+                            }
+                        }
+                        if (ABatch == null) break;
+
+                        int ACount = ABatch[5] << 8 | ABatch[6];
+                        List<tDecodedTag> ATagsList = new List<tDecodedTag>();
+                        for (int i = 0; i < ACount; i++)
+                            ATagsList.Add(DoDecodeTagRecord(ABatch, TagsBatchHeaderSize + i * TagRecordSize, (uint)(APosition + i + 1)));
+                        if (ATagsList.Count > 0) OnTagsReceived?.Invoke(ATagsList);
+                        ATotal += ACount;
+                        APosition += ACount;
+                        OnStatus?.Invoke(true, AProcessStr + " " + ATotal.ToString() + " tags");
+                        if (ACount < BlockSize)
+                        {
+                            F_Finished = true;
+                            IsSuccess = true;
+                            AMessage = string.Empty;
+                        }
+                    }
+                }
+                catch (Exception E) { IsSuccess = false; AMessage = "Exception while downloading tags from " + ADeviceName + ":\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
+                    OnStatus?.Invoke(false, AProcessStr);
+                    OnComplete?.Invoke(IsSuccess, AMessage);
+                }
+            });
+            return tCombinedDataReceivedEvent;
+        }
+
+        /// <summary>
+        /// Shown while diagnostics reports keep coming.
+        /// </summary>
+        internal static readonly tLiveDiagsStatus LDSReceiving = new tLiveDiagsStatus("Receiving", Color.LightGreen);
+
+        /// <summary>
+        /// Runs live diagnostics until ct is cancelled. The frames come either decoded (the
+        /// low-level handler) or as raw bytes while MainForm's decoder is off (through a direct
+        /// channel); the raw bytes are decoded in the byte handler, on the receiving thread, as
+        /// MainForm decodes them. DoDecode turns a frame into the data to show, or null for a
+        /// frame of another kind. While the settings say running, APollFrame (if any) goes out
+        /// every UpdatePeriod ms; a pause is shown as stopped by the user and drops the reports. No
+        /// report for three periods (at least 3 s) is a communication error, after which OnConnect
+        /// runs again. OnConnect also runs at the start and on every resume, and OnResume on every
+        /// resume. OnStopped runs when the diagnostics end on their own, on an exception.
+        /// </summary>
+        internal static tLiveDiagsCombinedEvent DoStartLiveDiags(CancellationToken ct, tLiveDiagsSettings ALiveDiagsSettings, byte[] APollFrame, Action<byte> OnSendByte, Func<byte[], tLiveDiagsData> DoDecode,
+            Action OnConnect, Action OnResume, Action<tLiveDiagsStatus> OnStatus, Action<tLiveDiagsData> OnDiagsData, Action OnStopped)
+        {
+            tLiveDiagsSettings ASettings = (ALiveDiagsSettings ?? new tLiveDiagsSettings()).CommandBytes();
+            ConcurrentQueue<byte[]> FramesQueue = new ConcurrentQueue<byte[]>();
+            tCommProtocolClass ADecoder = new tCommProtocolClass();
+
+            tLiveDiagsCombinedEvent ALiveDiagsCombinedEvent = new tLiveDiagsCombinedEvent();
+            // The window goes on changing its own settings object, so a copy is kept.
+            ALiveDiagsCombinedEvent.SettingsChangedEvent = (ANewSettings) => { if (ANewSettings != null) ASettings = ANewSettings.CommandBytes(); };
+            ALiveDiagsCombinedEvent.ByteReceivedEvent = new DeviceManager_ByteReceivedEventHandler((AByte) => ADecoder.VelnoriaLowLevelProtocol(AByte, (AFrame) => FramesQueue.Enqueue(AFrame)));
+            ALiveDiagsCombinedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((AFrame) => FramesQueue.Enqueue(AFrame));
+            Task.Factory.StartNew(() =>
+            {
+                tLiveDiagsStatus ALastStatus = null;
+                Action<tLiveDiagsStatus> DoStatus = (AStatus) =>
+                {
+                    if (AStatus != ALastStatus) { ALastStatus = AStatus; OnStatus?.Invoke(AStatus); }
+                };
+                try
+                {
+                    bool F_Running = false;
+                    bool F_Started = false;
+                    DateTime LastPoll = DateTime.MinValue;
+                    DateTime LastReport = DateTime.Now;
+                    while (!ct.IsCancellationRequested)
+                    {
+                        tLiveDiagsSettings ANowSettings = ASettings;
+                        if (ANowSettings.F_Running != F_Running)
+                        {
+                            F_Running = ANowSettings.F_Running;
+                            if (F_Running)
+                            {
+                                if (F_Started) OnResume?.Invoke();
+                                F_Started = true;
+                                OnConnect?.Invoke();
+                                LastPoll = DateTime.MinValue;
+                                LastReport = DateTime.Now;
+                            }
+                            else DoStatus(tLiveDiagsStatus.LDSUser);
+                        }
+                        while (FramesQueue.TryDequeue(out byte[] AFrame))
+                        {
+                            if (!F_Running) continue;
+                            tLiveDiagsData AData = DoDecode(AFrame);
+                            if (AData == null) continue;
+                            LastReport = DateTime.Now;
+                            DoStatus(LDSReceiving);
+                            OnDiagsData?.Invoke(AData);
+                        }
+                        if (F_Running)
+                        {
+                            if ((APollFrame != null) && (LastPoll.AddMilliseconds(ANowSettings.UpdatePeriod) <= DateTime.Now))
+                            {
+                                LastPoll = DateTime.Now;
+                                foreach (byte AByte in APollFrame) OnSendByte?.Invoke(AByte);
+                            }
+                            if (LastReport.AddMilliseconds(Math.Max(3000, 3 * ANowSettings.UpdatePeriod)) < DateTime.Now)
+                            {
+                                DoStatus(tLiveDiagsStatus.LDSError);
+                                LastReport = DateTime.Now;
+                                OnConnect?.Invoke();
+                            }
+                        }
+                        Thread.Sleep(10);
+                    }
+                }
+                catch { DoStatus(tLiveDiagsStatus.LDSError); }
+                finally
+                {
+                    if (!ct.IsCancellationRequested) OnStopped?.Invoke();
+                }
+            });
+            return ALiveDiagsCombinedEvent;
+        }
+
+        #endregion
+    }
+}
