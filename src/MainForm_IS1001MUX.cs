@@ -34,7 +34,7 @@ namespace DeviceMan
             // The manager is started before the dialog is shown, and the handlers it returns are
             // subscribed only afterwards, so data that arrives before subscription is not routed
             // to it.
-            SettingsManager_IS1001MUX.tCombinedDataReceivedEvent InSettingsManager = SettingsManager_IS1001MUX.StartReadingSettingsAsync(
+            tCombinedDataReceivedEvent InSettingsManager = SettingsManager_IS1001MUX.StartReadingSettingsAsync(
                 cts.Token,
                 (byte AByte) =>
                 {
@@ -417,7 +417,7 @@ namespace DeviceMan
 
             // Live diagnostics use raw received bytes as well as low-level data, and report
             // status, data rows and separators, each marshalled to the form.
-            SettingsManager_IS1001MUX.tLiveDiagsCombinedEvent InSettingsManager = SettingsManager_IS1001MUX.StartLiveDiagsAsync(
+            tLiveDiagsCombinedEvent InSettingsManager = SettingsManager_IS1001MUX.StartLiveDiagsAsync(
                 cts.Token,
                 AppSettings.LiveDiagsSettings,
                 (byte AByte) =>
@@ -510,7 +510,7 @@ namespace DeviceMan
             // Downloading always starts from bank position code 0.
             int AStartBankPositionCode = 0;
 
-            SettingsManager_IS1001MUX.tCombinedDataReceivedEvent InSettingsManager = SettingsManager_IS1001MUX.StartDownloadingTagsAsync(
+            tCombinedDataReceivedEvent InSettingsManager = SettingsManager_IS1001MUX.StartDownloadingTagsAsync(
                 cts.Token,
                 BlockSize,
                 AStartBankPositionCode,
