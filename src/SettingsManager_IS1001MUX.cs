@@ -591,7 +591,7 @@ namespace DeviceMan
                 null, OnSeparator, OnStatus, OnDiagsData, null);
         }
 
-        private static tLiveDiagsDataParam DoCreateDiagsParam(string AParamName, bool ADrawChart, string AChartTitle, IEnumerable<string> AValueNames, Func<int, tValuesReportParam> DoReadValue)
+        internal static tLiveDiagsDataParam DoCreateDiagsParam(string AParamName, bool ADrawChart, string AChartTitle, IEnumerable<string> AValueNames, Func<int, tValuesReportParam> DoReadValue)
         {
             tLiveDiagsDataParam AParam = new tLiveDiagsDataParam(AParamName, ADrawChart, AChartTitle);
             int i = 0;

@@ -117,6 +117,33 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
+    public void MC_full_status_report_is_read_into_the_controller_gateway_and_node_settings() {
+      var S = DoRead<SettingsManager_IS1001MC.tSettings>((Send, Done) => SettingsManager_IS1001MC.StartReadingSettingsAsync(CancellationToken.None, null, Send, null, Done), new[] {
+        "CONTROLLER: Full Status Report", "  Controller Firmware Version: 1.4.2", "  Gateway Firmware Version: 3.0.1", "  Serial Number: MC-000123",
+        "  Date/Time: 2024-03-05 14:05:09", "  Input Power Mode: 12V", "  Controller ID: 1F", "  Controller Beeper: Enabled", "  Tag Display Format: HEX",
+        "  Operation Mode: Scan", "  Detection Counter: 1", "  HDX Detection: Enabled", "  Fastag Detection: Enabled", "  BioTherm Detection: Disabled",
+        "  Tag Signal Detection: Enabled", "  FDX-B Scan Time: 50 ms", "  VTT Delay: 0 Sec", "  Primary Nodes Sequence: 123", "  Secondary Nodes Sequence: 3",
+        "  VTT: Manual", "  Tag Comm. To Local Port: Enabled", "  Alarm Comm. To Local Port: Enabled", "  Message Comm. To Local Port: Disabled",
+        "  Store VTT Results To Memory: Enabled", "  External File Duration: 12 Hrs", "  External File Number: 4", "  Noise Reports Delay: 0 Min",
+        "  Status Reports Delay: 60 Min", "  Node 01 Firmware Version: 2.3.4", "  Node 01 Serial Number: 40021", "  Node 01 Connected: Yes",
+        "  Node 01 Exciter Level: 4", "  Node 03 Connected: No", "  Node 03 Unique Delay: 45 Sec", "CONTROLLER: End Of Full Status Report" }, out bool ok);
+      Assert.True(ok);
+      Assert.True(S.AllDetected && S.AllValid);
+      Assert.Equal(0x1820, S.ControllerInformation.AppCode);
+      Assert.Equal(0x1840, S.GatewayInformation.AppCode);
+      Assert.Equal("IS1001-12V Application v.2.3.4", S.NodeReaderInformation[0].VersionStr);
+      Assert.Equal(0, S.NodeReaderInformation[2].AppCode);
+      Assert.Equal("1.4.2", S.DeviceFirmware.ParamValue);
+      Assert.Equal(0x1F, S.ControllerID.ParamValue);
+      Assert.Equal(1, S.PowerMode.ParamValue);
+      Assert.Equal(new[] { true, false, true }, S.NodeSettings.Take(3).Select(n => n.NodeReported));
+      Assert.Equal("Yes", S.NodeSettings[0].NodeConnected.ParamValue);
+      Assert.Equal("40021", S.NodeSettings[0].NodeSerialNumber.ParamValue);
+      Assert.Equal(4, S.NodeSettings[0].NodeExciterLevel.ParamValue);
+      Assert.Equal(45, S.NodeSettings[2].NodeUniqueDelay.ParamValue);
+    }
+
+    [Fact]
     public void Unknown_or_not_available_replies_leave_the_setting_not_valid_and_a_silent_reader_fails() {
       var S = DoReadMUX(MUXReport.Select(l => l.Replace("Operation Mode: Scan", "Operation Mode: Turbo").Replace("Transfer Rate: 115200", "Transfer Rate: N/A")).Concat(MUXAntennas()), out bool ok);
       Assert.True(ok);
@@ -142,6 +169,12 @@ namespace DeviceMan.Tests
       Assert.Equal("ASQ1236\r", S.Sequence.Command("1236"));
       Assert.Equal("CTL0\r", S.TagsToLocalPort.Command(false));
       Assert.Equal("TDF1\r", S.TagDisplayFormat.Command(1));
+      // A node value comes packed under its one-based node number; unpacked it goes to its own node.
+      var M = new SettingsManager_IS1001MC.tSettings();
+      Assert.Equal("N03L45\r", M.NodeSettings[2].NodeExciterLevel.Command(3 << 8 | 45));
+      Assert.Equal("N0AB1\r", M.NodeSettings[9].NodeBeeper.Command(10 << 8 | 1));
+      Assert.Equal("N02T128\r", M.NodeSettings[1].NodeVTTLevel.Command(128));
+      Assert.Equal("CID1F\r", M.ControllerID.Command(31));
       // The switch to standalone MainForm sends as "rnms".
       Assert.Equal("RNMS\r", new SettingsManager_IS1001.tSettings().NetworkMode.Command(1));
     }
@@ -172,6 +205,10 @@ namespace DeviceMan.Tests
         s => s == "Y\r" ? new[] { "Erase Cancelled" } : new string[0], out ok, out AMessage);
       Assert.False(ok);
       Assert.Equal("IS1001 reader memory erase was cancelled.", AMessage);
+      ASent = DoExchange((Send, Done) => SettingsManager_IS1001MC.StartErasingBackupTagMemoryAsync(CancellationToken.None, Send, null, Done),
+        s => s == "Y\r" ? new[] { "Backup Memory Erase Complete" } : new string[0], out ok, out AMessage);
+      Assert.Equal(new[] { "MBE\r", "Y\r" }, ASent);
+      Assert.Equal("IS1001-MC Master Controller backup tag memory erased.", AMessage);
     }
 
     // A batch as the reader answers the 0x71 request: 0x71, position, count, 16-byte records.
@@ -230,7 +267,8 @@ namespace DeviceMan.Tests
       AEvents = SettingsManager_IS1001MUX.StartLiveDiagsAsync(cts.Token, ASettings, b => {
         ASent.Add(b);
         // Answered as raw bytes, as they come while MainForm's frame decoder is off.
-        if (b == 0x0D) foreach (byte f in Frame(R)) AEvents.ByteReceivedEvent(f);
+        // A poll sent before the handlers are attached goes unanswered, as on the port.
+        if ((b == 0x0D) && (AEvents != null)) foreach (byte f in Frame(R)) AEvents.ByteReceivedEvent(f);
       }, s => AStatus.Add(s), d => AData.Add(d), null);
       try {
         Assert.True(AData.TryTake(out var D, 5000));
@@ -252,6 +290,28 @@ namespace DeviceMan.Tests
         AEvents.SettingsChangedEvent(new tLiveDiagsSettings() { F_Running = false });
         Assert.True(AStatus.TryTake(out S, 2000));
         Assert.Same(tLiveDiagsStatus.LDSUser, S);
+      } finally { cts.Cancel(); }
+    }
+
+    [Fact]
+    public void MC_live_diagnostics_report_gives_a_column_per_node() {
+      // The 162-byte report from 3: 11 bytes per node from 22; node 2's phase in the top 10 bits.
+      var R = new byte[162]; R[0] = 3; R[2] = 2; R[3] = 3; R[4] = 1; int N2 = 22 + 11; R[N2] = 0x64; R[N2 + 10] = 3;
+      var AData = new BlockingCollection<tLiveDiagsData>();
+      var cts = new CancellationTokenSource();
+      MainForm.tLiveDiagsCombinedEvent AEvents = null;
+      AEvents = SettingsManager_IS1001MC.StartLiveDiagsAsync(cts.Token, new tLiveDiagsSettings(), b => { if ((b == 0x0D) && (AEvents != null)) AEvents.LowLevelDataReceivedEvent(Decode(Frame(R))); }, null, d => AData.Add(d), null);
+      try {
+        Assert.True(AData.TryTake(out var D, 5000));
+        var AController = D.Groups.Single(g => g.GroupName == "Controller");
+        Assert.Equal("Scan", AController.Params.Single(p => p.ParamName == "Operation Mode").ParamValues[0].ParamValueStr);
+        Assert.Equal("Present", AController.Params.Single(p => p.ParamName == "Sync Input").ParamValues[0].ParamValueStr);
+        var ANodes = D.Groups.Single(g => g.GroupName == "Nodes");
+        Assert.Equal(12, ANodes.Params[0].ParamValues.Count);
+        Assert.Equal("Node 02", ANodes.Params[0].ParamValues[1].ValueName);
+        Assert.Equal("400", ANodes.Params.Single(p => p.ParamName == "Phase").ParamValues[1].ParamValueStr);
+        Assert.Equal("Yes", ANodes.Params.Single(p => p.ParamName == "Connected").ParamValues[1].ParamValueStr);
+        Assert.Equal("No", ANodes.Params.Single(p => p.ParamName == "Connected").ParamValues[0].ParamValueStr);
       } finally { cts.Cancel(); }
     }
   }
