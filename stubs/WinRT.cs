@@ -1,0 +1,339 @@
+// Stand-in for the Windows Runtime Bluetooth LE API (Windows.Devices.Bluetooth, .GenericAttributeProfile,
+// Windows.Devices.Enumeration, Windows.Storage.Streams, Windows.Foundation.TypedEventHandler and the IBuffer.CopyTo
+// extension of System.Runtime.InteropServices.WindowsRuntime), used by CommClass_BLE.cs and FormBluetooth.cs. No
+// package serves it for .NET Framework and it cannot run on Mono. This machine has no Bluetooth LE radio: a device
+// watcher starts, finds no device and completes its enumeration; opening a device by id finds none.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Windows.Devices.Bluetooth.GenericAttributeProfile;
+using Windows.Foundation;
+using Windows.Storage.Streams;
+
+namespace Windows.Foundation
+{
+  public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
+}
+
+namespace Windows.Storage.Streams
+{
+  public interface IBuffer
+  {
+    uint Length { get; }
+  }
+
+  /// <summary>
+  /// A buffer holding its bytes in managed memory.
+  /// </summary>
+  internal class ByteBuffer : IBuffer
+  {
+    internal readonly byte[] Data;
+
+    internal ByteBuffer(byte[] AData) {
+      Data = AData;
+    }
+
+    public uint Length => (uint)Data.Length;
+  }
+
+  public class DataReader
+  {
+    private readonly byte[] Data;
+    private int Position;
+
+    private DataReader(byte[] AData) {
+      Data = AData;
+    }
+
+    public static DataReader FromBuffer(IBuffer ABuffer) {
+      return new DataReader(((ByteBuffer)ABuffer).Data);
+    }
+
+    public IBuffer ReadBuffer(uint ALength) {
+      if (ALength > Data.Length - Position) {
+        throw new ArgumentOutOfRangeException(nameof(ALength), "The buffer holds fewer unread bytes than requested.");
+      }
+      var ARead = new byte[ALength];
+      Array.Copy(Data, Position, ARead, 0, ALength);
+      Position += (int)ALength;
+      return new ByteBuffer(ARead);
+    }
+  }
+
+  public class DataWriter
+  {
+    private List<byte> Data = new List<byte>();
+
+    public void WriteBytes(byte[] AValue) {
+      Data.AddRange(AValue);
+    }
+
+    public IBuffer DetachBuffer() {
+      var ABuffer = new ByteBuffer(Data.ToArray());
+      Data = new List<byte>();
+      return ABuffer;
+    }
+  }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+  public static class WindowsRuntimeBufferExtensions
+  {
+    public static void CopyTo(this IBuffer ASource, byte[] ADestination) {
+      var AData = ((ByteBuffer)ASource).Data;
+      Array.Copy(AData, ADestination, AData.Length);
+    }
+  }
+}
+
+namespace Windows.Devices.Enumeration
+{
+  public enum DeviceInformationKind
+  {
+    Unknown,
+    AssociationEndpoint
+  }
+
+  public enum DeviceWatcherStatus
+  {
+    Created,
+    Started,
+    EnumerationCompleted,
+    Stopping,
+    Stopped,
+    Aborted
+  }
+
+  public class DeviceInformation
+  {
+    private DeviceInformation(string AId, string AName) {
+      Id = AId;
+      Name = AName;
+    }
+
+    public string Id { get; }
+    public string Name { get; }
+
+    public static DeviceWatcher CreateWatcher(string AAqsFilter, IEnumerable<string> AAdditionalProperties, DeviceInformationKind AKind) {
+      return new DeviceWatcher();
+    }
+  }
+
+  public class DeviceInformationUpdate
+  {
+    private DeviceInformationUpdate() {
+    }
+  }
+
+  /// <summary>
+  /// Enumerates the devices in range on a worker thread: each found device is reported through Added, then
+  /// EnumerationCompleted is raised. With no radio none is found. Stop ends the watch and raises Stopped.
+  /// </summary>
+  public class DeviceWatcher
+  {
+    private readonly object Lock = new object();
+
+    internal DeviceWatcher() {
+      Status = DeviceWatcherStatus.Created;
+    }
+
+    public DeviceWatcherStatus Status { get; private set; }
+
+    public event TypedEventHandler<DeviceWatcher, DeviceInformation> Added;
+    public event TypedEventHandler<DeviceWatcher, DeviceInformationUpdate> Updated;
+    public event TypedEventHandler<DeviceWatcher, object> EnumerationCompleted;
+    public event TypedEventHandler<DeviceWatcher, object> Stopped;
+
+    public void Start() {
+      lock (Lock) {
+        if ((Status != DeviceWatcherStatus.Created) && (Status != DeviceWatcherStatus.Stopped) && (Status != DeviceWatcherStatus.Aborted)) {
+          throw new InvalidOperationException("The watcher is already started.");
+        }
+        Status = DeviceWatcherStatus.Started;
+      }
+      Task.Run(() =>
+      {
+        lock (Lock) {
+          if (Status != DeviceWatcherStatus.Started) {
+            return;
+          }
+          Status = DeviceWatcherStatus.EnumerationCompleted;
+        }
+        EnumerationCompleted?.Invoke(this, null);
+      });
+    }
+
+    public void Stop() {
+      lock (Lock) {
+        if ((Status != DeviceWatcherStatus.Started) && (Status != DeviceWatcherStatus.EnumerationCompleted)) {
+          throw new InvalidOperationException("The watcher is not started.");
+        }
+        Status = DeviceWatcherStatus.Stopping;
+      }
+      Task.Run(() =>
+      {
+        lock (Lock) {
+          Status = DeviceWatcherStatus.Stopped;
+        }
+        Stopped?.Invoke(this, null);
+      });
+    }
+  }
+}
+
+namespace Windows.Devices.Bluetooth
+{
+  public enum BluetoothConnectionStatus
+  {
+    Disconnected,
+    Connected
+  }
+
+  public enum BluetoothCacheMode
+  {
+    Cached,
+    Uncached
+  }
+
+  public class BluetoothLEDevice : IDisposable
+  {
+    private BluetoothLEDevice() {
+    }
+
+    public string Name { get; private set; }
+    public ulong BluetoothAddress { get; private set; }
+    public BluetoothConnectionStatus ConnectionStatus { get; private set; } = BluetoothConnectionStatus.Disconnected;
+
+    // The filter for Bluetooth LE devices with the given pairing state, for DeviceInformation.CreateWatcher.
+    public static string GetDeviceSelectorFromPairingState(bool APairingState) {
+      return "System.Devices.Aep.ProtocolId:=\"{bb7bb05e-5972-42b5-94fc-76eaa7084d49}\" AND System.Devices.Aep.IsPaired:=System.StructuredQueryType.Boolean#"
+        + (APairingState ? "True" : "False");
+    }
+
+    // Opens the device with the given id, or gives null when no such device is in range; with no radio none is.
+    public static Task<BluetoothLEDevice> FromIdAsync(string ADeviceId) {
+      return Task.FromResult<BluetoothLEDevice>(null);
+    }
+
+    public Task<GattDeviceServicesResult> GetGattServicesAsync(BluetoothCacheMode ACacheMode) {
+      return Task.FromResult(new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new GattDeviceService[0]));
+    }
+
+    public void Dispose() {
+      ConnectionStatus = BluetoothConnectionStatus.Disconnected;
+    }
+  }
+}
+
+namespace Windows.Devices.Bluetooth.GenericAttributeProfile
+{
+  public enum GattCommunicationStatus
+  {
+    Success,
+    Unreachable,
+    ProtocolError,
+    AccessDenied
+  }
+
+  public enum GattSessionStatus
+  {
+    Closed,
+    Active
+  }
+
+  [Flags]
+  public enum GattCharacteristicProperties : uint
+  {
+    None = 0,
+    Notify = 0x10
+  }
+
+  public enum GattClientCharacteristicConfigurationDescriptorValue
+  {
+    None = 0,
+    Notify = 1,
+    Indicate = 2
+  }
+
+  public enum GattWriteOption
+  {
+    WriteWithResponse,
+    WriteWithoutResponse
+  }
+
+  public class GattDeviceServicesResult
+  {
+    internal GattDeviceServicesResult(GattCommunicationStatus AStatus, IReadOnlyList<GattDeviceService> AServices) {
+      Status = AStatus;
+      Services = AServices;
+    }
+
+    public GattCommunicationStatus Status { get; }
+    public IReadOnlyList<GattDeviceService> Services { get; }
+  }
+
+  public class GattSession
+  {
+    public GattSessionStatus SessionStatus { get; internal set; } = GattSessionStatus.Closed;
+  }
+
+  public class GattDeviceService
+  {
+    private GattDeviceService() {
+    }
+
+    public Guid Uuid { get; private set; }
+    public GattSession Session { get; } = new GattSession();
+
+    public Task<GattCharacteristicsResult> GetCharacteristicsAsync(BluetoothCacheMode ACacheMode) {
+      return Task.FromResult(new GattCharacteristicsResult(new GattCharacteristic[0]));
+    }
+  }
+
+  public class GattCharacteristicsResult
+  {
+    internal GattCharacteristicsResult(IReadOnlyList<GattCharacteristic> ACharacteristics) {
+      Characteristics = ACharacteristics;
+    }
+
+    public IReadOnlyList<GattCharacteristic> Characteristics { get; }
+  }
+
+  public class GattValueChangedEventArgs
+  {
+    internal GattValueChangedEventArgs(IBuffer AValue) {
+      CharacteristicValue = AValue;
+    }
+
+    public IBuffer CharacteristicValue { get; }
+  }
+
+  public class GattWriteResult
+  {
+    internal GattWriteResult(GattCommunicationStatus AStatus) {
+      Status = AStatus;
+    }
+
+    public GattCommunicationStatus Status { get; }
+  }
+
+  public class GattCharacteristic
+  {
+    private GattCharacteristic() {
+    }
+
+    public Guid Uuid { get; private set; }
+    public GattCharacteristicProperties CharacteristicProperties { get; private set; }
+
+    public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged;
+
+    public Task<GattWriteResult> WriteClientCharacteristicConfigurationDescriptorWithResultAsync(GattClientCharacteristicConfigurationDescriptorValue AValue) {
+      return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Unreachable));
+    }
+
+    public Task<GattWriteResult> WriteValueWithResultAsync(IBuffer AValue, GattWriteOption AOption) {
+      return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Unreachable));
+    }
+  }
+}
