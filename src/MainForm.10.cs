@@ -9,9 +9,6 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows.Forms;
-using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
-using InTheHand.Net.Bluetooth;
 using static DeviceMan.MainForm;
 using static DeviceMan.SettingsManager_Layouts;
 
@@ -389,7 +386,7 @@ namespace DeviceMan
                 APanelTitleContainer.Controls.Add(APanelTitle);
                 var ATitleLabel = new VelnoriaLabel_DeviceType()
                 {
-                    Text = tReader.ReaderTypeStr[(int)tReader.tReaderType.IS1001_Reader],
+                    Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.IS1001],
                     BackColor = Color.Transparent,
                     Dock = DockStyle.Fill,
                     TabIndex = 0,

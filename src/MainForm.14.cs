@@ -5,10 +5,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using DataManager;
 using DeviceMan.Properties;
-using SettingsManager;
-using SettingsManager_Layouts;
+using static DeviceMan.SettingsManager_Layouts;
 
 namespace DeviceMan
 {
@@ -512,7 +510,7 @@ namespace DeviceMan
                 panelBar.Controls.Add(ATitlePanel);
 
                 var ATitleLabel = new VelnoriaLabel_DeviceType();
-                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.tReaderType.BioProbe];
+                ATitleLabel.Text = tReader.ReaderTypeStr[(int)tReader.ReaderType.BioProbe];
                 ATitleLabel.BackColor = Color.Transparent;
                 ATitleLabel.Dock = System.Windows.Forms.DockStyle.Fill;
                 ATitleLabel.TabIndex = 0;

@@ -1,4 +1,4 @@
-using SettingsManager_Pocket;
+using static DeviceMan.SettingsManager_Pocket;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
@@ -7,13 +7,6 @@ namespace DeviceMan
 {
     public partial class MainForm : Form
     {
-        /// <summary>
-        /// Only one progress form is tracked at a time; a new setting call replaces the reference.
-        /// </summary>
-        private FProcess AProcessForm = null;
-
-        private DeviceManager_DataReceivedEventHandler DeviceManager_Pocket_DataReceivedEvent;
-
         private void DeviceManager_PocketReader_SetStoreTempToMemoryEnabledParam
         (
             bool F_Enabled
