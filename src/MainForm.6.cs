@@ -195,7 +195,7 @@ namespace DeviceMan
     {
       F_EnableVelnoriaLowLevelProtocol = true;
       DeviceManager_BPR3001_ConnectionEvent?.Invoke(true);
-      Settings_BPR3001 = new DeviceManager.SettingsManager_BPR3001.tSettings();
+      Settings_BPR3001 = new SettingsManager_BPR3001.tSettings();
       DeviceManager_BPR3001_UpdateParamsEvent?.Invoke(false);
       DeviceManager_BPR3001Reader_GetSettingsAsync();
     }
@@ -209,7 +209,7 @@ namespace DeviceMan
     {
       F_EnableVelnoriaLowLevelProtocol = false;
       DeviceManager_BPR3001_ConnectionEvent?.Invoke(false);
-      Settings_BPR3001 = new DeviceManager.SettingsManager_BPR3001.tSettings();
+      Settings_BPR3001 = new SettingsManager_BPR3001.tSettings();
       DeviceManager_BPR3001_UpdateParamsEvent?.Invoke(false);
     }
 
@@ -267,7 +267,7 @@ namespace DeviceMan
     /// </summary>
     private void DeviceManager_BPR3001_RefreshSettings()
     {
-      Settings_BPR3001 = new DeviceManager.SettingsManager_BPR3001.tSettings();
+      Settings_BPR3001 = new SettingsManager_BPR3001.tSettings();
       DeviceManager_BPR3001Reader_GetSettingsAsync();
     }
 
