@@ -163,15 +163,15 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Removes all rows and hides every column at zero width. The DoSet calls then widen and
-        /// show only the columns they use, so stale widths never carry over.
+        /// Removes all rows and hides every column at its minimum width. The DoSet calls then widen
+        /// and show only the columns they use, so stale widths never carry over.
         /// </summary>
         public void DoClearList()
         {
             (this.bindingSource.DataSource as BindingList<tLiveDiagsSingleValueParam>).Clear();
             for (int i = 0; i < this.dataGridView.Columns.Count; i++)
             {
-                this.dataGridView.Columns[i].Width = 0;
+                this.dataGridView.Columns[i].Width = this.dataGridView.Columns[i].MinimumWidth;
                 this.dataGridView.Columns[i].Visible = false;
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using DeviceMan;
@@ -132,6 +133,49 @@ namespace DeviceMan.Tests
       Assert.Equal("12.5 V", AGrid.Rows[1].Cells[2].Value);
       Assert.Equal("11.9 V", AGrid.Rows[1].Cells[13].Value);
       Assert.Equal("Min", AGrid.Columns[13].HeaderText);
+      AForm.Close();
+    }
+
+    static tLiveDiagsData DiagsSnapshot(params string[] AGroupNames) {
+      var AData = new tLiveDiagsData(0x1001, "IS1001", true, DateTime.Now);
+      foreach (string AGroupName in AGroupNames) {
+        var AGroup = new tLiveDiagsParamsGroup(AGroupName, true, true);
+        var AParam = new tLiveDiagsDataParam("Voltage", true, "V");
+        AParam.ParamValues.Add(new tLiveDiagsDataParamValue("Now") { ParamValue = 12.5, ParamValueStr = "12.5 V" });
+        AGroup.Params.Add(AParam);
+        AData.Groups.Add(AGroup);
+      }
+      return AData;
+    }
+
+    [Fact]
+    public void Live_diags_window_shows_each_group_as_a_table_and_one_bar_after_them() {
+      var AForm = new FLiveDiags("IS1001-MUX Reader Live Diagnostics", "", System.Drawing.Color.Transparent, new tAppSettings());
+      AForm.Show();
+      var APanelTables = FindControl<Panel>(AForm, "panelTables");
+      Func<int> ABars = () => APanelTables.Controls.OfType<Panel>().Count(x => !(x is tTableView));
+
+      AForm.DoProcessDiags(DiagsSnapshot("Antenna 1"));
+      AForm.SystemTimerEvent();
+      AForm.AddSeparator(System.Drawing.Color.FromArgb(28, 28, 28));
+      AForm.AddSeparator(System.Drawing.Color.FromArgb(28, 28, 28));
+      var ATable = APanelTables.Controls.OfType<tTableView>().Single();
+      Assert.Equal("Antenna 1", ATable.TableViewName);
+      Assert.Equal(0, ATable.GetRowIndex("Voltage"));
+      Assert.Equal(1, ABars());
+
+      // A snapshot with other groups rebuilds the view, bar included.
+      Thread.Sleep(250);  // snapshots are taken at most every 200 ms
+      AForm.DoProcessDiags(DiagsSnapshot("Antenna 1", "Antenna 2"));
+      AForm.SystemTimerEvent();
+      Assert.Equal(2, APanelTables.Controls.OfType<tTableView>().Count());
+      Assert.Equal(0, ABars());
+      AForm.AddSeparator(System.Drawing.Color.FromArgb(28, 28, 28));
+      Assert.Equal(1, ABars());
+
+      AForm.DoClearAll();
+      Assert.Empty(APanelTables.Controls);
+      AForm.F_CanClose = true;
       AForm.Close();
     }
   }
