@@ -461,7 +461,7 @@ namespace DeviceMan
             ALiveDiagsForm.OnSettingsChangedEvent += (tLiveDiagsSettings ALiveDiagsSettings) =>
             {
                 AppSettings.LiveDiagsSettings = ALiveDiagsSettings;
-                Settings_SaveToXmlFile();
+                AppSettings_Store();
             };
             DeviceManager_IS1001MUX_SystemTimerEvent += ALiveDiagsForm.SystemTimerEvent;
             DeviceManager_IS1001MUX_ByteReceivedEvent += ALiveDiagsForm.ByteReceivedEvent;
