@@ -99,7 +99,7 @@ namespace DeviceMan
 
 
 			SingleButtonParameter UpdateParam = new SingleButtonParameter(i++, "Firmware Update:", "Update",
-				AButtonText => { DeviceManager_IS1001MUX_StartReaderUpdate(); }
+				AButtonText => { DeviceManager_IS1001MUX_StartReaderUpdate(null); }
 			);
 			SingleButtonParameter ResetParam = new SingleButtonParameter(i++, "Reset To Factory Default Parameters:", "Reset",
 				AButtonText => { DeviceManager_IS1001MUX_ResetFactoryDefaults(); }

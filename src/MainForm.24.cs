@@ -1050,7 +1050,7 @@ namespace DeviceMan
 
             try
             {
-                if (ADeviceInfo.Type == ProductID.HIDDeviceType.USB)
+                if (ADeviceInfo.Type == HIDDeviceInfo.HIDConnType.USB_HID)
                 {
                     HIDDevice = new USBDevice(ADeviceInfo);
                     if (HIDDevice.Connected)
