@@ -21,7 +21,7 @@ namespace DeviceMan
         /// <summary>
         /// Builds the USB Data Logger view: one accordion section per tab panel, then a title bar
         /// with a refresh button. The IS1001 antenna and communication sections have no builder
-        /// for the attached reader yet, so they are added empty.
+        /// for the attached reader, so they are added empty.
         /// </summary>
         private void DeviceManager_USBLoggerIS1001_InitializeGUI(Panel APanel)
         {
@@ -366,8 +366,8 @@ namespace DeviceMan
 
         /// <summary>
         /// Sends "cdc" to the logger, which then passes everything through to the attached reader.
-        /// The low-level protocol is switched off only after the command has gone out, so the
-        /// command itself still goes under the logger's protocol.
+        /// The Velnoria low-level protocol stays on: the IS1001 speaks it as the logger does, and
+        /// its settings read and live diagnostics take its low-level frames.
         /// </summary>
         private void DeviceManager_USBLoggerIS1001_USBLogger_OpenDirectConnection(bool F_WaitForGUI)
         {
@@ -390,22 +390,19 @@ namespace DeviceMan
                     }
                 }
 
-                F_EnableVelnoriaLowLevelProtocol = false;
                 Settings_USBLoggerIS1001_DirectConnectionOpened = true;
             }
         }
 
         /// <summary>
-        /// The flags are reset before QUIT is sent, so the logger's replies are parsed with its
-        /// low-level protocol again; the carriage returns around QUIT end any partial line left
-        /// from direct mode.
+        /// The flag is reset before QUIT is sent, so replies to it are already taken as the
+        /// logger's; the carriage returns around QUIT end any partial line left from direct mode.
         /// </summary>
         private void DeviceManager_USBLoggerIS1001_USBLogger_CloseDirectConnection(bool F_WaitForGUI)
         {
             if (IsConnected)
             {
                 Settings_USBLoggerIS1001_DirectConnectionOpened = false;
-                F_EnableVelnoriaLowLevelProtocol = true;
 
                 DoSendByte(13);
                 DoSendQUIT();
