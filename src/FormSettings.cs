@@ -122,7 +122,7 @@ namespace DeviceMan
             // Must come first: the panels must exist before their tags are set, and these
             // assignments replace the empty tags the designer gives some of them.
             InitializeComponent();
-            panelPageTitle.BackColor = VelnoriaColorTable.Pantone533C(255);
+            panelPageTitle.BackColor = VelnoriaColorTable.Pantone533C();
             labelPageTitle.ForeColor = Color.White;
 
             // Copy settings values

@@ -364,7 +364,7 @@ namespace DeviceMan
 		        borderColor = Color.LightGray;
 		        painTicker.Tick += new EventHandler(paintTicker_Tick);
 		        painTicker.Interval = 1;
-                OnCol = VelnoriaColorTable.Pantone383C(255);
+                OnCol = VelnoriaColorTable.Pantone383C();
                 OffCol = Color.DarkGray;
 		        ForeColor = Color.White;
                 OnTex = "";
@@ -1273,7 +1273,7 @@ namespace DeviceMan
                     Dock = DockStyle.Right,
                     Padding = new Padding(0, 6, 0, 0),
                     Font = new Font("Microsoft Sans Serif", 7f, FontStyle.Regular),
-                    ForeColor = VelnoriaColorTable.Pantone383C(255),
+                    ForeColor = VelnoriaColorTable.Pantone383C(),
                     BackColor = Color.Transparent
                 };
 
@@ -1776,7 +1776,7 @@ namespace DeviceMan
             {
                 if (sender is System.Windows.Forms.CheckBox)
                 {
-                    (sender as System.Windows.Forms.CheckBox).ForeColor = VelnoriaColorTable.Pantone315C(255);
+                    (sender as System.Windows.Forms.CheckBox).ForeColor = VelnoriaColorTable.Pantone315C();
                 }
             }
 

@@ -9,11 +9,11 @@ namespace DeviceMan
         /// <summary>
         /// Every colour takes alpha from 0 to 255; Color.FromArgb throws outside that range.
         /// </summary>
-        public static Color Pantone127C(int AAlpha) { return Color.FromArgb(AAlpha, 243, 221, 109); }
-        public static Color Pantone158C(int AAlpha) { return Color.FromArgb(AAlpha, 232, 119, 34); }
-        public static Color Pantone315C(int AAlpha) { return Color.FromArgb(AAlpha, 0, 103, 127); }
-        public static Color Pantone383C(int AAlpha) { return Color.FromArgb(AAlpha, 168, 173, 0); }
-        public static Color Pantone533C(int AAlpha) { return Color.FromArgb(AAlpha, 32, 42, 68); }
+        public static Color Pantone127C(int AAlpha = 255) { return Color.FromArgb(AAlpha, 243, 221, 109); }
+        public static Color Pantone158C(int AAlpha = 255) { return Color.FromArgb(AAlpha, 232, 119, 34); }
+        public static Color Pantone315C(int AAlpha = 255) { return Color.FromArgb(AAlpha, 0, 103, 127); }
+        public static Color Pantone383C(int AAlpha = 255) { return Color.FromArgb(AAlpha, 168, 173, 0); }
+        public static Color Pantone533C(int AAlpha = 255) { return Color.FromArgb(AAlpha, 32, 42, 68); }
     }
 
     /// <summary>
