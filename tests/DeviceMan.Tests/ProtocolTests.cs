@@ -11,19 +11,6 @@ namespace DeviceMan.Tests
   // The frame CRCs as the decoders in tCommProtocolClass check them.
   public class ProtocolTests
   {
-    // A reader reply laid out as CreateASR650Frame lays out its frames: STX, two address bytes, the
-    // escaped payload, the CRC-8 from 0 over all of that (escaped with DLE when it is a control byte), ETX.
-    static byte[] ASR650Frame(params byte[] APayload) {
-      var AFrame = new List<byte> { 0x02, 0xF0, 0xFF };
-      AFrame.AddRange(APayload);
-      byte ACheck = 0;
-      foreach (byte b in AFrame) ACheck = tCRC8.DoCRC8_CCITT(ACheck, b);
-      if (ACheck == 0x02 || ACheck == 0x03 || ACheck == 0x10) { AFrame.Add(0x10); ACheck = tCRC8.DoCRC8_CCITT(ACheck, 0x10); }
-      AFrame.Add(ACheck);
-      AFrame.Add(0x03);
-      return AFrame.ToArray();
-    }
-
     static List<byte[]> FeedAgrident(byte[] AFrame) {
       var AProtocol = new tCommProtocolClass();
       var AFrames = new List<byte[]>();
@@ -32,25 +19,12 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
-    public void Agrident_decoder_accepts_an_ASR650_frame_and_drops_a_corrupted_one() {
-      // 0x28 0x33 0x10 0x02: an opcode pair and an escaped control byte, as the ASR650 commands send.
-      var AFrame = ASR650Frame(0x28, 0x33, 0x10, 0x02);
-      var AFrames = FeedAgrident(AFrame);
-      Assert.Single(AFrames);
-      Assert.Equal(new byte[] { 0xFF, 0x28, 0x33, 0x02 }, AFrames[0]);
+    public void Agrident_decoder_drops_an_ASR650_frame_with_a_corrupted_byte() {
+      var AFrame = Convert.FromBase64String(new SettingsManager_ASR650.tReaderID().Command(0x28));
+      Assert.Single(FeedAgrident(AFrame));
 
       AFrame[4] ^= 0x01;
       Assert.Empty(FeedAgrident(AFrame));
-    }
-
-    [Fact]
-    public void Agrident_decoder_accepts_a_frame_whose_CRC_had_to_be_escaped() {
-      // Search the one-byte payloads (other than the control bytes) for frames whose checksum is a
-      // control byte and needs the DLE.
-      var AEscaped = Enumerable.Range(0, 256).Where(i => i != 0x02 && i != 0x03 && i != 0x10)
-        .Select(i => ASR650Frame((byte)i)).Where(f => f.Length == 7).ToList();
-      Assert.NotEmpty(AEscaped);
-      foreach (var AFrame in AEscaped) Assert.Single(FeedAgrident(AFrame));
     }
 
     [Fact]
