@@ -79,6 +79,17 @@ namespace DeviceMan
         public bool SyncReaderDateTimeUponConnection;
 
         /// <summary>
+        /// Where the firmware catalogue and its update zips are fetched from; the maker's server
+        /// unless the settings file names another, such as a local HTTP server. Loading the
+        /// settings points tFirmwareUpdatesDownloader at it.
+        /// </summary>
+        public string FirmwareUpdatesURL
+            {
+            get { return tFirmwareUpdatesDownloader.UpdatesURL.ToString(); }
+            set { tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = new Uri(value); }
+            }
+
+        /// <summary>
         /// Defaults used when no saved settings are loaded: the desktop folder for captures, MDY
         /// dates, port 10001, Courier New 10 pt, 1200x860 windows, and reader clock sync on
         /// connect.

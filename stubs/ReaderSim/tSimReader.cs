@@ -1,0 +1,138 @@
+// ReaderSim: a plain stand-in of a reader at the other end of DeviceMan's link; not the maker's
+// firmware. This file holds what every simulated reader keeps: its clock, its tag memory and the
+// link it answers on. The commands and replies of each family are in the tSim<family>.cs files,
+// taken from the program's own SettingsManager_*.cs classes and MainForm's download and erase
+// parsers.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace ReaderSim
+{
+    /// <summary>
+    /// One tag in a reader's memory: the ISO 11784 ID (national ID in bits 0-37, country code in
+    /// bits 38-47, as tTagClass keeps it) and what the reader stored with it.
+    /// </summary>
+    public class tSimTag
+    {
+        public ulong TagID;
+        public DateTime ScanDateTime;
+        public double Temperature = double.NaN;
+        public bool F_GPSPresent = false;
+        public decimal Latitude;
+        public decimal Longitude;
+        public int FileNumber = 1;
+        public byte AntennaID = 1;
+        public ushort SignalLevel = 0;
+
+        public ulong CountryCode => (TagID >> 38) & 0x3FF;
+        public ulong NationalID => TagID & 0x3FFFFFFFFFUL;
+
+        public static ulong MakeTagID(ulong ACountryCode, ulong ANationalID) => (ACountryCode << 38) | ANationalID;
+
+        /// <summary>
+        /// "982 000123456789" in decimal, "3D6 00075BCD15" in hex, as the readers show tag IDs.
+        /// </summary>
+        public string TagIDStr(bool F_Hex) => F_Hex ? CountryCode.ToString("X3") + " " + NationalID.ToString("X10") : CountryCode.ToString("D3") + " " + NationalID.ToString("D12");
+    }
+
+    public abstract class tSimReader
+    {
+        /// <summary>
+        /// Where the replies go: the link the last command came in on.
+        /// </summary>
+        public Action<byte[]> Output;
+
+        /// <summary>
+        /// The reader's clock runs beside the computer's, off by ClockOffset until it is set.
+        /// </summary>
+        public TimeSpan ClockOffset = TimeSpan.FromSeconds(-197);
+        public DateTime Clock => DateTime.Now + ClockOffset;
+        public readonly DateTime PoweredOn = DateTime.Now;
+
+        public List<tSimTag> Tags = new List<tSimTag>();
+
+        protected StringBuilder LineBuilder = new StringBuilder();
+
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "measuringboard", "usblogger", "bleasr650" };
+
+        public static tSimReader Create(string AModel)
+        {
+            switch (AModel.ToLowerInvariant())
+            {
+                case "hprplus": return new tSimHPR(tSimHPR.tModel.HPRPlus);
+                case "hprlite": return new tSimHPR(tSimHPR.tModel.HPRLite);
+                case "gprplus": return new tSimHPR(tSimHPR.tModel.GPRPlus);
+                case "measuringboard": return new tSimMeasuringBoard();
+                case "usblogger": return new tSimUSBLogger();
+                case "bleasr650": return new tSimBLEASR650();
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// A few tags scanned over the last days: one with a temperature, one with a position and
+        /// one test tag (country code 999), spread over two files and two antennas.
+        /// </summary>
+        protected void DoSeedTags()
+        {
+            DateTime ANow = Clock;
+            Tags.Add(new tSimTag { TagID = tSimTag.MakeTagID(982, 123456789), ScanDateTime = ANow.AddDays(-2).AddMinutes(-17), SignalLevel = 3200 });
+            Tags.Add(new tSimTag { TagID = tSimTag.MakeTagID(982, 123456790), ScanDateTime = ANow.AddDays(-2).AddMinutes(-15), Temperature = 38.5, SignalLevel = 2900 });
+            Tags.Add(new tSimTag { TagID = tSimTag.MakeTagID(276, 98765), ScanDateTime = ANow.AddDays(-1).AddHours(-3), F_GPSPresent = true, Latitude = 45.123456M, Longitude = -75.654321M, AntennaID = 2, SignalLevel = 1800 });
+            Tags.Add(new tSimTag { TagID = tSimTag.MakeTagID(999, 12345), ScanDateTime = ANow.AddHours(-5), FileNumber = 2, AntennaID = 2, SignalLevel = 4100 });
+            Tags.Add(new tSimTag { TagID = tSimTag.MakeTagID(982, 555000111), ScanDateTime = ANow.AddMinutes(-42), FileNumber = 2, SignalLevel = 2500 });
+        }
+
+        /// <summary>
+        /// The date in the order of tAppSettings.tDateFormat: 0 MM/DD/YYYY, 1 DD/MM/YYYY, 2 ISO.
+        /// </summary>
+        protected static string DateStr(DateTime ADateTime, int ADateFormat)
+        {
+            switch (ADateFormat)
+            {
+                case 1: return ADateTime.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                case 2: return ADateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                default: return ADateTime.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+            }
+        }
+
+        protected static string TimeStr(DateTime ADateTime) => ADateTime.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+
+        protected static string F1(double AValue) => AValue.ToString("0.0", CultureInfo.InvariantCulture);
+
+        protected void Send(byte[] ABytes) => Output?.Invoke(ABytes);
+
+        protected void SendText(string AText) => Send(Encoding.ASCII.GetBytes(AText));
+
+        protected void SendLine(string ALine) => SendText(ALine + "\r\n");
+
+        /// <summary>
+        /// Called once for each link that opens.
+        /// </summary>
+        public virtual void OnConnected() { LineBuilder.Clear(); }
+
+        /// <summary>
+        /// Called every 100 ms, for what the reader does on its own (progress, live data).
+        /// </summary>
+        public virtual void OnTick() { }
+
+        /// <summary>
+        /// The text readers take commands a line at a time, ended by CR or LF; empty lines are
+        /// ignored.
+        /// </summary>
+        public virtual void OnByte(byte AByte)
+        {
+            if ((AByte == 13) || (AByte == 10))
+            {
+                string ALine = LineBuilder.ToString().Trim();
+                LineBuilder.Clear();
+                if (ALine.Length > 0) OnLine(ALine);
+            }
+            else if ((AByte >= 32) && (AByte < 127)) LineBuilder.Append((char)AByte);
+        }
+
+        protected virtual void OnLine(string ALine) { }
+    }
+}
