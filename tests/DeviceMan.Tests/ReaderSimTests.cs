@@ -1,0 +1,177 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DeviceMan;
+using Xunit;
+
+namespace DeviceMan.Tests
+{
+  // The device jobs against the reader stand-in (stubs/ReaderSim) started as a process on 127.0.0.1:
+  // the program's own settings classes driven over TCPPortClass, with the received bytes cut into
+  // lines (and ASR650 frames) as MainForm.25.cs DoRecBytes does. One test per reader family.
+  public class ReaderSimTests
+  {
+    sealed class tSimLink : IDisposable
+    {
+      readonly Process Sim;
+      readonly TCPPortClass Port = new TCPPortClass(new Control());
+      readonly Thread Pump;
+      volatile bool F_Stop;
+      readonly tCommProtocolClass Protocol = new tCommProtocolClass();
+      // Whom the received lines go to, as MainForm hands them to the running operation; and
+      // whether ASR650 frames are decoded (the BLE logger's direct channel is open).
+      public volatile MainForm.DeviceManager_DataReceivedEventHandler Receiver;
+      public volatile bool F_Frames;
+
+      public tSimLink(string AModel) {
+        string ADir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(ADir, "stubs", "ReaderSim"))) ADir = Path.GetDirectoryName(ADir);
+        string AExe = Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
+        Sim = Process.Start(new ProcessStartInfo("mono", "\"" + AExe + "\" --model " + AModel + " --port 0") { UseShellExecute = false, RedirectStandardOutput = true });
+        int APortNumber = int.Parse(Sim.StandardOutput.ReadLine().Split(':').Last());
+        Port.DoStart(new tTCPPortParameters { AAddress = "127.0.0.1", APort = APortNumber });
+        Assert.True(Wait(() => Port.IsConnected), "no connection to the stand-in");
+        var ALine = new StringBuilder();
+        bool F_LastCR = false;
+        Pump = new Thread(() => {
+          while (!F_Stop) {
+            byte[] ABytes = Port.GetReceived();
+            if (ABytes.Length == 0) { Thread.Sleep(20); continue; }
+            foreach (byte b in ABytes) {
+              if (F_Frames && Protocol.AgridentProtocol(b, (AData, ARaw) => Receiver?.Invoke(Convert.ToBase64String(AData)))) continue;
+              if ((b == 13) || ((b == 10) && !F_LastCR)) {
+                if (ALine.Length > 0) Receiver?.Invoke(ALine.ToString());
+                ALine.Clear();
+              }
+              else if ((b >= 32) && (b < 127)) ALine.Append((char)b);
+              F_LastCR = (b == 13);
+            }
+          }
+        }) { IsBackground = true };
+        Pump.Start();
+      }
+
+      public void Send(string AString) => Port.SendString(AString);
+      public void Send(byte AByte) => Port.SendByte(AByte);
+      public void Send(byte[] ABytes) => Port.SendBuffer(ABytes);
+
+      // Runs one operation to its end: AStart gets the callback that signals completion and
+      // returns the handler the received lines go to.
+      public void Run(Func<Action, MainForm.DeviceManager_DataReceivedEventHandler> AStart) {
+        var ADone = new ManualResetEventSlim();
+        Receiver = AStart(() => ADone.Set());
+        Assert.True(ADone.Wait(20000), "the operation did not complete");
+        Receiver = null;
+      }
+
+      public void Dispose() {
+        F_Stop = true;
+        Port.DoStop();
+        try { Sim.Kill(); } catch { }
+      }
+    }
+
+    static bool Wait(Func<bool> ACondition, int AMilliseconds = 10000) {
+      var ADeadline = DateTime.Now.AddMilliseconds(AMilliseconds);
+      while (DateTime.Now < ADeadline) {
+        if (ACondition()) return true;
+        Thread.Sleep(20);
+      }
+      return ACondition();
+    }
+
+    [Fact]
+    public void HPR_Plus_settings_read_set_and_memory_erased() {
+      using (var L = new tSimLink("hprplus")) {
+        SettingsManager_HPRPlus.tSettings S = null;
+        L.Run(Done => SettingsManager_HPRPlus.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("2.05.03", S.ReaderInformation.VersionStr);
+        Assert.Equal("MM/DD/YYYY", S.DateFormat.ParamValueStr);
+
+        L.Send(S.DateFormat.Command(2));
+        L.Run(Done => SettingsManager_HPRPlus.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }));
+        Assert.Equal("ISO 8601", S.DateFormat.ParamValueStr);
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_HPRPlus.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+      }
+    }
+    [Fact]
+    public void HPR_Lite_clock_set_from_the_computer_clock() {
+      using (var L = new tSimLink("hprlite")) {
+        SettingsManager_HPRLite.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_HPRLite.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, null, (ok, supported, compatible, s) => { S = s; Done(); }));
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_HPRLite.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+        ARead();
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) < 5);
+      }
+    }
+
+    [Fact]
+    public void Measuring_board_status_report_read_and_output_format_set() {
+      using (var L = new tSimLink("measuringboard")) {
+        SettingsManager_MeasuringBoard.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_MeasuringBoard.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("Full", S.OutputFormat.ParamValueStr);
+        L.Send(S.OutputFormat.Command(1));
+        ARead();
+        Assert.Equal("Short", S.OutputFormat.ParamValueStr);
+      }
+    }
+
+    [Fact]
+    public void USB_logger_status_report_read_and_time_sync_delay_set() {
+      using (var L = new tSimLink("usblogger")) {
+        SettingsManager_USBLogger.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_USBLogger.StartReadingSettingsAsync(CancellationToken.None, tReader.ReaderType.USBLoggerIS1001, L.Send, L.Send, null, s => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal(0x1841, S.LoggerInformation.AppCode);
+        L.Send(S.DualReaderTimeSyncDelay.Command(5));
+        ARead();
+        Assert.Equal(5, S.DualReaderTimeSyncDelay.ParamValue);
+      }
+    }
+
+    [Fact]
+    public void ASR650_settings_read_and_set_through_the_BLE_logger_direct_channel() {
+      using (var L = new tSimLink("bleasr650")) {
+        // Opened with "cdc" and closed with CR, QUIT, CR, as MainForm-BLEASR650.cs does.
+        L.Send("\rcdc\r");
+        Thread.Sleep(300);
+        L.F_Frames = true;
+        SettingsManager_ASR650.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_ASR650.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        ARead();
+        Assert.True(S.AllDetected, S.ErrorMessage);
+        Assert.Equal("2.15", S.FirmwareVersion.VersionStr);
+        Assert.Equal("1-2-3-4", S.ActiveAntennas.ParamValueStr);
+        L.Send(Convert.FromBase64String(S.RFPower.Command(4)));
+        L.Send(Convert.FromBase64String(S.ActiveAntennas.Command(0x0210)));
+        ARead();
+        Assert.Equal(4, S.RFPower.ParamValue);
+        Assert.Equal("5-10", S.ActiveAntennas.ParamValueStr);
+
+        L.F_Frames = false;
+        string AClosed = null;
+        L.Receiver = ALine => AClosed = ALine;
+        L.Send(13); L.Send(new byte[] { 0x11, 0x15, 0x09, 0x14 }); L.Send(13);
+        Assert.True(Wait(() => AClosed == "Direct Communication Channel To Reader Closed"));
+      }
+    }
+  }
+}
