@@ -28,10 +28,7 @@ namespace DeviceMan.Tests
       public volatile bool F_Frames;
 
       public tSimLink(string AModel) {
-        string ADir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(ADir, "stubs", "ReaderSim"))) ADir = Path.GetDirectoryName(ADir);
-        string AExe = Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
-        Sim = Process.Start(new ProcessStartInfo("mono", "\"" + AExe + "\" --model " + AModel + " --port 0") { UseShellExecute = false, RedirectStandardOutput = true });
+        Sim = StartSim("--model " + AModel + " --port 0");
         int APortNumber = int.Parse(Sim.StandardOutput.ReadLine().Split(':').Last());
         Port.DoStart(new tTCPPortParameters { AAddress = "127.0.0.1", APort = APortNumber });
         Assert.True(Wait(() => Port.IsConnected), "no connection to the stand-in");
@@ -73,6 +70,13 @@ namespace DeviceMan.Tests
         Port.DoStop();
         try { Sim.Kill(); } catch { }
       }
+    }
+
+    static Process StartSim(string AArguments) {
+      string ADir = AppDomain.CurrentDomain.BaseDirectory;
+      while (!Directory.Exists(Path.Combine(ADir, "stubs", "ReaderSim"))) ADir = Path.GetDirectoryName(ADir);
+      string AExe = Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
+      return Process.Start(new ProcessStartInfo("mono", "\"" + AExe + "\" " + AArguments) { UseShellExecute = false, RedirectStandardOutput = true });
     }
 
     static bool Wait(Func<bool> ACondition, int AMilliseconds = 10000) {
@@ -171,6 +175,35 @@ namespace DeviceMan.Tests
         L.Receiver = ALine => AClosed = ALine;
         L.Send(13); L.Send(new byte[] { 0x11, 0x15, 0x09, 0x14 }); L.Send(13);
         Assert.True(Wait(() => AClosed == "Direct Communication Channel To Reader Closed"));
+      }
+    }
+    [Fact]
+    public void Firmware_catalogue_fetched_from_the_server_the_settings_file_names() {
+      string AServed = Path.Combine(Path.GetTempPath(), "devman-fw-" + Guid.NewGuid().ToString("N"));
+      using (var AWriter = StartSim("--firmware \"" + AServed + "\"")) Assert.True(AWriter.WaitForExit(20000));
+      foreach (var AOld in new[] { "is1001_1_9_0.zip", "is1001_1_9_0.s19" }) File.Delete(Path.Combine(tFirmwareUpdatesDownloader.AutoUpdateLocalDir, AOld));
+      var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); l.Start();
+      int APortNumber = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+      var AServer = Process.Start(new ProcessStartInfo("python3", "-m http.server " + APortNumber + " --bind 127.0.0.1 --directory \"" + AServed + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+      var ASavedURL = tFirmwareUpdatesDownloader.UpdatesURL;
+      try {
+        Assert.True(Wait(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", APortNumber).Close(); return true; } catch { return false; } }));
+        // The settings file is read as AppSettings_Load reads it.
+        var AXml = "<?xml version=\"1.0\"?><tAppSettings><FirmwareUpdatesURL>http://127.0.0.1:" + APortNumber + "/</FirmwareUpdatesURL></tAppSettings>";
+        new System.Xml.Serialization.XmlSerializer(typeof(tAppSettings)).Deserialize(new StringReader(AXml));
+        Assert.Equal("http://127.0.0.1:" + APortNumber + "/", tFirmwareUpdatesDownloader.UpdateCatalogURL.ToString());
+
+        Velnoria_FirmwareAutoUpdates ACatalog = null;
+        var ADone = new ManualResetEventSlim();
+        new tFirmwareUpdatesDownloader().DownloadFirmwareUpdates(c => { ACatalog = c; ADone.Set(); });
+        Assert.True(ADone.Wait(20000));
+        var AS19 = new TS19();
+        Assert.Equal("", AS19.LoadFromFile(ACatalog.Reader_IS1001.Single().LocalFilePath));
+        Assert.Equal("IS1001 Application v.1.9.0", AS19.Application.VersionStr);
+      }
+      finally {
+        tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ASavedURL;
+        try { AServer.Kill(); } catch { }
       }
     }
   }
