@@ -55,7 +55,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "measuringboard", "usblogger", "bleasr650" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650" };
 
         public static tSimReader Create(string AModel)
         {
@@ -64,6 +64,9 @@ namespace ReaderSim
                 case "hprplus": return new tSimHPR(tSimHPR.tModel.HPRPlus);
                 case "hprlite": return new tSimHPR(tSimHPR.tModel.HPRLite);
                 case "gprplus": return new tSimHPR(tSimHPR.tModel.GPRPlus);
+                case "bpr3001": return new tSimBPR3001();
+                case "rs601": return new tSimRS601();
+                case "pocket": return new tSimPocket();
                 case "measuringboard": return new tSimMeasuringBoard();
                 case "usblogger": return new tSimUSBLogger();
                 case "bleasr650": return new tSimBLEASR650();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -65,6 +66,18 @@ namespace DeviceMan.Tests
         Receiver = null;
       }
 
+      // Sends the commands 100 ms apart, as MainForm's download does, and gives the lines that
+      // come until the one AIsLast takes.
+      public List<string> Collect(Func<string, bool> AIsLast, params string[] ACommands) {
+        var ALines = new List<string>();
+        var ADone = new ManualResetEventSlim();
+        Receiver = ALine => { lock (ALines) ALines.Add(ALine); if (AIsLast(ALine)) ADone.Set(); };
+        foreach (string ACommand in ACommands) { Send(ACommand); Thread.Sleep(100); }
+        Assert.True(ADone.Wait(10000), "the reader did not end its reply");
+        Receiver = null;
+        return ALines;
+      }
+
       public void Dispose() {
         F_Stop = true;
         Port.DoStop();
@@ -78,6 +91,11 @@ namespace DeviceMan.Tests
       string AExe = Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
       return Process.Start(new ProcessStartInfo("mono", "\"" + AExe + "\" " + AArguments) { UseShellExecute = false, RedirectStandardOutput = true });
     }
+
+    // The tag records among the lines of a download, as MainForm.26.cs DoProcessDownloadReceived
+    // takes them.
+    static List<tDecodedTag> Records(List<string> ALines, tReader.ReaderType AReader, tAppSettings.tDateFormat ADateFormat) =>
+      ALines.Select(x => tTagClass.DoParseDownloadRecord(x, AReader, (int)ADateFormat)).Where(x => x.TagID > 0).ToList();
 
     static bool Wait(Func<bool> ACondition, int AMilliseconds = 10000) {
       var ADeadline = DateTime.Now.AddMilliseconds(AMilliseconds);
@@ -100,6 +118,12 @@ namespace DeviceMan.Tests
         L.Send(S.DateFormat.Command(2));
         L.Run(Done => SettingsManager_HPRPlus.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }));
         Assert.Equal("ISO 8601", S.DateFormat.ParamValueStr);
+
+        // MainForm's download, in the date format it sets first.
+        var ATags = Records(L.Collect(x => x.Contains("Download Complete"), "s 7 2\r\n", "s 43 0\r\n", "FdA\r\n"), tReader.ReaderType.HPR, tAppSettings.tDateFormat.ISO);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => tTagClass.IsTagTestTag(x.TagID));
+        Assert.Single(ATags, x => x.Temperature == 38.5);
 
         bool IsErased = false;
         L.Run(Done => SettingsManager_HPRPlus.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
@@ -204,6 +228,73 @@ namespace DeviceMan.Tests
       finally {
         tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ASavedURL;
         try { AServer.Kill(); } catch { }
+      }
+    }
+    [Fact]
+    public void BPR3001_settings_read_set_tags_downloaded_and_memory_erased() {
+      using (var L = new tSimLink("bpr3001")) {
+        SettingsManager_BPR3001.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_BPR3001.StartReadingSettingsAsync(CancellationToken.None, L.Send, null, (ok, s) => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+        L.Send(S.BeeperVolume.Command(7));
+        ARead();
+        Assert.Equal(7, S.BeeperVolume.ParamValue);
+
+        var ATags = Records(L.Collect(x => x.ToLower().Contains("download complete"), "RTF1\r\n", "RRFF\r\n", "MED\r"), tReader.ReaderType.BPR3001, tAppSettings.tDateFormat.ISO);
+        Assert.Equal(5, ATags.Count);
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_BPR3001.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+        List<string> AFiles = null;
+        L.Run(Done => SettingsManager_BPR3001.StartReadingFilesListAsync(CancellationToken.None, L.Send, null, (ok, msg, files) => { AFiles = files; Done(); }));
+        Assert.Empty(AFiles);
+      }
+    }
+
+    [Fact]
+    public void RS601_settings_read_clock_set_and_tags_downloaded() {
+      using (var L = new tSimLink("rs601")) {
+        SettingsManager_RS601.tSettings S = null;
+        L.Run(Done => SettingsManager_RS601.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("115200", S.BitRate.ParamValueStr);
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_RS601.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+
+        // MainForm's download sets DD/MM/YY dates first.
+        var ATags = Records(L.Collect(x => x.StartsWith("*PR"), "B8D02CC\r", "Z10\r", "GV"), tReader.ReaderType.RS601, tAppSettings.tDateFormat.DMY);
+        Assert.Equal(5, ATags.Count);
+      }
+    }
+
+    [Fact]
+    public void Pocket_settings_read_through_its_menu_memory_downloaded_and_erased() {
+      using (var L = new tSimLink("pocket")) {
+        SettingsManager_Pocket.tSettings S = null;
+        L.Run(Done => SettingsManager_Pocket.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(S.MemoryEnabled.ParamValue);
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_Pocket.StartSetingStoreTemperatureInMemoryParamAsync(CancellationToken.None, true, L.Send, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+
+        var ALines = new List<string>();
+        bool IsDone = false;
+        L.Run(Done => {
+          var AHandler = SettingsManager_Pocket.StartDownloadingMemoryAsync(CancellationToken.None, L.Send, L.Send, null, (ok, msg) => { IsDone = ok; Done(); });
+          return ALine => { lock (ALines) ALines.Add(ALine); AHandler(ALine); };
+        });
+        Assert.True(IsDone);
+        var ATags = Records(ALines, tReader.ReaderType.PocketReader, tAppSettings.tDateFormat.MDY);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => x.Temperature == 38.5);
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_Pocket.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
       }
     }
   }

@@ -1,0 +1,98 @@
+// ReaderSim: stand-in of the Pocket reader (not the maker's firmware). It has no command line but a
+// menu, as SettingsManager_Pocket.cs and MainForm.25.cs/26.cs/27.cs drive it: ESC wakes it, CR
+// lists the menu ("  Memory: enabled" ...), 'm', 'b' and 't' toggle a setting and list the menu
+// again, 'd' downloads the memory ending with "Done", 'e' then 'y' erases it ("DELETING... Done"),
+// and 'x' leaves the download or erase, or the menu.
+using System;
+using System.Globalization;
+
+namespace ReaderSim
+{
+    public class tSimPocket : tSimReader
+    {
+        private enum tState { Asleep, Awake, Menu, EraseQuestion, Finished }
+
+        private tState State = tState.Asleep;
+        private bool F_Memory = true, F_BioTherm = true, F_StoreTemperature = false;
+
+        public tSimPocket() { DoSeedTags(); }
+
+        public override void OnConnected()
+        {
+            base.OnConnected();
+            State = tState.Asleep;
+        }
+
+        private void DoListMenu()
+        {
+            SendLine("Pocket Reader Menu");
+            SendLine("  Memory: " + (F_Memory ? "enabled" : "disabled"));
+            SendLine("  BioTherm: " + (F_BioTherm ? "enabled" : "disabled"));
+            SendLine("  Store Temperature: " + (F_StoreTemperature ? "enabled" : "disabled"));
+            SendLine("d-Download e-Erase m/b/t-Toggle x-Exit");
+            State = tState.Menu;
+        }
+
+        public override void OnByte(byte AByte)
+        {
+            char AKey = (char)AByte;
+            if (AByte == 27) { if (State == tState.Asleep) State = tState.Awake; return; }
+            switch (State)
+            {
+                case tState.Awake:
+                    if (AByte == 13) DoListMenu();
+                    return;
+                case tState.Menu:
+                    switch (AKey)
+                    {
+                        case '\r': DoListMenu(); return;
+                        case 'm': F_Memory = !F_Memory; DoListMenu(); return;
+                        case 'b': F_BioTherm = !F_BioTherm; DoListMenu(); return;
+                        case 't': F_StoreTemperature = !F_StoreTemperature; DoListMenu(); return;
+                        case 'x': SendLine("Bye"); State = tState.Asleep; return;
+                        case 'd':
+                            // With the memory off the menu comes back, showing it off.
+                            if (!F_Memory) { DoListMenu(); return; }
+                            DoDownload();
+                            State = tState.Finished;
+                            return;
+                        case 'e':
+                            if (!F_Memory) { DoListMenu(); return; }
+                            SendLine("Erase memory? y/n");
+                            State = tState.EraseQuestion;
+                            return;
+                    }
+                    return;
+                case tState.EraseQuestion:
+                    if (AKey == 'y')
+                    {
+                        Tags.Clear();
+                        SendLine("DELETING... Done");
+                        State = tState.Finished;
+                    }
+                    else if (AKey == 'n') DoListMenu();
+                    return;
+                case tState.Finished:
+                    // Only 'x' leaves a finished download or erase, back to the menu.
+                    if (AKey == 'x') State = tState.Menu;
+                    return;
+            }
+        }
+
+        /// <summary>
+        /// One line a tag: record number, date (MM/DD/YYYY), time, decimal tag ID, and the
+        /// temperature when the reader stores it and the tag has one.
+        /// </summary>
+        private void DoDownload()
+        {
+            int ARecordNumber = 0;
+            foreach (tSimTag ATag in Tags)
+            {
+                ARecordNumber++;
+                SendLine(ARecordNumber.ToString("D4") + " " + DateStr(ATag.ScanDateTime, 0) + " " + TimeStr(ATag.ScanDateTime) + " " + ATag.TagIDStr(false) +
+                    ((F_StoreTemperature && !double.IsNaN(ATag.Temperature)) ? " " + F1(ATag.Temperature) + " C" : ""));
+            }
+            SendLine("Done");
+        }
+    }
+}
