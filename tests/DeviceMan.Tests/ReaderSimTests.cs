@@ -188,6 +188,14 @@ namespace DeviceMan.Tests
         Assert.True(S.AllDetected, S.ErrorMessage);
         Assert.Equal("2.15", S.FirmwareVersion.VersionStr);
         Assert.Equal("1-2-3-4", S.ActiveAntennas.ParamValueStr);
+
+        // Antenna diagnostics (FDiagsASR650), one pass over the active antennas.
+        SettingsManager_ASR650.tReaderDiags ADiags = null;
+        var cts = new CancellationTokenSource();
+        L.Run(Done => SettingsManager_ASR650.StartReadingDiagsAsync(cts.Token, L.Send, L.Send, d => { ADiags = d; cts.Cancel(); }, msg => Done()));
+        Assert.Equal(new[] { "Tuned", "Tuned", "Tuned", "Tuned" }, ADiags.AntennaDiags.Take(4).Select(x => x.StatusStr));
+        Assert.True(ADiags.AntennaDiags[0].Amplitude > 0 && ADiags.AntennaDiags[0].FDXSignalLevel > 0);
+
         L.Send(Convert.FromBase64String(S.RFPower.Command(4)));
         L.Send(Convert.FromBase64String(S.ActiveAntennas.Command(0x0210)));
         ARead();
