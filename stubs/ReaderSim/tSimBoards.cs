@@ -1,10 +1,13 @@
 // ReaderSim: stand-in of the fish Measuring board and of the USB Data Logger board (not the maker's
 // firmware). Their commands are those of SettingsManager_MeasuringBoard.cs, SettingsManager_USBLogger.cs
 // and MainForm.15.cs/16.cs: "RFS" answers with the full status report that the settings classes
-// read line by line until its end marker, and each setting has its own command.
+// read line by line until its end marker, and each setting has its own command. The USB Data
+// Logger also answers its bootloader's frames (FormAppProg.10.cs), so its firmware can be updated.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using DeviceMan;
 
 namespace ReaderSim
 {
@@ -42,7 +45,8 @@ namespace ReaderSim
     /// <summary>
     /// The USB Data Logger's own part: its settings, clock and tag memory. Tags go out as the
     /// "TAG:" lines tTagClass.DoParseDownloadRecord reads (antenna, reader ID, date, time, tag ID,
-    /// level, temperature).
+    /// level, temperature). Its bootloader takes the frames of FormAppProg.10.cs (Code1841Prog):
+    /// 0xAC, length, command, data, CRC-16; it answers 0xAD frames the same way.
     /// </summary>
     public class tSimUSBLogger : tSimReader
     {
@@ -50,7 +54,85 @@ namespace ReaderSim
         private bool F_MonthlyFiles = false;
         private bool F_TagsToLocalPort = false;
 
+        // The application flash from 0x80000000: the bootloader's 0x2000 bytes, then the
+        // application header (code, subcode, version, CRC, size from 0x2030) and code. The logger
+        // leaves the factory with version 1.2.3; a checked new application replaces it.
+        private const uint FlashStart = 0x80000000, AppHeader = 0x2000;
+        private readonly byte[] Flash = new byte[0x40000];
+        private bool F_BootMode = false, F_AppChecked = false, F_Programmed = false;
+        private readonly List<byte> BootFrame = new List<byte>();
+
         public tSimUSBLogger() { DoSeedTags(); }
+
+        private int FlashWord(int AAddress) => (Flash[AAddress] << 8) | Flash[AAddress + 1];
+
+        private string FirmwareVersion => F_Programmed ?
+            FlashWord((int)AppHeader + 0x34) + "." + FlashWord((int)AppHeader + 0x36) + "." + FlashWord((int)AppHeader + 0x38) : "1.2.3";
+
+        public override void OnByte(byte AByte)
+        {
+            // Bootloader frames are binary and start with 0xAC; the commands are text.
+            if ((BootFrame.Count == 0) && (AByte != 0xAC))
+            {
+                if (!F_BootMode) base.OnByte(AByte);
+                return;
+            }
+            BootFrame.Add(AByte);
+            if ((BootFrame.Count == 2) && ((AByte == 0) || (AByte > 80))) BootFrame.Clear();
+            else if ((BootFrame.Count > 2) && (BootFrame.Count == BootFrame[1] + 4))
+            {
+                byte[] AFrame = BootFrame.ToArray();
+                BootFrame.Clear();
+                if (tCRC16.CalcArray(AFrame, 0, AFrame.Length - 2) == ((AFrame[AFrame.Length - 2] << 8) | AFrame[AFrame.Length - 1])) DoBootCommand(AFrame);
+            }
+        }
+
+        /// <summary>
+        /// 0x02 connect (the application hands over to the bootloader), 0x03 write 64 bytes at an
+        /// address, 0x04 check the application's size and CRC-16 (from after its header), 0x01
+        /// reset: the checked application then runs.
+        /// </summary>
+        private void DoBootCommand(byte[] AFrame)
+        {
+            byte ACommand = AFrame[2];
+            uint AValue = (AFrame.Length >= 9) ? (uint)((AFrame[3] << 24) | (AFrame[4] << 16) | (AFrame[5] << 8) | AFrame[6]) : 0;
+            switch (ACommand)
+            {
+                case 0x02:
+                    F_BootMode = true;
+                    F_AppChecked = false;
+                    SendBootReply(0x02);
+                    return;
+                case 0x03:
+                    if (!F_BootMode || (AFrame.Length != 73)) return;
+                    bool F_Inside = (AValue >= FlashStart) && (AValue - FlashStart + 64 <= Flash.Length);
+                    if (F_Inside) Array.Copy(AFrame, 7, Flash, AValue - FlashStart, 64);
+                    SendBootReply(0x03, (byte)(F_Inside ? 0x00 : 0x01));
+                    return;
+                case 0x04:
+                    if (!F_BootMode || (AFrame.Length != 11)) return;
+                    ushort ACRC = ((AValue > AppHeader + 0x40) && (AValue <= Flash.Length)) ? tCRC16.CalcArray(Flash, (int)AppHeader + 0x40, (int)AValue - (int)AppHeader - 0x40) : (ushort)0;
+                    F_AppChecked = (AValue > AppHeader + 0x40) && (ACRC == ((AFrame[7] << 8) | AFrame[8]));
+                    SendBootReply(0x04, (byte)(F_AppChecked ? 0x00 : 0x01));
+                    return;
+                case 0x01:
+                    if (!F_BootMode) return;
+                    F_BootMode = false;
+                    if (F_AppChecked) F_Programmed = true;
+                    SendLine("LOGGER: USB Data Logger Firmware Version " + FirmwareVersion);
+                    return;
+            }
+        }
+
+        private void SendBootReply(params byte[] APayload)
+        {
+            var AFrame = new List<byte> { 0xAD, (byte)APayload.Length };
+            AFrame.AddRange(APayload);
+            ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
+            AFrame.Add((byte)(ACRC >> 8));
+            AFrame.Add((byte)ACRC);
+            Send(AFrame.ToArray());
+        }
 
         protected override void OnLine(string ALine)
         {
@@ -58,7 +140,7 @@ namespace ReaderSim
             {
                 case "RFS":
                     SendLine("LOGGER: Full Status Report");
-                    SendLine("  Logger Firmware Version: 1.2.3");
+                    SendLine("  Logger Firmware Version: " + FirmwareVersion);
                     SendLine("  Logger Date/Time: " + DateStr(Clock, 2) + " " + TimeStr(Clock));
                     SendLine("  Dual-Reader Time Sync Delay: " + TimeSyncDelay.ToString(CultureInfo.InvariantCulture) + ((TimeSyncDelay == 1) ? " Hr" : " Hrs"));
                     SendLine("  New File Creation Delay: " + (F_MonthlyFiles ? "Monthly" : "Daily"));
@@ -67,7 +149,7 @@ namespace ReaderSim
                     SendLine("LOGGER: End Of Full Status Report");
                     return;
                 case "RFV":
-                    SendLine("LOGGER: Firmware Version: 1.2.3");
+                    SendLine("LOGGER: Firmware Version: " + FirmwareVersion);
                     return;
                 case "RDT":
                     SendLine("LOGGER: Date/Time: " + DateStr(Clock, 2) + " " + TimeStr(Clock));

@@ -1,8 +1,9 @@
 // ReaderSim: writes a stand-in of the maker's firmware update server folder (not the maker's
 // files): the catalogue autoupdate.xml in the form tVelnoria_FirmwareAutoUpdates.cs is read with
-// (XmlSerializer), and one zip holding a small .s19 image that TS19.LoadFromFile accepts: an
-// IS1001 application (code 0x1830) with its bootloader and application headers and the CRC-16 of
-// the image, laid out as tests/DeviceMan.Tests/S19Tests.cs writes it.
+// (XmlSerializer), and firmware zips each holding a small .s19 image that TS19.LoadFromFile
+// accepts: an IS1001 application (code 0x1830, laid out as tests/DeviceMan.Tests/S19Tests.cs
+// writes it) and a USB Data Logger application (code 0x1841, a version above the one
+// tSimUSBLogger leaves the factory with).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -14,9 +15,7 @@ namespace ReaderSim
 {
     public static class tSimFirmware
     {
-        public const string ZipFileName = "is1001_1_9_0.zip";
-        public const string FirmwareFileName = "is1001_1_9_0.s19";
-        public const byte AppCodeHigh = 0x18, AppCodeLow = 0x30, VersionMajor = 1, VersionMinor = 9, VersionBuild = 0;
+        private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
         public static void DoWriteFolder(string AFolder)
         {
@@ -24,48 +23,82 @@ namespace ReaderSim
             File.WriteAllText(Path.Combine(AFolder, "autoupdate.xml"),
                 "<?xml version=\"1.0\"?>\n" +
                 "<Velnoria_FirmwareAutoUpdates>\n" +
-                "  <Reader_IS1001>\n" +
-                "    <Velnoria_FirmwareAutoUpdateFile>\n" +
-                "      <ZipFileName>" + ZipFileName + "</ZipFileName>\n" +
-                "      <FirmwareFileName>" + FirmwareFileName + "</FirmwareFileName>\n" +
-                "      <FirmwareAppCode>" + ((AppCodeHigh << 8) | AppCodeLow) + "</FirmwareAppCode>\n" +
-                "      <FirmwareAppSubCode>0</FirmwareAppSubCode>\n" +
-                "      <FirmwareVersionMajor>" + VersionMajor + "</FirmwareVersionMajor>\n" +
-                "      <FirmwareVersionMinor>" + VersionMinor + "</FirmwareVersionMinor>\n" +
-                "      <FirmwareVersionBuild>" + VersionBuild + "</FirmwareVersionBuild>\n" +
-                "    </Velnoria_FirmwareAutoUpdateFile>\n" +
-                "  </Reader_IS1001>\n" +
+                "  <Reader_IS1001>\n" + DoWriteZip(AFolder, "is1001_1_9_0", 0x1830, 1, 9, 0, IS1001Image(1, 9, 0)) + "  </Reader_IS1001>\n" +
+                "  <Logger_USB>\n" + DoWriteZip(AFolder, "usblogger_1_3_0", 0x1841, 1, 3, 0, USBLoggerImage(1, 3, 0)) + "  </Logger_USB>\n" +
                 "</Velnoria_FirmwareAutoUpdates>\n");
-            string AZipPath = Path.Combine(AFolder, ZipFileName);
-            File.Delete(AZipPath);
-            using (var AZip = ZipFile.Open(AZipPath, ZipArchiveMode.Create))
-            using (var AWriter = new StreamWriter(AZip.CreateEntry(FirmwareFileName).Open()))
-                AWriter.Write(S19Text(Image()));
         }
 
         /// <summary>
-        /// 0x3100 bytes from address 0: the bootloader header at 0xFC0 (marker, name, code,
-        /// subcode, version, CRC, size), the application header at 0x1000 (marker, the same name,
-        /// boot version, code, lowest application version), and the CRC-16 over 0..0xFBF and
-        /// 0x3000..0x30FF.
+        /// Writes AName.zip holding AName.s19 and gives its catalogue entry.
         /// </summary>
-        private static byte[] Image()
+        private static string DoWriteZip(string AFolder, string AName, int AAppCode, int AMajor, int AMinor, int ABuild, byte[] AImage)
         {
-            var AImage = new byte[0x3100];
+            string AZipPath = Path.Combine(AFolder, AName + ".zip");
+            File.Delete(AZipPath);
+            using (var AZip = ZipFile.Open(AZipPath, ZipArchiveMode.Create))
+            using (var AWriter = new StreamWriter(AZip.CreateEntry(AName + ".s19").Open()))
+                AWriter.Write(S19Text(AImage));
+            return "    <Velnoria_FirmwareAutoUpdateFile>\n" +
+                "      <ZipFileName>" + AName + ".zip</ZipFileName>\n" +
+                "      <FirmwareFileName>" + AName + ".s19</FirmwareFileName>\n" +
+                "      <FirmwareAppCode>" + AAppCode + "</FirmwareAppCode>\n" +
+                "      <FirmwareAppSubCode>0</FirmwareAppSubCode>\n" +
+                "      <FirmwareVersionMajor>" + AMajor + "</FirmwareVersionMajor>\n" +
+                "      <FirmwareVersionMinor>" + AMinor + "</FirmwareVersionMinor>\n" +
+                "      <FirmwareVersionBuild>" + ABuild + "</FirmwareVersionBuild>\n" +
+                "    </Velnoria_FirmwareAutoUpdateFile>\n";
+        }
+
+        private static byte[] Filled(int ASize)
+        {
+            var AImage = new byte[ASize];
             for (int i = 0; i < AImage.Length; i++) AImage[i] = (byte)(i * 7 + 3);
-            void Put(int AAddress, params byte[] ABytes) => Array.Copy(ABytes, 0, AImage, AAddress, ABytes.Length);
-            byte[] AName = Encoding.ASCII.GetBytes("IS1001 READERSIM".PadRight(32, ' '));
-            Encoding ALatin1 = Encoding.GetEncoding(28591);
-            Put(0xFC0, ALatin1.GetBytes("\u00A9VELNORIA,Inc. ^A"));
-            Put(0xFD0, AName);
-            Put(0xFF0, AppCodeHigh, AppCodeLow, 0, 0, 0, VersionMajor, 0, VersionMinor, 0, VersionBuild);   // code, subcode, version
-            Put(0xFFC, 0x00, 0x00, 0x31, 0x00);
-            Put(0x1000, ALatin1.GetBytes("\u00A9VELNORIA,Inc. ^B"));
-            Put(0x1010, AName);
-            Put(0x1030, 0x00, 0x01, 0x00, 0x00, AppCodeHigh, AppCodeLow, 0x00, 0x01, 0x00, 0x00);   // boot 1.0, code, lowest application 1.0
+            return AImage;
+        }
+
+        private static void Put(byte[] AImage, int AAddress, params byte[] ABytes) => Array.Copy(ABytes, 0, AImage, AAddress, ABytes.Length);
+
+        private static void PutText(byte[] AImage, int AAddress, string AText) => Put(AImage, AAddress, Latin1.GetBytes(AText));
+
+        /// <summary>
+        /// 0x3100 bytes: the bootloader header at 0xFC0 (marker, name, code, subcode, version, CRC,
+        /// size), the application header at 0x1000 (marker, the same name, boot version 1.0, code,
+        /// lowest application version 1.0), and the CRC-16 over 0..0xFBF and 0x3000..0x30FF.
+        /// </summary>
+        private static byte[] IS1001Image(byte AMajor, byte AMinor, byte ABuild)
+        {
+            var AImage = Filled(0x3100);
+            PutText(AImage, 0xFC0, "\u00A9VELNORIA,Inc. ^A");
+            PutText(AImage, 0xFD0, "IS1001 READERSIM".PadRight(32, ' '));
+            Put(AImage, 0xFF0, 0x18, 0x30, 0, 0, 0, AMajor, 0, AMinor, 0, ABuild);
+            Put(AImage, 0xFFC, 0x00, 0x00, 0x31, 0x00);
+            PutText(AImage, 0x1000, "\u00A9VELNORIA,Inc. ^B");
+            PutText(AImage, 0x1010, "IS1001 READERSIM".PadRight(32, ' '));
+            Put(AImage, 0x1030, 0x00, 0x01, 0x00, 0x00, 0x18, 0x30, 0x00, 0x01, 0x00, 0x00);
             var ACovered = AImage.Take(0xFC0).Concat(AImage.Skip(0x3000)).ToArray();
             ushort ACRC = tCRC16.CalcArray(ACovered, 0, ACovered.Length);
-            Put(0xFFA, (byte)(ACRC >> 8), (byte)ACRC);
+            Put(AImage, 0xFFA, (byte)(ACRC >> 8), (byte)ACRC);
+            return AImage;
+        }
+
+        /// <summary>
+        /// 0x2100 bytes: the bootloader's 0x2000 with its header at 0x10 (marker, name, boot
+        /// version 1.0, code, lowest application version 1.0), then the application header at
+        /// 0x2000 (marker, the same name, code, subcode, version, CRC, size) and the application,
+        /// whose CRC-16 runs from 0x2040.
+        /// </summary>
+        private static byte[] USBLoggerImage(byte AMajor, byte AMinor, byte ABuild)
+        {
+            var AImage = Filled(0x2100);
+            PutText(AImage, 0x10, "\u00A9VELNORIA,Inc. ^B");
+            PutText(AImage, 0x20, "USB LOGGER READERSIM".PadRight(32, ' '));
+            Put(AImage, 0x40, 0x00, 0x01, 0x00, 0x00, 0x18, 0x41, 0x00, 0x01, 0x00, 0x00);
+            PutText(AImage, 0x2000, "\u00A9VELNORIA,Inc. ^A");
+            PutText(AImage, 0x2010, "USB LOGGER READERSIM".PadRight(32, ' '));
+            Put(AImage, 0x2030, 0x18, 0x41, 0, 0, 0, AMajor, 0, AMinor, 0, ABuild);
+            Put(AImage, 0x203C, 0x00, 0x00, 0x21, 0x00);
+            ushort ACRC = tCRC16.CalcArray(AImage, 0x2040, AImage.Length - 0x2040);
+            Put(AImage, 0x203A, (byte)(ACRC >> 8), (byte)ACRC);
             return AImage;
         }
 

@@ -213,7 +213,7 @@ namespace DeviceMan.Tests
     public void Firmware_catalogue_fetched_from_the_server_the_settings_file_names() {
       string AServed = Path.Combine(Path.GetTempPath(), "devman-fw-" + Guid.NewGuid().ToString("N"));
       using (var AWriter = StartSim("--firmware \"" + AServed + "\"")) Assert.True(AWriter.WaitForExit(20000));
-      foreach (var AOld in new[] { "is1001_1_9_0.zip", "is1001_1_9_0.s19" }) File.Delete(Path.Combine(tFirmwareUpdatesDownloader.AutoUpdateLocalDir, AOld));
+      foreach (var AOld in new[] { "is1001_1_9_0", "usblogger_1_3_0" }) foreach (var AExtension in new[] { ".zip", ".s19" }) File.Delete(Path.Combine(tFirmwareUpdatesDownloader.AutoUpdateLocalDir, AOld + AExtension));
       var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); l.Start();
       int APortNumber = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop();
       var AServer = Process.Start(new ProcessStartInfo("python3", "-m http.server " + APortNumber + " --bind 127.0.0.1 --directory \"" + AServed + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
@@ -232,6 +232,8 @@ namespace DeviceMan.Tests
         var AS19 = new TS19();
         Assert.Equal("", AS19.LoadFromFile(ACatalog.Reader_IS1001.Single().LocalFilePath));
         Assert.Equal("IS1001 Application v.1.9.0", AS19.Application.VersionStr);
+        Assert.Equal("", AS19.LoadFromFile(ACatalog.Logger_USB.Single().LocalFilePath));
+        Assert.Equal("USB Logger Firmware v.1.3.0", AS19.Application.VersionStr);
       }
       finally {
         tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ASavedURL;
