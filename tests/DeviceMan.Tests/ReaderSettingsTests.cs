@@ -289,6 +289,8 @@ namespace DeviceMan.Tests
         AFrame.Clear();
         ARequests.Add((AStart, ACount));
         var ABatch = AMemory.Skip(AStart).Take(ACount).ToList();
+        // The job may send before it has handed back its handlers.
+        System.Threading.SpinWait.SpinUntil(() => AEvents != null, 5000);
         // The first answer loses a record on the way.
         foreach (var ARecord in ARequests.Count == 1 ? ABatch.Take(1) : ABatch) AEvents.LowLevelDataReceivedEvent(ARecord);
         AEvents.LowLevelDataReceivedEvent(new byte[] { 0x72, 0, (byte)ABatch.Count });
