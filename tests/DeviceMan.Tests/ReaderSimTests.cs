@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DeviceMan;
+using Xunit;
+
+namespace DeviceMan.Tests
+{
+  // The device jobs against the reader stand-in (stubs/ReaderSim) started as a process on 127.0.0.1:
+  // the program's own settings classes driven over TCPPortClass, with the received bytes cut into
+  // lines (and ASR650 frames) as MainForm.25.cs DoRecBytes does. One test per reader family.
+  public class ReaderSimTests
+  {
+    sealed class tSimLink : IDisposable
+    {
+      readonly Process Sim;
+      readonly TCPPortClass Port = new TCPPortClass(new Control());
+      readonly Thread Pump;
+      volatile bool F_Stop;
+      readonly tCommProtocolClass Protocol = new tCommProtocolClass();
+      // Whom the received lines go to, as MainForm hands them to the running operation; and
+      // whether ASR650 frames are decoded (the BLE logger's direct channel is open).
+      public volatile MainForm.DeviceManager_DataReceivedEventHandler Receiver;
+      public volatile bool F_Frames;
+
+      public tSimLink(string AModel) {
+        Sim = StartSim("--model " + AModel + " --port 0");
+        int APortNumber = int.Parse(Sim.StandardOutput.ReadLine().Split(':').Last());
+        Port.DoStart(new tTCPPortParameters { AAddress = "127.0.0.1", APort = APortNumber });
+        Assert.True(Wait(() => Port.IsConnected), "no connection to the stand-in");
+        var ALine = new StringBuilder();
+        bool F_LastCR = false;
+        Pump = new Thread(() => {
+          while (!F_Stop) {
+            byte[] ABytes = Port.GetReceived();
+            if (ABytes.Length == 0) { Thread.Sleep(20); continue; }
+            foreach (byte b in ABytes) {
+              if (F_Frames && Protocol.AgridentProtocol(b, (AData, ARaw) => Receiver?.Invoke(Convert.ToBase64String(AData)))) continue;
+              if ((b == 13) || ((b == 10) && !F_LastCR)) {
+                if (ALine.Length > 0) Receiver?.Invoke(ALine.ToString());
+                ALine.Clear();
+              }
+              else if ((b >= 32) && (b < 127)) ALine.Append((char)b);
+              F_LastCR = (b == 13);
+            }
+          }
+        }) { IsBackground = true };
+        Pump.Start();
+      }
+
+      public void Send(string AString) => Port.SendString(AString);
+      public void Send(byte AByte) => Port.SendByte(AByte);
+      public void Send(byte[] ABytes) => Port.SendBuffer(ABytes);
+
+      // Runs one operation to its end: AStart gets the callback that signals completion and
+      // returns the handler the received lines go to.
+      public void Run(Func<Action, MainForm.DeviceManager_DataReceivedEventHandler> AStart) {
+        var ADone = new ManualResetEventSlim();
+        Receiver = AStart(() => ADone.Set());
+        Assert.True(ADone.Wait(20000), "the operation did not complete");
+        Receiver = null;
+      }
+
+      // Sends the commands 100 ms apart, as MainForm's download does, and gives the lines that
+      // come until the one AIsLast takes.
+      public List<string> Collect(Func<string, bool> AIsLast, params string[] ACommands) {
+        var ALines = new List<string>();
+        var ADone = new ManualResetEventSlim();
+        Receiver = ALine => { lock (ALines) ALines.Add(ALine); if (AIsLast(ALine)) ADone.Set(); };
+        foreach (string ACommand in ACommands) { Send(ACommand); Thread.Sleep(100); }
+        Assert.True(ADone.Wait(10000), "the reader did not end its reply");
+        Receiver = null;
+        return ALines;
+      }
+
+      public void Dispose() {
+        F_Stop = true;
+        Port.DoStop();
+        try { Sim.Kill(); } catch { }
+      }
+    }
+
+    static Process StartSim(string AArguments) {
+      string ADir = AppDomain.CurrentDomain.BaseDirectory;
+      while (!Directory.Exists(Path.Combine(ADir, "stubs", "ReaderSim"))) ADir = Path.GetDirectoryName(ADir);
+      string AExe = Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
+      return Process.Start(new ProcessStartInfo("mono", "\"" + AExe + "\" " + AArguments) { UseShellExecute = false, RedirectStandardOutput = true });
+    }
+
+    // The tag records among the lines of a download, as MainForm.26.cs DoProcessDownloadReceived
+    // takes them.
+    static List<tDecodedTag> Records(List<string> ALines, tReader.ReaderType AReader, tAppSettings.tDateFormat ADateFormat) =>
+      ALines.Select(x => tTagClass.DoParseDownloadRecord(x, AReader, (int)ADateFormat)).Where(x => x.TagID > 0).ToList();
+
+    static bool Wait(Func<bool> ACondition, int AMilliseconds = 10000) {
+      var ADeadline = DateTime.Now.AddMilliseconds(AMilliseconds);
+      while (DateTime.Now < ADeadline) {
+        if (ACondition()) return true;
+        Thread.Sleep(20);
+      }
+      return ACondition();
+    }
+
+    [Fact]
+    public void HPR_Plus_settings_read_set_and_memory_erased() {
+      using (var L = new tSimLink("hprplus")) {
+        SettingsManager_HPRPlus.tSettings S = null;
+        L.Run(Done => SettingsManager_HPRPlus.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("2.05.03", S.ReaderInformation.VersionStr);
+        Assert.Equal("MM/DD/YYYY", S.DateFormat.ParamValueStr);
+
+        L.Send(S.DateFormat.Command(2));
+        L.Run(Done => SettingsManager_HPRPlus.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }));
+        Assert.Equal("ISO 8601", S.DateFormat.ParamValueStr);
+
+        // MainForm's download, in the date format it sets first.
+        var ATags = Records(L.Collect(x => x.Contains("Download Complete"), "s 7 2\r\n", "s 43 0\r\n", "FdA\r\n"), tReader.ReaderType.HPR, tAppSettings.tDateFormat.ISO);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => tTagClass.IsTagTestTag(x.TagID));
+        Assert.Single(ATags, x => x.Temperature == 38.5);
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_HPRPlus.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+      }
+    }
+    [Fact]
+    public void HPR_Lite_clock_set_from_the_computer_clock() {
+      using (var L = new tSimLink("hprlite")) {
+        SettingsManager_HPRLite.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_HPRLite.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, null, (ok, supported, compatible, s) => { S = s; Done(); }));
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_HPRLite.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+        ARead();
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) < 5);
+      }
+    }
+
+    [Fact]
+    public void Measuring_board_status_report_read_and_output_format_set() {
+      using (var L = new tSimLink("measuringboard")) {
+        SettingsManager_MeasuringBoard.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_MeasuringBoard.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("Full", S.OutputFormat.ParamValueStr);
+        L.Send(S.OutputFormat.Command(1));
+        ARead();
+        Assert.Equal("Short", S.OutputFormat.ParamValueStr);
+      }
+    }
+
+    [Fact]
+    public void USB_logger_status_report_read_and_time_sync_delay_set() {
+      using (var L = new tSimLink("usblogger")) {
+        SettingsManager_USBLogger.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_USBLogger.StartReadingSettingsAsync(CancellationToken.None, tReader.ReaderType.USBLoggerIS1001, L.Send, L.Send, null, s => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal(0x1841, S.LoggerInformation.AppCode);
+        L.Send(S.DualReaderTimeSyncDelay.Command(5));
+        ARead();
+        Assert.Equal(5, S.DualReaderTimeSyncDelay.ParamValue);
+      }
+    }
+
+    [Fact]
+    public void ASR650_settings_read_and_set_through_the_BLE_logger_direct_channel() {
+      using (var L = new tSimLink("bleasr650")) {
+        // Opened with "cdc" and closed with CR, QUIT, CR, as MainForm-BLEASR650.cs does.
+        L.Send("\rcdc\r");
+        Thread.Sleep(300);
+        L.F_Frames = true;
+        SettingsManager_ASR650.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_ASR650.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        ARead();
+        Assert.True(S.AllDetected, S.ErrorMessage);
+        Assert.Equal("2.15", S.FirmwareVersion.VersionStr);
+        Assert.Equal("1-2-3-4", S.ActiveAntennas.ParamValueStr);
+
+        // Antenna diagnostics (FDiagsASR650), one pass over the active antennas.
+        SettingsManager_ASR650.tReaderDiags ADiags = null;
+        var cts = new CancellationTokenSource();
+        L.Run(Done => SettingsManager_ASR650.StartReadingDiagsAsync(cts.Token, L.Send, L.Send, d => { ADiags = d; cts.Cancel(); }, msg => Done()));
+        Assert.Equal(new[] { "Tuned", "Tuned", "Tuned", "Tuned" }, ADiags.AntennaDiags.Take(4).Select(x => x.StatusStr));
+        Assert.True(ADiags.AntennaDiags[0].Amplitude > 0 && ADiags.AntennaDiags[0].FDXSignalLevel > 0);
+
+        L.Send(Convert.FromBase64String(S.RFPower.Command(4)));
+        L.Send(Convert.FromBase64String(S.ActiveAntennas.Command(0x0210)));
+        ARead();
+        Assert.Equal(4, S.RFPower.ParamValue);
+        Assert.Equal("5-10", S.ActiveAntennas.ParamValueStr);
+
+        L.F_Frames = false;
+        string AClosed = null;
+        L.Receiver = ALine => AClosed = ALine;
+        L.Send(13); L.Send(new byte[] { 0x11, 0x15, 0x09, 0x14 }); L.Send(13);
+        Assert.True(Wait(() => AClosed == "Direct Communication Channel To Reader Closed"));
+      }
+    }
+    [Fact]
+    public void Firmware_catalogue_fetched_from_the_server_the_settings_file_names() {
+      string AServed = Path.Combine(Path.GetTempPath(), "devman-fw-" + Guid.NewGuid().ToString("N"));
+      using (var AWriter = StartSim("--firmware \"" + AServed + "\"")) Assert.True(AWriter.WaitForExit(20000));
+      foreach (var AOld in new[] { "is1001_1_9_0", "usblogger_1_3_0" }) foreach (var AExtension in new[] { ".zip", ".s19" }) File.Delete(Path.Combine(tFirmwareUpdatesDownloader.AutoUpdateLocalDir, AOld + AExtension));
+      var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); l.Start();
+      int APortNumber = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+      var AServer = Process.Start(new ProcessStartInfo("python3", "-m http.server " + APortNumber + " --bind 127.0.0.1 --directory \"" + AServed + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+      var ASavedURL = tFirmwareUpdatesDownloader.UpdatesURL;
+      try {
+        Assert.True(Wait(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", APortNumber).Close(); return true; } catch { return false; } }));
+        // The settings file is read as AppSettings_Load reads it.
+        var AXml = "<?xml version=\"1.0\"?><tAppSettings><FirmwareUpdatesURL>http://127.0.0.1:" + APortNumber + "/</FirmwareUpdatesURL></tAppSettings>";
+        new System.Xml.Serialization.XmlSerializer(typeof(tAppSettings)).Deserialize(new StringReader(AXml));
+        Assert.Equal("http://127.0.0.1:" + APortNumber + "/", tFirmwareUpdatesDownloader.UpdateCatalogURL.ToString());
+
+        Velnoria_FirmwareAutoUpdates ACatalog = null;
+        var ADone = new ManualResetEventSlim();
+        new tFirmwareUpdatesDownloader().DownloadFirmwareUpdates(c => { ACatalog = c; ADone.Set(); });
+        Assert.True(ADone.Wait(20000));
+        var AS19 = new TS19();
+        Assert.Equal("", AS19.LoadFromFile(ACatalog.Reader_IS1001.Single().LocalFilePath));
+        Assert.Equal("IS1001 Application v.1.9.0", AS19.Application.VersionStr);
+        Assert.Equal("", AS19.LoadFromFile(ACatalog.Logger_USB.Single().LocalFilePath));
+        Assert.Equal("USB Logger Firmware v.1.3.0", AS19.Application.VersionStr);
+      }
+      finally {
+        tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ASavedURL;
+        try { AServer.Kill(); } catch { }
+      }
+    }
+    [Fact]
+    public void BPR3001_settings_read_set_tags_downloaded_and_memory_erased() {
+      using (var L = new tSimLink("bpr3001")) {
+        SettingsManager_BPR3001.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_BPR3001.StartReadingSettingsAsync(CancellationToken.None, L.Send, null, (ok, s) => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+        L.Send(S.BeeperVolume.Command(7));
+        ARead();
+        Assert.Equal(7, S.BeeperVolume.ParamValue);
+
+        var ATags = Records(L.Collect(x => x.ToLower().Contains("download complete"), "RTF1\r\n", "RRFF\r\n", "MED\r"), tReader.ReaderType.BPR3001, tAppSettings.tDateFormat.ISO);
+        Assert.Equal(5, ATags.Count);
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_BPR3001.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+        List<string> AFiles = null;
+        L.Run(Done => SettingsManager_BPR3001.StartReadingFilesListAsync(CancellationToken.None, L.Send, null, (ok, msg, files) => { AFiles = files; Done(); }));
+        Assert.Empty(AFiles);
+      }
+    }
+
+    [Fact]
+    public void RS601_settings_read_clock_set_and_tags_downloaded() {
+      using (var L = new tSimLink("rs601")) {
+        SettingsManager_RS601.tSettings S = null;
+        L.Run(Done => SettingsManager_RS601.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("115200", S.BitRate.ParamValueStr);
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_RS601.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+
+        // MainForm's download sets DD/MM/YY dates first.
+        var ATags = Records(L.Collect(x => x.StartsWith("*PR"), "B8D02CC\r", "Z10\r", "GV"), tReader.ReaderType.RS601, tAppSettings.tDateFormat.DMY);
+        Assert.Equal(5, ATags.Count);
+      }
+    }
+
+    [Fact]
+    public void Pocket_settings_read_through_its_menu_memory_downloaded_and_erased() {
+      using (var L = new tSimLink("pocket")) {
+        SettingsManager_Pocket.tSettings S = null;
+        L.Run(Done => SettingsManager_Pocket.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, s => { S = s; Done(); }));
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(S.MemoryEnabled.ParamValue);
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_Pocket.StartSetingStoreTemperatureInMemoryParamAsync(CancellationToken.None, true, L.Send, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+
+        var ALines = new List<string>();
+        bool IsDone = false;
+        L.Run(Done => {
+          var AHandler = SettingsManager_Pocket.StartDownloadingMemoryAsync(CancellationToken.None, L.Send, L.Send, null, (ok, msg) => { IsDone = ok; Done(); });
+          return ALine => { lock (ALines) ALines.Add(ALine); AHandler(ALine); };
+        });
+        Assert.True(IsDone);
+        var ATags = Records(ALines, tReader.ReaderType.PocketReader, tAppSettings.tDateFormat.MDY);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => x.Temperature == 38.5);
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_Pocket.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+      }
+    }
+  }
+}
