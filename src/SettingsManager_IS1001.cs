@@ -613,12 +613,12 @@ namespace DeviceMan
         /// </summary>
         internal const byte CommandLiveDiags = 0x70;
         /// <summary>
-        /// The low-level command that asks for a batch of stored tag records; the batch comes
-        /// back with the same code.
+        /// The download request and the record frames share this code, as on the BioProbe board
+        /// and the BLE Data Logger; a batch ends with the 0x72 frame.
         /// </summary>
         internal const byte CommandReadTags = 0x71;
-        internal const int TagRecordSize = 16;
-        internal const int TagsBatchHeaderSize = 7;
+        internal const byte TagRecordCode = 0x71;
+        internal const byte TagsBatchEndCode = 0x72;
 
         /// <summary>
         /// A low-level command frame: 0xA5, the frame length, 0xA4, the command, its data and CR.
@@ -635,32 +635,37 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// One 16-byte tag record of a batch: the 6 ID bytes least significant first (as
-        /// tTagClass.DoIsoTagIDToStr takes them), the scan date and time as year - 2000, month,
-        /// day, hour, minute, second, the reader ID, the antenna, and the temperature in tenths of
-        /// a degree, high byte first (0 when the tag sent none). A date that is no date is left at
-        /// DateTime.MinValue.
+        /// One record frame's payload: the code, the record number (4 bytes, high first), the tag
+        /// ID (6 bytes, least significant first, as tTagClass.DoIsoTagIDToStr takes them), the scan
+        /// date and time (year - 2000, month, day, hour, minute, second), the temperature in tenths
+        /// of a degree Celsius (signed, high byte first, 0 for a tag without one), the reader ID
+        /// and the antenna. Null when the payload is not such a record.
         /// </summary>
-        internal static tDecodedTag DoDecodeTagRecord(byte[] ABuffer, int AIndex, uint ASerialNum)
+        internal static tDecodedTag DoDecodeTagRecord(byte[] APayload)
         {
-            tDecodedTag ATag = new tDecodedTag();
-            for (int i = 5; i >= 0; i--) ATag.TagID = (ATag.TagID << 8) | ABuffer[AIndex + i];
-            try { ATag.ScanDateTime = new DateTime(2000 + ABuffer[AIndex + 6], ABuffer[AIndex + 7], ABuffer[AIndex + 8], ABuffer[AIndex + 9], ABuffer[AIndex + 10], ABuffer[AIndex + 11]); }
-            catch (ArgumentOutOfRangeException) { ATag.ScanDateTime = DateTime.MinValue; }
-            ATag.ReaderID = ABuffer[AIndex + 12];
-            ATag.AntennaID = ABuffer[AIndex + 13];
-            ATag.Temperature = tTagClass.DoTemperatureFromISOTag(ABuffer[AIndex + 14], ABuffer[AIndex + 15]) / 10.0;
-            ATag.SerialNum = ASerialNum;
-            return ATag;
+            if ((APayload == null) || (APayload.Length != 21) || (APayload[0] != TagRecordCode)) return null;
+            try
+            {
+                tDecodedTag ATag = new tDecodedTag();
+                ATag.SerialNum = ((uint)APayload[1] << 24) | ((uint)APayload[2] << 16) | ((uint)APayload[3] << 8) | APayload[4];
+                for (int i = 10; i >= 5; i--) ATag.TagID = (ATag.TagID << 8) | APayload[i];
+                ATag.ScanDateTime = new DateTime(2000 + APayload[11], APayload[12], APayload[13], APayload[14], APayload[15], APayload[16]);
+                ATag.Temperature = ((short)((APayload[17] << 8) | APayload[18])) / 10.0;
+                ATag.ReaderID = APayload[19];
+                ATag.AntennaID = APayload[20];
+                return ATag;
+            }
+            catch (ArgumentOutOfRangeException) { return null; }
         }
 
         /// <summary>
-        /// Asks for BlockSize records from the bank position APosition on, with the command
-        /// 0x71 and the position (4 bytes) and the count (2 bytes), high byte first. The device
-        /// answers with one frame: 0x71, the position, the number of records N (both as sent) and
-        /// N records. Each batch goes to OnTagsReceived; the next one is asked from the position
-        /// after it, and a batch shorter than BlockSize is the last. A request goes out at most 3
-        /// times before the download fails. A record's serial number is its bank position + 1.
+        /// Asks for BlockSize records (16 on a modem link) from the bank position APosition on:
+        /// the request is a command frame holding the position (4 bytes) and the number of
+        /// records (2 bytes), both high byte first. The device answers with one record frame per
+        /// tag and then a batch end frame (0x72 and the number of records sent, 2 bytes). Each
+        /// batch goes to OnTagsReceived and the next one is asked from the position after it; a
+        /// batch shorter than asked is the last. A batch whose records did not all arrive is asked
+        /// for again, up to three times.
         /// </summary>
         internal static tCombinedDataReceivedEvent DoStartDownloadingTags(CancellationToken ct, string ADeviceName, ushort BlockSize, int AStartPosition, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
         {
@@ -673,53 +678,61 @@ namespace DeviceMan
             {
                 bool IsSuccess = false;
                 string AMessage = DoUpper(ADeviceName) + " not responding.";
-                string AProcessStr = "Downloading tags from " + ADeviceName + " memory...";
+                int ADownloaded = 0;
                 try
                 {
-                    OnStatus?.Invoke(true, AProcessStr);
+                    OnStatus?.Invoke(true, "Downloading tags from " + ADeviceName + " memory...");
                     if (!DoWaitForQuietLine(ct, RecQueue)) return;
 
-                    int APosition = AStartPosition;
-                    int ATotal = 0;
-                    bool F_Finished = false;
-                    while (!F_Finished && !ct.IsCancellationRequested)
+                    ushort ACount = (BlockSize > 0) ? BlockSize : (ushort)1;
+                    int Attempts = 3;
+                    while (!ct.IsCancellationRequested)
                     {
-                        byte[] ABatch = null;
-                        for (int ATry = 0; (ATry < 3) && (ABatch == null) && !ct.IsCancellationRequested; ATry++)
-                        {
-                            while (LowLevelRecQueue.TryDequeue(out _)) ;
-                            foreach (byte AByte in CreateCommandFrame(CommandReadTags, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(BlockSize >> 8), (byte)BlockSize))
-                                OnSendByte?.Invoke(AByte);
-                            DateTime Requested = DateTime.Now;
-                            while ((ABatch == null) && !ct.IsCancellationRequested && (Requested.AddMilliseconds(ReplyTimeout) > DateTime.Now))
-                            {
-                                if (LowLevelRecQueue.TryDequeue(out byte[] AFrame))
-                                {
-                                    // Only the batch of this position counts, and only when its
-                                    // length agrees with its record count.
-                                    if ((AFrame.Length >= TagsBatchHeaderSize) && (AFrame[0] == CommandReadTags) &&
-                                        ((AFrame[1] << 24 | AFrame[2] << 16 | AFrame[3] << 8 | AFrame[4]) == APosition) &&
-                                        (AFrame.Length == TagsBatchHeaderSize + (AFrame[5] << 8 | AFrame[6]) * TagRecordSize))
-                                        ABatch = AFrame;
-                                }
-                                else Thread.Sleep(10);
-                            }
-                        }
-                        if (ABatch == null) break;
+                        int APosition = AStartPosition + ADownloaded;
+                        while (LowLevelRecQueue.TryDequeue(out _)) ;
+                        foreach (byte AByte in CreateCommandFrame(CommandReadTags, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(ACount >> 8), (byte)ACount))
+                            OnSendByte?.Invoke(AByte);
 
-                        int ACount = ABatch[5] << 8 | ABatch[6];
+                        // The wait restarts with every frame received.
                         List<tDecodedTag> ATagsList = new List<tDecodedTag>();
-                        for (int i = 0; i < ACount; i++)
-                            ATagsList.Add(DoDecodeTagRecord(ABatch, TagsBatchHeaderSize + i * TagRecordSize, (uint)(APosition + i + 1)));
-                        if (ATagsList.Count > 0) OnTagsReceived?.Invoke(ATagsList);
-                        ATotal += ACount;
-                        APosition += ACount;
-                        OnStatus?.Invoke(true, AProcessStr + " " + ATotal.ToString() + " tags");
-                        if (ACount < BlockSize)
+                        int ASentCount = -1;
+                        DateTime LastReceived = DateTime.Now;
+                        while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
                         {
-                            F_Finished = true;
+                            if (LowLevelRecQueue.TryDequeue(out byte[] APayload))
+                            {
+                                LastReceived = DateTime.Now;
+                                tDecodedTag ATag = DoDecodeTagRecord(APayload);
+                                if (ATag != null) ATagsList.Add(ATag);
+                                else if ((APayload.Length == 3) && (APayload[0] == TagsBatchEndCode))
+                                {
+                                    ASentCount = (APayload[1] << 8) | APayload[2];
+                                    break;
+                                }
+                            }
+                            else Thread.Sleep(10);
+                        }
+                        if (ct.IsCancellationRequested) break;
+
+                        if ((ASentCount < 0) || (ASentCount != ATagsList.Count) || (ASentCount > ACount))
+                        {
+                            if (--Attempts <= 0)
+                            {
+                                if (ASentCount >= 0) AMessage = DoUpper(ADeviceName) + " sent a damaged tag batch.";
+                                break;
+                            }
+                            continue;
+                        }
+                        Attempts = 3;
+
+                        if (ATagsList.Count > 0) OnTagsReceived?.Invoke(ATagsList);
+                        ADownloaded += ATagsList.Count;
+                        OnStatus?.Invoke(true, "Downloaded " + ADownloaded.ToString() + " tags...");
+                        if (ASentCount < ACount)
+                        {
                             IsSuccess = true;
                             AMessage = string.Empty;
+                            break;
                         }
                     }
                 }
@@ -727,7 +740,7 @@ namespace DeviceMan
                 finally
                 {
                     if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
-                    OnStatus?.Invoke(false, AProcessStr);
+                    OnStatus?.Invoke(false, IsSuccess ? "Downloaded " + ADownloaded.ToString() + " tags." : AMessage);
                     OnComplete?.Invoke(IsSuccess, AMessage);
                 }
             });

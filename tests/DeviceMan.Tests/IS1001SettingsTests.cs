@@ -211,19 +211,18 @@ namespace DeviceMan.Tests
       Assert.Equal("IS1001-MC Master Controller backup tag memory erased.", AMessage);
     }
 
-    // A batch as the reader answers the 0x71 request: 0x71, position, count, 16-byte records.
-    static byte[] TagsBatch(int APosition, int ACount) {
-      var b = new List<byte> { 0x71, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(ACount >> 8), (byte)ACount };
-      for (int i = 0; i < ACount; i++) {
-        ulong AID = (999UL << 38) | (uint)(APosition + i);
-        for (int k = 0; k < 6; k++) b.Add((byte)(AID >> (8 * k)));
-        b.AddRange(new byte[] { 24, 3, 5, 14, 5, (byte)(i % 60), 12, (byte)(1 + i % 6), 0x01, 0x7B });
-      }
+    // A record frame's payload as the reader answers the 0x71 request: 0x71, record number, tag ID
+    // least significant byte first, date and time, temperature in tenths, reader ID, antenna.
+    static byte[] TagRecord(int ANumber) {
+      var b = new List<byte> { 0x71, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
+      ulong AID = (999UL << 38) | (uint)ANumber;
+      for (int k = 0; k < 6; k++) b.Add((byte)(AID >> (8 * k)));
+      b.AddRange(new byte[] { 24, 3, 5, 14, 5, (byte)(ANumber % 60), 0x01, 0x7B, 12, (byte)(1 + ANumber % 6) });
       return b.ToArray();
     }
 
     [Fact]
-    public void Framed_tag_batches_are_decoded_into_tags_until_a_short_batch() {
+    public void Framed_tag_batches_are_decoded_into_tags_and_a_damaged_batch_is_asked_again() {
       var ARequests = new List<byte[]>();
       var ARequest = new List<byte>();
       var ATags = new List<tDecodedTag>();
@@ -234,23 +233,34 @@ namespace DeviceMan.Tests
         ARequest.Add(b);
         if (b != 0x0D) return;
         ARequests.Add(ARequest.ToArray()); ARequest.Clear();
-        int APosition = ARequests.Last()[4] << 24 | ARequests.Last()[5] << 16 | ARequests.Last()[6] << 8 | ARequests.Last()[7];
-        // The first batch is long enough to need the 16-bit length frame.
-        AEvents.LowLevelDataReceivedEvent(Decode(LongFrame(TagsBatch(APosition, APosition == 0 ? 64 : 3))));
+        var R = ARequests.Last();
+        int APosition = R[4] << 24 | R[5] << 16 | R[6] << 8 | R[7];
+        // 64 records, then the last 3; the first answer for the last batch counts 4 and loses one.
+        int ACount = APosition == 0 ? 64 : 3;
+        for (int i = 0; i < ACount; i++) AEvents.LowLevelDataReceivedEvent(Decode(Frame(TagRecord(APosition + i + 1))));
+        AEvents.LowLevelDataReceivedEvent(Decode(Frame(new byte[] { 0x72, 0, (byte)(ARequests.Count == 2 ? 4 : ACount) })));
       }, null, l => ATags.AddRange(l), (s, m) => { ok = s; ADone.Set(); });
       Assert.True(ADone.Wait(10000));
       Assert.True(ok);
       Assert.Equal(new byte[] { 0xA5, 0x0B, 0xA4, 0x71, 0, 0, 0, 0, 0, 64, 0x0D }, ARequests[0]);
       Assert.Equal(new byte[] { 0xA5, 0x0B, 0xA4, 0x71, 0, 0, 0, 64, 0, 64, 0x0D }, ARequests[1]);
-      Assert.Equal(2, ARequests.Count);
+      Assert.Equal(ARequests[1], ARequests[2]);
+      Assert.Equal(3, ARequests.Count);
       Assert.Equal(67, ATags.Count);
       var ATag = ATags[65];
-      Assert.Equal("999 000000000065", tTagClass.DoTagIDToStr(ATag.TagID, tTagClass.tTagDisplayFormat.DEC));
-      Assert.Equal(new DateTime(2024, 3, 5, 14, 5, 1), ATag.ScanDateTime);
+      Assert.Equal("999 000000000066", tTagClass.DoTagIDToStr(ATag.TagID, tTagClass.tTagDisplayFormat.DEC));
+      Assert.Equal(new DateTime(2024, 3, 5, 14, 5, 6), ATag.ScanDateTime);
       Assert.Equal(66u, ATag.SerialNum);
-      Assert.Equal(2, ATag.AntennaID);
+      Assert.Equal(1, ATag.AntennaID);
       Assert.Equal(12, ATag.ReaderID);
       Assert.Equal(37.9, ATag.Temperature, 3);
+    }
+
+    [Fact]
+    public void Frames_longer_than_255_bytes_pass_the_receive_decoder() {
+      // The long form carries a 16-bit length; a 300-byte payload comes through whole.
+      var APayload = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+      Assert.Equal(APayload, Decode(LongFrame(APayload)));
     }
 
     [Fact]
