@@ -335,14 +335,15 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
+                    tDateTimeLines ADateTimeLines = new tDateTimeLines();
                     IsSuccess = DoReadFullStatusReport(ct, RecQueue, OnSendString, "READER: End Of Full Status Report", (RecString) =>
                     {
                         // The firmware and date/time lines go to the reader information rather
                         // than to the parameters.
                         if (RecString.Contains("  Reader Firmware Version:"))
                             ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
-                        else if (DoParseDateTimeLine(RecString, out DateTime ADateTime))
-                            ASettings.ReaderInformation.PresentDateTime = ADateTime;
+                        else if (ADateTimeLines.ParseLine(RecString))
+                            ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
                         else ASettings.ParseValue(RecString);
                     });
                     if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TAppCode.IS1001_Reader;
@@ -450,15 +451,37 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Reads the clock line of the full status report and of "RDT": "  Date/Time: 2024-03-05
-        /// 14:05:09".
+        /// Reads the clock lines of the full status report and of "RDT", "  Date: 2024-03-05" and
+        /// "  Time: 14:05:09", as tBPR3001ReaderInformation reads them; gives MinValue until both
+        /// have come and parse.
         /// </summary>
-        internal static bool DoParseDateTimeLine(string AString, out DateTime ADateTime)
+        internal class tDateTimeLines
         {
-            ADateTime = DateTime.MinValue;
-            const string ALabel = "  Date/Time:";
-            if ((AString == null) || !AString.Contains(ALabel)) return false;
-            return DateTime.TryParseExact(AString.Substring(AString.IndexOf(ALabel) + ALabel.Length).Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ADateTime);
+            private string ADateStr = null;
+            private string ATimeStr = null;
+
+            /// <summary>
+            /// True when the line was one of the two clock lines.
+            /// </summary>
+            public bool ParseLine(string AString)
+            {
+                if (AString.StartsWith("  Date:")) ADateStr = AString.Substring(7).Trim();
+                else if (AString.StartsWith("  Time:")) ATimeStr = AString.Substring(7).Trim();
+                else return false;
+                return true;
+            }
+
+            public DateTime PresentDateTime
+            {
+                get
+                {
+                    DateTime ADateTime;
+                    if ((ADateStr != null) && (ATimeStr != null) &&
+                        DateTime.TryParseExact(ADateStr + " " + ATimeStr, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ADateTime))
+                        return ADateTime;
+                    return DateTime.MinValue;
+                }
+            }
         }
 
         /// <summary>
@@ -481,14 +504,16 @@ namespace DeviceMan
                     DateTime Started = DateTime.Now;
                     OnSendString?.Invoke("SDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture) + "\r");
                     OnSendString?.Invoke("RDT\r");
+                    tDateTimeLines ADateTimeLines = new tDateTimeLines();
                     DateTime LastReceived = DateTime.Now;
                     while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
                     {
                         if (RecQueue.TryDequeue(out string RecString))
                         {
                             LastReceived = DateTime.Now;
-                            if (DoParseDateTimeLine(RecString, out DateTime AReaderDateTime))
+                            if (ADateTimeLines.ParseLine(RecString) && (ADateTimeLines.PresentDateTime != DateTime.MinValue))
                             {
+                                DateTime AReaderDateTime = ADateTimeLines.PresentDateTime;
                                 // The device clock has moved on by the time taken since the set.
                                 DateTime AExpected = ADateTime + (DateTime.Now - Started);
                                 IsSuccess = Math.Abs((AReaderDateTime - AExpected).TotalMinutes) <= 1.0;

@@ -469,6 +469,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
+                    SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
                     IsSuccess = SettingsManager_IS1001.DoReadFullStatusReport(ct, RecQueue, OnSendString, "CONTROLLER: End Of Full Status Report", (RecString) =>
                     {
                         int ANode = Array.FindIndex(Enumerable.Range(0, 12).ToArray(), i => RecString.Contains("  " + NodeStr(i) + " Firmware Version:"));
@@ -487,8 +488,8 @@ namespace DeviceMan
                             ASettings.NodeReaderInformation[ANode].ParseFirmwareVersionLine(RecString);
                             if (ASettings.NodeReaderInformation[ANode].FirmwareVersionAvailable) ASettings.NodeReaderInformation[ANode].AppCode = TS19.TAppCode.ac1001DUAL1002DIRECTBOARD_6192;
                         }
-                        else if (SettingsManager_IS1001.DoParseDateTimeLine(RecString, out DateTime ADateTime))
-                            ASettings.ControllerInformation.PresentDateTime = ADateTime;
+                        else if (ADateTimeLines.ParseLine(RecString))
+                            ASettings.ControllerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
                         else ASettings.ParseValue(RecString);
                     });
                     if (IsSuccess) ASettings.ControllerInformation.AppCode = TS19.TAppCode.ac1001MASTERCONTROLLER_I_6176;

@@ -529,6 +529,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
+                    SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
                     IsSuccess = SettingsManager_IS1001.DoReadFullStatusReport(ct, RecQueue, OnSendString, "READER: End Of Full Status Report", (RecString) =>
                     {
                         if (RecString.Contains("  Reader Firmware Version:"))
@@ -539,8 +540,8 @@ namespace DeviceMan
                             if (ASettings.ASBBoardInformation.FirmwareVersionAvailable)
                                 ASettings.ASBBoardInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX_ASB;
                         }
-                        else if (SettingsManager_IS1001.DoParseDateTimeLine(RecString, out DateTime ADateTime))
-                            ASettings.ReaderInformation.PresentDateTime = ADateTime;
+                        else if (ADateTimeLines.ParseLine(RecString))
+                            ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
                         else ASettings.ParseValue(RecString);
                     });
                     if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX;

@@ -58,7 +58,7 @@ namespace DeviceMan.Tests
     }
 
     static readonly string[] MUXReport = new[] {
-      "READER: Full Status Report", "  Reader Firmware Version: 1.4.2", "  ASB Board Firmware Version: 2.0.7", "  Date/Time: 2024-03-05 14:05:09",
+      "READER: Full Status Report", "  Reader Firmware Version: 1.4.2", "  ASB Board Firmware Version: 2.0.7", "  Date: 2024-03-05", "  Time: 14:05:09",
       "  Reader ID: 12", "  Reader Beeper: Enabled", "  Tag Display Format: DEC", "  Operation Mode: Scan", "  Reader Initiation Delay: Disabled",
       "  Auto Standby Activation Voltage: 18 V", "  Auto Standby Deactivation Voltage: 22 V", "  Standby Start Time: 07:00", "  Standby Duration: 03:00",
       "  Idling Time: 10 Min", "  Antennas Sequence: 135", "  Detection Counter: 2", "  HDX Detection: Enabled", "  Fastag Detection: Disabled",
@@ -99,7 +99,7 @@ namespace DeviceMan.Tests
     [Fact]
     public void IS1001_full_status_report_is_read_into_its_settings() {
       var S = DoRead<SettingsManager_IS1001.tSettings>((Send, Done) => SettingsManager_IS1001.StartReadingSettingsAsync(CancellationToken.None, null, Send, null, Done), new[] {
-        "READER: Full Status Report", "  Reader Model: IS1001-12V", "  Reader Firmware Version: 2.1.5", "  Date/Time: 2024-03-05 14:05:09", "  Network Mode: MTS Node",
+        "READER: Full Status Report", "  Reader Model: IS1001-12V", "  Reader Firmware Version: 2.1.5", "  Date: 2024-03-05", "  Time: 14:05:09", "  Network Mode: MTS Node",
         "  Reader ID: 3", "  Reader Beeper: Disabled", "  Tag Display Format: HEX", "  Operation Mode: Standby", "  Sync Mode: Sec. Master",
         "  Auto Standby Activation Voltage: 10 V", "  Auto Standby Deactivation Voltage: 11 V", "  Standby Start Time: 22:00", "  Standby Duration: 08:00",
         "  Idling Time: 0 Min", "  Noise Reports Delay: 5 Min", "  Status Reports Delay: 60 Min", "  Store Tags To Memory: Enabled",
@@ -120,7 +120,7 @@ namespace DeviceMan.Tests
     public void MC_full_status_report_is_read_into_the_controller_gateway_and_node_settings() {
       var S = DoRead<SettingsManager_IS1001MC.tSettings>((Send, Done) => SettingsManager_IS1001MC.StartReadingSettingsAsync(CancellationToken.None, null, Send, null, Done), new[] {
         "CONTROLLER: Full Status Report", "  Controller Firmware Version: 1.4.2", "  Gateway Firmware Version: 3.0.1", "  Serial Number: MC-000123",
-        "  Date/Time: 2024-03-05 14:05:09", "  Input Power Mode: 12V", "  Controller ID: 1F", "  Controller Beeper: Enabled", "  Tag Display Format: HEX",
+        "  Date: 2024-03-05", "  Time: 14:05:09", "  Input Power Mode: 12V", "  Controller ID: 1F", "  Controller Beeper: Enabled", "  Tag Display Format: HEX",
         "  Operation Mode: Scan", "  Detection Counter: 1", "  HDX Detection: Enabled", "  Fastag Detection: Enabled", "  BioTherm Detection: Disabled",
         "  Tag Signal Detection: Enabled", "  FDX-B Scan Time: 50 ms", "  VTT Delay: 0 Sec", "  Primary Nodes Sequence: 123", "  Secondary Nodes Sequence: 3",
         "  VTT: Manual", "  Tag Comm. To Local Port: Enabled", "  Alarm Comm. To Local Port: Enabled", "  Message Comm. To Local Port: Disabled",
@@ -183,12 +183,12 @@ namespace DeviceMan.Tests
     public void Date_time_reset_and_erase_are_confirmed_by_the_reader() {
       var ATime = new DateTime(2024, 3, 5, 14, 5, 9);
       var ASent = DoExchange((Send, Done) => SettingsManager_IS1001.StartSettingDateTimeAsync(CancellationToken.None, ATime, Send, null, Done),
-        s => s == "RDT\r" ? new[] { "  Date/Time: 2024-03-05 14:05:10" } : new string[0], out bool ok, out string AMessage);
+        s => s == "RDT\r" ? new[] { "  Date: 2024-03-05", "  Time: 14:05:10" } : new string[0], out bool ok, out string AMessage);
       Assert.Equal(new[] { "SDT2024-03-05,14:05:09\r", "RDT\r" }, ASent);
       Assert.True(ok, AMessage);
       // A clock that did not take the time is reported.
       DoExchange((Send, Done) => SettingsManager_IS1001.StartSettingDateTimeAsync(CancellationToken.None, ATime, Send, null, Done),
-        s => s == "RDT\r" ? new[] { "  Date/Time: 2000-01-01 00:00:05" } : new string[0], out ok, out AMessage);
+        s => s == "RDT\r" ? new[] { "  Date: 2000-01-01", "  Time: 00:00:05" } : new string[0], out ok, out AMessage);
       Assert.False(ok);
       Assert.Contains("2000-01-01 00:00:05", AMessage);
 
