@@ -281,7 +281,7 @@ namespace DeviceMan
 				// When settings come back, the controls are refreshed from the antenna currently
 				// selected. The cast selects the UpdateValue overload that takes an int parameter.
 				ExciterLevelParam.UpdateValue((SettingsManager_IntParam)Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaExciterLevel, F_ShowWarnings);
-				AntennaInSequenceParam.UpdateValue(Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaInSequence, F_ShowWarnings);
+				AntennaInSequenceParam.UpdateValue(Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaInSequence);
 				DynamicTuningParam.UpdateValue(Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaDynamicTuning, F_ShowWarnings);
 				TuningCapacitorsParam.UpdateValue((SettingsManager_IntParam)Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaTuningCapacitors, F_ShowWarnings);
 				TargetPhaseParam.UpdateValue((SettingsManager_IntParam)Settings_IS1001MUX.AntennaSettings[Settings_IS1001MUX_CurrentAntennaIndex].AntennaTargetPhase, F_ShowWarnings);

@@ -161,30 +161,30 @@ namespace DeviceMan
 				// The current node index is stored before the fields are refreshed, because every
 				// per-node send handler reads it when it runs and not when it was created.
 				Settings_IS1001MC_CurrentNodeIndex = ANodeIndex;
-				SerialNumberParam.Update(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeSerialNumber);
-				NodeConnectedParam.Update(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeConnected);
-				ExciterLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeExciterLevel);
-				TargetPhaseParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeTargetPhase);
-				DeviationParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeDeviation);
-				UniqueModeParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeUniqueMode);
-				UniqueDelayParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeUniqueDelay);
-				VTTLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeVTTLevel);
-				BeeperParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeBeeper);
+				SerialNumberParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeSerialNumber);
+				NodeConnectedParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeConnected);
+				ExciterLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeExciterLevel, false);
+				TargetPhaseParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeTargetPhase, false);
+				DeviationParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeDeviation, false);
+				UniqueModeParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeUniqueMode, false);
+				UniqueDelayParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeUniqueDelay, false);
+				VTTLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeVTTLevel, false);
+				BeeperParam.UpdateValue(Settings_IS1001MC.NodeSettings[ANodeIndex].NodeBeeper, false);
 			});
 
 			// A refresh from the device redraws only the node currently chosen in the navigator.
 			// Other nodes are shown when they are selected.
 			DeviceManager_IS1001MC_UpdateParamsEvent += delegate (bool F_ShowWarnings)
 			{
-				SerialNumberParam.Update(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeSerialNumber);
-				NodeConnectedParam.Update(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeConnected);
-				ExciterLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeExciterLevel);
-				TargetPhaseParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeTargetPhase);
-				DeviationParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeDeviation);
-				UniqueModeParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeUniqueMode);
-				UniqueDelayParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeUniqueDelay);
-				VTTLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeVTTLevel);
-				BeeperParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeBeeper);
+				SerialNumberParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeSerialNumber);
+				NodeConnectedParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeConnected);
+				ExciterLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeExciterLevel, F_ShowWarnings);
+				TargetPhaseParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeTargetPhase, F_ShowWarnings);
+				DeviationParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeDeviation, F_ShowWarnings);
+				UniqueModeParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeUniqueMode, F_ShowWarnings);
+				UniqueDelayParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeUniqueDelay, F_ShowWarnings);
+				VTTLevelParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeVTTLevel, F_ShowWarnings);
+				BeeperParam.UpdateValue(Settings_IS1001MC.NodeSettings[Settings_IS1001MC_CurrentNodeIndex].NodeBeeper, F_ShowWarnings);
 			};
 
 			panelDeviceControlIS1001MCNodesNavigatorChild.Controls.Add(NavigatorParam);
