@@ -171,6 +171,10 @@ namespace DeviceMan
             // Seeds the previous-tab tracker so the first tab change can tell whether the device
             // tab is being entered or left.
             CurrentlySelectedTabPage = tabControl.SelectedTab;
+
+            // Mono raises Load before it ties the window to the UI thread, and until then Invoke
+            // from the pool threads started in Load runs on them; making the handle here ties it.
+            IntPtr AHandle = Handle;
         }
 
         private void MainForm_Load(object sender, EventArgs e)

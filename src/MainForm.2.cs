@@ -205,6 +205,8 @@ namespace DeviceMan
                                     break;
                                 }
                             }
+                            // Mono has no WMI: no retry, so the mutex is released on the thread that took it.
+                            catch (NotImplementedException) { break; }
                             catch { }
 
                             await Task.Delay(100);

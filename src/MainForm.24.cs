@@ -912,7 +912,7 @@ namespace DeviceMan
                             // Only the first standalone "COM<digits>" token is kept, so a name
                             // like "COM105 extra text" reduces to "COM105"; names without such a
                             // token are skipped.
-                            Match match = Regex.Match(APort, @"\bCOM\d+\b"); // like "COM105 blah foo bar...", "\bCOM\d+\b" pattern
+                            Match match = Regex.Match(APort, @"\bCOM\d+\b|^/dev/\S+$"); // like "COM105 blah foo bar...", "\bCOM\d+\b" pattern, or a device path as Mono lists it
                             if (!match.Success) continue;
                             APort = match.Value.Trim();
                             if (APort.Length == 0) continue;
@@ -925,6 +925,8 @@ namespace DeviceMan
                             // Device (COM7)", so the match uses "(COM7)" to avoid COM1 matching
                             // COM10.
                             string RegularPortName = RegularPortNames.FirstOrDefault(x => x.Contains("(" + APort + ")"));
+                            // Mono lists device paths and has no WMI captions: such a port is a regular one.
+                            if (APort.StartsWith("/dev/")) RegularPortName = "Serial Port";
                             // Bluetooth names were already reduced to the bare port name, so a
                             // plain substring match is used; this can match COM1 against COM10.
                             string BTPortName = BTPortNames.FirstOrDefault(x => x.Contains(APort));
@@ -1116,7 +1118,8 @@ namespace DeviceMan
                 if (!ASerialPort.IsOpen) throw new Exception();
                 // Bytes already waiting when the port opens are discarded so stale data is not
                 // parsed.
-                ASerialPort.ReadExisting();
+                // Mono's ReadExisting throws TimeoutException on an empty port where .NET returns "".
+                if (ASerialPort.BytesToRead > 0) ASerialPort.ReadExisting();
 
                 F_SerialOpened = true;
                 DeviceManager_DoUponConnection();
