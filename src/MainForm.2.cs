@@ -790,7 +790,9 @@ namespace DeviceMan
                 // keeps the task's Invoke calls running, and the task closes the dialog when it
                 // finishes. Smaller saves run without blocking the form.
                 F_SavingDatabase = true;
-                if (dataSetTags.DataTableDownload.Rows.Count >= DownloadListPageSize)
+                // On closing (cts_rec_q is cancelled by DoFormClosing) it is waited for too, as the
+                // form and the Invoke calls of the save end once closing is done.
+                if (dataSetTags.DataTableDownload.Rows.Count >= DownloadListPageSize || cts_rec_q.IsCancellationRequested)
                 {
                     AProcessForm.ShowDialog();
                 }
