@@ -144,6 +144,9 @@ namespace DeviceMan
             toolStripMenuItemCheckUpdates.ForeColor = Color.White;
             toolStripMenuItemAbout.ForeColor = Color.White;
             menuStrip.Renderer = new ToolStripProfessionalRenderer(new ProfessionalColorTable_MenuBar());
+            // Mono paints a drop-down in its BackColor, not the renderer's drop-down colour, and the
+            // white items would not show on it.
+            foreach (ToolStripMenuItem AItem in menuStrip.Items.OfType<ToolStripMenuItem>()) AItem.DropDown.BackColor = VelnoriaColorTable.Pantone533C(255);
 
             // The designer's panel contents are replaced with a custom button; the handler is
             // attached here because the designer does not create this button.
