@@ -144,6 +144,9 @@ namespace DeviceMan
             toolStripMenuItemCheckUpdates.ForeColor = Color.White;
             toolStripMenuItemAbout.ForeColor = Color.White;
             menuStrip.Renderer = new ToolStripProfessionalRenderer(new ProfessionalColorTable_MenuBar());
+            // Mono paints a drop-down in its BackColor, not the renderer's drop-down colour, and the
+            // white items would not show on it.
+            foreach (ToolStripMenuItem AItem in menuStrip.Items.OfType<ToolStripMenuItem>()) AItem.DropDown.BackColor = VelnoriaColorTable.Pantone533C(255);
 
             // The designer's panel contents are replaced with a custom button; the handler is
             // attached here because the designer does not create this button.
@@ -171,6 +174,10 @@ namespace DeviceMan
             // Seeds the previous-tab tracker so the first tab change can tell whether the device
             // tab is being entered or left.
             CurrentlySelectedTabPage = tabControl.SelectedTab;
+
+            // Mono raises Load before it ties the window to the UI thread, and until then Invoke
+            // from the pool threads started in Load runs on them; making the handle here ties it.
+            IntPtr AHandle = Handle;
         }
 
         private void MainForm_Load(object sender, EventArgs e)
