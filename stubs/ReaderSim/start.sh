@@ -4,7 +4,7 @@
 # named /dev/ttyUSB<n> to it with socat (the program's serial connect; SerialPort.GetPortNames
 # lists it). Runs until stopped with Ctrl+C.
 #   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77]
-#   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650
+#   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650 blerm310
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 model=${1:?usage: start.sh <model> [port] [ttyUSB number]}

@@ -1,8 +1,7 @@
 // ReaderSim: stand-in of a BLE Data Logger with an ASR650 reader attached (not the maker's
-// firmware). The logger opens its direct channel to the reader on "cdc" and closes it on the QUIT
-// bytes 11 15 09 14 (MainForm-BLEASR650.cs, MainForm.25.cs DoSendQUIT); in between, the reader
-// takes the STX/DLE/ETX CRC-8 frames of SettingsManager_ASR650.cs (CreateASR650Frame) and answers
-// each with a frame computed from its state, in the forms its ParseValue methods read.
+// firmware). The logger is tSimBLELogger; behind its direct channel the reader takes the
+// STX/DLE/ETX CRC-8 frames of SettingsManager_ASR650.cs (CreateASR650Frame) and answers each with a
+// frame computed from its state, in the forms its ParseValue methods read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,15 +10,12 @@ using DeviceMan;
 
 namespace ReaderSim
 {
-    public class tSimBLEASR650 : tSimReader
+    public class tSimBLEASR650 : tSimBLELogger
     {
         private const byte STX = 0x02, ETX = 0x03, DLE = 0x10, ACK = 0x06, NAK = 0x15;
-        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
 
-        private bool F_DirectChannelOpen = false;
         private readonly List<byte> RawFrame = new List<byte>();
         private bool F_InFrame = false, F_Escaped = false;
-        private int QuitMatched = 0;
 
         // The ASR650's state. The "0x28 <param> <value>" settings are kept by their parameter
         // byte: 0x36 reader ID, 0x33 tag detection, 0x39 scan time, 0x45 RF power, 0x54 startup
@@ -42,32 +38,22 @@ namespace ReaderSim
         /// </summary>
         private bool AntennaConnected(int AIndex) => AIndex < 4;
 
-        public override void OnConnected()
+        public tSimBLEASR650() : base(3) { }
+
+        protected override byte AttachedReaderID => Params[0x36];
+
+        protected override void OnDirectChannelOpened()
         {
-            base.OnConnected();
-            F_DirectChannelOpen = false;
+            F_InFrame = false;
+            F_Escaped = false;
         }
 
-        public override void OnByte(byte AByte)
+        /// <summary>
+        /// Frames: STX starts, DLE makes the next byte data, ETX ends; bytes between frames (the
+        /// carriage returns around QUIT) are dropped.
+        /// </summary>
+        protected override void OnDirectByte(byte AByte)
         {
-            if (!F_DirectChannelOpen)
-            {
-                base.OnByte(AByte);
-                return;
-            }
-            // The QUIT sequence ends the direct channel wherever it comes.
-            QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
-            if (QuitMatched == QUIT.Length)
-            {
-                QuitMatched = 0;
-                F_DirectChannelOpen = false;
-                F_InFrame = false;
-                LineBuilder.Clear();
-                SendLine("Direct Communication Channel To Reader Closed");
-                return;
-            }
-            // Frames: STX starts, DLE makes the next byte data, ETX ends; bytes between frames (the
-            // carriage returns around QUIT) are dropped.
             if (F_Escaped) { RawFrame.Add(AByte); F_Escaped = false; return; }
             if (AByte == STX) { RawFrame.Clear(); RawFrame.Add(AByte); F_InFrame = true; return; }
             if (!F_InFrame) return;
@@ -78,18 +64,6 @@ namespace ReaderSim
                 F_InFrame = false;
                 DoFrame(RawFrame.Take(RawFrame.Count - 1).ToList());
             }
-        }
-
-        protected override void OnLine(string ALine)
-        {
-            if (ALine.Equals("cdc"))
-            {
-                F_DirectChannelOpen = true;
-                QuitMatched = 0;
-                SendLine("Direct Communication Channel To Reader Opened");
-                return;
-            }
-            SendLine("ERR: Unknown Command " + ALine);
         }
 
         /// <summary>

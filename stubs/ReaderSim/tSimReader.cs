@@ -55,7 +55,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310" };
 
         public static tSimReader Create(string AModel)
         {
@@ -70,6 +70,7 @@ namespace ReaderSim
                 case "measuringboard": return new tSimMeasuringBoard();
                 case "usblogger": return new tSimUSBLogger();
                 case "bleasr650": return new tSimBLEASR650();
+                case "blerm310": return new tSimBLERM310();
                 default: return null;
             }
         }

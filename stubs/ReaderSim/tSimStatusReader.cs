@@ -64,6 +64,11 @@ namespace ReaderSim
         /// </summary>
         protected virtual string MessagePrefix => "INF: ";
 
+        /// <summary>
+        /// The answer to a setting's command: its label and new value, as the report lists it.
+        /// </summary>
+        protected virtual string SetReply(tItem AItem) => MessagePrefix + AItem.Label + " " + AItem.ValueStr;
+
         protected void DoResetItems() { foreach (tItem AItem in Items) AItem.Value = AItem.Default; }
 
         protected tItem Item(string APrefix) => Items.First(x => x.Prefix.Equals(APrefix));
@@ -78,7 +83,7 @@ namespace ReaderSim
         {
             tItem AItem = Items.Where(x => ALine.StartsWith(x.Prefix, StringComparison.Ordinal)).OrderByDescending(x => x.Prefix.Length).FirstOrDefault();
             if (AItem == null) return false;
-            if (AItem.TrySet(ALine.Substring(AItem.Prefix.Length).Trim())) SendLine(MessagePrefix + AItem.Label + " " + AItem.ValueStr);
+            if (AItem.TrySet(ALine.Substring(AItem.Prefix.Length).Trim())) SendLine(SetReply(AItem));
             else SendLine(MessagePrefix + "Invalid Value " + ALine);
             return true;
         }

@@ -23,10 +23,12 @@ namespace DeviceMan.Tests
       readonly Thread Pump;
       volatile bool F_Stop;
       readonly tCommProtocolClass Protocol = new tCommProtocolClass();
-      // Whom the received lines go to, as MainForm hands them to the running operation; and
-      // whether ASR650 frames are decoded (the BLE logger's direct channel is open).
+      // Whom the received lines and low-level frames go to, as MainForm hands them to the running
+      // operation; whether ASR650 frames are decoded (the BLE logger's direct channel is open) or
+      // Velnoria low-level frames (F_EnableVelnoriaLowLevelProtocol).
       public volatile MainForm.DeviceManager_DataReceivedEventHandler Receiver;
-      public volatile bool F_Frames;
+      public volatile MainForm.DeviceManager_LowLevelDataReceivedEventHandler LowLevelReceiver;
+      public volatile bool F_Frames, F_LowLevel;
 
       public tSimLink(string AModel) {
         Sim = StartSim("--model " + AModel + " --port 0");
@@ -40,6 +42,7 @@ namespace DeviceMan.Tests
             byte[] ABytes = Port.GetReceived();
             if (ABytes.Length == 0) { Thread.Sleep(20); continue; }
             foreach (byte b in ABytes) {
+              if (F_LowLevel && Protocol.VelnoriaLowLevelProtocol(b, p => LowLevelReceiver?.Invoke(p))) continue;
               if (F_Frames && Protocol.AgridentProtocol(b, (AData, ARaw) => Receiver?.Invoke(Convert.ToBase64String(AData)))) continue;
               if ((b == 13) || ((b == 10) && !F_LastCR)) {
                 if (ALine.Length > 0) Receiver?.Invoke(ALine.ToString());
@@ -209,6 +212,55 @@ namespace DeviceMan.Tests
         Assert.True(Wait(() => AClosed == "Direct Communication Channel To Reader Closed"));
       }
     }
+    [Fact]
+    public void BLE_logger_settings_clock_tags_and_erase_and_the_RM310_behind_its_direct_channel() {
+      using (var L = new tSimLink("blerm310")) {
+        // The RM310 section: the direct channel opened, as MainForm.5.cs does, a setting, the
+        // erase button, and the channel closed with CR, QUIT, CR.
+        L.Send("\rcdc\r");
+        Thread.Sleep(300);
+        SettingsManager_RM310.tSettings R = null;
+        Action AReadRM310 = () => L.Run(Done => SettingsManager_RM310.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, r => { R = r; Done(); }));
+        AReadRM310();
+        Assert.True(R.AllValid, R.ErrorMessage);
+        L.Send(R.ReaderID.Command(12));
+        AReadRM310();
+        Assert.Equal(12, R.ReaderID.ParamValue);
+        Assert.Equal("*L0000", L.Collect(x => x.StartsWith("*L"), "C\r", "l").Last());
+        L.Send(13); L.Send(new byte[] { 0x11, 0x15, 0x09, 0x14 }); L.Send(13);
+
+        // The logger section, with the low-level protocol back on.
+        L.F_LowLevel = true;
+        SettingsManager_BLE.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_BLE.StartReadingSettingsAsync(CancellationToken.None, tReader.ReaderType.BLERM310, L.Send, L.Send, null, s => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("RM310", S.AttachedReader.ParamValueStr);
+        Assert.True(Math.Abs((S.LoggerInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+        L.Send(S.UniqueDelay.Command(15));
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_BLE.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+        ARead();
+        Assert.Equal(15, S.UniqueDelay.ParamValue);
+
+        // MainForm.26.cs's download in batches (of 2 here) up to the tags in memory; the request
+        // may go out before the job's handlers are handed back.
+        var ATags = new List<tDecodedTag>();
+        MainForm.tCombinedDataReceivedEvent E = null;
+        L.LowLevelReceiver = p => { SpinWait.SpinUntil(() => E != null, 5000); E.LowLevelDataReceivedEvent(p); };
+        L.Run(Done => (E = SettingsManager_BLE.StartDownloadingTagsAsync(CancellationToken.None, 2, (int)S.TagsMemoryCount.ParamValue, L.Send, null, ATags.AddRange, (ok, msg) => Done())).DataReceivedEvent);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => x.Temperature == 38.5);
+        Assert.All(ATags, x => Assert.Equal(12, x.ReaderID));
+
+        // MainForm.27.cs's erase, done at the first "... complete".
+        L.Collect(x => x.ToLower().Contains("eras") && x.ToLower().Contains("complete"), "MFE\r\nY\r\n", "MEE\r\nY\r\n");
+        ARead();
+        Assert.Equal(0, S.TagsMemoryCount.ParamValue);
+      }
+    }
+
     [Fact]
     public void Firmware_catalogue_fetched_from_the_server_the_settings_file_names() {
       string AServed = Path.Combine(Path.GetTempPath(), "devman-fw-" + Guid.NewGuid().ToString("N"));

@@ -1,0 +1,260 @@
+// ReaderSim: stand-in of the BLE Data Logger (not the maker's firmware), the logger of the BLE
+// RM310, BLE IS1001 and BLE ASR650 readers. Its own commands are those of SettingsManager_BLE.cs and
+// MainForm.5.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>" lines ending
+// with "LOGGER: End Of Full Status Report"), each setting has a command ("RTD1", "ROFS", "EUD15",
+// "LAR1" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "MFE" and "MEE" each
+// erase a memory after "Y", and the tag download is the framed request A5 0B A4 71 <first 4>
+// <count 2> 0D, answered with low-level frames (tCommProtocolClass: A4, length, payload, CRC-16,
+// CR) of one 0x71 record per tag and a 0x72 <count 2> batch end. "cdc" opens the direct channel
+// to the attached reader and the QUIT bytes 11 15 09 14 close it (MainForm.5.cs
+// OpenDirectConnection/CloseDirectConnection); in between the logger passes every byte to the
+// reader, which the subclass stands in for.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using DeviceMan;
+
+namespace ReaderSim
+{
+    public abstract class tSimBLELogger : tSimStatusReader
+    {
+        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
+        private const string FirmwareVersion = "2.4.17";
+        private const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
+
+        private bool F_DirectChannelOpen = false;
+        private int QuitMatched = 0;
+        private readonly List<byte> CommandFrame = new List<byte>();
+
+        /// <summary>
+        /// The logger stores a status report every Status Reports Delay seconds and a noise report
+        /// every Noise Reports Delay seconds (0 stores none) beside the tags; "MFE" erases the tag
+        /// memory, "MEE" the stored reports.
+        /// </summary>
+        private int StoredReports = 0;
+        private DateTime LastStatusReport = DateTime.Now, LastNoiseReport = DateTime.Now;
+
+        /// <summary>
+        /// The erase asked for and waiting for "Y", and the erases running, a quarter a tick.
+        /// </summary>
+        private string ErasePending = null;
+        private readonly Queue<string> Erases = new Queue<string>();
+        private int EraseProgress = 0;
+
+        protected override string MessagePrefix => "LOGGER: ";
+
+        /// <param name="AAttachedReader">The reader cabled to the logger, as the Attached Reader
+        /// setting numbers it (0 IS1001, 1 RM310, 3 ASR650); the setting starts there.</param>
+        protected tSimBLELogger(int AAttachedReader)
+        {
+            Items.AddRange(new[] {
+                Choice("RTD", "Tag ID Display Format:", 1, "HEX", "DEC"),
+                Coded("ROF", "Tag Output Format:", 0, new[] { "F", "S" }, "Full", "Short"),
+                Toggle("CTL", "Tag Comm. To Serial Port:", false),
+                Choice("EUM", "Unique Mode:", 0, "Disabled", "Enabled", "Delayed"),
+                Number("EUD", "Unique Delay:", 1, 255, 10, "Sec"),
+                Number("RIT", "Reader Idling Time:", 0, 255, 0, "Min"),
+                Number("SRD", "Status Reports Delay:", 0, 3600, 0, "Sec"),
+                Number("NRD", "Noise Reports Delay:", 0, 3600, 0, "Sec"),
+                Toggle("MSV", "Store VTT To Memory:", false),
+                Choice("LAR", "Attached Reader:", AAttachedReader, "IS1001", "RM310", "Reader Type 2", "ASR650", "Reader Type 4", "Reader Type 5", "ALEIS") });
+            DoResetItems();
+            DoSeedTags();
+        }
+
+        /// <summary>
+        /// The reader ID the attached reader gives its tags, stored with each record.
+        /// </summary>
+        protected abstract byte AttachedReaderID { get; }
+
+        /// <summary>
+        /// A byte for the attached reader while the direct channel is open.
+        /// </summary>
+        protected abstract void OnDirectByte(byte AByte);
+
+        protected virtual void OnDirectChannelOpened() { }
+
+        /// <summary>
+        /// "Tag ID Display Format Set To DEC", as the BLE ASR650 panel reads it.
+        /// </summary>
+        protected override string SetReply(tItem AItem) => AItem.Label.TrimEnd(':') + " Set To " + AItem.ValueStr;
+
+        public override void OnConnected()
+        {
+            base.OnConnected();
+            F_DirectChannelOpen = false;
+            CommandFrame.Clear();
+        }
+
+        public override void OnTick()
+        {
+            DoStoreReport("SRD", ref LastStatusReport);
+            DoStoreReport("NRD", ref LastNoiseReport);
+
+            if (Erases.Count == 0) return;
+            string AMemory = (Erases.Peek() == "MFE") ? "Tag Memory" : "Reports Memory";
+            EraseProgress += 25;
+            if (EraseProgress < 100)
+            {
+                SendLine("LOGGER: Erasing " + AMemory + " " + EraseProgress.ToString(CultureInfo.InvariantCulture) + "%");
+                return;
+            }
+            if (Erases.Dequeue() == "MFE") Tags.Clear();
+            else StoredReports = 0;
+            EraseProgress = 0;
+            SendLine("LOGGER: " + AMemory + " Erase Complete");
+        }
+
+        /// <summary>
+        /// Stores one more report when its delay has run out since the last; a delay of 0 stores
+        /// none.
+        /// </summary>
+        private void DoStoreReport(string ADelayPrefix, ref DateTime ALast)
+        {
+            int ADelay = Item(ADelayPrefix).Value;
+            if ((ADelay > 0) && (ALast.AddSeconds(ADelay) > DateTime.Now)) return;
+            if (ADelay > 0) StoredReports++;
+            ALast = DateTime.Now;
+        }
+
+        public override void OnByte(byte AByte)
+        {
+            if (F_DirectChannelOpen)
+            {
+                // The QUIT sequence ends the direct channel wherever it comes; the bytes before it
+                // have gone on to the reader.
+                QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
+                if (QuitMatched < QUIT.Length)
+                {
+                    OnDirectByte(AByte);
+                    return;
+                }
+                QuitMatched = 0;
+                F_DirectChannelOpen = false;
+                LineBuilder.Clear();
+                SendLine("Direct Communication Channel To Reader Closed");
+                return;
+            }
+            // A command frame: 0xA5, the length of the whole frame, 0xA4, the code, its data, CR.
+            if ((CommandFrame.Count > 0) || (AByte == 0xA5))
+            {
+                CommandFrame.Add(AByte);
+                if ((CommandFrame.Count == 2) && ((AByte < 5) || (AByte > 64))) CommandFrame.Clear();
+                else if ((CommandFrame.Count > 2) && (CommandFrame.Count == CommandFrame[1]))
+                {
+                    byte[] AFrame = CommandFrame.ToArray();
+                    CommandFrame.Clear();
+                    if ((AFrame[2] == 0xA4) && (AFrame[AFrame.Length - 1] == 0x0D)) DoCommandFrame(AFrame[3], AFrame.Skip(4).Take(AFrame.Length - 5).ToArray());
+                }
+                return;
+            }
+            base.OnByte(AByte);
+        }
+
+        protected override void OnLine(string ALine)
+        {
+            switch (ALine)
+            {
+                case "cdc":
+                    F_DirectChannelOpen = true;
+                    QuitMatched = 0;
+                    LineBuilder.Clear();
+                    SendLine("Direct Communication Channel To Reader Opened");
+                    OnDirectChannelOpened();
+                    return;
+                case "RFS":
+                    SendLine("LOGGER: Full Status Report");
+                    SendLine("  Logger Firmware Version: " + FirmwareVersion);
+                    DoReportDateTime();
+                    DoReportItems();
+                    SendLine("  Tags In Memory: " + Tags.Count.ToString(CultureInfo.InvariantCulture));
+                    SendLine("  Stored Reports: " + StoredReports.ToString(CultureInfo.InvariantCulture));
+                    SendLine("LOGGER: End Of Full Status Report");
+                    return;
+                case "RDT":
+                    SendLine("LOGGER: Date/Time");
+                    DoReportDateTime();
+                    return;
+                case "MFE":
+                case "MEE":
+                    ErasePending = ALine;
+                    SendLine("LOGGER: Erase " + ((ALine == "MFE") ? "Tag Memory" : "Reports Memory") + "? (Y/N)");
+                    return;
+                case "Y":
+                case "N":
+                    if (ErasePending == null) break;
+                    if (ALine == "Y") Erases.Enqueue(ErasePending);
+                    else SendLine("LOGGER: Erase Cancelled");
+                    ErasePending = null;
+                    return;
+            }
+            if (ALine.StartsWith("SDT"))
+            {
+                if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
+                {
+                    ClockOffset = ADateTime - DateTime.Now;
+                    SendLine("LOGGER: Date/Time Set");
+                }
+                else SendLine("LOGGER: Invalid Value " + ALine);
+                return;
+            }
+            if (!DoSetItem(ALine)) SendLine("LOGGER: Unknown Command " + ALine);
+        }
+
+        private void DoReportDateTime()
+        {
+            SendLine("  Date: " + DateStr(Clock, 2));
+            SendLine("  Time: " + TimeStr(Clock));
+        }
+
+        /// <summary>
+        /// The tag download: from the first record asked for, at most the count asked for, one
+        /// record frame each, then the batch end with the number sent. Other codes are not the
+        /// logger's and go unanswered.
+        /// </summary>
+        private void DoCommandFrame(byte ACode, byte[] AData)
+        {
+            if ((ACode != TagsBatchRequestCode) || (AData.Length != 6)) return;
+            long AFirst = ((long)AData[0] << 24) | ((long)AData[1] << 16) | ((long)AData[2] << 8) | AData[3];
+            int ACount = (AData[4] << 8) | AData[5];
+            int ASent = 0;
+            for (long i = AFirst; (i < Tags.Count) && (ASent < ACount); i++, ASent++) SendLowLevelFrame(DoTagRecord((int)i));
+            SendLowLevelFrame(new byte[] { TagsBatchEndCode, (byte)(ASent >> 8), (byte)ASent });
+        }
+
+        /// <summary>
+        /// The code, the record number (from 1, high byte first), the tag ID (6 bytes, least
+        /// significant first), the scan date and time (year - 2000, month, day, hour, minute,
+        /// second), the temperature in tenths of a degree (signed, high byte first, 0 without one),
+        /// the reader ID and the antenna ID.
+        /// </summary>
+        private byte[] DoTagRecord(int AIndex)
+        {
+            tSimTag ATag = Tags[AIndex];
+            uint ANumber = (uint)AIndex + 1;
+            var ARecord = new List<byte> { TagRecordCode, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
+            for (int i = 0; i < 6; i++) ARecord.Add((byte)(ATag.TagID >> (8 * i)));
+            DateTime T = ATag.ScanDateTime;
+            ARecord.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second });
+            short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
+            ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AttachedReaderID, ATag.AntennaID });
+            return ARecord.ToArray();
+        }
+
+        /// <summary>
+        /// 0xA4, the payload's length + 2, the payload, the CRC-16 from 0 over all of that (high
+        /// byte first), CR.
+        /// </summary>
+        protected void SendLowLevelFrame(byte[] APayload)
+        {
+            var AFrame = new List<byte> { 0xA4, (byte)(APayload.Length + 2) };
+            AFrame.AddRange(APayload);
+            ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
+            AFrame.Add((byte)(ACRC >> 8));
+            AFrame.Add((byte)ACRC);
+            AFrame.Add(0x0D);
+            Send(AFrame.ToArray());
+        }
+    }
+}
