@@ -12,8 +12,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
-using DeviceMan;
 
 namespace ReaderSim
 {
@@ -25,7 +23,6 @@ namespace ReaderSim
 
         private bool F_DirectChannelOpen = false;
         private int QuitMatched = 0;
-        private readonly List<byte> CommandFrame = new List<byte>();
 
         /// <summary>
         /// The logger stores a status report every Status Reports Delay seconds and a noise report
@@ -34,13 +31,6 @@ namespace ReaderSim
         /// </summary>
         private int StoredReports = 0;
         private DateTime LastStatusReport = DateTime.Now, LastNoiseReport = DateTime.Now;
-
-        /// <summary>
-        /// The erase asked for and waiting for "Y", and the erases running, a quarter a tick.
-        /// </summary>
-        private string ErasePending = null;
-        private readonly Queue<string> Erases = new Queue<string>();
-        private int EraseProgress = 0;
 
         protected override string MessagePrefix => "LOGGER: ";
 
@@ -84,26 +74,21 @@ namespace ReaderSim
         {
             base.OnConnected();
             F_DirectChannelOpen = false;
-            CommandFrame.Clear();
         }
 
         public override void OnTick()
         {
             DoStoreReport("SRD", ref LastStatusReport);
             DoStoreReport("NRD", ref LastNoiseReport);
+            DoEraseTick();
+        }
 
-            if (Erases.Count == 0) return;
-            string AMemory = (Erases.Peek() == "MFE") ? "Tag Memory" : "Reports Memory";
-            EraseProgress += 25;
-            if (EraseProgress < 100)
-            {
-                SendLine("LOGGER: Erasing " + AMemory + " " + EraseProgress.ToString(CultureInfo.InvariantCulture) + "%");
-                return;
-            }
-            if (Erases.Dequeue() == "MFE") Tags.Clear();
+        protected override string EraseMemoryName(string ACommand) => (ACommand == "MFE") ? "Tag Memory" : "Reports Memory";
+
+        protected override void DoErase(string ACommand)
+        {
+            if (ACommand == "MFE") Tags.Clear();
             else StoredReports = 0;
-            EraseProgress = 0;
-            SendLine("LOGGER: " + AMemory + " Erase Complete");
         }
 
         /// <summary>
@@ -136,19 +121,7 @@ namespace ReaderSim
                 SendLine("Direct Communication Channel To Reader Closed");
                 return;
             }
-            // A command frame: 0xA5, the length of the whole frame, 0xA4, the code, its data, CR.
-            if ((CommandFrame.Count > 0) || (AByte == 0xA5))
-            {
-                CommandFrame.Add(AByte);
-                if ((CommandFrame.Count == 2) && ((AByte < 5) || (AByte > 64))) CommandFrame.Clear();
-                else if ((CommandFrame.Count > 2) && (CommandFrame.Count == CommandFrame[1]))
-                {
-                    byte[] AFrame = CommandFrame.ToArray();
-                    CommandFrame.Clear();
-                    if ((AFrame[2] == 0xA4) && (AFrame[AFrame.Length - 1] == 0x0D)) DoCommandFrame(AFrame[3], AFrame.Skip(4).Take(AFrame.Length - 5).ToArray());
-                }
-                return;
-            }
+            if (DoCollectCommandFrame(AByte, DoCommandFrame)) return;
             base.OnByte(AByte);
         }
 
@@ -178,17 +151,10 @@ namespace ReaderSim
                     return;
                 case "MFE":
                 case "MEE":
-                    ErasePending = ALine;
-                    SendLine("LOGGER: Erase " + ((ALine == "MFE") ? "Tag Memory" : "Reports Memory") + "? (Y/N)");
-                    return;
-                case "Y":
-                case "N":
-                    if (ErasePending == null) break;
-                    if (ALine == "Y") Erases.Enqueue(ErasePending);
-                    else SendLine("LOGGER: Erase Cancelled");
-                    ErasePending = null;
+                    DoAskErase(ALine);
                     return;
             }
+            if (DoConfirmErase(ALine)) return;
             if (ALine.StartsWith("SDT"))
             {
                 if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
@@ -240,21 +206,6 @@ namespace ReaderSim
             short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
             ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AttachedReaderID, ATag.AntennaID });
             return ARecord.ToArray();
-        }
-
-        /// <summary>
-        /// 0xA4, the payload's length + 2, the payload, the CRC-16 from 0 over all of that (high
-        /// byte first), CR.
-        /// </summary>
-        protected void SendLowLevelFrame(byte[] APayload)
-        {
-            var AFrame = new List<byte> { 0xA4, (byte)(APayload.Length + 2) };
-            AFrame.AddRange(APayload);
-            ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
-            AFrame.Add((byte)(ACRC >> 8));
-            AFrame.Add((byte)ACRC);
-            AFrame.Add(0x0D);
-            Send(AFrame.ToArray());
         }
     }
 }

@@ -6,7 +6,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
+using DeviceMan;
 
 namespace ReaderSim
 {
@@ -112,10 +114,49 @@ namespace ReaderSim
 
         protected void SendLine(string ALine) => SendText(ALine + "\r\n");
 
+        private readonly List<byte> CommandFrame = new List<byte>();
+
+        /// <summary>
+        /// The Velnoria low-level command frames (SettingsManager_IS1001.CreateCommandFrame): 0xA5,
+        /// the length of the whole frame, 0xA4, the code, its data, CR. True when the byte belongs
+        /// to one; a whole frame goes to OnCommand with its code and data.
+        /// </summary>
+        protected bool DoCollectCommandFrame(byte AByte, Action<byte, byte[]> OnCommand)
+        {
+            if ((CommandFrame.Count == 0) && (AByte != 0xA5)) return false;
+            CommandFrame.Add(AByte);
+            if ((CommandFrame.Count == 2) && ((AByte < 5) || (AByte > 64))) CommandFrame.Clear();
+            else if ((CommandFrame.Count > 2) && (CommandFrame.Count == CommandFrame[1]))
+            {
+                byte[] AFrame = CommandFrame.ToArray();
+                CommandFrame.Clear();
+                if ((AFrame[2] == 0xA4) && (AFrame[AFrame.Length - 1] == 0x0D)) OnCommand(AFrame[3], AFrame.Skip(4).Take(AFrame.Length - 5).ToArray());
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A reply in the low-level frames tCommProtocolClass decodes: 0xA4, the payload's length
+        /// + 2, the payload, the CRC-16 from 0 over all of that (high byte first), CR; a payload
+        /// too long for that goes in the long form 7F F2 A4 E1, its 16-bit length, the payload and
+        /// the CRC-16.
+        /// </summary>
+        protected void SendLowLevelFrame(byte[] APayload)
+        {
+            bool F_Long = APayload.Length > 253;
+            var AFrame = F_Long ? new List<byte> { 0x7F, 0xF2, 0xA4, 0xE1, (byte)(APayload.Length >> 8), (byte)APayload.Length } : new List<byte> { 0xA4, (byte)(APayload.Length + 2) };
+            AFrame.AddRange(APayload);
+            ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
+            AFrame.Add((byte)(ACRC >> 8));
+            AFrame.Add((byte)ACRC);
+            if (!F_Long) AFrame.Add(0x0D);
+            Send(AFrame.ToArray());
+        }
+
         /// <summary>
         /// Called once for each link that opens.
         /// </summary>
-        public virtual void OnConnected() { LineBuilder.Clear(); }
+        public virtual void OnConnected() { LineBuilder.Clear(); CommandFrame.Clear(); }
 
         /// <summary>
         /// Called every 100 ms, for what the reader does on its own (progress, live data).

@@ -87,5 +87,63 @@ namespace ReaderSim
             else SendLine(MessagePrefix + "Invalid Value " + ALine);
             return true;
         }
+
+        /// <summary>
+        /// The erase asked for and waiting for "Y", and the erases running, a quarter a tick.
+        /// </summary>
+        private string ErasePending = null;
+        private readonly Queue<string> Erases = new Queue<string>();
+        private int EraseProgress = 0;
+
+        /// <summary>
+        /// The memory an erase command erases, as the reader names it ("Tag Memory").
+        /// </summary>
+        protected virtual string EraseMemoryName(string ACommand) => "Memory";
+
+        /// <summary>
+        /// Empties the memory an erase command names, once its progress has run to the end.
+        /// </summary>
+        protected virtual void DoErase(string ACommand) { Tags.Clear(); }
+
+        /// <summary>
+        /// An erase command asks "Erase ...? (Y/N)" and waits for the answer.
+        /// </summary>
+        protected void DoAskErase(string ACommand)
+        {
+            ErasePending = ACommand;
+            SendLine(MessagePrefix + "Erase " + EraseMemoryName(ACommand) + "? (Y/N)");
+        }
+
+        /// <summary>
+        /// The "Y" or "N" line after an erase command: "Y" starts the erase, "N" cancels it. False
+        /// when no erase waits for an answer.
+        /// </summary>
+        protected bool DoConfirmErase(string ALine)
+        {
+            if ((ErasePending == null) || ((ALine != "Y") && (ALine != "N"))) return false;
+            if (ALine == "Y") Erases.Enqueue(ErasePending);
+            else SendLine(MessagePrefix + "Erase Cancelled");
+            ErasePending = null;
+            return true;
+        }
+
+        /// <summary>
+        /// Called every tick: the running erase goes on by a quarter, reporting its progress in
+        /// percent, and ends with "... Erase Complete".
+        /// </summary>
+        protected void DoEraseTick()
+        {
+            if (Erases.Count == 0) return;
+            string AMemory = EraseMemoryName(Erases.Peek());
+            EraseProgress += 25;
+            if (EraseProgress < 100)
+            {
+                SendLine(MessagePrefix + "Erasing " + AMemory + " " + EraseProgress.ToString(CultureInfo.InvariantCulture) + "%");
+                return;
+            }
+            DoErase(Erases.Dequeue());
+            EraseProgress = 0;
+            SendLine(MessagePrefix + AMemory + " Erase Complete");
+        }
     }
 }
