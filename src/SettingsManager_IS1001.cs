@@ -177,6 +177,95 @@ namespace DeviceMan
         }
 
         /// <summary>
+        /// Exciter Level of the reader's antenna. The antenna settings go out as the IS1001-MUX's
+        /// "S&lt;n&gt;&lt;letter&gt;" commands without an antenna number: 5 gives "SL05\r".
+        /// </summary>
+        public class tExciterLevel : SettingsManager_IntParam
+        {
+            public override string Title => "Exciter Level:";
+            public override decimal MinimumValue => 1;
+            public override decimal MaximumValue => 10;
+            public override decimal DefaultValue => 1;
+            public override string Command(decimal AValue) => "SL" + ((int)AValue).ToString("D2") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Exciter Level:" };
+        }
+
+        /// <summary>
+        /// Dynamic Tuning
+        /// </summary>
+        public class tDynamicTuning : SettingsManager_ToggleSwitchParam
+        {
+            public override string Title => "Dynamic Tuning:";
+            public override string[] Values => new string[] { "Disabled", "Enabled" };
+            public override string Command(bool AValue) => "SA" + (AValue ? "1" : "0") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Dynamic Tuning:" };
+        }
+
+        /// <summary>
+        /// Tuning Capacitors
+        /// </summary>
+        public class tTuningCapacitors : SettingsManager_IntParam
+        {
+            public override string Title => "Tuning Capacitors:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 99;
+            public override decimal DefaultValue => 0;
+            public override string Command(decimal AValue) => "SB" + ((int)AValue).ToString("D2") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Tuning Capacitors:" };
+        }
+
+        /// <summary>
+        /// Target Phase
+        /// </summary>
+        public class tTargetPhase : SettingsManager_IntParam
+        {
+            public override string Title => "Target Phase:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 999;
+            public override decimal DefaultValue => 390;
+            public override string Command(decimal AValue) => "SP" + ((int)AValue).ToString("D3") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Target Phase:" };
+        }
+
+        /// <summary>
+        /// Deviation
+        /// </summary>
+        public class tDeviation : SettingsManager_IntParam
+        {
+            public override string Title => "Deviation:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 999;
+            public override decimal DefaultValue => 10;
+            public override string Command(decimal AValue) => "SD" + ((int)AValue).ToString("D3") + "\r";
+            public override string[] ParsingStrings => new string[] { "  Deviation:" };
+        }
+
+        /// <summary>
+        /// Unique Mode
+        /// </summary>
+        public class tUniqueMode : SettingsManager_ChoiceParam
+        {
+            public override string Title => "Unique Mode:";
+            public override string[] Values => new string[] { "Disabled", "Unique", "Unique With Delay" };
+            public override string Command(decimal AValue) => "SM" + ((int)AValue).ToString() + "\r";
+            public override string[] ParsingStrings => new string[] { "  Unique Mode:" };
+        }
+
+        /// <summary>
+        /// Unique Delay
+        /// </summary>
+        public class tUniqueDelay : SettingsManager_IntParam
+        {
+            public override string Title => "Unique Delay:";
+            public override decimal MinimumValue => 0;
+            public override decimal MaximumValue => 999;
+            public override decimal DefaultValue => 60;
+            public override string Command(decimal AValue) => "SU" + ((int)AValue).ToString("D3") + "\r";
+            public override string[] ParsingUnits => new string[] { "Sec" };
+            public override string[] ParsingStrings => new string[] { "  Unique Delay:" };
+        }
+
+        /// <summary>
         /// Noise Reports Delay
         /// </summary>
         public class tNoiseReportsDelay : SettingsManager_IntParam
@@ -252,6 +341,26 @@ namespace DeviceMan
             public tIdlingTime IdlingTime = new tIdlingTime();
             public tReaderModel ReaderModel = new tReaderModel();
             public tNetworkMode NetworkMode = new tNetworkMode();
+            public tExciterLevel ExciterLevel = new tExciterLevel();
+            public tDynamicTuning DynamicTuning = new tDynamicTuning();
+            public tTuningCapacitors TuningCapacitors = new tTuningCapacitors();
+            public tTargetPhase TargetPhase = new tTargetPhase();
+            public tDeviation Deviation = new tDeviation();
+            public tUniqueMode UniqueMode = new tUniqueMode();
+            public tUniqueDelay UniqueDelay = new tUniqueDelay();
+            public SettingsManager_IS1001MUX.tDetectionCounter DetectionCounter = new SettingsManager_IS1001MUX.tDetectionCounter();
+            public SettingsManager_IS1001MUX.tHDXDetection HDXDetection = new SettingsManager_IS1001MUX.tHDXDetection();
+            public SettingsManager_IS1001MUX.tFastagDetection FastagDetection = new SettingsManager_IS1001MUX.tFastagDetection();
+            public SettingsManager_IS1001MUX.tBioThermDetection BioThermDetection = new SettingsManager_IS1001MUX.tBioThermDetection();
+            public SettingsManager_IS1001MUX.tTagSignalDetection TagSignalDetection = new SettingsManager_IS1001MUX.tTagSignalDetection();
+            public SettingsManager_IS1001MUX.tFDXBScanTime FDXBScanTime = new SettingsManager_IS1001MUX.tFDXBScanTime();
+            public SettingsManager_IS1001MUX.tFDXBMinScanTime FDXBMinScanTime = new SettingsManager_IS1001MUX.tFDXBMinScanTime();
+            public SettingsManager_IS1001MUX.tVTTDelay VTTDelay = new SettingsManager_IS1001MUX.tVTTDelay();
+            public SettingsManager_IS1001MUX.tVTT VTT = new SettingsManager_IS1001MUX.tVTT();
+            public SettingsManager_IS1001MUX.tTagsToLocalPort TagsToLocalPort = new SettingsManager_IS1001MUX.tTagsToLocalPort();
+            public SettingsManager_IS1001MUX.tAlarmsToLocalPort AlarmsToLocalPort = new SettingsManager_IS1001MUX.tAlarmsToLocalPort();
+            public SettingsManager_IS1001MUX.tMessagesToLocalPort MessagesToLocalPort = new SettingsManager_IS1001MUX.tMessagesToLocalPort();
+            public SettingsManager_IS1001MUX.tTransferRate TransferRate = new SettingsManager_IS1001MUX.tTransferRate();
             public tNoiseReportsDelay NoiseReportsDelay = new tNoiseReportsDelay();
             public tStatusReportsDelay StatusReportsDelay = new tStatusReportsDelay();
             public tStoreTagsToMemory StoreTagsToMemory = new tStoreTagsToMemory();
@@ -280,6 +389,26 @@ namespace DeviceMan
                     IdlingTime,
                     ReaderModel,
                     NetworkMode,
+                    ExciterLevel,
+                    DynamicTuning,
+                    TuningCapacitors,
+                    TargetPhase,
+                    Deviation,
+                    UniqueMode,
+                    UniqueDelay,
+                    DetectionCounter,
+                    HDXDetection,
+                    FastagDetection,
+                    BioThermDetection,
+                    TagSignalDetection,
+                    FDXBScanTime,
+                    FDXBMinScanTime,
+                    VTTDelay,
+                    VTT,
+                    TagsToLocalPort,
+                    AlarmsToLocalPort,
+                    MessagesToLocalPort,
+                    TransferRate,
                     NoiseReportsDelay,
                     StatusReportsDelay,
                     StoreTagsToMemory,

@@ -103,7 +103,11 @@ namespace DeviceMan.Tests
         "  Reader ID: 3", "  Reader Beeper: Disabled", "  Tag Display Format: HEX", "  Operation Mode: Standby", "  Sync Mode: Sec. Master",
         "  Auto Standby Activation Voltage: 10 V", "  Auto Standby Deactivation Voltage: 11 V", "  Standby Start Time: 22:00", "  Standby Duration: 08:00",
         "  Idling Time: 0 Min", "  Noise Reports Delay: 5 Min", "  Status Reports Delay: 60 Min", "  Store Tags To Memory: Enabled",
-        "  Store VTT Results To Memory: Enabled", "  Store Status Reports To Memory: Disabled", "READER: End Of Full Status Report" }, out bool ok);
+        "  Store VTT Results To Memory: Enabled", "  Store Status Reports To Memory: Disabled", "  Exciter Level: 7", "  Dynamic Tuning: Enabled",
+        "  Tuning Capacitors: 14", "  Target Phase: 395", "  Deviation: 12", "  Unique Mode: Unique With Delay", "  Unique Delay: 30 Sec",
+        "  Detection Counter: 3", "  HDX Detection: Enabled", "  Fastag Detection: Disabled", "  BioTherm Detection: Disabled", "  Tag Signal Detection: Enabled",
+        "  FDX-B Scan Time: 40 ms", "  FDX-B Min. Scan Time: 20 ms", "  VTT Delay: 10 Sec", "  VTT: Disabled", "  Tag Comm. To Local Port: Enabled",
+        "  Alarm Comm. To Local Port: Enabled", "  Message Comm. To Local Port: Enabled", "  Transfer Rate: 9600", "READER: End Of Full Status Report" }, out bool ok);
       Assert.True(ok);
       Assert.True(S.AllDetected && S.AllValid);
       Assert.Equal(0x1830, S.ReaderInformation.AppCode);
@@ -114,6 +118,9 @@ namespace DeviceMan.Tests
       Assert.Equal("Sec. Master", S.SyncMode.ParamValueStr);
       Assert.Equal(22, S.StandbyStartTime.ParamValue);
       Assert.Equal(11, S.AutoStandbyVoltageHigh.ParamValue);
+      Assert.Equal(395, S.TargetPhase.ParamValue);
+      Assert.Equal("Unique With Delay", S.UniqueMode.ParamValueStr);
+      Assert.Equal("9600", S.TransferRate.ParamValueStr);
     }
 
     [Fact]
@@ -175,6 +182,7 @@ namespace DeviceMan.Tests
       Assert.Equal("N0AB1\r", M.NodeSettings[9].NodeBeeper.Command(10 << 8 | 1));
       Assert.Equal("N02T128\r", M.NodeSettings[1].NodeVTTLevel.Command(128));
       Assert.Equal("CID1F\r", M.ControllerID.Command(31));
+      Assert.Equal("SP395\r", new SettingsManager_IS1001.tSettings().TargetPhase.Command(395));
       // The switch to standalone MainForm sends as "rnms".
       Assert.Equal("RNMS\r", new SettingsManager_IS1001.tSettings().NetworkMode.Command(1));
     }
