@@ -280,7 +280,7 @@ namespace DeviceMan
          // Show Dialog Window
          DoLiveDiagsEvent.SettingsChangedEvent?.Invoke(AppSettings.LiveDiagsSettings);
          // Closing the diagnostics form cancels the background operation through the token.
-         ALiveDiagsForm.OnClosingEvent += () => { AppThread.Cancel(); };
+         ALiveDiagsForm.OnClosingEvent += () => { AppThread.Cancel(); ALiveDiagsForm.F_CanClose = true; };
          ALiveDiagsForm.OnSendByteEvent += DoSendByte;
          ALiveDiagsForm.OnSettingsChangedEvent += DoLiveDiagsEvent.SettingsChangedEvent;
          // Saves any change made in the form back into the application settings so it persists to

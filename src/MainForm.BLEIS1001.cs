@@ -845,6 +845,7 @@ namespace DeviceMan
             ALiveDiagsForm.OnClosingEvent += () =>
             {
                 cts.Cancel();
+                ALiveDiagsForm.F_CanClose = true;
             };
             ALiveDiagsForm.OnSendByteEvent += DoSendByte;
             ALiveDiagsForm.OnSettingsChangedEvent += MyLiveDiagsEvents.SettingsChangedEvent;

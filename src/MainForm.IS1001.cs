@@ -640,6 +640,7 @@ namespace DeviceMan
             ALiveDiagsForm.OnClosingEvent += () =>
             {
                 cts.Cancel();
+                ALiveDiagsForm.F_CanClose = true;
             };
             ALiveDiagsForm.OnSendByteEvent += DoSendByte;
             ALiveDiagsForm.OnSettingsChangedEvent += AInSettingsManager.SettingsChangedEvent;

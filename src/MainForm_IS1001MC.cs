@@ -260,7 +260,7 @@ namespace DeviceMan
                     if ((Status == tLiveDiagsStatus.LDSSuccess) || (Status == tLiveDiagsStatus.LDSIdle) || (Status == tLiveDiagsStatus.LDSUser)) { System.Windows.Forms.MessageBox.Show((Form.ActiveForm != null) ? Form.ActiveForm : this, "All tag locations have been scanned.", "Live Diagnostics", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information); }
                     else if (Status == tLiveDiagsStatus.LDSError) { System.Windows.Forms.MessageBox.Show((Form.ActiveForm != null) ? Form.ActiveForm : this, "Communications error during scan...", "Live Diagnostics", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error); }
                 }, (tLiveDiagsData LDData) => { ALiveDiagsForm.DoProcessDiags(LDData); }, () => { ALiveDiagsForm.DoClearAll(); });
-            ALiveDiagsForm.OnClosingEvent += () => { cts.Cancel(); };
+            ALiveDiagsForm.OnClosingEvent += () => { cts.Cancel(); ALiveDiagsForm.F_CanClose = true; };
             ALiveDiagsForm.OnSendByteEvent += DoSendByte;
             ALiveDiagsForm.OnSettingsChangedEvent += LiveDiagsEvent.SettingsChangedEvent;
             // A null settings object is ignored. Otherwise the command bytes are persisted
