@@ -877,8 +877,8 @@ namespace DeviceMan
                 ports_HPRLite = ComPortNamesByVIDPID("25E5", "0139")
                     .Where(x => x != null)                           // exclude all null strings
                     .Where(x => x.Length > 3)                        // long names only
-                    .Where(x => x.Substring(0, 3).Equals("COM"))     // that begin with "COM"
-                    .Where(x => int.TryParse(x.Substring(3, x.Length - 3),   // and end with numbers
+                    .Where(x => x.StartsWith("/dev/") || x.Substring(0, 3).Equals("COM"))     // that begin with "COM", or a device path as Mono lists it
+                    .Where(x => x.StartsWith("/dev/") || int.TryParse(x.Substring(3, x.Length - 3),   // and end with numbers
                                 out int APortNum))
                     .ToList();
             }
