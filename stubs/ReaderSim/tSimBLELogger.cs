@@ -17,12 +17,8 @@ namespace ReaderSim
 {
     public abstract class tSimBLELogger : tSimStatusReader
     {
-        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
         private const string FirmwareVersion = "2.4.17";
         private const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
-
-        private bool F_DirectChannelOpen = false;
-        private int QuitMatched = 0;
 
         /// <summary>
         /// The logger stores a status report every Status Reports Delay seconds and a noise report
@@ -59,22 +55,9 @@ namespace ReaderSim
         protected abstract byte AttachedReaderID { get; }
 
         /// <summary>
-        /// A byte for the attached reader while the direct channel is open.
-        /// </summary>
-        protected abstract void OnDirectByte(byte AByte);
-
-        protected virtual void OnDirectChannelOpened() { }
-
-        /// <summary>
         /// "Tag ID Display Format Set To DEC", as the BLE ASR650 panel reads it.
         /// </summary>
         protected override string SetReply(tItem AItem) => AItem.Label.TrimEnd(':') + " Set To " + AItem.ValueStr;
-
-        public override void OnConnected()
-        {
-            base.OnConnected();
-            F_DirectChannelOpen = false;
-        }
 
         public override void OnTick()
         {
@@ -105,22 +88,7 @@ namespace ReaderSim
 
         public override void OnByte(byte AByte)
         {
-            if (F_DirectChannelOpen)
-            {
-                // The QUIT sequence ends the direct channel wherever it comes; the bytes before it
-                // have gone on to the reader.
-                QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
-                if (QuitMatched < QUIT.Length)
-                {
-                    OnDirectByte(AByte);
-                    return;
-                }
-                QuitMatched = 0;
-                F_DirectChannelOpen = false;
-                LineBuilder.Clear();
-                SendLine("Direct Communication Channel To Reader Closed");
-                return;
-            }
+            if (DoDirectChannelByte(AByte)) return;
             if (DoCollectCommandFrame(AByte, DoCommandFrame)) return;
             base.OnByte(AByte);
         }
@@ -130,11 +98,7 @@ namespace ReaderSim
             switch (ALine)
             {
                 case "cdc":
-                    F_DirectChannelOpen = true;
-                    QuitMatched = 0;
-                    LineBuilder.Clear();
-                    SendLine("Direct Communication Channel To Reader Opened");
-                    OnDirectChannelOpened();
+                    DoOpenDirectChannel();
                     return;
                 case "RFS":
                     SendLine("LOGGER: Full Status Report");

@@ -2,7 +2,8 @@
 // firmware). Their commands are those of SettingsManager_MeasuringBoard.cs, SettingsManager_USBLogger.cs
 // and MainForm.15.cs/16.cs: "RFS" answers with the full status report that the settings classes
 // read line by line until its end marker, and each setting has its own command. The USB Data
-// Logger also answers its bootloader's frames (FormAppProg.10.cs), so its firmware can be updated.
+// Logger also answers its bootloader's frames (FormAppProg.10.cs), so its firmware can be updated,
+// and passes everything on to the IS1001 cabled to it while its direct channel is open.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -62,7 +63,26 @@ namespace ReaderSim
         private bool F_BootMode = false, F_AppChecked = false, F_Programmed = false;
         private readonly List<byte> BootFrame = new List<byte>();
 
+        /// <summary>
+        /// The IS1001 cabled to the logger, reached through its direct channel ("cdc", closed by
+        /// QUIT); it goes on by itself while the channel is closed, but is heard only while it is
+        /// open.
+        /// </summary>
+        private readonly tSimIS1001 AttachedReader = new tSimIS1001(tSimIS1001.tModel.IS1001);
+
         public tSimUSBLogger() { DoSeedTags(); }
+
+        public override void OnTick()
+        {
+            AttachedReader.Output = F_DirectChannelOpen ? Output : null;
+            AttachedReader.OnTick();
+        }
+
+        protected override void OnDirectByte(byte AByte)
+        {
+            AttachedReader.Output = Output;
+            AttachedReader.OnByte(AByte);
+        }
 
         private int FlashWord(int AAddress) => (Flash[AAddress] << 8) | Flash[AAddress + 1];
 
@@ -71,6 +91,7 @@ namespace ReaderSim
 
         public override void OnByte(byte AByte)
         {
+            if (DoDirectChannelByte(AByte)) return;
             // Bootloader frames are binary and start with 0xAC; the commands are text.
             if ((BootFrame.Count == 0) && (AByte != 0xAC))
             {
@@ -173,6 +194,9 @@ namespace ReaderSim
                     return;
                 case "MSD":
                     SendLine("LOGGER: Download Complete");
+                    return;
+                case "cdc":
+                    DoOpenDirectChannel();
                     return;
             }
             if (ALine.StartsWith("DTS") && int.TryParse(ALine.Substring(3), NumberStyles.None, CultureInfo.InvariantCulture, out int ADelay) && (ADelay >= 1) && (ADelay <= 24))

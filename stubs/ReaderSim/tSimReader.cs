@@ -57,7 +57,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "bleis1001" };
 
         public static tSimReader Create(string AModel)
         {
@@ -73,6 +73,9 @@ namespace ReaderSim
                 case "usblogger": return new tSimUSBLogger();
                 case "bleasr650": return new tSimBLEASR650();
                 case "blerm310": return new tSimBLERM310();
+                case "is1001": return new tSimIS1001(tSimIS1001.tModel.IS1001);
+                case "is1001mux": return new tSimIS1001(tSimIS1001.tModel.IS1001MUX);
+                case "bleis1001": return new tSimBLEIS1001();
                 default: return null;
             }
         }
@@ -153,10 +156,57 @@ namespace ReaderSim
             Send(AFrame.ToArray());
         }
 
+        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
+        private int QuitMatched = 0;
+
         /// <summary>
-        /// Called once for each link that opens.
+        /// Set while a data logger's direct channel to the reader cabled to it is open ("cdc"):
+        /// the logger then passes every byte on to the reader until the QUIT bytes 11 15 09 14
+        /// (MainForm.25.cs DoSendQUIT) close it.
         /// </summary>
-        public virtual void OnConnected() { LineBuilder.Clear(); CommandFrame.Clear(); }
+        protected bool F_DirectChannelOpen = false;
+
+        protected void DoOpenDirectChannel()
+        {
+            F_DirectChannelOpen = true;
+            QuitMatched = 0;
+            LineBuilder.Clear();
+            SendLine("Direct Communication Channel To Reader Opened");
+            OnDirectChannelOpened();
+        }
+
+        /// <summary>
+        /// While the direct channel is open: the byte goes on to the reader (OnDirectByte), or it
+        /// ends the QUIT sequence and closes the channel, wherever the sequence comes. False when
+        /// the channel is closed.
+        /// </summary>
+        protected bool DoDirectChannelByte(byte AByte)
+        {
+            if (!F_DirectChannelOpen) return false;
+            QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
+            if (QuitMatched < QUIT.Length)
+            {
+                OnDirectByte(AByte);
+                return true;
+            }
+            QuitMatched = 0;
+            F_DirectChannelOpen = false;
+            LineBuilder.Clear();
+            SendLine("Direct Communication Channel To Reader Closed");
+            return true;
+        }
+
+        /// <summary>
+        /// A byte for the reader behind the logger's direct channel.
+        /// </summary>
+        protected virtual void OnDirectByte(byte AByte) { }
+
+        protected virtual void OnDirectChannelOpened() { }
+
+        /// <summary>
+        /// Called once for each link that opens; a logger's direct channel starts closed.
+        /// </summary>
+        public virtual void OnConnected() { LineBuilder.Clear(); CommandFrame.Clear(); F_DirectChannelOpen = false; }
 
         /// <summary>
         /// Called every 100 ms, for what the reader does on its own (progress, live data).
