@@ -18,7 +18,6 @@ namespace ReaderSim
     public abstract class tSimBLELogger : tSimStatusReader
     {
         private const string FirmwareVersion = "2.4.17";
-        private const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
 
         /// <summary>
         /// The logger stores a status report every Status Reports Delay seconds and a noise report
@@ -103,7 +102,7 @@ namespace ReaderSim
                 case "RFS":
                     SendLine("LOGGER: Full Status Report");
                     SendLine("  Logger Firmware Version: " + FirmwareVersion);
-                    DoReportDateTime();
+                    DoReportDateLines();
                     DoReportItems();
                     SendLine("  Tags In Memory: " + Tags.Count.ToString(CultureInfo.InvariantCulture));
                     SendLine("  Stored Reports: " + StoredReports.ToString(CultureInfo.InvariantCulture));
@@ -111,7 +110,7 @@ namespace ReaderSim
                     return;
                 case "RDT":
                     SendLine("LOGGER: Date/Time");
-                    DoReportDateTime();
+                    DoReportDateLines();
                     return;
                 case "MFE":
                 case "MEE":
@@ -132,44 +131,12 @@ namespace ReaderSim
             if (!DoSetItem(ALine)) SendLine("LOGGER: Unknown Command " + ALine);
         }
 
-        private void DoReportDateTime()
-        {
-            SendLine("  Date: " + DateStr(Clock, 2));
-            SendLine("  Time: " + TimeStr(Clock));
-        }
-
         /// <summary>
-        /// The tag download: from the first record asked for, at most the count asked for, one
-        /// record frame each, then the batch end with the number sent. Other codes are not the
-        /// logger's and go unanswered.
+        /// The tag download; other codes are not the logger's and go unanswered.
         /// </summary>
         private void DoCommandFrame(byte ACode, byte[] AData)
         {
-            if ((ACode != TagsBatchRequestCode) || (AData.Length != 6)) return;
-            long AFirst = ((long)AData[0] << 24) | ((long)AData[1] << 16) | ((long)AData[2] << 8) | AData[3];
-            int ACount = (AData[4] << 8) | AData[5];
-            int ASent = 0;
-            for (long i = AFirst; (i < Tags.Count) && (ASent < ACount); i++, ASent++) SendLowLevelFrame(DoTagRecord((int)i));
-            SendLowLevelFrame(new byte[] { TagsBatchEndCode, (byte)(ASent >> 8), (byte)ASent });
-        }
-
-        /// <summary>
-        /// The code, the record number (from 1, high byte first), the tag ID (6 bytes, least
-        /// significant first), the scan date and time (year - 2000, month, day, hour, minute,
-        /// second), the temperature in tenths of a degree (signed, high byte first, 0 without one),
-        /// the reader ID and the antenna ID.
-        /// </summary>
-        private byte[] DoTagRecord(int AIndex)
-        {
-            tSimTag ATag = Tags[AIndex];
-            uint ANumber = (uint)AIndex + 1;
-            var ARecord = new List<byte> { TagRecordCode, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
-            for (int i = 0; i < 6; i++) ARecord.Add((byte)(ATag.TagID >> (8 * i)));
-            DateTime T = ATag.ScanDateTime;
-            ARecord.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second });
-            short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
-            ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AttachedReaderID, ATag.AntennaID });
-            return ARecord.ToArray();
+            if (ACode == TagsBatchRequestCode) DoSendTagsBatch(AData, AttachedReaderID);
         }
     }
 }

@@ -2,13 +2,14 @@
 // commands are those of SettingsManager_IS1001.cs, SettingsManager_IS1001MUX.cs and
 // MainForm.10.cs/12.cs/16.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>"
 // lines up to "READER: End Of Full Status Report"), each setting has a command ("RID12", "TDF1",
-// "RSV18,22", "RPS07,03", "ASQ1236", "S3L05", "SAL05" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the
-// clock and "RDT" reports it, "RFV", "RNS" and "RDD" report, "FDP" restores the defaults, "MFE"
-// (the tag memory) and "MEE" (the entire memory) erase after "Y", "MED"/"MTD"/"MSD" list the
-// memory as "TAG:" lines, "AFTA" and "AFT<n>" full-tune the antennas, and the low-level command
-// frames 0x71 (a batch of tag records) and 0x70 (the 113-byte diagnostics report) are answered in
-// low-level frames, and the bootloader takes a new application. The IS1001 is also the reader behind the USB Data Logger's and the BLE IS1001
-// logger's direct channel (tSimUSBLogger, tSimBLEIS1001).
+// "SL05", "RSV18,22", "RPS07,03", and the MUX's "ASQ1236", "S3L05", "SAL05" ...),
+// "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "RFV", "RNS" and "RDD" report,
+// "FDP" restores the defaults, "MFE" (the tag memory) and "MEE" (the entire memory) erase after
+// "Y", "MED"/"MTD"/"MSD" list the memory as "TAG:" lines, "AFTA" and "AFT<n>" full-tune the MUX's
+// antennas, and the low-level command frames 0x71 (the tag download, as the BLE Data Logger's)
+// and 0x70 (the 113-byte diagnostics report) are answered in low-level frames; the bootloader
+// takes a new application. The IS1001 is also the reader behind the USB Data Logger's and the
+// BLE IS1001 logger's direct channel (tSimUSBLogger, tSimBLEIS1001).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +22,7 @@ namespace ReaderSim
     {
         public enum tModel { IS1001, IS1001MUX }
 
-        private const byte CommandLiveDiags = 0x70, CommandReadTags = 0x71, LiveDiagsReport = 0x63;
+        private const byte CommandLiveDiags = 0x70, LiveDiagsReport = 0x63;
         private const int MemorySize = 100000;
 
         private readonly tModel Model;
@@ -34,8 +35,7 @@ namespace ReaderSim
         private string Sequence = "1234";
 
         /// <summary>
-        /// Each antenna's settings, by the letter of its "S&lt;n&gt;&lt;letter&gt;" command; the
-        /// IS1001's one antenna keeps them too, but has no commands for them.
+        /// Each antenna's settings, by the letter of its command.
         /// </summary>
         private readonly Dictionary<char, tItem>[] Antennas;
 
@@ -82,45 +82,42 @@ namespace ReaderSim
                 Toggle("MST", "Store Tags To Memory:", true),
                 Toggle("MSV", "Store VTT Results To Memory:", false),
                 Toggle("MSS", "Store Status Reports To Memory:", false) });
+            Items.AddRange(new[] {
+                Choice("DCT", "Detection Counter:", 0, "1", "2", "3", "4", "5"),
+                Toggle("HDX", "HDX Detection:", true),
+                Toggle("FTD", "Fastag Detection:", false),
+                Toggle("BTD", "BioTherm Detection:", true),
+                Toggle("TSD", "Tag Signal Detection:", false),
+                Number("FST", "FDX-B Scan Time:", 10, 999, 50, "ms"),
+                Number("FMT", "FDX-B Min. Scan Time:", 10, 999, 10, "ms"),
+                Number("VTD", "VTT Delay:", 0, 999, 0, "Sec"),
+                Choice("VTT", "VTT:", 0, "Disabled", "Manual", "Automatic"),
+                Toggle("CTL", "Tag Comm. To Local Port:", true),
+                Toggle("CAL", "Alarm Comm. To Local Port:", false),
+                Toggle("CML", "Message Comm. To Local Port:", false),
+                Choice("CTR", "Transfer Rate:", 4, "9600", "19200", "38400", "57600", "115200") });
             if (!F_MUX)
                 Items.AddRange(new[] {
                     Choice("SYM", "Sync Mode:", 0, "Standalone", "Master", "Sec. Master", "Slave"),
                     Coded("RNM", "Network Mode:", 1, new[] { "N", "S" }, "MTS Node", "Standalone") });
-            else
-                Items.AddRange(new[] {
-                    Toggle("RDL", "Reader Initiation Delay:", false),
-                    Choice("DCT", "Detection Counter:", 0, "1", "2", "3", "4", "5"),
-                    Toggle("HDX", "HDX Detection:", true),
-                    Toggle("FTD", "Fastag Detection:", false),
-                    Toggle("BTD", "BioTherm Detection:", true),
-                    Toggle("TSD", "Tag Signal Detection:", false),
-                    Number("FST", "FDX-B Scan Time:", 10, 999, 50, "ms"),
-                    Number("FMT", "FDX-B Min. Scan Time:", 10, 999, 10, "ms"),
-                    Number("VTD", "VTT Delay:", 0, 999, 0, "Sec"),
-                    Choice("VTT", "VTT:", 0, "Disabled", "Manual", "Automatic"),
-                    Toggle("CTL", "Tag Comm. To Local Port:", true),
-                    Toggle("CAL", "Alarm Comm. To Local Port:", false),
-                    Toggle("CML", "Message Comm. To Local Port:", false),
-                    Choice("CTR", "Transfer Rate:", 4, "9600", "19200", "38400", "57600", "115200") });
+            else Items.Add(Toggle("RDL", "Reader Initiation Delay:", false));
+            // The MUX's antennas have "S<n><letter>" commands and "Antenna <n> ..." lines, the
+            // IS1001's one antenna "S<letter>" and lines without its number, and no VTT level.
             Antennas = Enumerable.Range(0, AntennasCount).Select(i =>
             {
-                string APrefix = "S" + (i + 1).ToString(CultureInfo.InvariantCulture), ALabel = "Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " ";
-                return new Dictionary<char, tItem> {
+                string APrefix = "S" + (F_MUX ? (i + 1).ToString(CultureInfo.InvariantCulture) : ""), ALabel = F_MUX ? "Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " " : "";
+                var AAntenna = new Dictionary<char, tItem> {
                     { 'L', Number(APrefix + "L", ALabel + "Exciter Level:", 1, 10, 5) },
                     { 'A', Toggle(APrefix + "A", ALabel + "Dynamic Tuning:", true) },
                     { 'B', Number(APrefix + "B", ALabel + "Tuning Capacitors:", 0, 99, IdealCaps(i) + 3) },
                     { 'P', Number(APrefix + "P", ALabel + "Target Phase:", 0, 999, 390) },
                     { 'D', Number(APrefix + "D", ALabel + "Deviation:", 0, 999, 10) },
                     { 'M', Choice(APrefix + "M", ALabel + "Unique Mode:", 1, "Disabled", "Unique", "Unique With Delay") },
-                    { 'U', Number(APrefix + "U", ALabel + "Unique Delay:", 0, 999, 60, "Sec") },
-                    { 'T', Number(APrefix + "T", ALabel + "VTT Level:", 0, 255, 128) } };
+                    { 'U', Number(APrefix + "U", ALabel + "Unique Delay:", 0, 999, 60, "Sec") } };
+                if (F_MUX) AAntenna.Add('T', Number(APrefix + "T", ALabel + "VTT Level:", 0, 255, 128));
+                Items.AddRange(AAntenna.Values);
+                return AAntenna;
             }).ToArray();
-            // Only the MUX takes and reports its antennas' settings; the IS1001's stay as they are.
-            foreach (var AAntenna in Antennas)
-            {
-                if (F_MUX) Items.AddRange(AAntenna.Values);
-                else foreach (tItem AItem in AAntenna.Values) AItem.Value = AItem.Default;
-            }
             DoResetItems();
             DoSeedTags();
             FDXBDetections = (uint)Tags.Count;
@@ -249,7 +246,7 @@ namespace ReaderSim
                 case "RFS":
                     SendLine("READER: Full Status Report");
                     DoReportVersions();
-                    SendLine("  Date/Time: " + DateStr(Clock, 2) + " " + TimeStr(Clock));
+                    DoReportDateLines();
                     DoReportItems();
                     SendLine("  Auto Standby Activation Voltage: " + VoltageLow.ToString(CultureInfo.InvariantCulture) + " V");
                     SendLine("  Auto Standby Deactivation Voltage: " + VoltageHigh.ToString(CultureInfo.InvariantCulture) + " V");
@@ -267,7 +264,7 @@ namespace ReaderSim
                     DoReportVersions();
                     return;
                 case "RDT":
-                    SendLine("  Date/Time: " + DateStr(Clock, 2) + " " + TimeStr(Clock));
+                    DoReportDateLines();
                     return;
                 case "RNS":
                     {
@@ -413,29 +410,7 @@ namespace ReaderSim
         {
             if (ACode == (F_MUX ? 0x92 : 0x90)) { F_BootMode = true; BootFrame.Clear(); }
             else if (ACode == CommandLiveDiags) SendLowLevelFrame(DoLiveDiagsReport());
-            else if ((ACode == CommandReadTags) && (AData.Length == 6))
-                SendLowLevelFrame(DoTagsBatch((AData[0] << 24) | (AData[1] << 16) | (AData[2] << 8) | AData[3], (AData[4] << 8) | AData[5]));
-        }
-
-        /// <summary>
-        /// 0x71, the position and the count asked for (the count cut to the tags there are), then
-        /// a 16-byte record a tag: the ID (6 bytes, least significant first), the scan date and
-        /// time (year - 2000, month, day, hour, minute, second), the reader ID, the antenna and
-        /// the temperature in tenths of a degree, high byte first (0 without one).
-        /// </summary>
-        private byte[] DoTagsBatch(int APosition, int ACount)
-        {
-            ACount = Math.Max(0, Math.Min(ACount, Tags.Count - APosition));
-            var ABatch = new List<byte> { CommandReadTags, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(ACount >> 8), (byte)ACount };
-            foreach (tSimTag ATag in Tags.Skip(APosition).Take(ACount))
-            {
-                for (int i = 0; i < 6; i++) ABatch.Add((byte)(ATag.TagID >> (8 * i)));
-                DateTime T = ATag.ScanDateTime;
-                ushort ATemperature = double.IsNaN(ATag.Temperature) ? (ushort)0 : (ushort)Math.Round(ATag.Temperature * 10);
-                ABatch.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second,
-                    ReaderID, ATag.AntennaID, (byte)(ATemperature >> 8), (byte)ATemperature });
-            }
-            return ABatch.ToArray();
+            else if (ACode == TagsBatchRequestCode) DoSendTagsBatch(AData, ReaderID);
         }
 
         private static void Put16(byte[] ABuffer, int AIndex, int AValue) { ABuffer[AIndex] = (byte)(AValue >> 8); ABuffer[AIndex + 1] = (byte)AValue; }

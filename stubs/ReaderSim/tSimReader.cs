@@ -109,6 +109,16 @@ namespace ReaderSim
 
         protected static string TimeStr(DateTime ADateTime) => ADateTime.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
 
+        /// <summary>
+        /// The clock as the BLE Data Logger and the IS1001 family report it: "  Date: 2024-03-05"
+        /// and "  Time: 14:05:09".
+        /// </summary>
+        protected void DoReportDateLines()
+        {
+            SendLine("  Date: " + DateStr(Clock, 2));
+            SendLine("  Time: " + TimeStr(Clock));
+        }
+
         protected static string F1(double AValue) => AValue.ToString("0.0", CultureInfo.InvariantCulture);
 
         protected void Send(byte[] ABytes) => Output?.Invoke(ABytes);
@@ -154,6 +164,38 @@ namespace ReaderSim
             AFrame.Add((byte)ACRC);
             if (!F_Long) AFrame.Add(0x0D);
             Send(AFrame.ToArray());
+        }
+
+        protected const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
+
+        /// <summary>
+        /// The framed tag download of the BLE Data Logger and the IS1001 family (the 0x71 command
+        /// with the first record's position, 4 bytes, and the count, 2 bytes, high byte first):
+        /// from that position, at most that many record frames, then the batch end frame with the
+        /// number sent. A record is the code, the record number (from 1, high byte first), the tag
+        /// ID (6 bytes, least significant first), the scan date and time (year - 2000, month, day,
+        /// hour, minute, second), the temperature in tenths of a degree (signed, high byte first,
+        /// 0 without one), the reader ID and the antenna ID.
+        /// </summary>
+        protected void DoSendTagsBatch(byte[] AData, byte AReaderID)
+        {
+            if (AData.Length != 6) return;
+            long AFirst = ((long)AData[0] << 24) | ((long)AData[1] << 16) | ((long)AData[2] << 8) | AData[3];
+            int ACount = (AData[4] << 8) | AData[5];
+            int ASent = 0;
+            for (long i = AFirst; (i < Tags.Count) && (ASent < ACount); i++, ASent++)
+            {
+                tSimTag ATag = Tags[(int)i];
+                uint ANumber = (uint)i + 1;
+                var ARecord = new List<byte> { TagRecordCode, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
+                for (int k = 0; k < 6; k++) ARecord.Add((byte)(ATag.TagID >> (8 * k)));
+                DateTime T = ATag.ScanDateTime;
+                ARecord.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second });
+                short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
+                ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AReaderID, ATag.AntennaID });
+                SendLowLevelFrame(ARecord.ToArray());
+            }
+            SendLowLevelFrame(new byte[] { TagsBatchEndCode, (byte)(ASent >> 8), (byte)ASent });
         }
 
         private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };

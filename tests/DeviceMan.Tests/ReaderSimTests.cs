@@ -262,6 +262,78 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
+    public void IS1001_MUX_settings_clock_tags_live_diagnostics_and_erase() {
+      using (var L = new tSimLink("is1001mux")) {
+        L.F_LowLevel = true;
+        SettingsManager_IS1001MUX.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_IS1001MUX.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal(0x1864, S.ASBBoardInformation.AppCode);
+        Assert.True(Math.Abs((S.ReaderInformation.PresentDateTime - DateTime.Now).TotalSeconds) > 60);
+        L.Send(S.Sequence.Command("135"));
+        L.Send(S.AntennaSettings[2].AntennaDynamicTuning.Command(false));
+        bool IsSet = false;
+        L.Run(Done => SettingsManager_IS1001MUX.StartSettingDateTimeAsync(CancellationToken.None, DateTime.Now, L.Send, null, (ok, msg) => { IsSet = ok; Done(); }));
+        Assert.True(IsSet);
+        ARead();
+        Assert.Equal(new[] { "Yes", "No", "Yes" }, S.AntennaSettings.Take(3).Select(x => x.AntennaInSequence.ParamValue));
+        Assert.False(S.AntennaSettings[2].AntennaDynamicTuning.ParamValue);
+
+        // MainForm.26.cs's framed download, in batches (of 2 here) until a short one.
+        var ATags = new List<tDecodedTag>();
+        MainForm.tCombinedDataReceivedEvent E = null;
+        L.LowLevelReceiver = p => { SpinWait.SpinUntil(() => E != null, 5000); E.LowLevelDataReceivedEvent(p); };
+        L.Run(Done => (E = SettingsManager_IS1001MUX.StartDownloadingTagsAsync(CancellationToken.None, 2, 0, L.Send, null, ATags.AddRange, (ok, msg) => Done())).DataReceivedEvent);
+        Assert.Equal(5, ATags.Count);
+        Assert.Single(ATags, x => x.Temperature == 38.5);
+
+        // Live diagnostics, asked for every period: antenna 1 tuned by its dynamic tuning, 2 out
+        // of the sequence.
+        tLiveDiagsData D = null;
+        var cts = new CancellationTokenSource();
+        MainForm.tLiveDiagsCombinedEvent AEvents = null;
+        L.LowLevelReceiver = p => { SpinWait.SpinUntil(() => AEvents != null, 5000); AEvents.LowLevelDataReceivedEvent(p); };
+        L.Run(Done => { AEvents = SettingsManager_IS1001MUX.StartLiveDiagsAsync(cts.Token, new tLiveDiagsSettings(), L.Send, null, d => { D = d; cts.Cancel(); Done(); }, null); return null; });
+        var AAntennas = D.Groups.Single(g => g.GroupName == "Antennas").Params;
+        Assert.Equal("Tuned", AAntennas.Single(p => p.ParamName == "Tuning Status").ParamValues[0].ParamValueStr);
+        Assert.Equal(new[] { "Yes", "No", "Yes" }, AAntennas.Single(p => p.ParamName == "In Sequence").ParamValues.Take(3).Select(v => v.ParamValueStr));
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_IS1001MUX.StartErasingEntireMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+      }
+    }
+
+    [Fact]
+    public void IS1001_settings_and_live_diagnostics_through_the_USB_logger_direct_channel() {
+      using (var L = new tSimLink("usblogger")) {
+        // MainForm.USBLoggerIS1001.Dispatch.cs: "cdc", with the low-level protocol left on.
+        L.F_LowLevel = true;
+        L.Send("\rcdc\r");
+        Thread.Sleep(300);
+        SettingsManager_IS1001.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_IS1001.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.Equal("IS1001", S.ReaderModel.ParamValue);
+        L.Send(S.TagDisplayFormat.Command(0));
+        L.Send(S.ExciterLevel.Command(8));
+        ARead();
+        Assert.Equal("HEX", S.TagDisplayFormat.ParamValueStr);
+        Assert.Equal(8, S.ExciterLevel.ParamValue);
+
+        // The IS1001 sends its diagnostics report by itself while the channel is open.
+        tLiveDiagsData D = null;
+        var cts = new CancellationTokenSource();
+        MainForm.tLiveDiagsCombinedEvent AEvents = null;
+        L.LowLevelReceiver = p => { SpinWait.SpinUntil(() => AEvents != null, 5000); AEvents.LowLevelDataReceivedEvent(p); };
+        L.Run(Done => { AEvents = SettingsManager_IS1001.StartLiveDiagsAsync(cts.Token, new tLiveDiagsSettings(), null, null, d => { D = d; cts.Cancel(); Done(); }, null); return null; });
+        Assert.Equal("8", D.Groups.Single(g => g.GroupName == "Antennas").Params.Single(p => p.ParamName == "Exciter Level").ParamValues[0].ParamValueStr);
+      }
+    }
+
+    [Fact]
     public void Firmware_catalogue_fetched_from_the_server_the_settings_file_names() {
       string AServed = Path.Combine(Path.GetTempPath(), "devman-fw-" + Guid.NewGuid().ToString("N"));
       using (var AWriter = StartSim("--firmware \"" + AServed + "\"")) Assert.True(AWriter.WaitForExit(20000));
