@@ -306,6 +306,38 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
+    public void IS1001_MC_controller_and_node_settings_live_diagnostics_and_backup_erase() {
+      using (var L = new tSimLink("is1001mc")) {
+        L.F_LowLevel = true;
+        SettingsManager_IS1001MC.tSettings S = null;
+        Action ARead = () => L.Run(Done => SettingsManager_IS1001MC.StartReadingSettingsAsync(CancellationToken.None, L.Send, L.Send, null, (ok, s) => { S = s; Done(); }).DataReceivedEvent);
+        ARead();
+        Assert.True(S.AllValid, S.ErrorMessage);
+        Assert.True(S.NodeReaderInformation[2].FirmwareVersionAvailable);
+        Assert.Equal("No", S.NodeSettings[3].NodeConnected.ParamValue);
+        // The node panel packs the node number above the value (MainForm.Init.IS1001MC.cs).
+        L.Send(S.NodeSettings[1].NodeExciterLevel.Command(2 << 8 | 7));
+        L.Send(S.ControllerID.Command(0x1F));
+        ARead();
+        Assert.Equal(7, S.NodeSettings[1].NodeExciterLevel.ParamValue);
+        Assert.Equal(0x1F, S.ControllerID.ParamValue);
+
+        tLiveDiagsData D = null;
+        var cts = new CancellationTokenSource();
+        MainForm.tLiveDiagsCombinedEvent AEvents = null;
+        L.LowLevelReceiver = p => { SpinWait.SpinUntil(() => AEvents != null, 5000); AEvents.LowLevelDataReceivedEvent(p); };
+        L.Run(Done => { AEvents = SettingsManager_IS1001MC.StartLiveDiagsAsync(cts.Token, new tLiveDiagsSettings(), L.Send, null, d => { D = d; cts.Cancel(); Done(); }, null); return null; });
+        var ANodes = D.Groups.Single(g => g.GroupName == "Nodes").Params;
+        Assert.Equal(new[] { "5", "7", "5", "0" }, ANodes.Single(p => p.ParamName == "Exciter Level").ParamValues.Take(4).Select(v => v.ParamValueStr));
+        Assert.Equal("Tuned", ANodes.Single(p => p.ParamName == "Tuning Status").ParamValues[0].ParamValueStr);
+
+        bool IsErased = false;
+        L.Run(Done => SettingsManager_IS1001MC.StartErasingBackupTagMemoryAsync(CancellationToken.None, L.Send, null, (ok, msg) => { IsErased = ok; Done(); }));
+        Assert.True(IsErased);
+      }
+    }
+
+    [Fact]
     public void IS1001_settings_and_live_diagnostics_through_the_USB_logger_direct_channel() {
       using (var L = new tSimLink("usblogger")) {
         // MainForm.USBLoggerIS1001.Dispatch.cs: "cdc", with the low-level protocol left on.
