@@ -1,15 +1,15 @@
 // ReaderSim: stand-in of the IS1001 and IS1001-MUX readers (not the maker's firmware). Their
 // commands are those of SettingsManager_IS1001.cs, SettingsManager_IS1001MUX.cs and
-// MainForm.10.cs/12.cs/16.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>"
+// MainForm.IS1001.cs/12.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>"
 // lines up to "READER: End Of Full Status Report"), each setting has a command ("RID12", "TDF1",
 // "SL05", "RSV18,22", "RPS07,03", and the MUX's "ASQ1236", "S3L05", "SAL05" ...),
 // "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "RFV", "RNS" and "RDD" report,
 // "FDP" restores the defaults, "MFE" (the tag memory) and "MEE" (the entire memory) erase after
-// "Y", "MED"/"MTD"/"MSD" list the memory as "TAG:" lines, "AFTA" and "AFT<n>" full-tune the MUX's
-// antennas, and the low-level command frames 0x71 (the tag download, as the BLE Data Logger's)
-// and 0x70 (the 113-byte diagnostics report) are answered in low-level frames; the bootloader
-// takes a new application. The IS1001 is also the reader behind the USB Data Logger's and the
-// BLE IS1001 logger's direct channel (tSimUSBLogger, tSimBLEIS1001).
+// "Y", "MED"/"MTD"/"MSD" list the memory as "TAG:" lines, "AFT" full-tunes the IS1001's antenna
+// and "AFTA"/"AFT<n>" the MUX's, and the low-level command frames 0x71 (the tag download, as the
+// BLE Data Logger's) and 0x70 (the 113-byte diagnostics report) are answered in low-level frames;
+// the bootloader takes a new application. The IS1001 is also the reader behind the USB Data
+// Logger's and the BLE IS1001 logger's direct channel (tSimUSBLogger, tSimBLEIS1001).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -81,8 +81,7 @@ namespace ReaderSim
                 Number("RSD", "Status Reports Delay:", 0, 1440, 0, "Min"),
                 Toggle("MST", "Store Tags To Memory:", true),
                 Toggle("MSV", "Store VTT Results To Memory:", false),
-                Toggle("MSS", "Store Status Reports To Memory:", false) });
-            Items.AddRange(new[] {
+                Toggle("MSS", "Store Status Reports To Memory:", false),
                 Choice("DCT", "Detection Counter:", 0, "1", "2", "3", "4", "5"),
                 Toggle("HDX", "HDX Detection:", true),
                 Toggle("FTD", "Fastag Detection:", false),
@@ -105,7 +104,7 @@ namespace ReaderSim
             // IS1001's one antenna "S<letter>" and lines without its number, and no VTT level.
             Antennas = Enumerable.Range(0, AntennasCount).Select(i =>
             {
-                string APrefix = "S" + (F_MUX ? (i + 1).ToString(CultureInfo.InvariantCulture) : ""), ALabel = F_MUX ? "Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " " : "";
+                string APrefix = "S" + (F_MUX ? (i + 1).ToString(CultureInfo.InvariantCulture) : ""), ALabel = F_MUX ? AntennaStr(i) + " " : "";
                 var AAntenna = new Dictionary<char, tItem> {
                     { 'L', Number(APrefix + "L", ALabel + "Exciter Level:", 1, 10, 5) },
                     { 'A', Toggle(APrefix + "A", ALabel + "Dynamic Tuning:", true) },
@@ -129,6 +128,8 @@ namespace ReaderSim
         public byte ReaderID => (byte)Item("RID").Value;
 
         private bool InSequence(int AIndex) => !F_MUX || Sequence.Contains((char)('1' + AIndex));
+
+        private string AntennaStr(int AIndex) => F_MUX ? "Antenna " + (AIndex + 1).ToString(CultureInfo.InvariantCulture) : "Antenna";
 
         private int Antenna(int AIndex, char ALetter) => Antennas[AIndex][ALetter].Value;
 
@@ -160,7 +161,7 @@ namespace ReaderSim
                 {
                     if (--FullTuneTicks[i] > 0) continue;
                     if (AntennaConnected(i)) Antennas[i]['B'].Value = IdealCaps(i);
-                    SendLine("READER: Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + (AntennaConnected(i) ? " Full Tune Complete" : " Full Tune Failed: No Antenna"));
+                    SendLine("READER: " + AntennaStr(i) + (AntennaConnected(i) ? " Full Tune Complete" : " Full Tune Failed: No Antenna"));
                     continue;
                 }
                 // While scanning, dynamic tuning moves the capacitors a step a tick toward the
@@ -255,7 +256,7 @@ namespace ReaderSim
                     if (F_MUX)
                     {
                         SendLine("  Antennas Sequence: " + Sequence);
-                        for (int i = 0; i < AntennasCount; i++) SendLine("  Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " In Sequence: " + (InSequence(i) ? "Yes" : "No"));
+                        for (int i = 0; i < AntennasCount; i++) SendLine("  " + AntennaStr(i) + " In Sequence: " + (InSequence(i) ? "Yes" : "No"));
                     }
                     SendLine("  Stored Tags: " + Tags.Count.ToString(CultureInfo.InvariantCulture));
                     SendLine("READER: End Of Full Status Report");
@@ -271,7 +272,7 @@ namespace ReaderSim
                         // The noise the antennas hear wanders slowly around its floor.
                         SendLine("READER: Noise Status Report");
                         for (int i = 0; i < AntennasCount; i++)
-                            SendLine("  Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " Noise: " + (AntennaConnected(i) ? NoiseLevel(i) : 0).ToString(CultureInfo.InvariantCulture) + " mV");
+                            SendLine("  " + AntennaStr(i) + " Noise: " + (AntennaConnected(i) ? NoiseLevel(i) : 0).ToString(CultureInfo.InvariantCulture) + " mV");
                         return;
                     }
                 case "RDD":
@@ -279,7 +280,7 @@ namespace ReaderSim
                     SendLine("  Input Voltage: " + F1(InputVoltage / 10.0) + " V");
                     SendLine("  Temperature: " + F1(Temperature / 10.0) + " C");
                     for (int i = 0; i < AntennasCount; i++)
-                        SendLine("  Antenna " + (i + 1).ToString(CultureInfo.InvariantCulture) + " Phase: " + Phase(i).ToString(CultureInfo.InvariantCulture) + ", Tuning Capacitors: " + Antenna(i, 'B').ToString(CultureInfo.InvariantCulture) + ", Status: " + TuningStatusStr(i));
+                        SendLine("  " + AntennaStr(i) + " Phase: " + Phase(i).ToString(CultureInfo.InvariantCulture) + ", Tuning Capacitors: " + Antenna(i, 'B').ToString(CultureInfo.InvariantCulture) + ", Status: " + TuningStatusStr(i));
                     return;
                 case "FDP":
                     DoResetItems();
@@ -299,6 +300,12 @@ namespace ReaderSim
                     return;
                 case "MSD":
                     SendLine("READER: Download Complete");
+                    return;
+                case "AFT":
+                    // The IS1001's one antenna.
+                    if (F_MUX) break;
+                    FullTuneTicks[0] = 10;
+                    SendLine("READER: Antenna Full Tune Started");
                     return;
                 case "AFTA":
                     if (!F_MUX) break;
