@@ -152,5 +152,33 @@ namespace DeviceMan.Tests
       }
       Assert.Contains(Messages, x => x.Contains("Newer USB Data Logger firmware version is available:") && x.Contains("v.1.3.0"));
     }
+
+    CheckBox Section(string APanelName) => Get<List<CheckBox>>(AForm, "DeviceControlAccordionControls_USBLoggerIS1001").First(c => (string)c.Tag == APanelName);
+
+    [Fact]
+    public void USB_Data_Logger_setting_changed_and_read_back_and_the_attached_IS1001_read_clock_set_and_erased() {
+      StartSim("usblogger", 92);
+      DoRegisterLoggerPort(92);
+      DoStart(tReader.ReaderType.USBLoggerIS1001);
+      using (DoAnswerDialogs()) {
+        DoOpenSerial(92);
+        Assert.True(PumpUntil(() => Get<SettingsManager_USBLogger.tSettings>(AForm, "Settings_USBLoggerIS1001_Logger").AllValid));
+        // New File Creation Delay: Monthly, chosen in its row, then the settings read again.
+        var ARow = All(Get<Panel>(AForm, "panelDeviceControlUSBLoggerIS1001USBLogger")).OfType<SettingsManager_Layouts.ParameterComboBox>().First(c => c.Items.Contains("Monthly"));
+        ARow.SelectedIndex = 1;
+        Pump(500);
+        Call(AForm, "DeviceManager_USBLoggerIS1001_RefreshSettings");
+        Assert.True(PumpUntil(() => Get<SettingsManager_USBLogger.tSettings>(AForm, "Settings_USBLoggerIS1001_Logger").NewFileCreationDelay.ParamValueStr == "Monthly"), Terminal());
+
+        // The IS1001 Reader Settings section opens the logger's direct channel and reads the reader.
+        Section("panelDeviceControlUSBLoggerIS1001IS1001Reader").Checked = true;
+        Assert.True(PumpUntil(() => Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_USBLoggerIS1001_IS1001").AllValid), string.Join("\n", Messages) + Terminal());
+        Call(AForm, "DeviceManager_USBLoggerIS1001_IS1001Reader_SetDateTimeAsync", tMessageType.MTShort);
+        Call(AForm, "DeviceManager_USBLoggerIS1001_IS1001Reader_EraseEntireMemory");
+        Pump(500);
+      }
+      Assert.Contains(Messages, x => x.StartsWith("IS1001 Reader Date/Time: IS1001 reader date/time set to " + DateTime.Now.ToString("yyyy-MM-dd")));
+      Assert.Contains(Messages, x => x == "Attached IS1001 Reader Memory Erase: IS1001 reader memory erased.");
+    }
   }
 }
