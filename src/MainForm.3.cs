@@ -27,21 +27,26 @@ namespace DeviceMan
             SettingsManager_Layouts.NumericParameter ReaderIDParam = new SettingsManager_Layouts.NumericParameter(i++, Settings_BLEASR650_ASR650Reader.ReaderID,
                 (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 });
 
             SettingsManager_Layouts.ComboBoxParameter OperationModeParam = new SettingsManager_Layouts.ComboBoxParameter(i++, Settings_BLEASR650_ASR650Reader.OperationMode,
                 (SettingsManager_ChoiceParam SettingsParam, int SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 });
 
             SettingsManager_Layouts.ComboBoxParameter TagDetectionParam = new SettingsManager_Layouts.ComboBoxParameter(i++, Settings_BLEASR650_ASR650Reader.TagDetection,
                     (SettingsManager_ChoiceParam SettingsParam, int SetValue) =>
                     {
+                        DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                     });
 
             SettingsManager_Layouts.DoubleNumericParameter CustomScanTimeParam = new SettingsManager_Layouts.DoubleNumericParameter(i++, "", Settings_BLEASR650_ASR650Reader.CustomFDXBTime, Settings_BLEASR650_ASR650Reader.CustomHDXTime,
                    (SettingsManager_BaseParam SettingsParam1, decimal SetValue1, SettingsManager_BaseParam SettingsParam2, decimal SetValue2) => 
                    {
+                       // One frame holds both times: FDX-B in the high 16 bits, HDX in the low 16.
+                       DoSendArray(Convert.FromBase64String(SettingsParam1.Command(((uint)SetValue1 << 16) + (uint)SetValue2)));
                    }
                    )
             {
@@ -51,6 +56,7 @@ namespace DeviceMan
             SettingsManager_Layouts.ComboBoxParameter ScanTimeParam = new SettingsManager_Layouts.ComboBoxParameter(i++, Settings_BLEASR650_ASR650Reader.ScanTime,
                 (SettingsManager_ChoiceParam SettingsParam, int SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 })
             {
                 ParamWidth = 200
@@ -60,6 +66,7 @@ namespace DeviceMan
                     new SettingsManager_Layouts.SliderParameter.FormatStatusLineDelegate((decimal AValue) => { return AValue.ToString(); }),
                     (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>
                     {
+                        DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                     }  )
             {
                 ParamWidth = 134,
@@ -68,7 +75,7 @@ namespace DeviceMan
 
             SettingsManager_Layouts.SliderParameter FDXSensitivityParam = new SettingsManager_Layouts.SliderParameter(i++, true, Settings_BLEASR650_ASR650Reader.FDXSensitivity,
                     new SettingsManager_Layouts.SliderParameter.FormatStatusLineDelegate((decimal AValue) => { return AValue.ToString(); }),
-                    (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>{})
+                    (SettingsManager_BaseParam SettingsParam, decimal SetValue) => { DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue))); })
             {
                 ParamWidth = 134,
                 StatusWidth = 26
@@ -78,6 +85,7 @@ namespace DeviceMan
                     new SettingsManager_Layouts.SliderParameter.FormatStatusLineDelegate((decimal AValue) => { return AValue.ToString(); }),
                     (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>
                     {
+                        DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                     }
                 )
             {
@@ -88,6 +96,7 @@ namespace DeviceMan
             SettingsManager_Layouts.ComboBoxParameter RFPowerParam = new SettingsManager_Layouts.ComboBoxParameter(i++, Settings_BLEASR650_ASR650Reader.RFPower,
                 (SettingsManager_ChoiceParam SettingsParam, int SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 })
             {
                 ParamWidth = 150
@@ -96,22 +105,39 @@ namespace DeviceMan
             SettingsManager_Layouts.NumericParameter StartupDelayParam = new SettingsManager_Layouts.NumericParameter(i++, Settings_BLEASR650_ASR650Reader.StartupDelay,
                  (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>
                  {
+                     DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                  });
 
             SettingsManager_Layouts.ToggleSwitchParameter BackgroundTuningParam = new SettingsManager_Layouts.ToggleSwitchParameter(i++, Settings_BLEASR650_ASR650Reader.BackgroundTuning,
                 (SettingsManager_ToggleSwitchParam SettingsParam, bool SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 });
 
             SettingsManager_Layouts.ToggleSwitchParameter RSSIParam = new SettingsManager_Layouts.ToggleSwitchParameter(i++, Settings_BLEASR650_ASR650Reader.RSSI,
                 (SettingsManager_ToggleSwitchParam SettingsParam, bool SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 });
 
             // Each call adds another handler to the shared event, and handlers are never removed.
             // Calling an initializer again stacks handlers.
             DeviceManager_BLEASR650_ASR650_UpdateParamsEvent += new DeviceManager_UpdateParamsEventHandler((F_ShowWarnings) =>
             {
+                SerialNumberParam.UpdateValue(Settings_BLEASR650_ASR650Reader.SerialNumber);
+                FirmwareVersionParam.UpdateValue(Settings_BLEASR650_ASR650Reader.FirmwareVersion);
+                ReaderIDParam.UpdateValue(Settings_BLEASR650_ASR650Reader.ReaderID, F_ShowWarnings);
+                OperationModeParam.UpdateValue(Settings_BLEASR650_ASR650Reader.OperationMode, F_ShowWarnings);
+                TagDetectionParam.UpdateValue(Settings_BLEASR650_ASR650Reader.TagDetection, F_ShowWarnings);
+                ScanTimeParam.UpdateValue(Settings_BLEASR650_ASR650Reader.ScanTime, F_ShowWarnings);
+                CustomScanTimeParam.UpdateValues(Settings_BLEASR650_ASR650Reader.CustomFDXBTime, Settings_BLEASR650_ASR650Reader.CustomHDXTime, F_ShowWarnings);
+                ScanSpeedParam.UpdateValue(Settings_BLEASR650_ASR650Reader.ScanSpeed, F_ShowWarnings);
+                FDXSensitivityParam.UpdateValue(Settings_BLEASR650_ASR650Reader.FDXSensitivity, F_ShowWarnings);
+                HDXSensitivityParam.UpdateValue(Settings_BLEASR650_ASR650Reader.HDXSensitivity, F_ShowWarnings);
+                RFPowerParam.UpdateValue(Settings_BLEASR650_ASR650Reader.RFPower, F_ShowWarnings);
+                StartupDelayParam.UpdateValue(Settings_BLEASR650_ASR650Reader.StartupDelay, F_ShowWarnings);
+                BackgroundTuningParam.UpdateValue(Settings_BLEASR650_ASR650Reader.BackgroundTuning, F_ShowWarnings);
+                RSSIParam.UpdateValue(Settings_BLEASR650_ASR650Reader.RSSI, F_ShowWarnings);
             });
 
             return new System.Windows.Forms.Control[]
@@ -144,6 +170,7 @@ namespace DeviceMan
                 (int AIndex) => { return (AIndex + 1).ToString(); },
                 (SettingsManager_BaseParam SettingsParam, decimal SetValue) =>
                 {
+                    DoSendArray(Convert.FromBase64String(SettingsParam.Command(SetValue)));
                 }
                 )
             {
@@ -155,6 +182,8 @@ namespace DeviceMan
             // change, and earlier ones are not removed.
             DeviceManager_BLEASR650_ASR650_UpdateParamsEvent += new DeviceManager_UpdateParamsEventHandler((F_ShowWarnings) =>
                 {
+                    MUXTypeParam.UpdateValue(Settings_BLEASR650_ASR650Reader.MUXType);
+                    ASR650ActiveAntennasParam.UpdateValue(Settings_BLEASR650_ASR650Reader.ActiveAntennas, F_ShowWarnings);
                 });
 
             return new Control[] { MUXTypeParam, ASR650ActiveAntennasParam };
