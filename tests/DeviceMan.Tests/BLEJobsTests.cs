@@ -47,7 +47,9 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       Answerer.Dispose();
-      try { Form?.Dispose(); } catch { }
+      // The serial port is the program's one static port: it is closed before the next test's form
+      // opens it again, or this form's receiver would go on taking its bytes.
+      try { Call("DoStop"); Pump(() => false, 300); Form?.Dispose(); } catch { }
       foreach (var P in Processes) try { P.Kill(); } catch { }
       try { File.Delete(Tty); } catch { }
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", AOldData);
@@ -70,6 +72,13 @@ namespace DeviceMan.Tests
       return ACondition();
     }
 
+    void DoStart(tReader.ReaderType AReader) {
+      Form = new MainForm();
+      Form.Show();
+      Pump(() => false, 1000);
+      Get<ComboBox>("comboBoxReader").SelectedIndex = (int)AReader;
+    }
+
     // The stand-in of AModel on a port of its choosing, the pty bridged to it, the program started
     // with the reader chosen and the pty opened; the connection reads the logger's settings.
     void DoConnect(string AModel, tReader.ReaderType AReader, string AClockOffset = "0") {
@@ -82,10 +91,7 @@ namespace DeviceMan.Tests
       Processes.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + Tty + ",raw,echo=0 tcp:127.0.0.1:" + APort) { UseShellExecute = false }));
       Assert.True(Pump(() => File.Exists(Tty), 5000), "no pty");
 
-      Form = new MainForm();
-      Form.Show();
-      Pump(() => false, 1000);
-      Get<ComboBox>("comboBoxReader").SelectedIndex = (int)AReader;
+      DoStart(AReader);
       Call("DoComRefresh");
       var APorts = Get<ComboBox>("comboBoxSerial");
       APorts.SelectedIndex = APorts.Items.Cast<string>().ToList().FindIndex(x => x.StartsWith(Tty + " "));
@@ -100,6 +106,14 @@ namespace DeviceMan.Tests
     void DoOpenPanel(string APanel, bool F_Open) =>
       Get<List<CheckBox>>("DeviceControlAccordionControls_BLEASR650").First(c => (string)c.Tag == Get<Panel>(APanel).Name).Checked = F_Open;
 
+    // Runs a settings read: its window closes before the settings read are put in place, so the
+    // wait goes on until they are.
+    void DoRead(string AMethod, Func<object> ASettings) {
+      object AOld = ASettings();
+      Call(AMethod);
+      Assert.True(Pump(() => ASettings() != AOld), AMethod);
+    }
+
     [Fact]
     public void BLE_ASR650_connect_reads_the_logger_settings() {
       DoConnect("bleasr650", tReader.ReaderType.BLEASR650);
@@ -113,7 +127,7 @@ namespace DeviceMan.Tests
     public void BLE_ASR650_a_wrong_logger_clock_is_set_from_the_computer_clock() {
       DoConnect("bleasr650", tReader.ReaderType.BLEASR650, "-197");
       Assert.Contains(Messages, m => m.StartsWith("BLE Data Logger Date/Time Incorrect"));
-      Call("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync");
+      DoRead("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync", () => Logger);
       Assert.True(Math.Abs((Logger.LoggerInformation.PresentDateTime - DateTime.Now).TotalSeconds) < 10, Logger.LoggerInformation.PresentDateTime + " " + DateTime.Now + string.Join("\n", Messages));
     }
 
@@ -128,7 +142,7 @@ namespace DeviceMan.Tests
       Get<Button>("buttonDownloadErase").PerformClick();
       Assert.True(Pump(() => !Get<bool>("F_EraseActive"), 20000));
       Assert.Contains(Messages, m => m.StartsWith("Erase Logger Memory"));
-      Call("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync");
+      DoRead("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync", () => Logger);
       Assert.Equal(0, (int)Logger.TagsMemoryCount.ParamValue);
     }
 
@@ -137,7 +151,7 @@ namespace DeviceMan.Tests
       DoConnect("bleasr650", tReader.ReaderType.BLEASR650);
       DoOpenPanel("panelDeviceControlBLEASR650ASR650Reader", true);
       Assert.True(Get<bool>("Settings_BLEASR650_DirectConnectionOpened"));
-      Assert.True(ASR650.AllValid, ASR650.ErrorMessage + string.Join("\n", Messages));
+      Assert.True(Pump(() => ASR650.AllValid), ASR650.ErrorMessage + string.Join("\n", Messages));
       Assert.Equal(1, (int)ASR650.ReaderID.ParamValue);
 
       // Reader ID 7 typed into its row and set, then the settings read again.
@@ -146,13 +160,13 @@ namespace DeviceMan.Tests
       ANumber.Value = 7;
       typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(FindAll<Button>(ARow).First(), new object[] { EventArgs.Empty });
       Pump(() => false, 300);
-      Call("DeviceManager_BLEASR650_ASR650Reader_GetSettingsAsync");
+      DoRead("DeviceManager_BLEASR650_ASR650Reader_GetSettingsAsync", () => ASR650);
       Assert.Equal(7, (int)ASR650.ReaderID.ParamValue);
       Assert.Equal(7m, ANumber.Value);
 
       DoOpenPanel("panelDeviceControlBLEASR650ASR650Reader", false);
       Assert.False(Get<bool>("Settings_BLEASR650_DirectConnectionOpened"));
-      Call("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync");
+      DoRead("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync", () => Logger);
       Assert.True(Logger.AllValid, Logger.ErrorMessage);
     }
 
@@ -195,6 +209,7 @@ namespace DeviceMan.Tests
       string AReport = null;
       OnForm["FReportASR650"] = f => { AReport = ((FReportASR650)f).HTMLPage; f.Close(); return true; };
       Call("DeviceManager_BLEASR650_ASR650Reader_GetReportAsync");
+      Pump(() => AReport != null);
       Assert.True(AReport?.Contains("65000123") == true, string.Join("\n", Messages));
       Assert.Empty(Messages);
     }
@@ -207,5 +222,15 @@ namespace DeviceMan.Tests
       Assert.Empty(Messages);
     }
 
+    [Fact]
+    public void Bluetooth_button_without_a_radio_says_so_and_opens_no_window() {
+      DoStart(tReader.ReaderType.BLEASR650);
+      bool F_Opened = false;
+      OnForm["FormBluetooth"] = f => { F_Opened = true; f.Close(); return true; };
+      Get<Button>("buttonBluetooth").PerformClick();
+      Pump(() => false, 300);
+      Assert.Equal(new[] { "Bluetooth: Bluetooth radio is turned off or not available" }, Messages);
+      Assert.False(F_Opened);
+    }
   }
 }
