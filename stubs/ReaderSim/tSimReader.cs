@@ -57,7 +57,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "is1001mc", "bleis1001" };
 
         public static tSimReader Create(string AModel)
         {
@@ -73,6 +73,10 @@ namespace ReaderSim
                 case "usblogger": return new tSimUSBLogger();
                 case "bleasr650": return new tSimBLEASR650();
                 case "blerm310": return new tSimBLERM310();
+                case "is1001": return new tSimIS1001(tSimIS1001.tModel.IS1001);
+                case "is1001mux": return new tSimIS1001(tSimIS1001.tModel.IS1001MUX);
+                case "is1001mc": return new tSimIS1001MC();
+                case "bleis1001": return new tSimBLEIS1001();
                 default: return null;
             }
         }
@@ -105,6 +109,16 @@ namespace ReaderSim
         }
 
         protected static string TimeStr(DateTime ADateTime) => ADateTime.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// The clock as the BLE Data Logger and the IS1001 family report it: "  Date: 2024-03-05"
+        /// and "  Time: 14:05:09".
+        /// </summary>
+        protected void DoReportDateLines()
+        {
+            SendLine("  Date: " + DateStr(Clock, 2));
+            SendLine("  Time: " + TimeStr(Clock));
+        }
 
         protected static string F1(double AValue) => AValue.ToString("0.0", CultureInfo.InvariantCulture);
 
@@ -153,10 +167,89 @@ namespace ReaderSim
             Send(AFrame.ToArray());
         }
 
+        protected const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
+
         /// <summary>
-        /// Called once for each link that opens.
+        /// The framed tag download of the BLE Data Logger and the IS1001 family (the 0x71 command
+        /// with the first record's position, 4 bytes, and the count, 2 bytes, high byte first):
+        /// from that position, at most that many record frames, then the batch end frame with the
+        /// number sent. A record is the code, the record number (from 1, high byte first), the tag
+        /// ID (6 bytes, least significant first), the scan date and time (year - 2000, month, day,
+        /// hour, minute, second), the temperature in tenths of a degree (signed, high byte first,
+        /// 0 without one), the reader ID and the antenna ID.
         /// </summary>
-        public virtual void OnConnected() { LineBuilder.Clear(); CommandFrame.Clear(); }
+        protected void DoSendTagsBatch(byte[] AData, byte AReaderID)
+        {
+            if (AData.Length != 6) return;
+            long AFirst = ((long)AData[0] << 24) | ((long)AData[1] << 16) | ((long)AData[2] << 8) | AData[3];
+            int ACount = (AData[4] << 8) | AData[5];
+            int ASent = 0;
+            for (long i = AFirst; (i < Tags.Count) && (ASent < ACount); i++, ASent++)
+            {
+                tSimTag ATag = Tags[(int)i];
+                uint ANumber = (uint)i + 1;
+                var ARecord = new List<byte> { TagRecordCode, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
+                for (int k = 0; k < 6; k++) ARecord.Add((byte)(ATag.TagID >> (8 * k)));
+                DateTime T = ATag.ScanDateTime;
+                ARecord.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second });
+                short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
+                ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AReaderID, ATag.AntennaID });
+                SendLowLevelFrame(ARecord.ToArray());
+            }
+            SendLowLevelFrame(new byte[] { TagsBatchEndCode, (byte)(ASent >> 8), (byte)ASent });
+        }
+
+        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
+        private int QuitMatched = 0;
+
+        /// <summary>
+        /// Set while a data logger's direct channel to the reader cabled to it is open ("cdc"):
+        /// the logger then passes every byte on to the reader until the QUIT bytes 11 15 09 14
+        /// (MainForm.25.cs DoSendQUIT) close it.
+        /// </summary>
+        protected bool F_DirectChannelOpen = false;
+
+        protected void DoOpenDirectChannel()
+        {
+            F_DirectChannelOpen = true;
+            QuitMatched = 0;
+            LineBuilder.Clear();
+            SendLine("Direct Communication Channel To Reader Opened");
+            OnDirectChannelOpened();
+        }
+
+        /// <summary>
+        /// While the direct channel is open: the byte goes on to the reader (OnDirectByte), or it
+        /// ends the QUIT sequence and closes the channel, wherever the sequence comes. False when
+        /// the channel is closed.
+        /// </summary>
+        protected bool DoDirectChannelByte(byte AByte)
+        {
+            if (!F_DirectChannelOpen) return false;
+            QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
+            if (QuitMatched < QUIT.Length)
+            {
+                OnDirectByte(AByte);
+                return true;
+            }
+            QuitMatched = 0;
+            F_DirectChannelOpen = false;
+            LineBuilder.Clear();
+            SendLine("Direct Communication Channel To Reader Closed");
+            return true;
+        }
+
+        /// <summary>
+        /// A byte for the reader behind the logger's direct channel.
+        /// </summary>
+        protected virtual void OnDirectByte(byte AByte) { }
+
+        protected virtual void OnDirectChannelOpened() { }
+
+        /// <summary>
+        /// Called once for each link that opens; a logger's direct channel starts closed.
+        /// </summary>
+        public virtual void OnConnected() { LineBuilder.Clear(); CommandFrame.Clear(); F_DirectChannelOpen = false; }
 
         /// <summary>
         /// Called every 100 ms, for what the reader does on its own (progress, live data).
