@@ -103,8 +103,8 @@ namespace DeviceMan.Tests
     SettingsManager_ASR650.tSettings ASR650 => Get<SettingsManager_ASR650.tSettings>("Settings_BLEASR650_ASR650Reader");
 
     // The accordion header of the BLE ASR650 panel named, checked or unchecked as a click does.
-    void DoOpenPanel(string APanel, bool F_Open) =>
-      Get<List<CheckBox>>("DeviceControlAccordionControls_BLEASR650").First(c => (string)c.Tag == Get<Panel>(APanel).Name).Checked = F_Open;
+    void DoOpenPanel(string APanel, bool F_Open, string AReader = "BLEASR650") =>
+      Get<List<CheckBox>>("DeviceControlAccordionControls_" + AReader).First(c => (string)c.Tag == Get<Panel>(APanel).Name).Checked = F_Open;
 
     // Runs a settings read: its window closes before the settings read are put in place, so the
     // wait goes on until they are.
@@ -158,7 +158,7 @@ namespace DeviceMan.Tests
       var ARow = Get<Panel>("panelDeviceControlBLEASR650ASR650Reader").Controls.OfType<SettingsManager_Layouts.NumericParameter>().First(r => r.TabIndex == 2);
       var ANumber = FindAll<NumericUpDown>(ARow).First();
       ANumber.Value = 7;
-      typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(FindAll<Button>(ARow).First(), new object[] { EventArgs.Empty });
+      DoClick(FindAll<Button>(ARow).First());
       Pump(() => false, 300);
       DoRead("DeviceManager_BLEASR650_ASR650Reader_GetSettingsAsync", () => ASR650);
       Assert.Equal(7, (int)ASR650.ReaderID.ParamValue);
@@ -169,6 +169,9 @@ namespace DeviceMan.Tests
       DoRead("DeviceManager_BLEASR650_BLELogger_GetSettingsAsync", () => Logger);
       Assert.True(Logger.AllValid, Logger.ErrorMessage);
     }
+
+    // A row's Set button clicked, the panel scrolled or not.
+    static void DoClick(Button AButton) => typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(AButton, new object[] { EventArgs.Empty });
 
     static IEnumerable<T> FindAll<T>(Control AParent) where T : Control =>
       AParent.Controls.Cast<Control>().SelectMany(c => (c is T ? new[] { (T)c } : new T[0]).Concat(FindAll<T>(c)));
@@ -219,6 +222,23 @@ namespace DeviceMan.Tests
       DoConnect("blerm310", tReader.ReaderType.BLERM310);
       Assert.True(Logger.AllValid, Logger.ErrorMessage);
       Assert.Equal(1, (int)Logger.AttachedReader.ParamValue);
+      Assert.Empty(Messages);
+    }
+
+    [Fact]
+    public void BLE_RM310_reader_panel_reads_the_RM310_and_sets_its_reader_ID() {
+      DoConnect("blerm310", tReader.ReaderType.BLERM310);
+      Func<SettingsManager_RM310.tSettings> RM310 = () => Get<SettingsManager_RM310.tSettings>("Settings_BLERM310_RM310Reader");
+      DoOpenPanel("panelDeviceControlBLERM310RM310Reader", true, "BLERM310");
+      Assert.True(Pump(() => RM310().AllValid), RM310().ErrorMessage + string.Join("\n", Messages));
+      Assert.Equal(1, (int)RM310().ReaderID.ParamValue);
+
+      var ARow = Get<Panel>("panelDeviceControlBLERM310RM310Reader").Controls.OfType<SettingsManager_Layouts.NumericParameter>().First(r => r.TabIndex == 0);
+      FindAll<NumericUpDown>(ARow).First().Value = 12;
+      DoClick(FindAll<Button>(ARow).First());
+      Pump(() => false, 300);
+      DoRead("DeviceManager_BLERM310_RM310Reader_GetSettingsAsync", () => RM310());
+      Assert.Equal(12, (int)RM310().ReaderID.ParamValue);
       Assert.Empty(Messages);
     }
 
