@@ -17,12 +17,7 @@ namespace ReaderSim
 {
     public abstract class tSimBLELogger : tSimStatusReader
     {
-        private static readonly byte[] QUIT = { 0x11, 0x15, 0x09, 0x14 };
         private const string FirmwareVersion = "2.4.17";
-        private const byte TagsBatchRequestCode = 0x71, TagRecordCode = 0x71, TagsBatchEndCode = 0x72;
-
-        private bool F_DirectChannelOpen = false;
-        private int QuitMatched = 0;
 
         /// <summary>
         /// The logger stores a status report every Status Reports Delay seconds and a noise report
@@ -59,22 +54,9 @@ namespace ReaderSim
         protected abstract byte AttachedReaderID { get; }
 
         /// <summary>
-        /// A byte for the attached reader while the direct channel is open.
-        /// </summary>
-        protected abstract void OnDirectByte(byte AByte);
-
-        protected virtual void OnDirectChannelOpened() { }
-
-        /// <summary>
         /// "Tag ID Display Format Set To DEC", as the BLE ASR650 panel reads it.
         /// </summary>
         protected override string SetReply(tItem AItem) => AItem.Label.TrimEnd(':') + " Set To " + AItem.ValueStr;
-
-        public override void OnConnected()
-        {
-            base.OnConnected();
-            F_DirectChannelOpen = false;
-        }
 
         public override void OnTick()
         {
@@ -105,22 +87,7 @@ namespace ReaderSim
 
         public override void OnByte(byte AByte)
         {
-            if (F_DirectChannelOpen)
-            {
-                // The QUIT sequence ends the direct channel wherever it comes; the bytes before it
-                // have gone on to the reader.
-                QuitMatched = (AByte == QUIT[QuitMatched]) ? QuitMatched + 1 : ((AByte == QUIT[0]) ? 1 : 0);
-                if (QuitMatched < QUIT.Length)
-                {
-                    OnDirectByte(AByte);
-                    return;
-                }
-                QuitMatched = 0;
-                F_DirectChannelOpen = false;
-                LineBuilder.Clear();
-                SendLine("Direct Communication Channel To Reader Closed");
-                return;
-            }
+            if (DoDirectChannelByte(AByte)) return;
             if (DoCollectCommandFrame(AByte, DoCommandFrame)) return;
             base.OnByte(AByte);
         }
@@ -130,16 +97,12 @@ namespace ReaderSim
             switch (ALine)
             {
                 case "cdc":
-                    F_DirectChannelOpen = true;
-                    QuitMatched = 0;
-                    LineBuilder.Clear();
-                    SendLine("Direct Communication Channel To Reader Opened");
-                    OnDirectChannelOpened();
+                    DoOpenDirectChannel();
                     return;
                 case "RFS":
                     SendLine("LOGGER: Full Status Report");
                     SendLine("  Logger Firmware Version: " + FirmwareVersion);
-                    DoReportDateTime();
+                    DoReportDateLines();
                     DoReportItems();
                     SendLine("  Tags In Memory: " + Tags.Count.ToString(CultureInfo.InvariantCulture));
                     SendLine("  Stored Reports: " + StoredReports.ToString(CultureInfo.InvariantCulture));
@@ -147,7 +110,7 @@ namespace ReaderSim
                     return;
                 case "RDT":
                     SendLine("LOGGER: Date/Time");
-                    DoReportDateTime();
+                    DoReportDateLines();
                     return;
                 case "MFE":
                 case "MEE":
@@ -168,44 +131,12 @@ namespace ReaderSim
             if (!DoSetItem(ALine)) SendLine("LOGGER: Unknown Command " + ALine);
         }
 
-        private void DoReportDateTime()
-        {
-            SendLine("  Date: " + DateStr(Clock, 2));
-            SendLine("  Time: " + TimeStr(Clock));
-        }
-
         /// <summary>
-        /// The tag download: from the first record asked for, at most the count asked for, one
-        /// record frame each, then the batch end with the number sent. Other codes are not the
-        /// logger's and go unanswered.
+        /// The tag download; other codes are not the logger's and go unanswered.
         /// </summary>
         private void DoCommandFrame(byte ACode, byte[] AData)
         {
-            if ((ACode != TagsBatchRequestCode) || (AData.Length != 6)) return;
-            long AFirst = ((long)AData[0] << 24) | ((long)AData[1] << 16) | ((long)AData[2] << 8) | AData[3];
-            int ACount = (AData[4] << 8) | AData[5];
-            int ASent = 0;
-            for (long i = AFirst; (i < Tags.Count) && (ASent < ACount); i++, ASent++) SendLowLevelFrame(DoTagRecord((int)i));
-            SendLowLevelFrame(new byte[] { TagsBatchEndCode, (byte)(ASent >> 8), (byte)ASent });
-        }
-
-        /// <summary>
-        /// The code, the record number (from 1, high byte first), the tag ID (6 bytes, least
-        /// significant first), the scan date and time (year - 2000, month, day, hour, minute,
-        /// second), the temperature in tenths of a degree (signed, high byte first, 0 without one),
-        /// the reader ID and the antenna ID.
-        /// </summary>
-        private byte[] DoTagRecord(int AIndex)
-        {
-            tSimTag ATag = Tags[AIndex];
-            uint ANumber = (uint)AIndex + 1;
-            var ARecord = new List<byte> { TagRecordCode, (byte)(ANumber >> 24), (byte)(ANumber >> 16), (byte)(ANumber >> 8), (byte)ANumber };
-            for (int i = 0; i < 6; i++) ARecord.Add((byte)(ATag.TagID >> (8 * i)));
-            DateTime T = ATag.ScanDateTime;
-            ARecord.AddRange(new[] { (byte)(T.Year - 2000), (byte)T.Month, (byte)T.Day, (byte)T.Hour, (byte)T.Minute, (byte)T.Second });
-            short ATemperature = double.IsNaN(ATag.Temperature) ? (short)0 : (short)Math.Round(ATag.Temperature * 10);
-            ARecord.AddRange(new[] { (byte)(ATemperature >> 8), (byte)ATemperature, AttachedReaderID, ATag.AntennaID });
-            return ARecord.ToArray();
+            if (ACode == TagsBatchRequestCode) DoSendTagsBatch(AData, AttachedReaderID);
         }
     }
 }
