@@ -49,7 +49,10 @@ namespace DeviceMan.Tests
       Answerer.Dispose();
       // The serial port is the program's one static port: it is closed before the next test's form
       // opens it again, or this form's receiver would go on taking its bytes.
+      // The protocol flags are static too: they go back to their start values for the next form.
       try { Call("DoStop"); Pump(() => false, 300); Form?.Dispose(); } catch { }
+      MainForm.F_EnableAgridentBytesProtocol = false;
+      MainForm.F_EnableVelnoriaLowLevelProtocol = false;
       foreach (var P in Processes) try { P.Kill(); } catch { }
       try { File.Delete(Tty); } catch { }
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", AOldData);
