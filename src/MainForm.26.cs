@@ -400,7 +400,12 @@ namespace DeviceMan
         {
             try
             {
-                tDecodedTag ATag = tTagClass.DoParseDownloadRecord(AString, CurrentReader, AppSettings.DateFormat);
+                // The records carry the reader's own date order: the BPR 3001 dates them year first,
+                // and the RS601 download sets its reader to DD/MM/YY ("Z10") before "GV"; the HPR,
+                // HPR Lite and GPR Plus downloads set their readers to the application's format.
+                tDecodedTag ATag = tTagClass.DoParseDownloadRecord(AString, CurrentReader,
+                    (CurrentReader == tReader.ReaderType.BPR3001) ? (int)tAppSettings.tDateFormat.ISO :
+                    (CurrentReader == tReader.ReaderType.RS601) ? (int)tAppSettings.tDateFormat.DMY : AppSettings.DateFormat);
                 // A TagID of zero means the line was not a tag record. It is then treated as a
                 // reader status message.
                 if (ATag.TagID > 0)
