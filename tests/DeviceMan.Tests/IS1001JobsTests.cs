@@ -27,7 +27,8 @@ namespace DeviceMan.Tests
     }
 
     public void Dispose() {
-      try { AForm?.Dispose(); } catch { }
+      // The link is closed first: the program keeps its port and link state in static fields.
+      try { if (AForm != null) Call(AForm, "DoStop"); AForm?.Dispose(); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       foreach (string ALink in ALinks) try { if (ALink == "registry") Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(LoggerKey); else File.Delete(ALink); } catch { }
@@ -109,7 +110,7 @@ namespace DeviceMan.Tests
             AClick = AButtons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? AButtons.FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
             if ((AClick != null) && !AClicked.Contains(AClick)) Messages.Add(F.Text + ": " + F.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(F));
           }
-          else if (F is FFirmwareUpdate) AClick = AButtons.FirstOrDefault(b => b.Name == "buttonOK");
+          else if ((F is FFirmwareUpdate) || (F is FStartDownload)) AClick = AButtons.FirstOrDefault(b => b.Name == "buttonOK");
           else if (F is FormAppProg) AClick = AButtons.FirstOrDefault(b => b.Name == (!AClicked.Any(x => x.Name == "buttonProg") ? "buttonProg" : Messages.Any(x => x.StartsWith("Application Update")) ? "buttonClose" : ""));
           if ((AClick != null) && AClicked.Add(AClick)) { AClick.PerformClick(); return; }
         }
@@ -179,6 +180,40 @@ namespace DeviceMan.Tests
       }
       Assert.Contains(Messages, x => x.StartsWith("IS1001 Reader Date/Time: IS1001 reader date/time set to " + DateTime.Now.ToString("yyyy-MM-dd")));
       Assert.Contains(Messages, x => x == "Attached IS1001 Reader Memory Erase: IS1001 reader memory erased.");
+    }
+
+    void DoConnectTCP(int APort) {
+      Get<TextBox>(AForm, "textBoxIPAddress").Text = "127.0.0.1";
+      Get<TextBox>(AForm, "textBoxPortNumber").Text = APort.ToString();
+      Get<Button>(AForm, "buttonConnect").PerformClick();
+    }
+
+    int GridRows() => Get<DataGridView>(AForm, "dataGridViewDownload").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow);
+
+    [Fact]
+    public void IS1001_over_TCP_settings_read_changed_and_read_back_clock_set_tags_downloaded_and_memory_erased() {
+      int APort = StartSim("is1001");
+      DoStart(tReader.ReaderType.IS1001);
+      using (DoAnswerDialogs()) {
+        DoConnectTCP(APort);
+        Assert.True(PumpUntil(() => Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001").AllValid), string.Join("\n", Messages) + Terminal());
+        var S = Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001");
+        var ARow = All(Get<Panel>(AForm, "panelDeviceControlIS1001Reader")).OfType<SettingsManager_Layouts.ParameterComboBox>().First(c => c.Items.Cast<string>().SequenceEqual(S.TagDisplayFormat.Values));
+        int ANew = 1 - (int)S.TagDisplayFormat.ParamValue;
+        ARow.SelectedIndex = ANew;
+        Pump(500);
+        Call(AForm, "DeviceManager_IS1001_RefreshSettings");
+        Assert.True(PumpUntil(() => Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001").TagDisplayFormat.ParamValue == ANew), Terminal());
+
+        Call(AForm, "DeviceManager_IS1001Reader_SetDateTimeAsync", tMessageType.MTShort);
+        // Tag Memory Manager's Download and Erase buttons.
+        Call(AForm, "buttonDownloadDownload_Click", null, EventArgs.Empty);
+        Assert.True(PumpUntil(() => GridRows() == 5), string.Join("\n", Messages));
+        Call(AForm, "buttonDownloadErase_Click", null, EventArgs.Empty);
+        Pump(500);
+      }
+      Assert.Contains(Messages, x => x.StartsWith("IS1001 Reader Date/Time: IS1001 reader date/time set to " + DateTime.Now.ToString("yyyy-MM-dd")));
+      Assert.Contains(Messages, x => x.EndsWith("IS1001 reader memory erased."));
     }
   }
 }
