@@ -47,10 +47,11 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       Answerer.Dispose();
-      // The serial port is the program's one static port: it is closed before the next test's form
-      // opens it again, or this form's receiver would go on taking its bytes.
+      // The serial port is the program's one static port: the window is closed as the user closes
+      // it (its closing work stops the port and ends its receiver) before the next test's form
+      // opens the port again, or this form's receiver would go on taking its bytes.
       // The protocol flags are static too: they go back to their start values for the next form.
-      try { Call("DoStop"); Pump(() => false, 300); Form?.Dispose(); } catch { }
+      try { Form?.Close(); Pump(() => false, 300); Form?.Dispose(); } catch { }
       MainForm.F_EnableAgridentBytesProtocol = false;
       MainForm.F_EnableVelnoriaLowLevelProtocol = false;
       foreach (var P in Processes) try { P.Kill(); } catch { }
@@ -134,7 +135,7 @@ namespace DeviceMan.Tests
       Assert.True(Math.Abs((Logger.LoggerInformation.PresentDateTime - DateTime.Now).TotalSeconds) < 10, Logger.LoggerInformation.PresentDateTime + " " + DateTime.Now + string.Join("\n", Messages));
     }
 
-    [Fact(Skip = "intermittent in the full suite (passes alone): the link state MainForm keeps in static fields leaks between forms; see the closing note of issue 16")]
+    [Fact]
     public void BLE_ASR650_download_fills_the_grid_and_erase_empties_the_logger() {
       DoConnect("bleasr650", tReader.ReaderType.BLEASR650);
       Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("tabPageDownload");

@@ -66,6 +66,9 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       Answerer.Dispose();
+      // Closed as the user closes it: its closing work ends its receiver, which would go on taking
+      // the bytes of the next test's link from the program's static port.
+      Form.Close();
       Form.Dispose();
       try { Socat.Kill(); Socat.WaitForExit(3000); } catch { }
       try { Sim.Kill(); } catch { }
@@ -157,7 +160,7 @@ namespace DeviceMan.Tests
       Assert.Equal(37, Settings.Tuning.ParamValue);
     }
 
-    [Fact(Skip = "intermittent: about one run in three the report's reply never reaches the terminal; the cause is not found yet")]
+    [Fact]
     public void Reports_show_their_reply_in_the_terminal() {
       Rig.Section("Reports");
       Rig.Click(Rig.RowButton("Power Information Report", "Send"));
@@ -214,7 +217,7 @@ namespace DeviceMan.Tests
       Assert.InRange((DateTime.Now - (DateTime)AInformation.GetType().GetProperty("PresentDateTime").GetValue(AInformation)).TotalSeconds, -5, 30);
     }
 
-    [Fact(Skip = "intermittent: about one run in three the report's reply never reaches the terminal; the cause is not found yet")]
+    [Fact]
     public void Reports_show_their_reply_in_the_terminal() {
       Rig.Section("Reports");
       Rig.Click(Rig.RowButton("Hardware Version Report", "Send"));

@@ -27,8 +27,9 @@ namespace DeviceMan.Tests
     }
 
     public void Dispose() {
-      // The link is closed first: the program keeps its port and link state in static fields.
-      try { if (AForm != null) Call(AForm, "DoStop"); AForm?.Dispose(); } catch { }
+      // The window is closed first, as the user closes it: the program keeps its port and link state
+      // in static fields, and the closing work stops the link and ends the window's receiver.
+      try { AForm?.Close(); AForm?.Dispose(); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       foreach (string ALink in ALinks) try { if (ALink == "registry") Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(LoggerKey); else File.Delete(ALink); } catch { }
@@ -140,7 +141,7 @@ namespace DeviceMan.Tests
       typeof(MainForm).GetField("DeviceManager_FirmwareAutoUpdates", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
-    [Fact(Skip = "intermittent in the full suite (passes alone): the link state MainForm keeps in static fields leaks between forms; see the closing note of issue 16")]
+    [Fact]
     public void USB_Data_Logger_newer_firmware_from_the_catalogue_offered_after_the_settings_read_and_programmed() {
       StartSim("usblogger", 91);
       DoRegisterLoggerPort(91);
@@ -156,7 +157,7 @@ namespace DeviceMan.Tests
 
     CheckBox Section(string APanelName) => Get<List<CheckBox>>(AForm, "DeviceControlAccordionControls_USBLoggerIS1001").First(c => (string)c.Tag == APanelName);
 
-    [Fact(Skip = "intermittent in the full suite (passes alone): the link state MainForm keeps in static fields leaks between forms; see the closing note of issue 16")]
+    [Fact]
     public void USB_Data_Logger_setting_changed_and_read_back_and_the_attached_IS1001_read_clock_set_and_erased() {
       StartSim("usblogger", 92);
       DoRegisterLoggerPort(92);
@@ -190,7 +191,7 @@ namespace DeviceMan.Tests
 
     int GridRows() => Get<DataGridView>(AForm, "dataGridViewDownload").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow);
 
-    [Fact(Skip = "intermittent in the full suite (passes alone): the link state MainForm keeps in static fields leaks between forms; see the closing note of issue 16")]
+    [Fact]
     public void IS1001_over_TCP_settings_read_changed_and_read_back_clock_set_tags_downloaded_and_memory_erased() {
       int APort = StartSim("is1001");
       DoStart(tReader.ReaderType.IS1001);

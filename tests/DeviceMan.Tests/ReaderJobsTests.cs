@@ -58,8 +58,9 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       F_Stop = true;
-      // the port list refresh that the stop starts Invokes the form: it ends before the form goes
-      if (Form != null) { Call("DoStop"); Pump(1000); Form.Dispose(); }
+      // Closed as the user closes it: its closing work stops the port and ends its receiver, which
+      // would go on taking the next test's bytes from the program's static port.
+      if (Form != null) { Form.Close(); Pump(1000); Form.Dispose(); }
       try { Bridge?.Kill(); } catch { }
       try { Sim?.Kill(); } catch { }
       if (TTY != null) File.Delete(TTY);

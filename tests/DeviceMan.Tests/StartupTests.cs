@@ -79,7 +79,7 @@ namespace DeviceMan.Tests
         Assert.Equal(2, AGrid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
         Assert.NotEmpty(Get<GroupBox>(AForm, "groupBoxDeviceTerminal").Controls);
       }
-      finally { AForm.Dispose(); }
+      finally { AForm.Close(); }
     }
 
     [Fact]
@@ -120,7 +120,7 @@ namespace DeviceMan.Tests
         }
         Assert.True(AFailed.Count == 0, string.Join("\n", AFailed));
       }
-      finally { AForm.Dispose(); }
+      finally { AForm.Close(); }
     }
   }
 }
