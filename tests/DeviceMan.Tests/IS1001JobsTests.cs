@@ -32,7 +32,9 @@ namespace DeviceMan.Tests
       try { AForm?.Close(); AForm?.Dispose(); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
-      foreach (string ALink in ALinks) try { if (ALink == "registry") Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(LoggerKey); else File.Delete(ALink); } catch { }
+      // The port name is taken out of the registry again (the program skips an empty one); the key
+      // stays, as Mono's registry cannot make a key again in the same process once its tree is deleted.
+      foreach (string ALink in ALinks) try { if (ALink == "registry") DoRegisterLoggerPort(null); else File.Delete(ALink); } catch { }
       try { Directory.Delete(AHome, true); } catch { }
     }
 
@@ -80,10 +82,10 @@ namespace DeviceMan.Tests
     // product ID in the registry (MainForm.2.cs ComPortNamesByVIDPID); Mono keeps that registry in
     // files, and the test writes the stand-in's pty there for the time of the test.
     const string LoggerKey = @"SYSTEM\CurrentControlSet\Enum\USB\VID_25E5&PID_0139";
-    void DoRegisterLoggerPort(int AttyN) {
+    void DoRegisterLoggerPort(int? AttyN) {
       using (var AKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(LoggerKey + @"\ReaderSim\Device Parameters"))
-        AKey.SetValue("PortName", "/dev/ttyUSB" + AttyN);
-      ALinks.Add("registry");
+        AKey.SetValue("PortName", AttyN == null ? "" : "/dev/ttyUSB" + AttyN);
+      if (AttyN != null) ALinks.Add("registry");
     }
 
     void DoOpenSerial(int AttyN) {
