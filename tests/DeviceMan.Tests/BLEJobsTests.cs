@@ -47,11 +47,8 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       Answerer.Dispose();
-      // The serial port is the program's one static port: the window is closed as the user closes
-      // it (its closing work stops the port and ends its receiver) before the next test's form
-      // opens the port again, or this form's receiver would go on taking its bytes.
-      // The protocol flags are static too: they go back to their start values for the next form.
-      try { Form?.Close(); Pump(() => false, 300); Form?.Dispose(); } catch { }
+      // The protocol flags are static: they go back to their start values for the next form.
+      try { if (Form != null) StartupTests.DoClose(Form); } catch { }
       MainForm.F_EnableAgridentBytesProtocol = false;
       MainForm.F_EnableVelnoriaLowLevelProtocol = false;
       foreach (var P in Processes) try { P.Kill(); } catch { }

@@ -66,10 +66,7 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       Answerer.Dispose();
-      // Closed as the user closes it: its closing work ends its receiver, which would go on taking
-      // the bytes of the next test's link from the program's static port.
-      Form.Close();
-      Form.Dispose();
+      StartupTests.DoClose(Form);
       try { Socat.Kill(); Socat.WaitForExit(3000); } catch { }
       try { Sim.Kill(); } catch { }
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", AOldData);

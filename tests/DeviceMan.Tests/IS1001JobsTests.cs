@@ -27,9 +27,8 @@ namespace DeviceMan.Tests
     }
 
     public void Dispose() {
-      // The window is closed first, as the user closes it: the program keeps its port and link state
-      // in static fields, and the closing work stops the link and ends the window's receiver.
-      try { AForm?.Close(); AForm?.Dispose(); } catch { }
+      // The window goes first: the program keeps its port and link state in static fields.
+      try { if (AForm != null) StartupTests.DoClose(AForm); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       // The port name is taken out of the registry again (the program skips an empty one); the key

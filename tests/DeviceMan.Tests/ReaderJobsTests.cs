@@ -58,9 +58,7 @@ namespace DeviceMan.Tests
 
     public void Dispose() {
       F_Stop = true;
-      // Closed as the user closes it: its closing work stops the port and ends its receiver, which
-      // would go on taking the next test's bytes from the program's static port.
-      if (Form != null) { Form.Close(); Pump(1000); Form.Dispose(); }
+      if (Form != null) StartupTests.DoClose(Form);
       try { Bridge?.Kill(); } catch { }
       try { Sim?.Kill(); } catch { }
       if (TTY != null) File.Delete(TTY);

@@ -60,6 +60,17 @@ namespace DeviceMan.Tests
       ATags.WriteXml(TagsFile);
     }
 
+    // A test's window goes as the program's closing leaves it, without the closing's port-list
+    // refresh: the link stopped (its refresh let end while the window can still take its Invoke;
+    // Mono's Invoke on a window already gone waits for good) and the window's receiver ended, or it
+    // would go on taking the next test's bytes from the program's static port.
+    public static void DoClose(MainForm AForm) {
+      typeof(MainForm).GetMethod("DoStop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(AForm, null);
+      Pump(1000);
+      ((CancellationTokenSource)typeof(MainForm).GetField("cts_rec_q", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AForm)).Cancel();
+      AForm.Dispose();
+    }
+
     static MainForm DoStart() {
       var AForm = new MainForm();
       AForm.Show();
@@ -79,7 +90,7 @@ namespace DeviceMan.Tests
         Assert.Equal(2, AGrid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
         Assert.NotEmpty(Get<GroupBox>(AForm, "groupBoxDeviceTerminal").Controls);
       }
-      finally { AForm.Close(); }
+      finally { DoClose(AForm); }
     }
 
     [Fact]
@@ -120,7 +131,7 @@ namespace DeviceMan.Tests
         }
         Assert.True(AFailed.Count == 0, string.Join("\n", AFailed));
       }
-      finally { AForm.Close(); }
+      finally { DoClose(AForm); }
     }
   }
 }
