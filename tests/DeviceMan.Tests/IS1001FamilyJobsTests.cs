@@ -30,7 +30,7 @@ namespace DeviceMan.Tests
       // The window is closed first, as the user closes it: its closing work stops the static port
       // and ends the window's receiver. Its closing refreshes the port list through Invoke from a pool
       // thread, which Mono leaves waiting for good (holding up the test run's exit) unless pumped.
-      try { AForm?.Close(); Pump(500); AForm?.Dispose(); } catch { }
+      try { AForm?.Close(); Pump(1000); AForm?.Dispose(); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       foreach (string ALink in ALinks) try { File.Delete(ALink); } catch { }
       try { Directory.Delete(AHome, true); } catch { }
@@ -125,6 +125,8 @@ namespace DeviceMan.Tests
       Get<Button>(AForm, "buttonConnect").PerformClick();
     }
 
+    // A download ends with its message answered; only then the next job starts, as a user's would
+    // (the download's end closes the program's process window, which the next job's may be by then).
     int GridRows() => Get<DataGridView>(AForm, "dataGridViewDownload").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow);
 
     [Fact]
@@ -135,7 +137,7 @@ namespace DeviceMan.Tests
         DoOpenSerial(101);
         Assert.True(PumpUntil(() => Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001").AllValid), string.Join("\n", Messages) + Terminal());
         Call(AForm, "buttonDownloadDownload_Click", null, EventArgs.Empty);
-        Assert.True(PumpUntil(() => GridRows() == 5), string.Join("\n", Messages));
+        Assert.True(PumpUntil(() => Messages.Any(x => x.Contains("Download complete."))) && (GridRows() == 5), string.Join("\n", Messages));
         Call(AForm, "DeviceManager_IS1001Reader_DoLiveDiagsAsync");
       }
       Assert.Contains("FDX-B Detections 5", Diags);
@@ -161,13 +163,13 @@ namespace DeviceMan.Tests
 
         Call(AForm, "DeviceManager_IS1001MUX_SetDateTimeAsync", tMessageType.MTShort);
         Call(AForm, "buttonDownloadDownload_Click", null, EventArgs.Empty);
-        Assert.True(PumpUntil(() => GridRows() == 5), string.Join("\n", Messages));
+        Assert.True(PumpUntil(() => Messages.Any(x => x.Contains("Download complete."))) && (GridRows() == 5), string.Join("\n", Messages));
         Call(AForm, "buttonDownloadErase_Click", null, EventArgs.Empty);
         PumpUntil(() => Messages.Any(x => x.EndsWith("memory erased.")));
         Call(AForm, "DeviceManager_IS1001MUX_DoLiveDiagsAsync");
       }
       Assert.Contains(Messages, x => x.StartsWith("IS1001MUX Reader Date/Time: IS1001-MUX reader date/time set to " + DateTime.Now.ToString("yyyy-MM-dd")));
-      Assert.Contains("Reader Memory Erase: IS1001-MUX reader memory erased.", Messages);
+      Assert.True(Messages.Contains("Reader Memory Erase: IS1001-MUX reader memory erased."), string.Join("\n", Messages));
       Assert.Contains("FDX-B Detections 5", Diags);
       Assert.Contains("Tuning Capacitors 32 39 46 53 0 0", Diags);
     }
@@ -188,13 +190,13 @@ namespace DeviceMan.Tests
 
         Call(AForm, "DeviceManager_IS1001MC_SetDateTimeAsync", tMessageType.MTShort);
         Call(AForm, "buttonDownloadDownload_Click", null, EventArgs.Empty);
-        Assert.True(PumpUntil(() => GridRows() == 5), string.Join("\n", Messages));
+        Assert.True(PumpUntil(() => Messages.Any(x => x.Contains("Download complete."))) && (GridRows() == 5), string.Join("\n", Messages));
         Call(AForm, "buttonDownloadErase_Click", null, EventArgs.Empty);
         PumpUntil(() => Messages.Any(x => x.EndsWith("memory erased.")));
         Call(AForm, "DeviceManager_IS1001MC_DoLiveDiagsAsync");
       }
       Assert.Contains(Messages, x => x.StartsWith("Controller Date/Time: IS1001-MC Master Controller date/time set to " + DateTime.Now.ToString("yyyy-MM-dd")));
-      Assert.Contains("Master Controller Memory Erase: IS1001-MC Master Controller memory erased.", Messages);
+      Assert.True(Messages.Contains("Master Controller Memory Erase: IS1001-MC Master Controller memory erased."), string.Join("\n", Messages));
       Assert.Contains("Controller ID 01", Diags);
       Assert.Contains("Connected Yes Yes Yes No No No No No No No No No", Diags);
     }
