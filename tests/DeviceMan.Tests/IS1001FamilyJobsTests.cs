@@ -27,10 +27,8 @@ namespace DeviceMan.Tests
     }
 
     public void Dispose() {
-      // The window is closed first, as the user closes it: its closing work stops the static port
-      // and ends the window's receiver. Its closing refreshes the port list through Invoke from a pool
-      // thread, which Mono leaves waiting for good (holding up the test run's exit) unless pumped.
-      try { AForm?.Close(); Pump(1000); AForm?.Dispose(); } catch { }
+      // The window goes first: the program keeps its port and link state in static fields.
+      try { if (AForm != null) StartupTests.DoClose(AForm); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       foreach (string ALink in ALinks) try { File.Delete(ALink); } catch { }
       try { Directory.Delete(AHome, true); } catch { }
