@@ -113,13 +113,35 @@ namespace DeviceMan.Tests
 
     // Presses the button of the settings row titled ATitle (SettingsManager_Layouts.SingleButtonParameter).
     void Press(string ATitle) {
-      var AReaderPanel = Get<GroupBox>("groupBoxDeviceControl").Controls.OfType<Panel>().First(p => p.Visible);
-      var ARow = Controls(AReaderPanel).First(c => c is SettingsManager_Layouts.SingleButtonParameter && Controls(c).Any(l => l is Label && l.Text == ATitle));
+      var ARow = VisibleRow<SettingsManager_Layouts.SingleButtonParameter>(ATitle);
       // its section of the accordion opened first
+      DoShow(ARow);
+      Controls(ARow).OfType<Button>().First().PerformClick();
+    }
+
+    // Opens the accordion sections holding ARow, as the user does before using a row.
+    void DoShow(Control ARow) {
       for (Control APanel = ARow.Parent; APanel != null; APanel = APanel.Parent)
         foreach (var AHeader in Controls(Form).OfType<CheckBox>().Where(c => (c.Tag as string) == APanel.Name)) AHeader.Checked = true;
       Pump(300);
-      Controls(ARow).OfType<Button>().First().PerformClick();
+    }
+
+    // The row of type T titled ATitle in the chosen reader's panel, its tab shown first.
+    Control VisibleRow<T>(string ATitle) {
+      for (Control APage = Get<GroupBox>("groupBoxDeviceControl").Parent; APage != null; APage = APage.Parent)
+        if (APage is TabPage) ((TabControl)APage.Parent).SelectedTab = (TabPage)APage;
+      Pump(200);
+      return Controls(Get<GroupBox>("groupBoxDeviceControl").Controls.OfType<Panel>().First(p => p.Visible))
+        .First(c => c is T && ((ATitle == null) || Controls(c).Any(l => l is Label && l.Text == ATitle)));
+    }
+
+    // Flips the switch of the toggle row titled ATitle (SettingsManager_Layouts.ToggleSwitchParameter).
+    void Toggle(string ATitle) {
+      var ARow = VisibleRow<SettingsManager_Layouts.ToggleSwitchParameter>(ATitle);
+      DoShow(ARow);
+      var ASwitch = Controls(ARow).First(c => c.GetType().GetProperty("IsOn") != null);
+      var AIsOn = ASwitch.GetType().GetProperty("IsOn");
+      AIsOn.SetValue(ASwitch, !(bool)AIsOn.GetValue(ASwitch));
     }
 
     // Clicks the main window's button AName, its tab (Tag Memory Manager) shown first.
@@ -179,6 +201,22 @@ namespace DeviceMan.Tests
       Assert.Empty(Messages.Where(x => x.Contains("format")));
     }
 
+    [Fact]
+    public void BPR3001_memory_file_list_download_of_one_file_and_erase() {
+      DoConnectBPR3001();
+      Press("Download Memory File");
+      Assert.True(TerminalShows("INF: Download Complete"), Seen);
+      Assert.Contains(Messages, x => x.Contains("TAGS0001") && x.Contains("TAGS0002"));
+      Assert.Contains(Terminal, x => x.Contains("File: TAGS0002.tag"));
+      Assert.DoesNotContain(Terminal, x => x.Contains("File: TAGS0001.tag"));
+      Messages.Clear();
+      Press("Erase Entire Memory");
+      Assert.True(PumpUntil(() => Messages.Count == 2), Seen);
+      Assert.EndsWith("BPR 3001 reader memory erased.", Messages[1]);
+      Press("Report Full Status");
+      Assert.True(TerminalShows("Stored Tags: 0"), Seen);
+    }
+
     // ---- RS601 ----
 
     SettingsManager_RS601.tSettings RS601 => Get<SettingsManager_RS601.tSettings>("Settings_RS601");
@@ -206,6 +244,22 @@ namespace DeviceMan.Tests
       Assert.Empty(Messages.Where(x => x.Contains("format")));
     }
 
+    [Fact]
+    public void RS601_set_date_time_restores_the_date_format_and_erase_empties_the_memory() {
+      DoConnectRS601();
+      int AZ = RS601.GetDateTimeParamValue();
+      DoShow(VisibleRow<SettingsManager_Layouts.SingleButtonCommand>(null));
+      Controls(VisibleRow<SettingsManager_Layouts.SingleButtonCommand>(null)).OfType<Button>().First().PerformClick();
+      Assert.True(PumpUntil(() => Messages.Any(x => x.Contains("date/time set"))), Seen);
+      Call("DeviceManager_RS601_RefreshSettings");
+      Assert.True(PumpUntil(() => RS601.AllValid), Seen);
+      Assert.Equal(AZ, RS601.GetDateTimeParamValue());
+      Press("Erase Entire Memory");
+      Assert.True(TerminalShows("*C"), Seen);
+      Press("Check Memory Fill Level");
+      Assert.True(TerminalShows("*L0000"), Seen);
+    }
+
     // ---- Pocket ----
 
     SettingsManager_Pocket.tSettings Pocket => Get<SettingsManager_Pocket.tSettings>("Settings_Pocket");
@@ -217,6 +271,22 @@ namespace DeviceMan.Tests
       Assert.True(PumpUntil(() => (GridRows >= 4) && !Get<bool>("F_DownloadActive")), Seen);
       Click("buttonDownloadErase");
       Assert.True(PumpUntil(() => !Get<bool>("F_EraseActive") && Messages.Count > 0), Seen);
+    }
+
+    [Fact]
+    public void Pocket_toggled_settings_are_read_back_and_the_memory_row_erases_with_the_memory_off() {
+      DoConnectAndRead(tReader.ReaderType.PocketReader, "pocket", () => Pocket.MemoryEnabled.ParamValid);
+      bool AStore = Pocket.StoreTempToMemoryEnabled.ParamValue;
+      Toggle("Store Temperature To Memory:");
+      Assert.True(PumpUntil(() => Pocket.AllValid && (Pocket.StoreTempToMemoryEnabled.ParamValue != AStore)), Seen);
+      Assert.Contains(Messages, x => x.Contains("Storing temperature to memory " + (AStore ? "disabled" : "enabled")));
+      // with the memory off, the memory row's erase turns it on first
+      Toggle("Memory:");
+      Assert.True(PumpUntil(() => Pocket.AllValid && !Pocket.MemoryEnabled.ParamValue), Seen);
+      Messages.Clear();
+      Press("Erase Entire Memory");
+      Assert.True(PumpUntil(() => Messages.Count == 2), Seen);
+      Assert.EndsWith("Pocket reader memory erased.", Messages[1]);
     }
   }
 }
