@@ -202,13 +202,15 @@ namespace DeviceMan.Tests
     }
 
     [Fact]
-    public void BPR3001_memory_file_list_download_of_one_file_and_erase() {
+    public void BPR3001_memory_file_list_download_and_erase_of_one_file_and_erase_of_all() {
       DoConnectBPR3001();
       Press("Download Memory File");
       Assert.True(TerminalShows("INF: Download Complete"), Seen);
       Assert.Contains(Messages, x => x.Contains("TAGS0001") && x.Contains("TAGS0002"));
       Assert.Contains(Terminal, x => x.Contains("File: TAGS0002.tag"));
       Assert.DoesNotContain(Terminal, x => x.Contains("File: TAGS0001.tag"));
+      Press("Erase Memory File");
+      Assert.True(TerminalShows("2 tags erased from TAGS0002.tag"), Seen);
       Messages.Clear();
       Press("Erase Entire Memory");
       Assert.True(PumpUntil(() => Messages.Count == 2), Seen);
