@@ -12,10 +12,95 @@ using DeviceMan;
 
 namespace ReaderSim
 {
+    /// <summary>
+    /// The Measuring board. Its bootloader takes the frames of FormAppProg.8.cs/9.cs (Code1859Prog):
+    /// 0xA5, the frame's length, 0xA4, 170, the serial number (4 bytes), the command, its data, the
+    /// CRC-16 over serial and command, CR; it answers 0xA4, length, 170, its serial, the command
+    /// and status, the CRC-16 over all of that, CR. Its application header sits at 0x4FC0.
+    /// </summary>
     public class tSimMeasuringBoard : tSimReader
     {
         private bool F_ShortOutput = false;
         private DateTime Calibrated = DateTime.MinValue;
+
+        private static readonly uint Serial = 1207;
+        private const uint AppHeader = 0x4FC0;
+        private readonly byte[] Flash = new byte[0x80000];
+        private readonly byte[] Page = new byte[0x200];
+        private bool F_BootMode = false, F_Programmed = false;
+        private readonly List<byte> BootFrame = new List<byte>();
+
+        private string FirmwareVersion => F_Programmed ?
+            (Flash[AppHeader + 0x34] | (Flash[AppHeader + 0x35] << 8)) + "." + (Flash[AppHeader + 0x36] | (Flash[AppHeader + 0x37] << 8)) + "." + (Flash[AppHeader + 0x38] | (Flash[AppHeader + 0x39] << 8)) : "1.4.7";
+
+        public override void OnByte(byte AByte)
+        {
+            if ((BootFrame.Count == 0) && (AByte != 0xA5))
+            {
+                if (!F_BootMode) base.OnByte(AByte);
+                return;
+            }
+            BootFrame.Add(AByte);
+            if ((BootFrame.Count == 2) && (AByte < 12)) BootFrame.Clear();
+            else if ((BootFrame.Count > 2) && (BootFrame.Count == BootFrame[1]))
+            {
+                byte[] AFrame = BootFrame.ToArray();
+                BootFrame.Clear();
+                if ((AFrame[2] == 0xA4) && (AFrame[3] == 170) && (AFrame[AFrame.Length - 1] == 0x0D) &&
+                    (tCRC16.CalcArray(AFrame, 4, AFrame.Length - 7) == ((AFrame[AFrame.Length - 3] << 8) | AFrame[AFrame.Length - 2])))
+                    DoBootCommand((uint)((AFrame[4] << 24) | (AFrame[5] << 16) | (AFrame[6] << 8) | AFrame[7]), AFrame.Skip(8).Take(AFrame.Length - 11).ToArray());
+            }
+        }
+
+        /// <summary>
+        /// 0xF8 asks for the serial number (to 0, to all or to this board; the application hands
+        /// over to the bootloader), 0xF9 erases the application, 0xFA loads one 128-byte line of
+        /// the 512-byte page, 0xFB writes the page at its address, 0xFF restarts: the application
+        /// runs when its header is in place.
+        /// </summary>
+        private void DoBootCommand(uint ASerial, byte[] ACommand)
+        {
+            if ((ACommand.Length == 0) || ((ASerial != Serial) && !((ACommand[0] == 0xF8) && ((ASerial == 0) || (ASerial == 0xFFFFFFFF))))) return;
+            switch (ACommand[0])
+            {
+                case 0xF8:
+                    F_BootMode = true;
+                    SendBootReply(0xF8);
+                    return;
+                case 0xF9:
+                    if (!F_BootMode) return;
+                    for (int i = 0x4000; i < Flash.Length; i++) Flash[i] = 0xFF;
+                    SendBootReply(0xF9, 0);
+                    return;
+                case 0xFA:
+                    if (!F_BootMode || (ACommand.Length != 130)) return;
+                    Array.Copy(ACommand, 2, Page, (ACommand[1] & 0x03) * 128, 128);
+                    SendBootReply(0xFA, 0);
+                    return;
+                case 0xFB:
+                    if (!F_BootMode || (ACommand.Length != 4)) return;
+                    int AAddress = (ACommand[1] << 16) | (ACommand[2] << 8) | ACommand[3];
+                    bool F_Inside = (AAddress >= 0x4000) && ((AAddress & 0x1FF) == 0) && (AAddress + Page.Length <= Flash.Length);
+                    if (F_Inside) Array.Copy(Page, 0, Flash, AAddress, Page.Length);
+                    SendBootReply(0xFB, (byte)(F_Inside ? 0 : 1));
+                    return;
+                case 0xFF:
+                    if (!F_BootMode) return;
+                    F_BootMode = false;
+                    F_Programmed = (Flash[AppHeader + 0x30] == 0x59) && (Flash[AppHeader + 0x31] == 0x18);
+                    LineBuilder.Clear();
+                    return;
+            }
+        }
+
+        private void SendBootReply(params byte[] AData)
+        {
+            var AFrame = new List<byte> { 0xA4, (byte)(AData.Length + 7), 170, (byte)(Serial >> 24), (byte)(Serial >> 16), (byte)(Serial >> 8), (byte)Serial };
+            AFrame.AddRange(AData);
+            ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
+            AFrame.AddRange(new byte[] { (byte)(ACRC >> 8), (byte)ACRC, 0x0D });
+            Send(AFrame.ToArray());
+        }
 
         protected override void OnLine(string ALine)
         {
@@ -24,7 +109,7 @@ namespace ReaderSim
                 case "RFS":
                     SendLine("INF: Full Status Report");
                     SendLine("  Model: MB-2 Rev. C");
-                    SendLine("  Application Version: 1.4.7");
+                    SendLine("  Application Version: " + FirmwareVersion);
                     SendLine("  Output Format: " + (F_ShortOutput ? "Short" : "Full"));
                     SendLine("  Last Calibration: " + ((Calibrated == DateTime.MinValue) ? "N/A" : Calibrated.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)));
                     SendLine("INF: End Of Full Status Report");
