@@ -29,8 +29,9 @@ namespace DeviceMan.Tests
     }
 
     public void Dispose() {
-      // Closed as the user closes it: its closing work stops the static port and ends its receiver.
-      try { AForm?.Close(); Pump(500); AForm?.Dispose(); } catch { }
+      // The window goes first, as StartupTests.DoClose closes it: the program keeps its port and link
+      // state in static fields, and a window left open goes on taking the next test's bytes.
+      try { if (AForm != null) StartupTests.DoClose(AForm); } catch { }
       foreach (var p in AProcesses) try { p.Kill(); } catch { }
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       foreach (string ALink in ALinks) try { File.Delete(ALink); } catch { }
