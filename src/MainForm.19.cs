@@ -51,7 +51,7 @@ namespace DeviceMan
                             DoUpdateDownloadDataSource_LastLast != last ||
                             DoUpdateDownloadDataSource_LastSort != DownloadListSortItem)
                         {
-                            dataTableDownloadBindingSource.DataSource = DoGetSortedDownloadRows().Skip(offset).Take(DownloadListPageSize);
+                            dataTableDownloadBindingSource.DataSource = DoGetSortedDownloadRows().Skip(offset).Take(DownloadListPageSize).ToList();
                             DoUpdateDownloadDataSource_PageNumber = offset / DownloadListPageSize;
                             DoUpdateDownloadDataSource_LastOffset = offset;
                             DoUpdateDownloadDataSource_LastLast = last;
@@ -65,7 +65,7 @@ namespace DeviceMan
                     else
                     {
                         bindingSourceDownloadNavigator.DataSource = null;
-                        dataTableDownloadBindingSource.DataSource = DoGetSortedDownloadRows();
+                        dataTableDownloadBindingSource.DataSource = DoGetSortedDownloadRows().ToList();
                         // The -1 values differ from any real offset, so the next paged call always
                         // rebuilds.
                         DoUpdateDownloadDataSource_PageNumber = -1;
