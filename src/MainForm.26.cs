@@ -722,7 +722,8 @@ namespace DeviceMan
 
                         CommStatus = AProcessName;
                         
-                        DeviceManager_BLERM310_BLELogger_DownloadTagsASync(ATitle, AProcessName, AMaxRecordsPerDownload,
+                        // Each reader's download listens on the events its received data are handed to.
+                        ((CurrentReader == tReader.ReaderType.BLEALEIS) ? DeviceManager_BLEALEIS_BLELogger_DownloadTagsASync : (Action<string, string, ushort, Action<List<tDecodedTag>>, Action<bool, bool, string>>)DeviceManager_BLERM310_BLELogger_DownloadTagsASync)(ATitle, AProcessName, AMaxRecordsPerDownload,
                             (List<tDecodedTag> ATagsList) =>
                             {
                                 this.Invoke((MethodInvoker)delegate { DoProcessTags_NewProtocol(ATagsList); });
