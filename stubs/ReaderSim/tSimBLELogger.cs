@@ -1,5 +1,5 @@
 // ReaderSim: stand-in of the BLE Data Logger (not the maker's firmware), the logger of the BLE
-// RM310, BLE IS1001 and BLE ASR650 readers. Its own commands are those of SettingsManager_BLE.cs and
+// RM310, BLE IS1001, BLE ASR650 and BLE ALEIS readers. Its own commands are those of SettingsManager_BLE.cs and
 // MainForm.5.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>" lines ending
 // with "LOGGER: End Of Full Status Report"), each setting has a command ("RTD1", "ROFS", "EUD15",
 // "LAR1" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "MFE" and "MEE" each
@@ -30,7 +30,7 @@ namespace ReaderSim
         protected override string MessagePrefix => "LOGGER: ";
 
         /// <param name="AAttachedReader">The reader cabled to the logger, as the Attached Reader
-        /// setting numbers it (0 IS1001, 1 RM310, 3 ASR650); the setting starts there.</param>
+        /// setting numbers it (0 IS1001, 1 RM310, 3 ASR650, 6 ALEIS); the setting starts there.</param>
         protected tSimBLELogger(int AAttachedReader)
         {
             Items.AddRange(new[] {
