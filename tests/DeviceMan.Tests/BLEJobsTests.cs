@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DeviceMan.Tests
 {
-  // The BLE loggers' device jobs (BLE ASR650, BLE RM310) run through MainForm as a user runs them:
+  // The BLE loggers' device jobs (BLE ASR650, BLE RM310, BLE ALEIS) run through MainForm as a user runs them:
   // the reader chosen, its serial port /dev/ttyUSB<n> (a socat pty bridged to the reader stand-in)
   // opened, then the job's button or the handler it calls. Message boxes are answered by a timer
   // (Yes or OK) and their texts kept.
@@ -241,6 +241,16 @@ namespace DeviceMan.Tests
       DoRead("DeviceManager_BLERM310_RM310Reader_GetSettingsAsync", () => RM310());
       Assert.Equal(12, (int)RM310().ReaderID.ParamValue);
       Assert.Empty(Messages);
+    }
+
+    [Fact]
+    public void BLE_ALEIS_download_fills_the_grid() {
+      DoConnect("blealeis", tReader.ReaderType.BLEALEIS);
+      Get<TabControl>("tabControl").SelectedTab = Get<TabPage>("tabPageDownload");
+      Get<Button>("buttonDownloadDownload").PerformClick();
+      Assert.True(Pump(() => Messages.Count > 0, 20000));
+      Assert.StartsWith("BLE Data Logger Memory Download: Download complete.", Messages.Single());
+      Assert.Equal(5, Get<DataGridView>("dataGridViewDownload").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
     }
 
     [Fact]
