@@ -150,6 +150,7 @@ namespace DeviceMan
             this.listBoxTraffic.UseTabStops = false;
             this.listBoxTraffic.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listBoxTraffic_KeyDown);
             this.listBoxTraffic.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.listBoxTraffic_KeyPress);
+            this.listBoxTraffic.MouseDown += new System.Windows.Forms.MouseEventHandler(this.listBoxTraffic_MouseDown);
             this.listBoxTraffic.Enter += new System.EventHandler(this.listBoxTraffic_Enter);
             this.listBoxTraffic.Leave += new System.EventHandler(this.listBoxTraffic_Leave);
             this.listBoxTraffic.Font = new System.Drawing.Font("Courier New", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -191,8 +192,10 @@ namespace DeviceMan
 
         public void SetFocus()
         {
+            // Focus, not Select: under Mono, Select only makes the list box the form's active
+            // control, which takes no keys once a closed dialog has taken the keyboard focus away.
             if (this.listBoxTraffic.CanFocus)
-            this.listBoxTraffic.Select();
+            this.listBoxTraffic.Focus();
         }
 
         private void listBoxTraffic_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -231,6 +234,12 @@ namespace DeviceMan
         private void checkBoxCapture_CheckedChanged(object sender, EventArgs e)
         {
             this.F_CaptureToFile = checkBoxCapture.Checked;
+        }
+
+        private void listBoxTraffic_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            // A click into the terminal takes the keyboard focus as SetFocus does.
+            SetFocus();
         }
 
         private void listBoxTraffic_Enter(object sender, EventArgs e)

@@ -104,7 +104,17 @@ namespace DeviceMan.Tests
     }
 
     // The lines in the device terminal.
-    public List<string> Terminal => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First().Items.Cast<object>().Select(x => x.ToString()).ToList();
+    public List<string> Terminal => TerminalBox.Items.Cast<object>().Select(x => x.ToString()).ToList();
+    ListBox TerminalBox => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First();
+
+    // Clicks into the terminal and types AText and Return as a user does, through the X server
+    // (xdotool).
+    public void Type(string AText) {
+      foreach (string AArgs in new[] { "mousemove --sync --window " + TerminalBox.Handle + " 20 20 click 1 type " + AText, "key Return" }) {
+        var AKeys = Process.Start("xdotool", AArgs);
+        Assert.True(Wait(() => AKeys.HasExited) && AKeys.ExitCode == 0, "xdotool " + AArgs);
+      }
+    }
 
     // The button in the panel row whose label reads ATitle (the row's "Set", "Send", "Auto"...).
     Panel ReaderPanel => Get<GroupBox>("groupBoxDeviceControl").Controls.OfType<Panel>().First(p => p.Visible);
@@ -161,6 +171,12 @@ namespace DeviceMan.Tests
     public void Reports_show_their_reply_in_the_terminal() {
       Rig.Section("Reports");
       Rig.Click(Rig.RowButton("Power Information Report", "Send"));
+      Assert.True(tHandheldRig.Wait(() => Rig.Terminal.Any(x => x.StartsWith("Battery: "))), string.Join("\n", Rig.Terminal));
+    }
+
+    [Fact]
+    public void Keys_typed_into_the_terminal_go_to_the_reader() {
+      Rig.Type("pow");
       Assert.True(tHandheldRig.Wait(() => Rig.Terminal.Any(x => x.StartsWith("Battery: "))), string.Join("\n", Rig.Terminal));
     }
 
