@@ -114,6 +114,17 @@ namespace DeviceMan
       return AHeader;
     }
 
+    protected override void OnHandleCreated(EventArgs e) {
+      base.OnHandleCreated(e);
+      // Under Mono a content whose window was made before it came here (an AutoSize panel makes its window early)
+      // stays in Mono's holding window, out of sight, while the accordion had none; adding it again now puts its
+      // window into the accordion's.
+      foreach (var ASection in Sections.Where(x => x.Content.IsHandleCreated)) {
+        Controls.Remove(ASection.Content);
+        Controls.Add(ASection.Content);
+      }
+    }
+
     private void HeaderCheckedChanged(Section ASection) {
       if (ASection.Header.Checked && OpenOneOnly) {
         foreach (var AOther in Sections.Where(x => (x != ASection) && x.Header.Checked).ToList()) {

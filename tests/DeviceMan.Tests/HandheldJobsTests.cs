@@ -105,15 +105,15 @@ namespace DeviceMan.Tests
 
     // The lines in the device terminal.
     public List<string> Terminal => TerminalBox.Items.Cast<object>().Select(x => x.ToString()).ToList();
-    ListBox TerminalBox => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First();
+    public ListBox TerminalBox => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First();
 
-    // Clicks into the terminal and types AText and Return as a user does, through the X server
-    // (xdotool).
-    public void Type(string AText) {
-      foreach (string AArgs in new[] { "mousemove --sync --window " + TerminalBox.Handle + " 20 20 click 1 type " + AText, "key Return" }) {
-        var AKeys = Process.Start("xdotool", AArgs);
-        Assert.True(Wait(() => AKeys.HasExited) && AKeys.ExitCode == 0, "xdotool " + AArgs);
-      }
+    // Clicks into AControl and presses AKeys (xdotool key names, e.g. "r f v Return") as a user does, through the X
+    // server (xdotool), so the control must be on screen and take the keys; waits until the job started is done.
+    public void Keys(Control AControl, string AKeys = "") {
+      var AX = Process.Start("xdotool", "mousemove --sync --window " + AControl.Handle + " 5 5 click 1" + (AKeys == "" ? "" : " key " + AKeys));
+      Assert.True(Wait(() => AX.HasExited) && AX.ExitCode == 0, "xdotool");
+      Pump(300);
+      Assert.True(Wait(() => Application.OpenForms.Count == 1, 20000), "the job did not end");
     }
 
     // The button in the panel row whose label reads ATitle (the row's "Set", "Send", "Auto"...).
@@ -158,8 +158,8 @@ namespace DeviceMan.Tests
     [Fact]
     public void A_setting_set_is_read_back_and_auto_tune_sets_the_tuning() {
       Rig.Section("Reader Settings");
-      Rig.RowNumber("Reader ID:").Value = 7;
-      Rig.Click(Rig.RowButton("Reader ID:", "Set"));
+      Rig.Keys(Rig.RowNumber("Reader ID:"), "End BackSpace 7");
+      Rig.Keys(Rig.RowButton("Reader ID:", "Set"));
       Rig.Section("Antenna/Detection Settings");
       Rig.Click(Rig.RowButton("Tuning:", "Auto"));
       Rig.Run(() => Rig.Call("DeviceManager_HPRPlus_RefreshSettings"));
@@ -176,7 +176,7 @@ namespace DeviceMan.Tests
 
     [Fact]
     public void Keys_typed_into_the_terminal_go_to_the_reader() {
-      Rig.Type("pow");
+      Rig.Keys(Rig.TerminalBox, "p o w Return");
       Assert.True(tHandheldRig.Wait(() => Rig.Terminal.Any(x => x.StartsWith("Battery: "))), string.Join("\n", Rig.Terminal));
     }
 
