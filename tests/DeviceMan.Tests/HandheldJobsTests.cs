@@ -104,7 +104,17 @@ namespace DeviceMan.Tests
     }
 
     // The lines in the device terminal.
-    public List<string> Terminal => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First().Items.Cast<object>().Select(x => x.ToString()).ToList();
+    public List<string> Terminal => TerminalBox.Items.Cast<object>().Select(x => x.ToString()).ToList();
+    public ListBox TerminalBox => All(Get<GroupBox>("groupBoxDeviceTerminal")).OfType<ListBox>().First();
+
+    // Clicks into AControl and presses AKeys (xdotool key names, e.g. "r f v Return") as a user does, through the X
+    // server (xdotool), so the control must be on screen and take the keys; waits until the job started is done.
+    public void Keys(Control AControl, string AKeys = "") {
+      var AX = Process.Start("xdotool", "mousemove --sync --window " + AControl.Handle + " 5 5 click 1" + (AKeys == "" ? "" : " key " + AKeys));
+      Assert.True(Wait(() => AX.HasExited) && AX.ExitCode == 0, "xdotool");
+      Pump(300);
+      Assert.True(Wait(() => Application.OpenForms.Count == 1, 20000), "the job did not end");
+    }
 
     // The button in the panel row whose label reads ATitle (the row's "Set", "Send", "Auto"...).
     Panel ReaderPanel => Get<GroupBox>("groupBoxDeviceControl").Controls.OfType<Panel>().First(p => p.Visible);
@@ -148,8 +158,8 @@ namespace DeviceMan.Tests
     [Fact]
     public void A_setting_set_is_read_back_and_auto_tune_sets_the_tuning() {
       Rig.Section("Reader Settings");
-      Rig.RowNumber("Reader ID:").Value = 7;
-      Rig.Click(Rig.RowButton("Reader ID:", "Set"));
+      Rig.Keys(Rig.RowNumber("Reader ID:"), "End BackSpace 7");
+      Rig.Keys(Rig.RowButton("Reader ID:", "Set"));
       Rig.Section("Antenna/Detection Settings");
       Rig.Click(Rig.RowButton("Tuning:", "Auto"));
       Rig.Run(() => Rig.Call("DeviceManager_HPRPlus_RefreshSettings"));
@@ -161,6 +171,12 @@ namespace DeviceMan.Tests
     public void Reports_show_their_reply_in_the_terminal() {
       Rig.Section("Reports");
       Rig.Click(Rig.RowButton("Power Information Report", "Send"));
+      Assert.True(tHandheldRig.Wait(() => Rig.Terminal.Any(x => x.StartsWith("Battery: "))), string.Join("\n", Rig.Terminal));
+    }
+
+    [Fact]
+    public void Keys_typed_into_the_terminal_go_to_the_reader() {
+      Rig.Keys(Rig.TerminalBox, "p o w Return");
       Assert.True(tHandheldRig.Wait(() => Rig.Terminal.Any(x => x.StartsWith("Battery: "))), string.Join("\n", Rig.Terminal));
     }
 
