@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # ReaderSim firmware server: stands in for the maker's firmware update server. Writes a folder
-# holding the catalogue autoupdate.xml and firmware zips (IS1001 and USB Data Logger .s19 images, see
-# tSimFirmware.cs) and serves it on 127.0.0.1 with Python's HTTP server until stopped with Ctrl+C.
+# holding the catalogue autoupdate.xml and firmware zips (IS1001, USB Data Logger, Measuring and
+# BioProbe board .s19 images, see tSimFirmware.cs) and serves it on 127.0.0.1 with Python's HTTP
+# server until stopped with Ctrl+C.
 # Point the program at it with the FirmwareUpdatesURL setting (tAppSettings) in its settings file.
 #   usage: stubs/ReaderSim/firmware-server.sh [port, default 8650] [folder, default /tmp/readersim-firmware]
 set -euo pipefail

@@ -5,7 +5,7 @@
 # lists it). Runs until stopped with Ctrl+C.
 #   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77]
 #   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650 blerm310
-#           is1001 is1001mux is1001mc bleis1001
+#           is1001 is1001mux is1001mc bleis1001 bioprobe
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 model=${1:?usage: start.sh <model> [port] [ttyUSB number]}

@@ -117,17 +117,7 @@ namespace ReaderSim
                     DoAskErase(ALine);
                     return;
             }
-            if (DoConfirmErase(ALine)) return;
-            if (ALine.StartsWith("SDT"))
-            {
-                if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
-                {
-                    ClockOffset = ADateTime - DateTime.Now;
-                    SendLine("LOGGER: Date/Time Set");
-                }
-                else SendLine("LOGGER: Invalid Value " + ALine);
-                return;
-            }
+            if (DoSetClockOrConfirmErase(ALine)) return;
             if (!DoSetItem(ALine)) SendLine("LOGGER: Unknown Command " + ALine);
         }
 

@@ -3,7 +3,8 @@
 // (XmlSerializer), and firmware zips each holding a small .s19 image that TS19.LoadFromFile
 // accepts: an IS1001 application (code 0x1830, laid out as tests/DeviceMan.Tests/S19Tests.cs
 // writes it), a USB Data Logger application (code 0x1841, a version above the one
-// tSimUSBLogger leaves the factory with) and a Measuring board application (code 0x1859).
+// tSimUSBLogger leaves the factory with), a Measuring board application (code 0x1859) and a
+// BioProbe board application (code 0x1858, above tSimBioProbe's version).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -25,7 +26,8 @@ namespace ReaderSim
                 "<Velnoria_FirmwareAutoUpdates>\n" +
                 "  <Reader_IS1001>\n" + DoWriteZip(AFolder, "is1001_1_9_0", 0x1830, 1, 9, 0, IS1001Image(1, 9, 0)) + "  </Reader_IS1001>\n" +
                 "  <Logger_USB>\n" + DoWriteZip(AFolder, "usblogger_1_3_0", 0x1841, 1, 3, 0, USBLoggerImage(1, 3, 0)) + "  </Logger_USB>\n" +
-                "  <Board_Measuring>\n" + DoWriteZip(AFolder, "measuringboard_1_5_0", 0x1859, 1, 5, 0, MeasuringBoardImage(1, 5, 0)) + "  </Board_Measuring>\n" +
+                "  <Board_Measuring>\n" + DoWriteZip(AFolder, "measuringboard_1_5_0", 0x1859, 1, 5, 0, BoardImage(0x59, "MEASURING BOARD", 1, 5, 0)) + "  </Board_Measuring>\n" +
+                "  <Board_BioProbe>\n" + DoWriteZip(AFolder, "bioprobe_1_4_0", 0x1858, 1, 4, 0, BoardImage(0x58, "BIOPROBE BOARD", 1, 4, 0)) + "  </Board_BioProbe>\n" +
                 "</Velnoria_FirmwareAutoUpdates>\n");
         }
 
@@ -104,19 +106,20 @@ namespace ReaderSim
         }
 
         /// <summary>
-        /// 0x5100 bytes: the bootloader's header at 0x3FC0 (marker, name, boot version 1.0, code,
-        /// lowest application version 1.0) and the application header at 0x4FC0 (marker, the same
-        /// name, code, subcode, version, CRC, size), each field least significant byte first.
+        /// 0x5100 bytes of a Measuring (code 0x1859) or BioProbe (0x1858) board application: the
+        /// bootloader's header at 0x3FC0 (marker, name, boot version 1.0, code, lowest application
+        /// version 1.0) and the application header at 0x4FC0 (marker, the same name, code,
+        /// subcode, version, CRC, size), each field least significant byte first.
         /// </summary>
-        private static byte[] MeasuringBoardImage(byte AMajor, byte AMinor, byte ABuild)
+        private static byte[] BoardImage(byte ACode, string AName, byte AMajor, byte AMinor, byte ABuild)
         {
             var AImage = Filled(0x5100);
             PutText(AImage, 0x3FC0, "\u00A9VELNORIA,Inc. ^B");
-            PutText(AImage, 0x3FD0, "MEASURING BOARD READERSIM".PadRight(32, ' '));
-            Put(AImage, 0x3FF0, 0x01, 0x00, 0x00, 0x00, 0x59, 0x18, 0x01, 0x00, 0x00, 0x00);
+            PutText(AImage, 0x3FD0, (AName + " READERSIM").PadRight(32, ' '));
+            Put(AImage, 0x3FF0, 0x01, 0x00, 0x00, 0x00, ACode, 0x18, 0x01, 0x00, 0x00, 0x00);
             PutText(AImage, 0x4FC0, "\u00A9VELNORIA,Inc. ^A");
-            PutText(AImage, 0x4FD0, "MEASURING BOARD READERSIM".PadRight(32, ' '));
-            Put(AImage, 0x4FF0, 0x59, 0x18, 0, 0, AMajor, 0, AMinor, 0, ABuild, 0, 0, 0, 0x00, 0x51, 0x00, 0x00);
+            PutText(AImage, 0x4FD0, (AName + " READERSIM").PadRight(32, ' '));
+            Put(AImage, 0x4FF0, ACode, 0x18, 0, 0, AMajor, 0, AMinor, 0, ABuild, 0, 0, 0, 0x00, 0x51, 0x00, 0x00);
             return AImage;
         }
 

@@ -313,17 +313,7 @@ namespace ReaderSim
                     SendLine("READER: Full Tune Started");
                     return;
             }
-            if (DoConfirmErase(ALine)) return;
-            if (ALine.StartsWith("SDT"))
-            {
-                if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
-                {
-                    ClockOffset = ADateTime - DateTime.Now;
-                    SendLine("READER: Date/Time Set");
-                }
-                else SendLine("READER: Invalid Value " + ALine);
-                return;
-            }
+            if (DoSetClockOrConfirmErase(ALine)) return;
             if (ALine.StartsWith("RSV") || ALine.StartsWith("RPS"))
             {
                 // Two numbers: the voltages (the activation below the deactivation, at most 5 V

@@ -277,17 +277,7 @@ namespace ReaderSim
                     DoAskErase(ALine);
                     return;
             }
-            if (DoConfirmErase(ALine)) return;
-            if (ALine.StartsWith("SDT"))
-            {
-                if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
-                {
-                    ClockOffset = ADateTime - DateTime.Now;
-                    SendLine("CONTROLLER: Date/Time Set");
-                }
-                else SendLine("CONTROLLER: Invalid Value " + ALine);
-                return;
-            }
+            if (DoSetClockOrConfirmErase(ALine)) return;
             if (ALine.StartsWith("NSP") || ALine.StartsWith("NSS"))
             {
                 // A sequence is node numbers in hex digits, each node once, none in both.

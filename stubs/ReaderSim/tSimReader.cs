@@ -57,7 +57,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "is1001mc", "bleis1001" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "is1001mc", "bleis1001", "bioprobe" };
 
         public static tSimReader Create(string AModel)
         {
@@ -77,6 +77,7 @@ namespace ReaderSim
                 case "is1001mux": return new tSimIS1001(tSimIS1001.tModel.IS1001MUX);
                 case "is1001mc": return new tSimIS1001MC();
                 case "bleis1001": return new tSimBLEIS1001();
+                case "bioprobe": return new tSimBioProbe();
                 default: return null;
             }
         }

@@ -128,6 +128,23 @@ namespace ReaderSim
         }
 
         /// <summary>
+        /// The "Y" or "N" line after an erase command, or "SDT<yyyy-MM-dd,HH:mm:ss>", which sets
+        /// the clock. False when the line is neither.
+        /// </summary>
+        protected bool DoSetClockOrConfirmErase(string ALine)
+        {
+            if (DoConfirmErase(ALine)) return true;
+            if (!ALine.StartsWith("SDT")) return false;
+            if (DateTime.TryParseExact(ALine.Substring(3), "yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime ADateTime))
+            {
+                ClockOffset = ADateTime - DateTime.Now;
+                SendLine(MessagePrefix + "Date/Time Set");
+            }
+            else SendLine(MessagePrefix + "Invalid Value " + ALine);
+            return true;
+        }
+
+        /// <summary>
         /// Called every tick: the running erase goes on by a quarter, reporting its progress in
         /// percent, and ends with "... Erase Complete".
         /// </summary>
