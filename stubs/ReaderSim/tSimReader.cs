@@ -57,7 +57,7 @@ namespace ReaderSim
 
         protected StringBuilder LineBuilder = new StringBuilder();
 
-        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "is1001mc", "bleis1001", "blealeis" };
+        public static readonly string[] Models = { "hprplus", "hprlite", "gprplus", "bpr3001", "rs601", "pocket", "measuringboard", "usblogger", "bleasr650", "blerm310", "is1001", "is1001mux", "is1001mc", "bleis1001", "blealeis", "bioprobe" };
 
         public static tSimReader Create(string AModel)
         {
@@ -78,6 +78,7 @@ namespace ReaderSim
                 case "is1001mc": return new tSimIS1001MC();
                 case "bleis1001": return new tSimBLEIS1001();
                 case "blealeis": return new tSimBLEALEIS();
+                case "bioprobe": return new tSimBioProbe();
                 default: return null;
             }
         }
