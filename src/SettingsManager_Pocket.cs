@@ -10,11 +10,12 @@ namespace DeviceMan
 {
     /// <summary>
     /// Reads and sets a Pocket reader's settings through its menu. ESC then CR opens the menu,
-    /// which lists the settings as "  Memory: enabled" lines; a key toggles a setting and the
-    /// menu is listed again ('m' memory, 'b' BioTherm, 't' store temperature), 'd' downloads the
-    /// memory (ended by "Done"), 'e' erases it after 'y' confirms ("DELETING... Done"), and 'x'
-    /// leaves a menu. The memory keys and replies are those of the Tag Memory Manager's Pocket
-    /// download and erase.
+    /// which lists the settings with their values ("  Memory:            enabled"); a key toggles
+    /// a setting and the reader answers with its line ('m' memory "  Memory: enabled", 'b'
+    /// BioTherm, 't' store temperature), 'd' downloads the memory (ended by "Done"), 'e' erases it
+    /// after 'y' confirms ("DELETING... Done"), both answered "  Memory: disabled" with the memory
+    /// off, and 'x' leaves a menu. The memory keys and replies are those of the Tag Memory
+    /// Manager's Pocket download and erase.
     /// </summary>
     public class SettingsManager_Pocket
     {
@@ -205,7 +206,7 @@ namespace DeviceMan
                                 AMessage = AName + (AValue ? " enabled." : " disabled.");
                                 break;
                             }
-                            // The key is pressed once; the menu listed again must show the change.
+                            // The key is pressed once; the line answering it must show the change.
                             if (F_KeySent)
                             {
                                 AMessage = "Pocket reader did not change " + AName.ToLower() + " setting.";
@@ -247,9 +248,10 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Opens the menu and answers it as the Tag Memory Manager download does: "  Memory:
-        /// disabled" with 'm', "  Memory: enabled" with 'd', and "Done" with 'x', which ends the
-        /// download. The records go to the terminal. The wait restarts with every line.
+        /// Opens the menu and presses 'd' 200 ms after CR, and answers the reader as the Tag Memory
+        /// Manager download does: "  Memory: disabled" with 'm', "  Memory: enabled" with 'd', and
+        /// "Done" with 'x', which ends the download. The records go to the terminal. The wait
+        /// restarts with every line.
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartDownloadingMemoryAsync(CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
         {
@@ -266,9 +268,9 @@ namespace DeviceMan
 
                     DateTime LastReceived = DateTime.Now;
                     DoOpenMenu(OnSendByte);
+                    Thread.Sleep(200);
+                    OnSendString?.Invoke("d");
 
-                    // The download is started once only, should the menu be listed again.
-                    bool F_DownloadStarted = false;
                     while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(5000) > DateTime.Now))
                     {
                         if (RecQueue.TryDequeue(out string RecString))
@@ -285,10 +287,9 @@ namespace DeviceMan
                             {
                                 OnSendString?.Invoke("m");
                             }
-                            else if (RecString.Equals("  Memory: enabled") && !F_DownloadStarted)
+                            else if (RecString.Equals("  Memory: enabled"))
                             {
                                 OnSendString?.Invoke("d");
-                                F_DownloadStarted = true;
                             }
                         }
                         else Thread.Sleep(50);
@@ -306,9 +307,9 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Opens the menu and answers it as the Tag Memory Manager erase does: "Memory: disabled"
-        /// with 'm', "Memory: enabled" with 'e' and 'y' 100 ms apart, and "DELETING... Done" with
-        /// two 'x', which ends the erase.
+        /// Opens the menu and presses 'e' and 'y' 200 ms apart after CR, and answers the reader as
+        /// the Tag Memory Manager erase does: "Memory: disabled" with 'm', "Memory: enabled" with
+        /// 'e' and 'y' 100 ms apart, and "DELETING... Done" with two 'x', which ends the erase.
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartErasingEntireMemoryAsync(CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
         {
@@ -325,9 +326,11 @@ namespace DeviceMan
 
                     DateTime LastReceived = DateTime.Now;
                     DoOpenMenu(OnSendByte);
+                    Thread.Sleep(200);
+                    OnSendString?.Invoke("e");
+                    Thread.Sleep(200);
+                    OnSendString?.Invoke("y");
 
-                    // The erase is confirmed once only, should the menu be listed again.
-                    bool F_EraseStarted = false;
                     while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(7000) > DateTime.Now))
                     {
                         if (RecQueue.TryDequeue(out string RecString))
@@ -347,12 +350,11 @@ namespace DeviceMan
                             {
                                 OnSendString?.Invoke("m");
                             }
-                            else if (RecString.Contains("Memory: enabled") && !F_EraseStarted)
+                            else if (RecString.Contains("Memory: enabled"))
                             {
                                 OnSendString?.Invoke("e");
                                 Thread.Sleep(100);
                                 OnSendString?.Invoke("y");
-                                F_EraseStarted = true;
                             }
                         }
                         else Thread.Sleep(50);

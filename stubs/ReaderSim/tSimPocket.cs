@@ -1,8 +1,9 @@
 // ReaderSim: stand-in of the Pocket reader (not the maker's firmware). It has no command line but a
 // menu, as SettingsManager_Pocket.cs and MainForm.25.cs/26.cs/27.cs drive it: ESC wakes it, CR
-// lists the menu ("  Memory: enabled" ...), 'm', 'b' and 't' toggle a setting and list the menu
-// again, 'd' downloads the memory ending with "Done", 'e' then 'y' erases it ("DELETING... Done"),
-// and 'x' leaves the download or erase, or the menu.
+// lists the menu with the settings' values in one column ("  Memory:            enabled" ...),
+// 'm', 'b' and 't' toggle a setting and answer with its line ("  Memory: enabled"), 'd' downloads
+// the memory ending with "Done", 'e' then 'y' erases it ("DELETING... Done"), both answered
+// "  Memory: disabled" with the memory off, and 'x' leaves the download or erase, or the menu.
 using System;
 using System.Globalization;
 
@@ -26,12 +27,15 @@ namespace ReaderSim
         private void DoListMenu()
         {
             SendLine("Pocket Reader Menu");
-            SendLine("  Memory: " + (F_Memory ? "enabled" : "disabled"));
-            SendLine("  BioTherm: " + (F_BioTherm ? "enabled" : "disabled"));
-            SendLine("  Store Temperature: " + (F_StoreTemperature ? "enabled" : "disabled"));
+            // The values stand in one column: "  Memory: enabled" comes only as the answer to 'm'.
+            SendLine("  Memory:            " + OnOff(F_Memory));
+            SendLine("  BioTherm:          " + OnOff(F_BioTherm));
+            SendLine("  Store Temperature: " + OnOff(F_StoreTemperature));
             SendLine("d-Download e-Erase m/b/t-Toggle x-Exit");
             State = tState.Menu;
         }
+
+        private static string OnOff(bool AValue) => AValue ? "enabled" : "disabled";
 
         public override void OnByte(byte AByte)
         {
@@ -46,18 +50,18 @@ namespace ReaderSim
                     switch (AKey)
                     {
                         case '\r': DoListMenu(); return;
-                        case 'm': F_Memory = !F_Memory; DoListMenu(); return;
-                        case 'b': F_BioTherm = !F_BioTherm; DoListMenu(); return;
-                        case 't': F_StoreTemperature = !F_StoreTemperature; DoListMenu(); return;
+                        case 'm': F_Memory = !F_Memory; SendLine("  Memory: " + OnOff(F_Memory)); return;
+                        case 'b': F_BioTherm = !F_BioTherm; SendLine("  BioTherm: " + OnOff(F_BioTherm)); return;
+                        case 't': F_StoreTemperature = !F_StoreTemperature; SendLine("  Store Temperature: " + OnOff(F_StoreTemperature)); return;
                         case 'x': SendLine("Bye"); State = tState.Asleep; return;
                         case 'd':
-                            // With the memory off the menu comes back, showing it off.
-                            if (!F_Memory) { DoListMenu(); return; }
+                            // With the memory off it says so.
+                            if (!F_Memory) { SendLine("  Memory: disabled"); return; }
                             DoDownload();
                             State = tState.Finished;
                             return;
                         case 'e':
-                            if (!F_Memory) { DoListMenu(); return; }
+                            if (!F_Memory) { SendLine("  Memory: disabled"); return; }
                             SendLine("Erase memory? y/n");
                             State = tState.EraseQuestion;
                             return;

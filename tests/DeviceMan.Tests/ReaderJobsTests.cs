@@ -268,7 +268,11 @@ namespace DeviceMan.Tests
     public void Pocket_download_brings_the_tags_into_the_grid_and_erase_empties_the_memory() {
       DoConnectAndRead(tReader.ReaderType.PocketReader, "pocket", () => Pocket.MemoryEnabled.ParamValid);
       Click("buttonDownloadDownload");
-      Assert.True(PumpUntil(() => (GridRows >= 4) && !Get<bool>("F_DownloadActive")), Seen);
+      Assert.True(PumpUntil(() => (GridRows >= 4) && Messages.Any(x => x.Contains("Download complete."))), Seen);
+      // the settings refreshed right after it (its message answered) read at the first try
+      Pump(1000);
+      Call("DeviceManager_Pocket_RefreshSettings");
+      Assert.True(PumpUntil(() => Pocket.AllValid), Seen);
       Click("buttonDownloadErase");
       Assert.True(PumpUntil(() => !Get<bool>("F_EraseActive") && Messages.Count > 0), Seen);
     }

@@ -183,20 +183,21 @@ namespace DeviceMan.Tests
 
     // ---- Pocket ----
 
-    // The Pocket reader's menu, listed when it opens (CR after ESC) and after each toggle key; this
-    // one never stores temperatures.
+    // The Pocket reader's menu, listed when it opens (CR after ESC); a toggle key answers with its
+    // setting's line, 'd' with the memory off too. This one never stores temperatures.
     class tFakePocket : tFakeReader
     {
       public bool Memory, BioTherm;
-      string[] Menu() => new[] { "MENU", "  Memory: " + (Memory ? "enabled" : "disabled"), "  BioTherm: " + (BioTherm ? "enabled" : "disabled"), "  Store Temperature: disabled" };
+      static string OnOff(bool AOn) => AOn ? "enabled" : "disabled";
+      string[] Menu() => new[] { "MENU", "  Memory:   " + OnOff(Memory), "  BioTherm: " + OnOff(BioTherm), "  Store Temperature: disabled" };
       public tFakePocket() {
         Answer = s => {
           switch (s) {
             case "\r": return Menu();
-            case "m": Memory = !Memory; return Menu();
-            case "b": BioTherm = !BioTherm; return Menu();
-            case "t": return Menu();
-            case "d": return new[] { "0001 05/03/2024 14:05:09 999 000000012345", "Done" };
+            case "m": Memory = !Memory; return new[] { "  Memory: " + OnOff(Memory) };
+            case "b": BioTherm = !BioTherm; return new[] { "  BioTherm: " + OnOff(BioTherm) };
+            case "t": return new[] { "  Store Temperature: disabled" };
+            case "d": return Memory ? new[] { "0001 05/03/2024 14:05:09 999 000000012345", "Done" } : new[] { "  Memory: disabled" };
             case "y": return new[] { "DELETING... Done" };
             default: return null;
           }
@@ -222,7 +223,7 @@ namespace DeviceMan.Tests
       Assert.True(AReader.Memory);
       Assert.Equal(new[] { "\u001b", "\r", "m", "x" }, AReader.Sent);
 
-      // This reader lists its menu again after 't' but keeps storing temperatures off.
+      // This reader answers 't' but keeps storing temperatures off.
       AResult = Wait<(bool, string)>(Done => AReader.Receive = SettingsManager_Pocket.StartSetingStoreTemperatureInMemoryParamAsync(None, true, AReader.SendByte, AReader.Send, null, (ok, m) => Done((ok, m))));
       Assert.False(AResult.Item1);
       Assert.Equal("Pocket reader did not change storing temperature to memory setting.", AResult.Item2);
@@ -233,7 +234,7 @@ namespace DeviceMan.Tests
       var AReader = new tFakePocket();
       var AResult = Wait<(bool, string)>(Done => AReader.Receive = SettingsManager_Pocket.StartDownloadingMemoryAsync(None, AReader.SendByte, AReader.Send, null, (ok, m) => Done((ok, m))));
       Assert.True(AResult.Item1);
-      Assert.Equal(new[] { "\u001b", "\r", "m", "d", "x" }, AReader.Sent);
+      Assert.Equal(new[] { "\u001b", "\r", "d", "m", "d", "x" }, AReader.Sent);
 
       AReader.Sent.Clear();
       AResult = Wait<(bool, string)>(Done => AReader.Receive = SettingsManager_Pocket.StartErasingEntireMemoryAsync(None, AReader.SendByte, AReader.Send, null, (ok, m) => Done((ok, m))));
