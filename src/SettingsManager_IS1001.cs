@@ -87,11 +87,12 @@ namespace DeviceMan
         /// Auto Standby Activation (low) Voltage. Both voltages go out together in the "RSV"
         /// command MainForm builds, so neither has a command of its own. A 12V reader reports 10
         /// and 11 volts, so the range starts there; MainForm keeps 16 - 24 and 17 - 25 for the
-        /// others.
+        /// others. Both titles are the short labels beside the boxes of the "Auto Standby
+        /// Voltages:" row.
         /// </summary>
         public class tAutoStandbyVoltageLow : SettingsManager_IntParam
         {
-            public override string Title => "Auto Standby Activation Voltage:";
+            public override string Title => "On:";
             public override decimal MinimumValue => 10;
             public override decimal MaximumValue => 24;
             public override decimal DefaultValue => 18;
@@ -104,7 +105,7 @@ namespace DeviceMan
         /// </summary>
         public class tAutoStandbyVoltageHigh : SettingsManager_IntParam
         {
-            public override string Title => "Auto Standby Deactivation Voltage:";
+            public override string Title => "Off:";
             public override decimal MinimumValue => 11;
             public override decimal MaximumValue => 25;
             public override decimal DefaultValue => 20;

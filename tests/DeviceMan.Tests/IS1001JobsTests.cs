@@ -200,6 +200,9 @@ namespace DeviceMan.Tests
         DoConnectTCP(APort);
         Assert.True(PumpUntil(() => Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001").AllValid), string.Join("\n", Messages) + Terminal());
         var S = Get<SettingsManager_IS1001.tSettings>(AForm, "Settings_IS1001");
+        // the Auto Standby row's two boxes get room beside their titles
+        var AVoltages = All(Get<Panel>(AForm, "panelDeviceControlIS1001Reader")).OfType<SettingsManager_Layouts.DoubleNumericParameter>().Single();
+        Assert.Equal(2, All(AVoltages).OfType<NumericUpDown>().Count(x => x.Width >= 30));
         var ARow = All(Get<Panel>(AForm, "panelDeviceControlIS1001Reader")).OfType<SettingsManager_Layouts.ParameterComboBox>().First(c => c.Items.Cast<string>().SequenceEqual(S.TagDisplayFormat.Values));
         int ANew = 1 - (int)S.TagDisplayFormat.ParamValue;
         ARow.SelectedIndex = ANew;
