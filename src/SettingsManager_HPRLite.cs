@@ -13,7 +13,8 @@ namespace DeviceMan
     /// Reads and sets an HPR Lite reader's settings. Every setting has a number: "s 4 2\r" sets
     /// setting 4 to 2, and the reader answers "sla\r" (settings list all) with one line per
     /// setting in that same form, "s 4 2". The firmware, hardware and date/time reports ("rfv\r",
-    /// "rhv\r", "rdt\r") give the reader information.
+    /// "rhv\r", "rdt\r") give the reader information. The GPR Plus speaks the same protocol, and
+    /// SettingsManager_GPRPlus uses the parameters and jobs here.
     /// </summary>
     public class SettingsManager_HPRLite
     {
@@ -204,7 +205,12 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "s 30 " };
         }
 
-        public class tSettings
+        /// <summary>
+        /// The settings the HPR Lite shares with the GPR Plus, and how both read them; AReaderName
+        /// names the reader in the messages. Each reader's tSettings adds its own parameters to
+        /// ParamsList.
+        /// </summary>
+        public class tCommonSettings
         {
             // params
             public tReaderID ReaderID = new tReaderID();
@@ -212,26 +218,23 @@ namespace DeviceMan
             public tTagDisplayFormat TagDisplayFormat = new tTagDisplayFormat();
             public tDateFormat DateFormat = new tDateFormat();
             public tTemperatureFormat TemperatureFormat = new tTemperatureFormat();
-            public tBeeper Beeper = new tBeeper();
-            public tVibration Vibration = new tVibration();
-            public tPowerSaving PowerSaving = new tPowerSaving();
             public tAutoShutdownTime AutoShutdownTime = new tAutoShutdownTime();
             public tBacklightTime BacklightTime = new tBacklightTime();
             public tBluetoothEnabled BluetoothEnabled = new tBluetoothEnabled();
             public tBluetoothAuthentication BluetoothAuthentication = new tBluetoothAuthentication();
             public tBluetoothMode BluetoothMode = new tBluetoothMode();
             public tBluetoothPinCode BluetoothPinCode = new tBluetoothPinCode();
-            public tMemoryEnabled MemoryEnabled = new tMemoryEnabled();
 
-            private List<SettingsManager_BaseParam> ParamsList;
-            public tSettings()
+            protected List<SettingsManager_BaseParam> ParamsList;
+            public readonly string ReaderName;
+            public tCommonSettings(string AReaderName)
             {
+                ReaderName = AReaderName;
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
                     ReaderID, UnitName, TagDisplayFormat, DateFormat, TemperatureFormat,
-                    Beeper, Vibration, PowerSaving, AutoShutdownTime, BacklightTime,
-                    BluetoothEnabled, BluetoothAuthentication, BluetoothMode, BluetoothPinCode,
-                    MemoryEnabled };
+                    AutoShutdownTime, BacklightTime,
+                    BluetoothEnabled, BluetoothAuthentication, BluetoothMode, BluetoothPinCode };
             }
 
             /// <summary>
@@ -283,12 +286,26 @@ namespace DeviceMan
                     // An explicit error message wins; otherwise the checks run from no parameter
                     // detected, to some missing, to some reported not available.
                     if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "Attached HPR Lite reader not responding.";
-                    if (!AllDetected) return "Connected HPR Lite reader firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some HPR Lite reader settings were reported not available.";
+                    if (!AnyDetected) return "Attached " + ReaderName + " reader not responding.";
+                    if (!AllDetected) return "Connected " + ReaderName + " reader firmware version is outdated or not supported by Velnoria Device Manager.";
+                    if (!AllValid) return "Some " + ReaderName + " reader settings were reported not available.";
                     return "Unknown error.";
                 }
                 set { errorMessage = value; }
+            }
+        }
+
+        public class tSettings : tCommonSettings
+        {
+            // params
+            public tBeeper Beeper = new tBeeper();
+            public tVibration Vibration = new tVibration();
+            public tPowerSaving PowerSaving = new tPowerSaving();
+            public tMemoryEnabled MemoryEnabled = new tMemoryEnabled();
+
+            public tSettings() : base("HPR Lite")
+            {
+                ParamsList.AddRange(new SettingsManager_BaseParam[] { Beeper, Vibration, PowerSaving, MemoryEnabled });
             }
         }
 
@@ -373,7 +390,14 @@ namespace DeviceMan
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartReadingSettingsAsync(CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action OnReadDone, Action<bool, bool, bool, tSettings> OnComplete)
         {
-            tSettings ASettings = new tSettings();
+            return DoStartReadingSettingsAsync(new tSettings(), ct, OnSendByte, OnSendString, OnActiveChanged, OnReadDone, OnComplete);
+        }
+
+        /// <summary>
+        /// StartReadingSettingsAsync for any reader of this protocol, read into ASettings.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartReadingSettingsAsync<T>(T ASettings, CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action OnReadDone, Action<bool, bool, bool, T> OnComplete) where T : tCommonSettings
+        {
             ASettings.SettingsChecked = true;
             ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
             Task.Factory.StartNew(() =>
@@ -386,7 +410,7 @@ namespace DeviceMan
                             () => ASettings.AllDetected && ASettings.ReaderInformation.FirmwareVersionAvailable && (ASettings.ReaderInformation.PartNumber.Length > 0) &&
                                 (ASettings.ReaderInformation.BTFirmware.Length > 0) && (ASettings.ReaderInformation.PresentDateTime != DateTime.MinValue));
                 }
-                catch (Exception E) { ASettings.ErrorMessage = "Exception while reading HPR Lite reader settings:\r\n" + E.Message; }
+                catch (Exception E) { ASettings.ErrorMessage = "Exception while reading " + ASettings.ReaderName + " reader settings:\r\n" + E.Message; }
                 finally
                 {
                     if (ct.IsCancellationRequested) ASettings.ErrorMessage = "Operation canceled.";
@@ -408,11 +432,20 @@ namespace DeviceMan
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
         {
+            return DoStartSettingDateTimeAsync("HPR Lite", ct, ADateTime, OnSendString, OnActiveChanged, OnComplete);
+        }
+
+        /// <summary>
+        /// StartSettingDateTimeAsync for any reader of this protocol, AReaderName naming it in the
+        /// messages.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartSettingDateTimeAsync(string AReaderName, CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
             ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
             Task.Factory.StartNew(() =>
             {
                 bool IsSuccess = false;
-                string MessageStr = "HPR Lite reader did not confirm the new date/time.";
+                string MessageStr = AReaderName + " reader did not confirm the new date/time.";
                 try
                 {
                     OnActiveChanged?.Invoke(true);
@@ -430,9 +463,9 @@ namespace DeviceMan
                                         IsSuccess = true;
                         },
                         () => IsSuccess);
-                    if (IsSuccess) MessageStr = "HPR Lite reader date/time set to " + ADateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ".";
+                    if (IsSuccess) MessageStr = AReaderName + " reader date/time set to " + ADateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ".";
                 }
-                catch (Exception E) { MessageStr = "Exception while setting HPR Lite reader date/time:\r\n" + E.Message; }
+                catch (Exception E) { MessageStr = "Exception while setting " + AReaderName + " reader date/time:\r\n" + E.Message; }
                 finally
                 {
                     if (ct.IsCancellationRequested) MessageStr = "Operation canceled.";
@@ -451,23 +484,31 @@ namespace DeviceMan
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartResettingParametersToDefaultAsync(CancellationToken ct, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<string> OnStatus, Action<bool, string> OnComplete)
         {
+            return DoStartResettingParametersToDefaultAsync(new tSettings(), ct, OnSendString, OnActiveChanged, OnStatus, OnComplete);
+        }
+
+        /// <summary>
+        /// StartResettingParametersToDefaultAsync for any reader of this protocol, its settings
+        /// read back into ASettings.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartResettingParametersToDefaultAsync(tCommonSettings ASettings, CancellationToken ct, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<string> OnStatus, Action<bool, string> OnComplete)
+        {
             ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
             Task.Factory.StartNew(() =>
             {
-                tSettings ASettings = new tSettings();
-                string MessageStr = "HPR Lite reader did not answer after the reset.";
+                string MessageStr = ASettings.ReaderName + " reader did not answer after the reset.";
                 try
                 {
                     OnActiveChanged?.Invoke(true);
                     DoExchange(ct, RecQueue, OnSendString, new string[] { "sda\r" }, (RecString) => { }, () => false);
                     if (!ct.IsCancellationRequested)
                     {
-                        OnStatus?.Invoke("Reading back HPR Lite reader settings...");
+                        OnStatus?.Invoke("Reading back " + ASettings.ReaderName + " reader settings...");
                         DoExchange(ct, RecQueue, OnSendString, new string[] { "sla\r" }, ASettings.ParseValue, () => ASettings.AllDetected);
                     }
-                    if (ASettings.AnyDetected) MessageStr = "HPR Lite reader reset to factory default parameters.";
+                    if (ASettings.AnyDetected) MessageStr = ASettings.ReaderName + " reader reset to factory default parameters.";
                 }
-                catch (Exception E) { MessageStr = "Exception while resetting HPR Lite reader parameters:\r\n" + E.Message; }
+                catch (Exception E) { MessageStr = "Exception while resetting " + ASettings.ReaderName + " reader parameters:\r\n" + E.Message; }
                 finally
                 {
                     if (ct.IsCancellationRequested) MessageStr = "Operation canceled.";
