@@ -1,6 +1,4 @@
-using System;
 using System.Globalization;
-using System.Windows.Forms;
 
 namespace DeviceMan
 {
@@ -10,7 +8,7 @@ namespace DeviceMan
     /// first, the way the programming progress prints it (e.g. "01.02.A0.FF"). OK closes the dialog
     /// only when the entry is such a number; anything else is refused and the dialog stays open.
     /// </summary>
-    public partial class Form3WireSerial : Form
+    public partial class Form3WireSerial : FormSerial
     {
         private uint FSerialNumber;
 
@@ -19,22 +17,10 @@ namespace DeviceMan
             InitializeComponent();
         }
 
-        public string SerialText1
-        {
-            get { return labelSerialText1.Text; }
-            set { labelSerialText1.Text = value; }
-        }
-
-        public string SerialText2
-        {
-            get { return labelSerialText2.Text; }
-            set { labelSerialText2.Text = value; }
-        }
-
         /// <summary>
         /// Setting it fills the entry box; after OK it holds the number entered.
         /// </summary>
-        public uint SerialNumber
+        public new uint SerialNumber
         {
             get { return FSerialNumber; }
             set
@@ -68,20 +54,14 @@ namespace DeviceMan
             return true;
         }
 
-        private void buttonOK_Click(object sender, EventArgs e)
+        protected override bool TakeEntry(string AText)
         {
-            if (TryParseSerial(textBoxSerialNumber.Text, out uint ASerialNumber))
-            {
-                FSerialNumber = ASerialNumber;
-                errorProvider.SetError(textBoxSerialNumber, "");
-                DialogResult = DialogResult.OK;
-            }
-            else
-            {
-                errorProvider.SetError(textBoxSerialNumber, "Enter the serial number as four hex bytes, e.g. 01.02.A0.FF.");
-                textBoxSerialNumber.Focus();
-                textBoxSerialNumber.SelectAll();
-            }
+            if (!TryParseSerial(AText, out uint ASerialNumber))
+                return false;
+            FSerialNumber = ASerialNumber;
+            return true;
         }
+
+        protected override string EntryHint => "Enter the serial number as four hex bytes, e.g. 01.02.A0.FF.";
     }
 }
