@@ -16,12 +16,9 @@ namespace DeviceMan
         /// The display texts, in the order of the indexes the reader uses.
         /// </summary>
         public abstract string[] Values { get; }
-        public override bool IsHex { get { return false; } }
         public override decimal MinimumValue { get { return 0.0M; } }
         public override decimal MaximumValue { get { return paramValueMax; } }
         public override decimal DefaultValue { get { return 0.0M; } }
-        public override decimal IncrementValue { get { return 1.0M; } }
-        public override int DecimalPlaces { get { return 0; } }
 
         // Common Mutable Properties
         public override bool ParamValid { get { return paramValid; } }
@@ -41,12 +38,7 @@ namespace DeviceMan
 
         // Common Functions
         // The choice command itself is left to each setting.
-        public override string Command(string AValue) { return string.Empty; }
-        public override string Command(bool AValue) { return string.Empty; }
-
-        public override string[] ParsingValues { get { return null; } }
-        public override string[] ParsingStrings { get { return null; } }
-        public override string[] ParsingUnits { get { return null; } }
+        public abstract override string Command(decimal AValue);
 
         public override void ParseValue(string AString)
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 
 namespace DeviceMan
@@ -14,9 +13,6 @@ namespace DeviceMan
 
         // Common Constant Properties
         // The range and the default are left to each setting.
-        public override bool IsHex { get { return false; } }
-        public override decimal IncrementValue { get { return 1.0M; } }
-        public override int DecimalPlaces { get { return 0; } }
 
         // Common Mutable Properties
         public override bool ParamValid { get { return paramValid; } }
@@ -49,66 +45,25 @@ namespace DeviceMan
         }
 
         // Common Functions
-        /// <summary>
-        /// A setting with no command of its own (sent together with another one) keeps this empty
-        /// command.
-        /// </summary>
-        public override string Command(decimal AValue) { return string.Empty; }
-        public override string Command(string AValue) { return string.Empty; }
-        public override string Command(bool AValue) { return string.Empty; }
-
-        public override string[] ParsingValues { get { return null; } }
-        public override string[] ParsingStrings { get { return null; } }
-        public override string[] ParsingUnits { get { return null; } }
+        // A setting with no command of its own (sent together with another one) keeps the empty
+        // command of SettingsManager_BaseParam.
 
         public override void ParseValue(string AString)
         {
-            // Exceptions from the overridden lists are swallowed, so the value is left as it was.
-            try
+            // The first word left must be the number.
+            DoParseNumber(AString, (AWord) =>
             {
-                if ((AString != null) && (AString.Length > 0))
-                {
-                    // With no label list, the title is used as the only label.
-                    string[] ParsingStringsTemp = ((ParsingStrings == null) || (ParsingStrings.Length == 0)) ? new string[] { Title } : ParsingStrings;
-                    for (int i = 0; i < ParsingStringsTemp.Length; i++)
-                    {
-                        string ParsingStringTemp = ParsingStringsTemp[i];
-                        if ((ParsingStringTemp != null) && (ParsingStringTemp.Length > 0) && (AString.Contains(ParsingStringTemp)))
-                        {
-                            // Only the text after the label holds the value, for example " 24 Hrs".
-                            string AValueStr = AString.Substring(AString.IndexOf(ParsingStringTemp) + ParsingStringTemp.Length);
-                            // An "N/A" reply is treated as detected but not valid, and the value
-                            // goes back to the default.
-                            if (AValueStr.Contains("N/A"))
-                            {
-                                paramValue = DefaultValue;
-                                paramValid = false;
-                                paramDetected = true;
-                                break;
-                            }
-                            // Only the first unit found is cut off, so a unit must be listed
-                            // before a shorter one it starts with ("Hrs" before "Hr").
-                            if (ParsingUnits != null)
-                                foreach (string AUnit in ParsingUnits)
-                                    if ((AUnit != null) && (AUnit.Length > 0) && (AValueStr.Contains(AUnit)))
-                                    {
-                                        AValueStr = AValueStr.Replace(AUnit, " ");
-                                        break;
-                                    }
-                            // The first word left must be the number; otherwise the value is left
-                            // as it was and the next label is tried.
-                            string[] AWords = AValueStr.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                            decimal AValue;
-                            if ((AWords.Length > 0) && decimal.TryParse(AWords[0], NumberStyles.Number, CultureInfo.InvariantCulture, out AValue))
-                            {
-                                ParamValue = AValue;
-                                break;
-                            }
-                        }
-                    }
-                }
-            }
-            catch { }
+                if (!decimal.TryParse(AWord, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal AValue))
+                    return false;
+                ParamValue = AValue;
+                return true;
+            }, () =>
+            {
+                // The value goes back to the default.
+                paramValue = DefaultValue;
+                paramValid = false;
+                paramDetected = true;
+            });
         }
     }
 }

@@ -12,12 +12,10 @@ namespace DeviceMan
 
         // Common Constant Properties
         // A text has no numeric range; these only satisfy the numeric controls.
-        public override bool IsHex { get { return false; } }
         public override decimal MinimumValue { get { return 0.0M; } }
         public override decimal MaximumValue { get { return 0.0M; } }
         public override decimal DefaultValue { get { return 0.0M; } }
         public override decimal IncrementValue { get { return 0.0M; } }
-        public override int DecimalPlaces { get { return 0; } }
 
         // Common Mutable Properties
         public override bool ParamValid { get { return paramValid; } }
@@ -36,12 +34,7 @@ namespace DeviceMan
 
         // Common Functions
         // The text command itself is left to each setting; an empty command means it is only read.
-        public override string Command(decimal AValue) { return string.Empty; }
-        public override string Command(bool AValue) { return string.Empty; }
-
-        public override string[] ParsingValues { get { return null; } }
-        public override string[] ParsingStrings { get { return null; } }
-        public override string[] ParsingUnits { get { return null; } }
+        public abstract override string Command(string AValue);
 
         public override void ParseValue(string AString)
         {
