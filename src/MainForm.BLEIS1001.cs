@@ -648,52 +648,8 @@ namespace DeviceMan
 
         private void DeviceManager_BLEIS1001_IS1001Reader_SetDateTimeAsync(tMessageType AMessageType)
         {
-            if (DeviceManager_AskUserSetDateTime("IS1001 Reader", AMessageType))
-            {
-                string ATitle = "IS1001 Reader Date/Time";
-                CancellationTokenSource cts = new CancellationTokenSource();
-                AProcessForm = new FProcess(ATitle);
-                AProcessForm.Message = "Syncronizing IS1001 reader date/time...";
-                AProcessForm.OnCancel = () =>
-                {
-                    AProcessForm.SetMessage("Cancelling...");
-                    cts.Cancel();
-                    return false;
-                };
-
-                DeviceManager_DataReceivedEventHandler MyDataReceivedEvent = SettingsManager_IS1001.StartSettingDateTimeAsync(cts.Token, DateTime.Now,
-                    (string AString) =>
-                    {
-                        DoThreadSendString(AString);
-                    },
-                    (bool IsActive) =>
-                    {
-                        this.Invoke(new MethodInvoker(() =>
-                        {
-                            AProcessForm?.AnimationVisible(IsActive);
-                        }));
-                    },
-                    (bool IsSuccess, string MessageStr) =>
-                    {
-                        this.Invoke(new MethodInvoker(() =>
-                        {
-                            AProcessForm?.Close();
-                        }));
-                        this.Invoke(new MethodInvoker(() =>
-                        {
-                            if (IsSuccess)
-                            {
-                                DeviceManager_BLEIS1001_IS1001_DateTimeCorrectEvent?.Invoke(true);
-                            }
-                            MessageBox.Show(MessageStr, ATitle, MessageBoxButtons.OK, IsSuccess ? MessageBoxIcon.Information : MessageBoxIcon.Error);
-                        }));
-                    }
-                );
-
-                DeviceManager_BLEIS1001_DataReceivedEvent += MyDataReceivedEvent;
-                AProcessForm.ShowDialog();
-                DeviceManager_BLEIS1001_DataReceivedEvent -= MyDataReceivedEvent;
-            }
+            DeviceManager_BLEIS1001_SetDateTimeAsync("IS1001 Reader", "IS1001 reader", AMessageType, SettingsManager_IS1001.StartSettingDateTimeAsync,
+                () => DeviceManager_BLEIS1001_IS1001_DateTimeCorrectEvent?.Invoke(true));
         }
 
         private void DeviceManager_BLEIS1001_IS1001Reader_ResetFactoryDefaults()
@@ -884,12 +840,24 @@ namespace DeviceMan
 
         private void DeviceManager_BLEIS1001_BLELogger_SetDateTimeAsync(tMessageType AMessageType)
         {
-            if (DeviceManager_AskUserSetDateTime("BLE Data Logger", AMessageType))
+            DeviceManager_BLEIS1001_SetDateTimeAsync("BLE Data Logger", "BLE Data Logger", AMessageType, SettingsManager_BLE.StartSettingDateTimeAsync,
+                () => DeviceManager_BLEIS1001_BLE_DateTimeCorrectEvent?.Invoke(true));
+        }
+
+        /// <summary>
+        /// Sets the clock of the BLE Data Logger or of its IS1001 reader, the one AStart talks to.
+        /// ADevice names it in the titles, ADeviceStr in the progress message; OnSuccess runs once
+        /// the clock is confirmed.
+        /// </summary>
+        private void DeviceManager_BLEIS1001_SetDateTimeAsync(string ADevice, string ADeviceStr, tMessageType AMessageType,
+            Func<CancellationToken, DateTime, Action<string>, Action<bool>, Action<bool, string>, DeviceManager_DataReceivedEventHandler> AStart, Action OnSuccess)
+        {
+            if (DeviceManager_AskUserSetDateTime(ADevice, AMessageType))
             {
-                string ATitle = "BLE Data Logger Date/Time";
+                string ATitle = ADevice + " Date/Time";
                 CancellationTokenSource cts = new CancellationTokenSource();
                 AProcessForm = new FProcess(ATitle);
-                AProcessForm.Message = "Syncronizing BLE Data Logger date/time...";
+                AProcessForm.Message = "Syncronizing " + ADeviceStr + " date/time...";
                 AProcessForm.OnCancel = () =>
                 {
                     AProcessForm.SetMessage("Cancelling...");
@@ -897,7 +865,7 @@ namespace DeviceMan
                     return false;
                 };
 
-                DeviceManager_DataReceivedEventHandler MyDataReceivedEvent = SettingsManager_BLE.StartSettingDateTimeAsync(cts.Token, DateTime.Now,
+                DeviceManager_DataReceivedEventHandler MyDataReceivedEvent = AStart(cts.Token, DateTime.Now,
                     (string AString) =>
                     {
                         DoThreadSendString(AString);
@@ -919,7 +887,7 @@ namespace DeviceMan
                         {
                             if (IsSuccess)
                             {
-                                DeviceManager_BLEIS1001_BLE_DateTimeCorrectEvent?.Invoke(true);
+                                OnSuccess();
                             }
                             MessageBox.Show(MessageStr, ATitle, MessageBoxButtons.OK, IsSuccess ? MessageBoxIcon.Information : MessageBoxIcon.Error);
                         }));
