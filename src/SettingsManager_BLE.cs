@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using static DeviceMan.MainForm;
 
 namespace DeviceMan
@@ -234,311 +231,58 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Waits until the line has been quiet for 10 consecutive 10 ms polls, about 100 ms, and
-        /// throws away what arrived meanwhile, such as the logger's notice that the direct channel
-        /// closed or the last lines of the attached reader. False when cancelled.
-        /// </summary>
-        private static bool DoDiscardPendingLines(ConcurrentQueue<string> RecQueue, CancellationToken ct)
-        {
-            int i = 0;
-            while (i < 10)
-            {
-                i++;
-                Thread.Sleep(10);
-                if (ct.IsCancellationRequested) return false;
-                while (RecQueue.TryDequeue(out _)) i = 0;
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// Reads the logger's "  Date: 2024-03-05" and "  Time: 14:05:09" lines; gives MinValue
-        /// until both have come and parse.
-        /// </summary>
-        private class tDateTimeLines
-        {
-            private string ADateStr = null;
-            private string ATimeStr = null;
-
-            public void ParseLine(string AString)
-            {
-                if (AString.StartsWith("  Date:")) ADateStr = AString.Substring(7).Trim();
-                if (AString.StartsWith("  Time:")) ATimeStr = AString.Substring(7).Trim();
-            }
-
-            public DateTime PresentDateTime
-            {
-                get
-                {
-                    DateTime ADateTime;
-                    if ((ADateStr != null) && (ATimeStr != null) &&
-                        DateTime.TryParseExact(ADateStr + " " + ATimeStr, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out ADateTime))
-                        return ADateTime;
-                    return DateTime.MinValue;
-                }
-            }
-        }
-
-        /// <summary>
-        /// The caller must attach the returned handlers to the port's receive events; until then
-        /// the worker sees no input. OnComplete is always invoked exactly once, including after a
-        /// cancel or an exception.
+        /// Reads the full status report up to "LOGGER: End Of Full Status Report", as the USB
+        /// Logger ends it. The caller must attach the returned handlers to the port's receive
+        /// events; until then the worker sees no input. OnComplete is always invoked exactly once,
+        /// including after a cancel or an exception.
         /// </summary>
         public static tCombinedDataReceivedEvent StartReadingSettingsAsync(CancellationToken ct, tReader.ReaderType AReaderType, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<tSettings> OnComplete)
         {
             tSettings ASettings = new tSettings(AReaderType);
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
+            // The report comes over the slower BLE link, so it is given 30 s. The pending lines
+            // thrown away first are such as the logger's notice that the direct channel closed or
+            // the last lines of the attached reader.
+            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "BLE Data Logger", "LOGGER: End Of Full Status Report", 30000, false, OnSendString, OnActiveChanged, (RecString) =>
             {
-                try
+                if (RecString.Contains("  Logger Firmware Version:"))
+                    ASettings.LoggerInformation.ParseFirmwareVersionLine(RecString);
+                else
                 {
-                    OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
-
-                    DateTime Started = DateTime.Now;
-                    tDateTimeLines ADateTimeLines = new tDateTimeLines();
-
-                    OnSendString?.Invoke("\rRFS\r");
-
-                    // The report comes over the slower BLE link, so it is given 30 s. If it does
-                    // not end by then, AppCode stays unset.
-                    while ((!ct.IsCancellationRequested) &&
-                            (Started.AddMilliseconds(30000) > DateTime.Now))
-                    {
-                        if (RecQueue.TryDequeue(out string RecString))
-                        {
-                            // The logger ends its report as the USB Logger does. AppCode (6230,
-                            // the BLE Data Logger firmware) is set only when that marker arrives.
-                            if (RecString.Equals("LOGGER: End Of Full Status Report"))
-                            {
-                                ASettings.LoggerInformation.AppCode = 6230;
-                                ASettings.LoggerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                                break;
-                            }
-
-                            if (RecString.Contains("  Logger Firmware Version:"))
-                                ASettings.LoggerInformation.ParseFirmwareVersionLine(RecString);
-                            else
-                            {
-                                ADateTimeLines.ParseLine(RecString);
-                                ASettings.ParseValue(RecString);
-                            }
-                        }
-                        else Thread.Sleep(50);
-                    }
+                    ADateTimeLines.ParseLine(RecString);
+                    ASettings.ParseValue(RecString);
                 }
-                catch (Exception E) { ASettings.ErrorMessage = "Exception while reading BLE Data Logger settings:\r\n" + E.Message; }
-                finally
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                // AppCode (6230, the BLE Data Logger firmware) is set only when the end of the
+                // report arrived.
+                if (IsSuccess)
                 {
-                    // A cancellation replaces any exception text.
-                    if (ct.IsCancellationRequested) ASettings.ErrorMessage = "Operation canceled.";
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(ASettings);
+                    ASettings.LoggerInformation.AppCode = 6230;
+                    ASettings.LoggerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
                 }
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke(ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         /// <summary>
-        /// Sends "SDT" with the date and time ("\rSDT2024-03-05,14:05:09\r"), then asks "RDT" and
-        /// succeeds when the logger's reported clock is within a minute of the time sent, the same
-        /// tolerance the settings read uses to call the clock correct.
+        /// Sends "\rSDT2024-03-05,14:05:09\r", 200 ms later "\rRDT\r", and succeeds when the
+        /// logger's reported clock is within a minute of the time sent; the reply is given 5 s.
         /// </summary>
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
         {
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            DeviceManager_DataReceivedEventHandler ARecLine = (AString) => RecQueue.Enqueue(AString);
-            Task.Factory.StartNew(() =>
-            {
-                bool IsSuccess = false;
-                string AMessage = "BLE Data Logger not responding.";
-                try
-                {
-                    OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
-
-                    DateTime Started = DateTime.Now;
-                    OnSendString?.Invoke("\rSDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture) + "\r");
-                    Thread.Sleep(200);
-                    OnSendString?.Invoke("\rRDT\r");
-
-                    tDateTimeLines ADateTimeLines = new tDateTimeLines();
-                    while ((!ct.IsCancellationRequested) && (Started.AddMilliseconds(5000) > DateTime.Now))
-                    {
-                        if (RecQueue.TryDequeue(out string RecString))
-                        {
-                            ADateTimeLines.ParseLine(RecString);
-                            if (ADateTimeLines.PresentDateTime != DateTime.MinValue)
-                            {
-                                // The logger clock has moved on by the time taken since the set.
-                                DateTime AExpected = ADateTime + (DateTime.Now - Started);
-                                IsSuccess = (ADateTimeLines.PresentDateTime >= AExpected.AddMinutes(-1.0)) && (ADateTimeLines.PresentDateTime <= AExpected.AddMinutes(1.0));
-                                AMessage = IsSuccess ? "BLE Data Logger date/time set." : "BLE Data Logger date/time was not set; the logger reports " + ADateTimeLines.PresentDateTime.ToString("yyyy-MM-dd HH:mm:ss") + ".";
-                                break;
-                            }
-                        }
-                        else Thread.Sleep(50);
-                    }
-                }
-                catch (Exception E) { IsSuccess = false; AMessage = "Exception while setting BLE Data Logger date/time:\r\n" + E.Message; }
-                finally
-                {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, AMessage);
-                }
-            });
-            return ARecLine;
+            return SettingsManager_IS1001.DoStartSettingDateTime(ct, "BLE Data Logger", "the logger", false, "\r", 200, 5000, false, ADateTime, OnSendString, OnActiveChanged, OnComplete);
         }
 
         /// <summary>
-        /// The download request, the record frames and the batch end frame share these codes with
-        /// the BioProbe board's download.
-        /// </summary>
-        private const byte TagsBatchRequestCode = 0x71;
-        private const byte TagRecordCode = 0x71;
-        private const byte TagsBatchEndCode = 0x72;
-
-        /// <summary>
-        /// A command frame in the form of the live diagnostics start frame (A5 05 A4 70 0D): 0xA5,
-        /// the length of the whole frame, 0xA4, the command code, its data and CR.
-        /// </summary>
-        private static byte[] CreateCommandFrame(byte ACode, byte[] AData)
-        {
-            List<byte> AFrame = new List<byte>() { 0xA5, (byte)(AData.Length + 5), 0xA4, ACode };
-            AFrame.AddRange(AData);
-            AFrame.Add(0x0D);
-            return AFrame.ToArray();
-        }
-
-        /// <summary>
-        /// One record frame's payload: the code, the record number (4 bytes, high first), the tag
-        /// ID (6 bytes, least significant first, as tTagClass.DoIsoTagIDToStr takes them), the
-        /// scan date and time (year - 2000, month, day, hour, minute, second), the temperature in
-        /// tenths of a degree Celsius (signed, high byte first, 0 for a tag without one), the
-        /// reader ID and the antenna ID. Null when the payload is not such a record.
-        /// </summary>
-        private static tDecodedTag DoDecodeTagRecord(byte[] APayload)
-        {
-            if ((APayload == null) || (APayload.Length != 21) || (APayload[0] != TagRecordCode)) return null;
-            try
-            {
-                tDecodedTag ATag = new tDecodedTag();
-                ATag.SerialNum = ((uint)APayload[1] << 24) | ((uint)APayload[2] << 16) | ((uint)APayload[3] << 8) | APayload[4];
-                for (int i = 10; i >= 5; i--) ATag.TagID = (ATag.TagID << 8) | APayload[i];
-                ATag.ScanDateTime = new DateTime(2000 + APayload[11], APayload[12], APayload[13], APayload[14], APayload[15], APayload[16]);
-                ATag.Temperature = ((short)((APayload[17] << 8) | APayload[18])) / 10.0;
-                ATag.ReaderID = APayload[19];
-                ATag.AntennaID = APayload[20];
-                return ATag;
-            }
-            catch (ArgumentOutOfRangeException) { return null; }
-        }
-
-        /// <summary>
-        /// Asks for the tags in batches of BlockSize records (16 on a modem link): the request is
-        /// a command frame holding the first record's index (4 bytes) and the number of records
-        /// (2 bytes), both high byte first. The logger answers with one record frame per tag and
-        /// then a batch end frame (0x72 and the number of records sent, 2 bytes). A batch whose
-        /// records did not all arrive is asked for again, up to three times. A batch shorter than
-        /// asked ends the download, as does reaching TagsMemorySize when the logger reported it
-        /// (0 means it is not known).
+        /// Downloads the tags in framed batches of BlockSize records (16 on a modem link) from the
+        /// first on, up to TagsMemorySize when the logger reported it (0 means it is not known).
         /// </summary>
         public static tCombinedDataReceivedEvent StartDownloadingTagsAsync(CancellationToken ct, ushort BlockSize, int TagsMemorySize, Action<byte> OnSendByte, Action<bool, string> OnStatusChanged, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
         {
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
-            {
-                bool IsSuccess = false;
-                string AErrorMessage = "BLE Data Logger not responding.";
-                uint ADownloaded = 0;
-                try
-                {
-                    OnStatusChanged?.Invoke(true, "Downloading tags...");
-                    int Attempts = 3;
-                    while (!ct.IsCancellationRequested)
-                    {
-                        ushort ACount = (BlockSize > 0) ? BlockSize : (ushort)1;
-                        if (TagsMemorySize > 0)
-                        {
-                            if (ADownloaded >= TagsMemorySize)
-                            {
-                                IsSuccess = true;
-                                break;
-                            }
-                            ACount = (ushort)Math.Min(ACount, TagsMemorySize - ADownloaded);
-                        }
-
-                        while (LowLevelRecQueue.TryDequeue(out _)) ;
-                        foreach (byte AByte in CreateCommandFrame(TagsBatchRequestCode, new byte[] {
-                            (byte)(ADownloaded >> 24), (byte)(ADownloaded >> 16), (byte)(ADownloaded >> 8), (byte)ADownloaded,
-                            (byte)(ACount >> 8), (byte)ACount }))
-                            OnSendByte?.Invoke(AByte);
-
-                        // The wait restarts with every frame received.
-                        List<tDecodedTag> ATagsList = new List<tDecodedTag>();
-                        int ASentCount = -1;
-                        DateTime LastReceived = DateTime.Now;
-                        while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(3000) > DateTime.Now))
-                        {
-                            if (LowLevelRecQueue.TryDequeue(out byte[] APayload))
-                            {
-                                LastReceived = DateTime.Now;
-                                tDecodedTag ATag = DoDecodeTagRecord(APayload);
-                                if (ATag != null) ATagsList.Add(ATag);
-                                else if ((APayload.Length == 3) && (APayload[0] == TagsBatchEndCode))
-                                {
-                                    ASentCount = (APayload[1] << 8) | APayload[2];
-                                    break;
-                                }
-                            }
-                            else Thread.Sleep(10);
-                        }
-                        if (ct.IsCancellationRequested) break;
-
-                        if ((ASentCount < 0) || (ASentCount != ATagsList.Count) || (ASentCount > ACount))
-                        {
-                            if (--Attempts <= 0)
-                            {
-                                if (ASentCount >= 0) AErrorMessage = "BLE Data Logger sent a damaged tag batch.";
-                                break;
-                            }
-                            continue;
-                        }
-                        Attempts = 3;
-
-                        if (ATagsList.Count > 0) OnTagsReceived?.Invoke(ATagsList);
-                        ADownloaded += (uint)ATagsList.Count;
-                        OnStatusChanged?.Invoke(true, "Downloaded " + ADownloaded.ToString() + ((TagsMemorySize > 0) ? " of " + TagsMemorySize.ToString() : "") + " tags...");
-
-                        if (ASentCount < ACount)
-                        {
-                            IsSuccess = true;
-                            break;
-                        }
-                    }
-                }
-                catch (Exception E) { IsSuccess = false; AErrorMessage = "Exception while downloading BLE Data Logger tags:\r\n" + E.Message; }
-                finally
-                {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; AErrorMessage = "Operation canceled."; }
-                    if (IsSuccess) AErrorMessage = string.Empty;
-                    OnStatusChanged?.Invoke(false, IsSuccess ? "Downloaded " + ADownloaded.ToString() + " tags." : AErrorMessage);
-                    OnComplete?.Invoke(IsSuccess, AErrorMessage);
-                }
-            });
-            return tCombinedDataReceivedEvent;
+            return SettingsManager_IS1001.DoStartDownloadingTags(ct, "BLE Data Logger", "Downloading tags...", "downloading BLE Data Logger tags", false, BlockSize, 0, TagsMemorySize, OnSendByte, OnStatusChanged, OnTagsReceived, OnComplete);
         }
         #endregion
     }

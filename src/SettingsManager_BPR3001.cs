@@ -555,84 +555,31 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Waits until the line has been quiet for 10 consecutive 10 ms polls, about 100 ms, and
-        /// throws away what arrived meanwhile, so a reply to earlier traffic is not taken for the
-        /// answer. False when cancelled.
-        /// </summary>
-        private static bool DoDiscardPendingLines(ConcurrentQueue<string> RecQueue, CancellationToken ct)
-        {
-            int i = 0;
-            while (i < 10)
-            {
-                i++;
-                Thread.Sleep(10);
-                if (ct.IsCancellationRequested) return false;
-                while (RecQueue.TryDequeue(out _)) i = 0;
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// The returned handlers must be attached to the port's receive events. OnComplete always
-        /// runs once, even on a cancel or an exception; it reports success only when the reader
-        /// ended its full status report.
+        /// Reads the full status report up to "INF: End Of Full Status Report". The returned
+        /// handlers must be attached to the port's receive events. OnComplete always runs once,
+        /// even on a cancel or an exception; it reports success only when the reader ended its
+        /// full status report.
         /// </summary>
         public static tCombinedDataReceivedEvent StartReadingSettingsAsync(CancellationToken ct, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, tSettings> OnComplete)
         {
             tSettings ASettings = new tSettings();
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            // A report that does not end within 10 s leaves the read unsuccessful, with whatever
+            // lines arrived parsed.
+            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "BPR 3001 reader", "INF: End Of Full Status Report", 10000, false, OnSendString, OnActiveChanged, (RecString) =>
             {
-                bool IsSuccess = false;
-                try
-                {
-                    OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
-
-                    DateTime Started = DateTime.Now;
-
-                    OnSendString?.Invoke("\rRFS\r");
-
-                    // A report that does not end within 10 s leaves the read unsuccessful, with
-                    // whatever lines arrived parsed.
-                    while ((!ct.IsCancellationRequested) &&
-                            (Started.AddMilliseconds(10000) > DateTime.Now))
-                    {
-                        if (RecQueue.TryDequeue(out string RecString))
-                        {
-                            if (RecString.Equals("INF: End Of Full Status Report"))
-                            {
-                                IsSuccess = true;
-                                break;
-                            }
-
-                            // The version and date/time lines go to the reader information; the
-                            // "Time Format" line is read by both.
-                            ASettings.ReaderInformation.ParseLine(RecString);
-                            ASettings.ParseValue(RecString);
-                        }
-                        else Thread.Sleep(50);
-                    }
-                    // A reader that answered but stopped before the end is told apart from one
-                    // that never answered, which the derived message reports.
-                    if (!IsSuccess && ASettings.AnyDetected) ASettings.ErrorMessage = "BPR 3001 reader did not complete its full status report.";
-                }
-                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading BPR 3001 reader settings:\r\n" + E.Message; }
-                finally
-                {
-                    // A cancellation replaces any exception text.
-                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, ASettings);
-                }
+                // The version and date/time lines go to the reader information; the "Time
+                // Format" line is read by both.
+                ASettings.ReaderInformation.ParseLine(RecString);
+                ASettings.ParseValue(RecString);
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                // A reader that answered but stopped before the end is told apart from one that
+                // never answered, which the derived message reports.
+                else if (!IsSuccess && ASettings.AnyDetected) ASettings.ErrorMessage = "BPR 3001 reader did not complete its full status report.";
+                OnComplete?.Invoke(IsSuccess, ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         /// <summary>
@@ -651,7 +598,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime Started = DateTime.Now;
                     OnSendString?.Invoke("SDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\r");
@@ -701,7 +648,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime Started = DateTime.Now;
                     OnSendString?.Invoke("FDP\r");
@@ -761,7 +708,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime LastReceived = DateTime.Now;
                     OnSendString?.Invoke("MFL\r");
@@ -810,7 +757,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime LastReceived = DateTime.Now;
                     OnSendString?.Invoke("MEE\r");

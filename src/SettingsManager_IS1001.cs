@@ -453,40 +453,22 @@ namespace DeviceMan
         {
             tSettings ASettings = new tSettings();
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            tDateTimeLines ADateTimeLines = new tDateTimeLines();
+            return DoStartReadingFullStatusReport(ct, "IS1001 reader", "READER: End Of Full Status Report", ReplyTimeout, true, OnSendString, OnActiveChanged, (RecString) =>
             {
-                bool IsSuccess = false;
-                try
-                {
-                    OnActiveChanged?.Invoke(true);
-                    tDateTimeLines ADateTimeLines = new tDateTimeLines();
-                    IsSuccess = DoReadFullStatusReport(ct, RecQueue, OnSendString, "READER: End Of Full Status Report", (RecString) =>
-                    {
-                        // The firmware and date/time lines go to the reader information rather
-                        // than to the parameters.
-                        if (RecString.Contains("  Reader Firmware Version:"))
-                            ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
-                        else if (ADateTimeLines.ParseLine(RecString))
-                            ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                        else ASettings.ParseValue(RecString);
-                    });
-                    if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TAppCode.IS1001_Reader;
-                }
-                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading IS1001 reader settings:\r\n" + E.Message; }
-                finally
-                {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, ASettings);
-                }
+                // The firmware and date/time lines go to the reader information rather than to
+                // the parameters.
+                if (RecString.Contains("  Reader Firmware Version:"))
+                    ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
+                else if (ADateTimeLines.ParseLine(RecString))
+                    ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
+                else ASettings.ParseValue(RecString);
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TAppCode.IS1001_Reader;
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke(IsSuccess, ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
@@ -559,25 +541,55 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Sends "\rRFS\r" and hands each line of the report to OnLine until the exact end line
-        /// AEndOfReport. True when the end line arrived.
+        /// Sends "\rRFS\r" once the line is quiet and hands each line of the report to OnLine
+        /// until the exact end line AEndOfReport. The report is waited for ATimeout ms, counted
+        /// again from each line when ARestartOnLine. OnComplete is always invoked exactly once,
+        /// with true when the end line arrived and the message of an exception or a cancel (null
+        /// without one). The caller must attach the returned handlers to the port's receive
+        /// events.
         /// </summary>
-        internal static bool DoReadFullStatusReport(CancellationToken ct, ConcurrentQueue<string> RecQueue, Action<string> OnSendString, string AEndOfReport, Action<string> OnLine)
+        internal static tCombinedDataReceivedEvent DoStartReadingFullStatusReport(CancellationToken ct, string ADeviceName, string AEndOfReport, int ATimeout, bool ARestartOnLine, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<string> OnLine, Action<bool, string> OnComplete)
         {
-            if (!DoWaitForQuietLine(ct, RecQueue)) return false;
-            DateTime LastReceived = DateTime.Now;
-            OnSendString?.Invoke("\rRFS\r");
-            while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
+            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
+
+            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
+            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
+            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
+            Task.Factory.StartNew(() =>
             {
-                if (RecQueue.TryDequeue(out string RecString))
+                bool IsSuccess = false;
+                string AErrorMessage = null;
+                try
                 {
-                    LastReceived = DateTime.Now;
-                    if (RecString.Equals(AEndOfReport)) return true;
-                    OnLine(RecString);
+                    OnActiveChanged?.Invoke(true);
+                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+                    DateTime LastReceived = DateTime.Now;
+                    OnSendString?.Invoke("\rRFS\r");
+                    while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ATimeout) > DateTime.Now))
+                    {
+                        if (RecQueue.TryDequeue(out string RecString))
+                        {
+                            if (ARestartOnLine) LastReceived = DateTime.Now;
+                            if (RecString.Equals(AEndOfReport))
+                            {
+                                IsSuccess = true;
+                                break;
+                            }
+                            OnLine(RecString);
+                        }
+                        else Thread.Sleep(50);
+                    }
                 }
-                else Thread.Sleep(50);
-            }
-            return false;
+                catch (Exception E) { IsSuccess = false; AErrorMessage = "Exception while reading " + ADeviceName + " settings:\r\n" + E.Message; }
+                finally
+                {
+                    if (ct.IsCancellationRequested) { IsSuccess = false; AErrorMessage = "Operation canceled."; }
+                    OnActiveChanged?.Invoke(false);
+                    OnComplete?.Invoke(IsSuccess, AErrorMessage);
+                }
+            });
+            return tCombinedDataReceivedEvent;
         }
 
         /// <summary>
@@ -615,11 +627,23 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Sends "SDT" with the date and time ("SDT2024-03-05,14:05:09\r"), then asks "RDT" and
-        /// succeeds when the clock the device reports is within a minute of the time sent, the
-        /// tolerance the settings read uses to call the clock correct.
+        /// The IS1001 family sets its clock with "SDT" and "RDT" sent one after the other, waits
+        /// for the reply from each line again and names the time set in its message.
         /// </summary>
         internal static DeviceManager_DataReceivedEventHandler DoStartSettingDateTime(CancellationToken ct, string ADeviceName, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
+        {
+            return DoStartSettingDateTime(ct, ADeviceName, "it", true, "", 0, ReplyTimeout, true, ADateTime, OnSendString, OnActiveChanged, OnComplete);
+        }
+
+        /// <summary>
+        /// Sends "SDT" with the date and time ("SDT2024-03-05,14:05:09\r"), APause ms later asks
+        /// "RDT", both after ALineStart, and succeeds when the clock the device reports is within
+        /// a minute of the time sent, the tolerance the settings read uses to call the clock
+        /// correct. The reply is waited for ATimeout ms, counted again from each line when
+        /// ARestartOnLine. AReporter names the device in the message of a clock not set ("it",
+        /// "the logger"); the message of a clock set gives the time when ANamesTime.
+        /// </summary>
+        internal static DeviceManager_DataReceivedEventHandler DoStartSettingDateTime(CancellationToken ct, string ADeviceName, string AReporter, bool ANamesTime, string ALineStart, int APause, int ATimeout, bool ARestartOnLine, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
         {
             ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
             Task.Factory.StartNew(() =>
@@ -632,23 +656,24 @@ namespace DeviceMan
                     if (!DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime Started = DateTime.Now;
-                    OnSendString?.Invoke("SDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture) + "\r");
-                    OnSendString?.Invoke("RDT\r");
+                    OnSendString?.Invoke(ALineStart + "SDT" + ADateTime.ToString("yyyy-MM-dd,HH:mm:ss", CultureInfo.InvariantCulture) + "\r");
+                    if (APause > 0) Thread.Sleep(APause);
+                    OnSendString?.Invoke(ALineStart + "RDT\r");
                     tDateTimeLines ADateTimeLines = new tDateTimeLines();
-                    DateTime LastReceived = DateTime.Now;
-                    while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ReplyTimeout) > DateTime.Now))
+                    DateTime LastReceived = ARestartOnLine ? DateTime.Now : Started;
+                    while ((!ct.IsCancellationRequested) && (LastReceived.AddMilliseconds(ATimeout) > DateTime.Now))
                     {
                         if (RecQueue.TryDequeue(out string RecString))
                         {
-                            LastReceived = DateTime.Now;
+                            if (ARestartOnLine) LastReceived = DateTime.Now;
                             if (ADateTimeLines.ParseLine(RecString) && (ADateTimeLines.PresentDateTime != DateTime.MinValue))
                             {
                                 DateTime AReaderDateTime = ADateTimeLines.PresentDateTime;
                                 // The device clock has moved on by the time taken since the set.
                                 DateTime AExpected = ADateTime + (DateTime.Now - Started);
                                 IsSuccess = Math.Abs((AReaderDateTime - AExpected).TotalMinutes) <= 1.0;
-                                AMessage = IsSuccess ? DoUpper(ADeviceName) + " date/time set to " + ADateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "." :
-                                                       DoUpper(ADeviceName) + " date/time was not set; it reports " + AReaderDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ".";
+                                AMessage = IsSuccess ? DoUpper(ADeviceName) + " date/time set" + (ANamesTime ? " to " + ADateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : "") + "." :
+                                                       DoUpper(ADeviceName) + " date/time was not set; " + AReporter + " reports " + AReaderDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ".";
                                 break;
                             }
                         }
@@ -814,15 +839,27 @@ namespace DeviceMan
         }
 
         /// <summary>
+        /// The IS1001 family's download from the bank position AStartPosition on, once the line
+        /// is quiet, with the device's memory named in its messages.
+        /// </summary>
+        internal static tCombinedDataReceivedEvent DoStartDownloadingTags(CancellationToken ct, string ADeviceName, ushort BlockSize, int AStartPosition, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
+        {
+            return DoStartDownloadingTags(ct, ADeviceName, "Downloading tags from " + ADeviceName + " memory...", "downloading tags from " + ADeviceName, true, BlockSize, AStartPosition, 0, OnSendByte, OnStatus, OnTagsReceived, OnComplete);
+        }
+
+        /// <summary>
         /// Asks for BlockSize records (16 on a modem link) from the bank position APosition on:
         /// the request is a command frame holding the position (4 bytes) and the number of
         /// records (2 bytes), both high byte first. The device answers with one record frame per
         /// tag and then a batch end frame (0x72 and the number of records sent, 2 bytes). Each
         /// batch goes to OnTagsReceived and the next one is asked from the position after it; a
         /// batch shorter than asked is the last. A batch whose records did not all arrive is asked
-        /// for again, up to three times.
+        /// for again, up to three times. ATagLimit, when above 0, is the number of tags the device
+        /// reported in its memory: no more are asked for, and the download ends when they have
+        /// come. AStatus is the first status shown and ADownloading names the download in the
+        /// message of an exception; the line is first let go quiet when AWaitForQuietLine.
         /// </summary>
-        internal static tCombinedDataReceivedEvent DoStartDownloadingTags(CancellationToken ct, string ADeviceName, ushort BlockSize, int AStartPosition, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
+        internal static tCombinedDataReceivedEvent DoStartDownloadingTags(CancellationToken ct, string ADeviceName, string AStatus, string ADownloading, bool AWaitForQuietLine, ushort BlockSize, int AStartPosition, int ATagLimit, Action<byte> OnSendByte, Action<bool, string> OnStatus, Action<List<tDecodedTag>> OnTagsReceived, Action<bool, string> OnComplete)
         {
             ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
             ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
@@ -836,13 +873,23 @@ namespace DeviceMan
                 int ADownloaded = 0;
                 try
                 {
-                    OnStatus?.Invoke(true, "Downloading tags from " + ADeviceName + " memory...");
-                    if (!DoWaitForQuietLine(ct, RecQueue)) return;
+                    OnStatus?.Invoke(true, AStatus);
+                    if (AWaitForQuietLine && !DoWaitForQuietLine(ct, RecQueue)) return;
 
-                    ushort ACount = (BlockSize > 0) ? BlockSize : (ushort)1;
                     int Attempts = 3;
                     while (!ct.IsCancellationRequested)
                     {
+                        ushort ACount = (BlockSize > 0) ? BlockSize : (ushort)1;
+                        if (ATagLimit > 0)
+                        {
+                            if (ADownloaded >= ATagLimit)
+                            {
+                                IsSuccess = true;
+                                AMessage = string.Empty;
+                                break;
+                            }
+                            ACount = (ushort)Math.Min(ACount, ATagLimit - ADownloaded);
+                        }
                         int APosition = AStartPosition + ADownloaded;
                         while (LowLevelRecQueue.TryDequeue(out _)) ;
                         foreach (byte AByte in CreateCommandFrame(CommandReadTags, (byte)(APosition >> 24), (byte)(APosition >> 16), (byte)(APosition >> 8), (byte)APosition, (byte)(ACount >> 8), (byte)ACount))
@@ -882,7 +929,7 @@ namespace DeviceMan
 
                         if (ATagsList.Count > 0) OnTagsReceived?.Invoke(ATagsList);
                         ADownloaded += ATagsList.Count;
-                        OnStatus?.Invoke(true, "Downloaded " + ADownloaded.ToString() + " tags...");
+                        OnStatus?.Invoke(true, "Downloaded " + ADownloaded.ToString() + ((ATagLimit > 0) ? " of " + ATagLimit.ToString() : "") + " tags...");
                         if (ASentCount < ACount)
                         {
                             IsSuccess = true;
@@ -891,7 +938,7 @@ namespace DeviceMan
                         }
                     }
                 }
-                catch (Exception E) { IsSuccess = false; AMessage = "Exception while downloading tags from " + ADeviceName + ":\r\n" + E.Message; }
+                catch (Exception E) { IsSuccess = false; AMessage = "Exception while " + ADownloading + ":\r\n" + E.Message; }
                 finally
                 {
                     if (ct.IsCancellationRequested) { IsSuccess = false; AMessage = "Operation canceled."; }

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using static DeviceMan.MainForm;
 
 namespace DeviceMan
@@ -457,52 +455,34 @@ namespace DeviceMan
         {
             tSettings ASettings = new tSettings();
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
+            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "IS1001-MC Master Controller", "CONTROLLER: End Of Full Status Report", SettingsManager_IS1001.ReplyTimeout, true, OnSendString, OnActiveChanged, (RecString) =>
             {
-                bool IsSuccess = false;
-                try
+                int ANode = Array.FindIndex(Enumerable.Range(0, 12).ToArray(), i => RecString.Contains("  " + NodeStr(i) + " Firmware Version:"));
+                if (RecString.Contains("  Controller Firmware Version:"))
                 {
-                    OnActiveChanged?.Invoke(true);
-                    SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
-                    IsSuccess = SettingsManager_IS1001.DoReadFullStatusReport(ct, RecQueue, OnSendString, "CONTROLLER: End Of Full Status Report", (RecString) =>
-                    {
-                        int ANode = Array.FindIndex(Enumerable.Range(0, 12).ToArray(), i => RecString.Contains("  " + NodeStr(i) + " Firmware Version:"));
-                        if (RecString.Contains("  Controller Firmware Version:"))
-                        {
-                            ASettings.ControllerInformation.ParseFirmwareVersionLine(RecString);
-                            ASettings.DeviceFirmware.ParseValue(RecString);
-                        }
-                        else if (RecString.Contains("  Gateway Firmware Version:"))
-                        {
-                            ASettings.GatewayInformation.ParseFirmwareVersionLine(RecString);
-                            if (ASettings.GatewayInformation.FirmwareVersionAvailable) ASettings.GatewayInformation.AppCode = TS19.TAppCode.ac1001GATEWAY_6208;
-                        }
-                        else if (ANode >= 0)
-                        {
-                            ASettings.NodeReaderInformation[ANode].ParseFirmwareVersionLine(RecString);
-                            if (ASettings.NodeReaderInformation[ANode].FirmwareVersionAvailable) ASettings.NodeReaderInformation[ANode].AppCode = TS19.TAppCode.ac1001DUAL1002DIRECTBOARD_6192;
-                        }
-                        else if (ADateTimeLines.ParseLine(RecString))
-                            ASettings.ControllerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                        else ASettings.ParseValue(RecString);
-                    });
-                    if (IsSuccess) ASettings.ControllerInformation.AppCode = TS19.TAppCode.ac1001MASTERCONTROLLER_I_6176;
+                    ASettings.ControllerInformation.ParseFirmwareVersionLine(RecString);
+                    ASettings.DeviceFirmware.ParseValue(RecString);
                 }
-                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading IS1001-MC Master Controller settings:\r\n" + E.Message; }
-                finally
+                else if (RecString.Contains("  Gateway Firmware Version:"))
                 {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, ASettings);
+                    ASettings.GatewayInformation.ParseFirmwareVersionLine(RecString);
+                    if (ASettings.GatewayInformation.FirmwareVersionAvailable) ASettings.GatewayInformation.AppCode = TS19.TAppCode.ac1001GATEWAY_6208;
                 }
+                else if (ANode >= 0)
+                {
+                    ASettings.NodeReaderInformation[ANode].ParseFirmwareVersionLine(RecString);
+                    if (ASettings.NodeReaderInformation[ANode].FirmwareVersionAvailable) ASettings.NodeReaderInformation[ANode].AppCode = TS19.TAppCode.ac1001DUAL1002DIRECTBOARD_6192;
+                }
+                else if (ADateTimeLines.ParseLine(RecString))
+                    ASettings.ControllerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
+                else ASettings.ParseValue(RecString);
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (IsSuccess) ASettings.ControllerInformation.AppCode = TS19.TAppCode.ac1001MASTERCONTROLLER_I_6176;
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke(IsSuccess, ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)

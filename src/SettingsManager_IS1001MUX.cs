@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using static DeviceMan.MainForm;
 
 namespace DeviceMan
@@ -517,44 +515,26 @@ namespace DeviceMan
         {
             tSettings ASettings = new tSettings();
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
+            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "IS1001-MUX reader", "READER: End Of Full Status Report", SettingsManager_IS1001.ReplyTimeout, true, OnSendString, OnActiveChanged, (RecString) =>
             {
-                bool IsSuccess = false;
-                try
+                if (RecString.Contains("  Reader Firmware Version:"))
+                    ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
+                else if (RecString.Contains("  ASB Board Firmware Version:"))
                 {
-                    OnActiveChanged?.Invoke(true);
-                    SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
-                    IsSuccess = SettingsManager_IS1001.DoReadFullStatusReport(ct, RecQueue, OnSendString, "READER: End Of Full Status Report", (RecString) =>
-                    {
-                        if (RecString.Contains("  Reader Firmware Version:"))
-                            ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
-                        else if (RecString.Contains("  ASB Board Firmware Version:"))
-                        {
-                            ASettings.ASBBoardInformation.ParseFirmwareVersionLine(RecString);
-                            if (ASettings.ASBBoardInformation.FirmwareVersionAvailable)
-                                ASettings.ASBBoardInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX_ASB;
-                        }
-                        else if (ADateTimeLines.ParseLine(RecString))
-                            ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                        else ASettings.ParseValue(RecString);
-                    });
-                    if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX;
+                    ASettings.ASBBoardInformation.ParseFirmwareVersionLine(RecString);
+                    if (ASettings.ASBBoardInformation.FirmwareVersionAvailable)
+                        ASettings.ASBBoardInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX_ASB;
                 }
-                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading IS1001-MUX reader settings:\r\n" + E.Message; }
-                finally
-                {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, ASettings);
-                }
+                else if (ADateTimeLines.ParseLine(RecString))
+                    ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
+                else ASettings.ParseValue(RecString);
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (IsSuccess) ASettings.ReaderInformation.AppCode = (ushort)TS19.TApplication.TApplicationCode.AC_IS1001_MUX;
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke(IsSuccess, ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)

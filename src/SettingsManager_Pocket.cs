@@ -103,23 +103,6 @@ namespace DeviceMan
         }
 
         /// <summary>
-        /// Waits until the line has been quiet for 10 consecutive 10 ms polls, about 100 ms, and
-        /// throws away what arrived meanwhile. False when cancelled.
-        /// </summary>
-        private static bool DoDiscardPendingLines(ConcurrentQueue<string> RecQueue, CancellationToken ct)
-        {
-            int i = 0;
-            while (i < 10)
-            {
-                i++;
-                Thread.Sleep(10);
-                if (ct.IsCancellationRequested) return false;
-                while (RecQueue.TryDequeue(out _)) i = 0;
-            }
-            return true;
-        }
-
-        /// <summary>
         /// ESC then CR, 200 ms apart, as the Tag Memory Manager opens the menu.
         /// </summary>
         private static void DoOpenMenu(Action<byte> OnSendByte)
@@ -143,7 +126,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime Started = DateTime.Now;
                     DoOpenMenu(OnSendByte);
@@ -185,7 +168,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime Started = DateTime.Now;
                     DoOpenMenu(OnSendByte);
@@ -264,7 +247,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime LastReceived = DateTime.Now;
                     DoOpenMenu(OnSendByte);
@@ -322,7 +305,7 @@ namespace DeviceMan
                 try
                 {
                     OnActiveChanged?.Invoke(true);
-                    if (!DoDiscardPendingLines(RecQueue, ct)) return;
+                    if (!SettingsManager_IS1001.DoWaitForQuietLine(ct, RecQueue)) return;
 
                     DateTime LastReceived = DateTime.Now;
                     DoOpenMenu(OnSendByte);
