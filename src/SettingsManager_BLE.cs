@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using static DeviceMan.MainForm;
 
@@ -54,31 +53,6 @@ namespace DeviceMan
             public override string[] Values => new string[] { "Disabled", "Enabled" };
             public override string Command(bool AValue) => "CTL" + (AValue ? "1" : "0") + "\r";
             public override string[] ParsingStrings => new string[] { "  Tag Comm. To Serial Port:" };
-        }
-
-        /// <summary>
-        /// Unique Mode
-        /// </summary>
-        public class tUniqueMode : SettingsManager_ChoiceParam
-        {
-            public override string Title => "Unique Mode:";
-            public override string[] Values => new string[] { "Disabled", "Enabled", "Delayed" };
-            public override string Command(decimal AValue) => "EUM" + ((int)AValue).ToString() + "\r";
-            public override string[] ParsingStrings => new string[] { "  Unique Mode:" };
-        }
-
-        /// <summary>
-        /// Unique Delay in seconds.
-        /// </summary>
-        public class tUniqueDelay : SettingsManager_IntParam
-        {
-            public override string Title => "Unique Delay (s):";
-            public override decimal MinimumValue => 1;
-            public override decimal MaximumValue => 255;
-            public override decimal DefaultValue => 10;
-            public override string Command(decimal AValue) => "EUD" + ((int)AValue).ToString() + "\r";
-            public override string[] ParsingUnits => new string[] { "Sec" };
-            public override string[] ParsingStrings => new string[] { "  Unique Delay:" };
         }
 
         /// <summary>
@@ -158,14 +132,14 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "  Tags In Memory:" };
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tTagDisplayFormat TagDisplayFormat = new tTagDisplayFormat();
             public tTagOutputFormat TagOutputFormat = new tTagOutputFormat();
             public tTagsToLocalPort TagsToLocalPort = new tTagsToLocalPort();
-            public tUniqueMode UniqueMode = new tUniqueMode();
-            public tUniqueDelay UniqueDelay = new tUniqueDelay();
+            public SettingsManager_BPR3001.tUniqueMode UniqueMode = new SettingsManager_BPR3001.tUniqueMode();
+            public SettingsManager_BPR3001.tUniqueDelay UniqueDelay = new SettingsManager_BPR3001.tUniqueDelay();
             public tReaderIdlingTime ReaderIdlingTime = new tReaderIdlingTime();
             public tStatusReportDelay StatusReportDelay = new tStatusReportDelay();
             public tNoiseReportDelay NoiseReportDelay = new tNoiseReportDelay();
@@ -178,9 +152,7 @@ namespace DeviceMan
             /// settings read checks and the tags in memory the download needs. Only these are
             /// matched against the report and decide the Detected and Valid results.
             /// </summary>
-            private List<SettingsManager_BaseParam> ParamsList;
-
-            public tSettings(tReader.ReaderType AReaderType)
+            public tSettings(tReader.ReaderType AReaderType) : base("BLE Data Logger", true)
             {
                 switch (AReaderType)
                 {
@@ -204,30 +176,7 @@ namespace DeviceMan
                 }
             }
 
-            /// <summary>
-            /// This is set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
             public tVelnoriaReaderInformation LoggerInformation = new tVelnoriaReaderInformation();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    // An explicit error message wins; otherwise the checks run from no parameter
-                    // detected, to some missing, to some reported not available.
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "Attached BLE Data Logger not responding.";
-                    if (!AllDetected) return "Connected BLE Data Logger firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some BLE Data Logger settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>
@@ -239,32 +188,10 @@ namespace DeviceMan
         public static tCombinedDataReceivedEvent StartReadingSettingsAsync(CancellationToken ct, tReader.ReaderType AReaderType, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<tSettings> OnComplete)
         {
             tSettings ASettings = new tSettings(AReaderType);
-            ASettings.SettingsChecked = true;
-            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
             // The report comes over the slower BLE link, so it is given 30 s. The pending lines
             // thrown away first are such as the logger's notice that the direct channel closed or
-            // the last lines of the attached reader.
-            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "BLE Data Logger", "LOGGER: End Of Full Status Report", 30000, false, OnSendString, OnActiveChanged, (RecString) =>
-            {
-                if (RecString.Contains("  Logger Firmware Version:"))
-                    ASettings.LoggerInformation.ParseFirmwareVersionLine(RecString);
-                else
-                {
-                    ADateTimeLines.ParseLine(RecString);
-                    ASettings.ParseValue(RecString);
-                }
-            }, (IsSuccess, AErrorMessage) =>
-            {
-                // AppCode (6230, the BLE Data Logger firmware) is set only when the end of the
-                // report arrived.
-                if (IsSuccess)
-                {
-                    ASettings.LoggerInformation.AppCode = 6230;
-                    ASettings.LoggerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                }
-                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
-                OnComplete?.Invoke(ASettings);
-            });
+            // the last lines of the attached reader. AppCode 6230 is the BLE Data Logger firmware.
+            return SettingsManager_IS1001.DoStartReadingSettings(ct, "BLE Data Logger", "LOGGER: End Of Full Status Report", 30000, ASettings, ASettings.LoggerInformation, "  Logger Firmware Version:", 6230, OnSendString, OnActiveChanged, () => OnComplete?.Invoke(ASettings));
         }
 
         /// <summary>

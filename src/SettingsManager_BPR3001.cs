@@ -475,7 +475,7 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "  Store VTT To Memory:" };
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tOperationMode OperationMode = new tOperationMode();
@@ -514,8 +514,7 @@ namespace DeviceMan
             public tStoreTagsToMemory StoreTagsToMemory = new tStoreTagsToMemory();
             public tStoreVTTToMemory StoreVTTToMemory = new tStoreVTTToMemory();
 
-            private List<SettingsManager_BaseParam> ParamsList;
-            public tSettings()
+            public tSettings() : base("BPR 3001 reader", true)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -528,30 +527,7 @@ namespace DeviceMan
                     PresentFileNumber, StoreTagsToMemory, StoreVTTToMemory };
             }
 
-            /// <summary>
-            /// Set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
             public tBPR3001ReaderInformation ReaderInformation = new tBPR3001ReaderInformation();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    // An explicit error message wins; otherwise the checks run from no parameter
-                    // detected, to some missing, to some reported not available.
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "Attached BPR 3001 reader not responding.";
-                    if (!AllDetected) return "Connected BPR 3001 reader firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some BPR 3001 reader settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>

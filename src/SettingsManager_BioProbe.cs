@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using static DeviceMan.MainForm;
 
@@ -65,7 +64,7 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "  Tags In Memory:" };
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tReaderID ReaderID = new tReaderID();
@@ -73,8 +72,7 @@ namespace DeviceMan
             public tStatusReportsDelay StatusReportsDelay = new tStatusReportsDelay();
             public tTagsMemoryCount TagsMemoryCount = new tTagsMemoryCount();
 
-            private List<SettingsManager_BaseParam> ParamsList;
-            public tSettings()
+            public tSettings() : base("BioProbe board", true)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -84,30 +82,7 @@ namespace DeviceMan
                     TagsMemoryCount };
             }
 
-            /// <summary>
-            /// Set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
             public tVelnoriaReaderInformation ReaderInformation = new tVelnoriaReaderInformation();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    // An explicit error message wins; otherwise the checks run from no parameter
-                    // detected, to some missing, to some reported not available.
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "Attached BioProbe board not responding.";
-                    if (!AllDetected) return "Connected BioProbe board firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some BioProbe board settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>
@@ -118,28 +93,8 @@ namespace DeviceMan
         public static tCombinedDataReceivedEvent StartReadingSettingsAsync(CancellationToken ct, Action<byte> OnSendByte, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<tSettings> OnComplete)
         {
             tSettings ASettings = new tSettings();
-            ASettings.SettingsChecked = true;
-            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
-            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "BioProbe board", "INF: End Of Full Status Report", 10000, false, OnSendString, OnActiveChanged, (RecString) =>
-            {
-                if (RecString.Contains("  Application Version:"))
-                    ASettings.ReaderInformation.ParseFirmwareVersionLine(RecString);
-                else
-                {
-                    ADateTimeLines.ParseLine(RecString);
-                    ASettings.ParseValue(RecString);
-                }
-            }, (IsSuccess, AErrorMessage) =>
-            {
-                // A report that does not end within 10 s leaves AppCode (0x1858) unset.
-                if (IsSuccess)
-                {
-                    ASettings.ReaderInformation.AppCode = 0x1858;
-                    ASettings.ReaderInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                }
-                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
-                OnComplete?.Invoke(ASettings);
-            });
+            // A report that does not end within 10 s leaves AppCode (0x1858) unset.
+            return SettingsManager_IS1001.DoStartReadingSettings(ct, "BioProbe board", "INF: End Of Full Status Report", 10000, ASettings, ASettings.ReaderInformation, "  Application Version:", 0x1858, OnSendString, OnActiveChanged, () => OnComplete?.Invoke(ASettings));
         }
 
         /// <summary>

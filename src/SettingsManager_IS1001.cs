@@ -327,7 +327,7 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "  Store Status Reports To Memory:" };
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tReaderID ReaderID = new tReaderID();
@@ -368,13 +368,7 @@ namespace DeviceMan
             public tStoreVTTToMemory StoreVTTToMemory = new tStoreVTTToMemory();
             public tStoreStatRepMemory StoreStatRepMemory = new tStoreStatRepMemory();
 
-            /// <summary>
-            /// These are the parameters that incoming status lines are matched against, and they
-            /// decide the Detected and Valid results.
-            /// </summary>
-            private List<SettingsManager_BaseParam> ParamsList;
-
-            public tSettings()
+            public tSettings() : base("IS1001 reader", false)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -417,30 +411,7 @@ namespace DeviceMan
                     StoreStatRepMemory };
             }
 
-            /// <summary>
-            /// This is set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
             public tVelnoriaReaderInformation ReaderInformation = new tVelnoriaReaderInformation();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    // An explicit error, such as an exception or a cancellation, takes precedence
-                    // over the messages derived from detection.
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "IS1001 reader not responding.";
-                    if (!AllDetected) return "Connected IS1001 reader firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some IS1001 reader settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>
@@ -590,6 +561,38 @@ namespace DeviceMan
                 }
             });
             return tCombinedDataReceivedEvent;
+        }
+
+        /// <summary>
+        /// Reads the settings from the full status report as the BLE Data Logger and the BioProbe
+        /// board give it: the firmware line AFirmwareLine goes to AInformation and every other
+        /// line, the clock lines too, to the parameters. Only when the end line arrived does
+        /// AInformation get AAppCode and the clock the report gave. OnComplete is always invoked
+        /// exactly once.
+        /// </summary>
+        internal static tCombinedDataReceivedEvent DoStartReadingSettings(CancellationToken ct, string ADeviceName, string AEndOfReport, int ATimeout, SettingsManager_BaseSettings ASettings, tVelnoriaReaderInformation AInformation, string AFirmwareLine, ushort AAppCode, Action<string> OnSendString, Action<bool> OnActiveChanged, Action OnComplete)
+        {
+            ASettings.SettingsChecked = true;
+            tDateTimeLines ADateTimeLines = new tDateTimeLines();
+            return DoStartReadingFullStatusReport(ct, ADeviceName, AEndOfReport, ATimeout, false, OnSendString, OnActiveChanged, (RecString) =>
+            {
+                if (RecString.Contains(AFirmwareLine))
+                    AInformation.ParseFirmwareVersionLine(RecString);
+                else
+                {
+                    ADateTimeLines.ParseLine(RecString);
+                    ASettings.ParseValue(RecString);
+                }
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (IsSuccess)
+                {
+                    AInformation.AppCode = AAppCode;
+                    AInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
+                }
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke();
+            });
         }
 
         /// <summary>

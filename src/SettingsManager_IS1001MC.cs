@@ -343,7 +343,7 @@ namespace DeviceMan
             public readonly string GroupKey3 = "IS1001MC_NodeParameters";
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tControllerID ControllerID = new tControllerID();
@@ -382,9 +382,7 @@ namespace DeviceMan
             /// the Detected and Valid results. UniqueMode and UniqueDelay are reported per node
             /// only, and the node select is no setting of the controller.
             /// </summary>
-            private List<SettingsManager_BaseParam> ParamsList;
-
-            public tSettings()
+            public tSettings() : base("IS1001-MC Master Controller", false)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -415,34 +413,14 @@ namespace DeviceMan
                     DeviceFirmware };
             }
 
-            /// <summary>
-            /// This is set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString)
+            public override void ParseValue(string AString)
             {
-                foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString);
+                base.ParseValue(AString);
                 foreach (tNodeSettings x in NodeSettings) x.ParseValue(AString);
             }
             public tVelnoriaReaderInformation ControllerInformation = new tVelnoriaReaderInformation();
             public tVelnoriaReaderInformation GatewayInformation = new tVelnoriaReaderInformation();
             public tVelnoriaReaderInformation[] NodeReaderInformation = Enumerable.Range(0, 12).Select(i => new tVelnoriaReaderInformation()).ToArray();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "IS1001-MC Master Controller not responding.";
-                    if (!AllDetected) return "Connected IS1001-MC Master Controller firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some IS1001-MC Master Controller settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>

@@ -397,7 +397,7 @@ namespace DeviceMan
             }
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public SettingsManager_IS1001.tReaderID ReaderID = new SettingsManager_IS1001.tReaderID();
@@ -439,9 +439,7 @@ namespace DeviceMan
             /// and Valid results. ExciterLevel, UniqueMode and UniqueDelay are left out: the
             /// reader reports them per antenna only.
             /// </summary>
-            private List<SettingsManager_BaseParam> ParamsList;
-
-            public tSettings()
+            public tSettings() : base("IS1001-MUX reader", false)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -477,32 +475,11 @@ namespace DeviceMan
                 foreach (tAntennaSettings AAntenna in AntennaSettings) ParamsList.AddRange(AAntenna.Settings);
             }
 
-            /// <summary>
-            /// This is set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
             public tVelnoriaReaderInformation ReaderInformation = new tVelnoriaReaderInformation();
             /// <summary>
             /// The ASB board inside the reader, updated with its own firmware.
             /// </summary>
             public tVelnoriaReaderInformation ASBBoardInformation = new tVelnoriaReaderInformation();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "IS1001-MUX reader not responding.";
-                    if (!AllDetected) return "Connected IS1001-MUX reader firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some IS1001-MUX reader settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using static DeviceMan.MainForm;
@@ -60,15 +59,14 @@ namespace DeviceMan
             public override string[] ParsingStrings => new string[] { "  Store Temperature:" };
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tBioThermDetection BioThermDetection = new tBioThermDetection();
             public tMemoryEnabled MemoryEnabled = new tMemoryEnabled();
             public tStoreTempToMemoryEnabled StoreTempToMemoryEnabled = new tStoreTempToMemoryEnabled();
 
-            private List<SettingsManager_BaseParam> ParamsList;
-            public tSettings()
+            public tSettings() : base("Pocket reader", true)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -77,29 +75,6 @@ namespace DeviceMan
                     StoreTempToMemoryEnabled };
             }
 
-            /// <summary>
-            /// Set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString) { foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString); }
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    // An explicit error message wins; otherwise the checks run from no parameter
-                    // detected, to some missing, to some reported not available.
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "Attached Pocket reader not responding.";
-                    if (!AllDetected) return "Connected Pocket reader firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some Pocket reader settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>
