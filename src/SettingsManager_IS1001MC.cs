@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using static DeviceMan.MainForm;
 
 namespace DeviceMan
@@ -345,7 +343,7 @@ namespace DeviceMan
             public readonly string GroupKey3 = "IS1001MC_NodeParameters";
         }
 
-        public class tSettings
+        public class tSettings : SettingsManager_BaseSettings
         {
             // params
             public tControllerID ControllerID = new tControllerID();
@@ -384,9 +382,7 @@ namespace DeviceMan
             /// the Detected and Valid results. UniqueMode and UniqueDelay are reported per node
             /// only, and the node select is no setting of the controller.
             /// </summary>
-            private List<SettingsManager_BaseParam> ParamsList;
-
-            public tSettings()
+            public tSettings() : base("IS1001-MC Master Controller", false)
             {
                 ParamsList = new List<SettingsManager_BaseParam>() {
                     // params
@@ -417,34 +413,14 @@ namespace DeviceMan
                     DeviceFirmware };
             }
 
-            /// <summary>
-            /// This is set as soon as a read starts, whatever its outcome.
-            /// </summary>
-            public bool SettingsChecked = false;
-            public bool AllDetected => ParamsList.All(x => x.ParamDetected);
-            public bool AnyDetected => ParamsList.Any(x => x.ParamDetected);
-            public bool AllValid => ParamsList.All(x => x.ParamValid);
-            public void ParseValue(string AString)
+            public override void ParseValue(string AString)
             {
-                foreach (SettingsManager_BaseParam x in ParamsList) x.ParseValue(AString);
+                base.ParseValue(AString);
                 foreach (tNodeSettings x in NodeSettings) x.ParseValue(AString);
             }
             public tVelnoriaReaderInformation ControllerInformation = new tVelnoriaReaderInformation();
             public tVelnoriaReaderInformation GatewayInformation = new tVelnoriaReaderInformation();
             public tVelnoriaReaderInformation[] NodeReaderInformation = Enumerable.Range(0, 12).Select(i => new tVelnoriaReaderInformation()).ToArray();
-            private string errorMessage = string.Empty;
-            public string ErrorMessage
-            {
-                get
-                {
-                    if (errorMessage.Length > 0) return errorMessage;
-                    if (!AnyDetected) return "IS1001-MC Master Controller not responding.";
-                    if (!AllDetected) return "Connected IS1001-MC Master Controller firmware version is outdated or not supported by Velnoria Device Manager.";
-                    if (!AllValid) return "Some IS1001-MC Master Controller settings were reported not available.";
-                    return "Unknown error.";
-                }
-                set { errorMessage = value; }
-            }
         }
 
         /// <summary>
@@ -457,52 +433,34 @@ namespace DeviceMan
         {
             tSettings ASettings = new tSettings();
             ASettings.SettingsChecked = true;
-            ConcurrentQueue<string> RecQueue = new ConcurrentQueue<string>();
-            ConcurrentQueue<byte[]> LowLevelRecQueue = new ConcurrentQueue<byte[]>();
-
-            tCombinedDataReceivedEvent tCombinedDataReceivedEvent = new tCombinedDataReceivedEvent();
-            tCombinedDataReceivedEvent.DataReceivedEvent = new DeviceManager_DataReceivedEventHandler((AString) => RecQueue.Enqueue(AString));
-            tCombinedDataReceivedEvent.LowLevelDataReceivedEvent = new DeviceManager_LowLevelDataReceivedEventHandler((ABuffer) => LowLevelRecQueue.Enqueue(ABuffer));
-            Task.Factory.StartNew(() =>
+            SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
+            return SettingsManager_IS1001.DoStartReadingFullStatusReport(ct, "IS1001-MC Master Controller", "CONTROLLER: End Of Full Status Report", SettingsManager_IS1001.ReplyTimeout, true, OnSendString, OnActiveChanged, (RecString) =>
             {
-                bool IsSuccess = false;
-                try
+                int ANode = Array.FindIndex(Enumerable.Range(0, 12).ToArray(), i => RecString.Contains("  " + NodeStr(i) + " Firmware Version:"));
+                if (RecString.Contains("  Controller Firmware Version:"))
                 {
-                    OnActiveChanged?.Invoke(true);
-                    SettingsManager_IS1001.tDateTimeLines ADateTimeLines = new SettingsManager_IS1001.tDateTimeLines();
-                    IsSuccess = SettingsManager_IS1001.DoReadFullStatusReport(ct, RecQueue, OnSendString, "CONTROLLER: End Of Full Status Report", (RecString) =>
-                    {
-                        int ANode = Array.FindIndex(Enumerable.Range(0, 12).ToArray(), i => RecString.Contains("  " + NodeStr(i) + " Firmware Version:"));
-                        if (RecString.Contains("  Controller Firmware Version:"))
-                        {
-                            ASettings.ControllerInformation.ParseFirmwareVersionLine(RecString);
-                            ASettings.DeviceFirmware.ParseValue(RecString);
-                        }
-                        else if (RecString.Contains("  Gateway Firmware Version:"))
-                        {
-                            ASettings.GatewayInformation.ParseFirmwareVersionLine(RecString);
-                            if (ASettings.GatewayInformation.FirmwareVersionAvailable) ASettings.GatewayInformation.AppCode = TS19.TAppCode.ac1001GATEWAY_6208;
-                        }
-                        else if (ANode >= 0)
-                        {
-                            ASettings.NodeReaderInformation[ANode].ParseFirmwareVersionLine(RecString);
-                            if (ASettings.NodeReaderInformation[ANode].FirmwareVersionAvailable) ASettings.NodeReaderInformation[ANode].AppCode = TS19.TAppCode.ac1001DUAL1002DIRECTBOARD_6192;
-                        }
-                        else if (ADateTimeLines.ParseLine(RecString))
-                            ASettings.ControllerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
-                        else ASettings.ParseValue(RecString);
-                    });
-                    if (IsSuccess) ASettings.ControllerInformation.AppCode = TS19.TAppCode.ac1001MASTERCONTROLLER_I_6176;
+                    ASettings.ControllerInformation.ParseFirmwareVersionLine(RecString);
+                    ASettings.DeviceFirmware.ParseValue(RecString);
                 }
-                catch (Exception E) { IsSuccess = false; ASettings.ErrorMessage = "Exception while reading IS1001-MC Master Controller settings:\r\n" + E.Message; }
-                finally
+                else if (RecString.Contains("  Gateway Firmware Version:"))
                 {
-                    if (ct.IsCancellationRequested) { IsSuccess = false; ASettings.ErrorMessage = "Operation canceled."; }
-                    OnActiveChanged?.Invoke(false);
-                    OnComplete?.Invoke(IsSuccess, ASettings);
+                    ASettings.GatewayInformation.ParseFirmwareVersionLine(RecString);
+                    if (ASettings.GatewayInformation.FirmwareVersionAvailable) ASettings.GatewayInformation.AppCode = TS19.TAppCode.ac1001GATEWAY_6208;
                 }
+                else if (ANode >= 0)
+                {
+                    ASettings.NodeReaderInformation[ANode].ParseFirmwareVersionLine(RecString);
+                    if (ASettings.NodeReaderInformation[ANode].FirmwareVersionAvailable) ASettings.NodeReaderInformation[ANode].AppCode = TS19.TAppCode.ac1001DUAL1002DIRECTBOARD_6192;
+                }
+                else if (ADateTimeLines.ParseLine(RecString))
+                    ASettings.ControllerInformation.PresentDateTime = ADateTimeLines.PresentDateTime;
+                else ASettings.ParseValue(RecString);
+            }, (IsSuccess, AErrorMessage) =>
+            {
+                if (IsSuccess) ASettings.ControllerInformation.AppCode = TS19.TAppCode.ac1001MASTERCONTROLLER_I_6176;
+                else if (AErrorMessage != null) ASettings.ErrorMessage = AErrorMessage;
+                OnComplete?.Invoke(IsSuccess, ASettings);
             });
-            return tCombinedDataReceivedEvent;
         }
 
         public static DeviceManager_DataReceivedEventHandler StartSettingDateTimeAsync(CancellationToken ct, DateTime ADateTime, Action<string> OnSendString, Action<bool> OnActiveChanged, Action<bool, string> OnComplete)
