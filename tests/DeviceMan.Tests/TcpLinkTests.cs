@@ -3,25 +3,16 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using DeviceMan;
 using Xunit;
+using static DeviceMan.Tests.tJobsRig;
 
 namespace DeviceMan.Tests
 {
   // The TCP/IP connect job: TCPPortClass against a listener on this machine.
   public class TcpLinkTests
   {
-    static bool WaitFor(Func<bool> ACondition, int AMilliseconds = 5000) {
-      var ADeadline = DateTime.Now.AddMilliseconds(AMilliseconds);
-      while (DateTime.Now < ADeadline) {
-        if (ACondition()) return true;
-        Thread.Sleep(20);
-      }
-      return ACondition();
-    }
-
     static string ReadFromPeer(NetworkStream AStream, int ACount) {
       var ABuffer = new byte[ACount];
       int ARead = 0;
@@ -42,7 +33,7 @@ namespace DeviceMan.Tests
       try {
         APort.DoStart(new tTCPPortParameters { AAddress = "127.0.0.1", APort = ((IPEndPoint)AListener.LocalEndpoint).Port });
         using (var APeer = AListener.AcceptTcpClient()) {
-          Assert.True(WaitFor(() => APort.IsConnected));
+          Assert.True(PumpUntil(() => APort.IsConnected, 5000));
           Assert.StartsWith("Connected 127.0.0.1:", APort.Status);
 
           APort.SendString("RFS\r");
@@ -51,14 +42,14 @@ namespace DeviceMan.Tests
           var AReply = Encoding.ASCII.GetBytes("INF: OK\r\n");
           APeer.GetStream().Write(AReply, 0, AReply.Length);
           var sb = new StringBuilder();
-          Assert.True(WaitFor(() => { sb.Append(APort.GetReceivedASCIIString()); return sb.ToString() == "INF: OK\r\n"; }));
+          Assert.True(PumpUntil(() => { sb.Append(APort.GetReceivedASCIIString()); return sb.ToString() == "INF: OK\r\n"; }, 5000));
         }
       }
       finally {
         APort.DoStop();
         AListener.Stop();
       }
-      Assert.True(WaitFor(() => !APort.IsConnected));
+      Assert.True(PumpUntil(() => !APort.IsConnected, 5000));
     }
 
     [Fact]
@@ -73,7 +64,7 @@ namespace DeviceMan.Tests
           var APrompt = Encoding.ASCII.GetBytes("Password ? ");
           APeer.GetStream().Write(APrompt, 0, APrompt.Length);
           Assert.Equal("secret\r", ReadFromPeer(APeer.GetStream(), 7));
-          Assert.True(WaitFor(() => APort.IsConnected));
+          Assert.True(PumpUntil(() => APort.IsConnected, 5000));
         }
       }
       finally {
