@@ -31,6 +31,6 @@ trap 'pkill -P "$bridge" 2>/dev/null; kill "$bridge" "$sim" 2>/dev/null; rm -f "
 sleep 1
 echo "TCP/IP connect: IP address 127.0.0.1, port $port"
 echo "Serial connect: $tty"
-echo "Start the program with the pty shim preloaded for the serial connect:"
-echo "  LD_PRELOAD=$out/libptyshim.so xvfb-run -a mono <path to DeviceMan.exe>"
+echo "Start the program with the pty shim preloaded for the serial connect and the outside programs' stand-ins on PATH:"
+echo "  PATH=$(dirname "$here")/outside:\$PATH LD_PRELOAD=$out/libptyshim.so xvfb-run -a mono <path to DeviceMan.exe>"
 wait "$sim"
