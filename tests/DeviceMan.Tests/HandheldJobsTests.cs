@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 using DeviceMan;
 using Xunit;
@@ -113,6 +116,27 @@ namespace DeviceMan.Tests
       Assert.Equal(5, Rig.GridRows);
       Rig.Memory("buttonDownloadErase");
       Assert.Equal("Erase Memory: Memory erased.", Rig.Messages.Last().Trim());
+    }
+
+    // The update from a file: the reader sent to its bootloader, the file copied into the program's working
+    // directory for the bootloader tool (stubs/outside/HIDBootLoader.exe, on PATH), which the program waits for.
+    [Fact]
+    public void Firmware_update_from_a_file_hands_its_bytes_to_the_bootloader_tool() {
+      Rig.DoPutOutsideOnPath();
+      string AFile = Path.Combine(Directory.CreateDirectory(Path.Combine(Rig.AHome, "update")).FullName,
+        Name == "HPRLite" ? "HPR-Lite_V01-04-0_PN30012_xA2_20260101.hex" : "GPRplus_V01-05-0_PN30005_0A1_20260101.hex");
+      File.WriteAllText(AFile, ":020000040000FA\r\n:0400000001020304F2\r\n:00000001FF\r\n");
+      Rig.OnForm["FFirmwareUpdate"] = f => {
+        f.GetType().GetMethod("DoSelectFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { AFile });
+        return ClickButton(f, "buttonOK");
+      };
+      Rig.Section("Reader Settings");
+      Rig.Click(Rig.RowButton("Firmware Update:", "Update"));
+      Assert.True(PumpUntil(() => Rig.Messages.Contains("Firmware Update: Firmware update complete."), 20000), Rig.Seen);
+      string ASha = BitConverter.ToString(SHA256.Create().ComputeHash(File.ReadAllBytes(AFile))).Replace("-", "").ToLowerInvariant();
+      Assert.Equal("HIDBootLoader: would program " + Path.Combine(Rig.AHome, Name == "HPRLite" ? "hprfw.hex" : "gprfw.hex") + ": " +
+        new FileInfo(AFile).Length + " bytes, first record :020000040000FA, sha256 " + ASha, File.ReadAllText(Rig.Trace).Trim());
+      Assert.Empty(Directory.GetFiles(Rig.AHome, "*.hex"));
     }
   }
 

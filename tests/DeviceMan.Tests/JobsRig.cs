@@ -29,6 +29,7 @@ namespace DeviceMan.Tests
     public readonly string AHome = Path.Combine(Path.GetTempPath(), "devman-tests-" + Guid.NewGuid().ToString("N"));
     readonly string AOldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
     readonly string AOldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+    readonly string AOldPath = Environment.GetEnvironmentVariable("PATH"), AOldDir = Directory.GetCurrentDirectory();
     readonly Uri ADefaultURL = tFirmwareUpdatesDownloader.UpdatesURL;
     readonly List<Process> AProcesses = new List<Process>();
     readonly System.Windows.Forms.Timer Answerer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -67,6 +68,9 @@ namespace DeviceMan.Tests
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", AOldData);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AOldConfig);
+      Environment.SetEnvironmentVariable("PATH", AOldPath);
+      Environment.SetEnvironmentVariable("OUTSIDE_TRACE", null);
+      Directory.SetCurrentDirectory(AOldDir);
       try { Directory.Delete(AHome, true); } catch { }
     }
 
@@ -125,6 +129,18 @@ namespace DeviceMan.Tests
         Assert.True(PumpUntil(() => File.Exists(Tty), 5000), "no pty");
       }
       return APort;
+    }
+
+    // The outside programs' stand-ins (stubs/outside) on PATH, as the README starts the program, each adding its
+    // line to Trace (their OUTSIDE_TRACE); the program's working directory, where it leaves them files, AHome.
+    public string Trace => Path.Combine(AHome, "outside.trace");
+    public void DoPutOutsideOnPath() {
+      string ADir = AppDomain.CurrentDomain.BaseDirectory;
+      while (!Directory.Exists(Path.Combine(ADir, "stubs", "outside"))) ADir = Path.GetDirectoryName(ADir);
+      Environment.SetEnvironmentVariable("PATH", Path.Combine(ADir, "stubs", "outside") + ":" + AOldPath);
+      Environment.SetEnvironmentVariable("OUTSIDE_TRACE", Trace);
+      Directory.CreateDirectory(AHome);
+      Directory.SetCurrentDirectory(AHome);
     }
 
     // The program started, the reader chosen.

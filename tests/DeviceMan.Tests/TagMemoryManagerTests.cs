@@ -10,8 +10,8 @@ using static DeviceMan.Tests.tJobsRig;
 
 namespace DeviceMan.Tests
 {
-  // The Tag Memory Manager's tag list as the user works it once tags are downloaded: its Sort List menu and its
-  // export to Excel, through MainForm's handlers and export code.
+  // The Tag Memory Manager's tag list as the user works it once tags are downloaded: its Sort List menu, its
+  // export to Excel and Open GPS Coordinates, through MainForm's handlers and export code.
   public class TagMemoryManagerTests : IDisposable
   {
     readonly tJobsRig Rig = new tJobsRig();
@@ -58,6 +58,23 @@ namespace DeviceMan.Tests
       Sort("ID");
       Assert.Equal(10000, AGrid.Rows.Count);
       Assert.Equal(ATagIDs.OrderBy(x => x), Listed().Take(3));
+    }
+
+    // The browser stand-in (stubs/outside/IExplore.exe, on PATH) gets the map of the one tag selected; a tag
+    // without a position gets the program's message instead.
+    [Fact]
+    public void Open_GPS_Coordinates_hands_the_map_of_the_tag_position_to_the_browser() {
+      Rig.DoPutOutsideOnPath();
+      Rig.Call("DoAddNewDownloadTag", new tDecodedTag { TagID = 0x8000F5B1D2E3A404UL, ScanDateTime = DateTime.Now, F_GPSPresent = true, GPS_Latitude = 45.123456m, GPS_Longitude = -75.654321m });
+      Rig.Call("DoUpdateDownloadDataSource");
+      foreach (int ARow in new[] { 0, 3 }) {
+        AGrid.ClearSelection();
+        AGrid.Rows[ARow].Selected = true;
+        Rig.Get<ToolStripMenuItem>("toolStripMenuItemDownloadOpenMap").PerformClick();
+      }
+      Assert.Equal(new[] { "Error: Missing or invalid GPS coordinates" }, Rig.Messages);
+      Assert.True(PumpUntil(() => File.Exists(Rig.Trace) && File.ReadAllText(Rig.Trace).EndsWith("\n")), "no browser");
+      Assert.Equal("IExplore: https://www.google.com/maps/place//@45.123456,-75.654321,1000m/data=!3m1!1e3!4m2!3m1!1s0x0:0x0", File.ReadAllText(Rig.Trace).Trim());
     }
 
     [Fact]
