@@ -1,10 +1,16 @@
 // Stand-in for the USB HID layer: the HIDApiAdapterNugetCSharp library (HIDDeviceInfo, USBHIDDevice,
 // HIDAvailableDevices) and the Windows hid.dll / setupapi.dll / kernel32.dll wrappers Hid, FileIO and
 // DeviceManagement that USBDevice.cs calls as DeviceMan.*. No package serves them and the Windows calls do not exist
-// here. No HID device is listed on this machine: finding devices by the HID class GUID finds none, and a device path
-// cannot be opened. src/DeviceMan.csproj imports HIDApiAdapterNugetCSharp for the whole program, as the code names
-// its types both qualified and unqualified.
+// here. No HID device is listed on this machine unless the setting DEVICEMAN_HID_DEVICE (an environment variable,
+// <path>:<vendor id>:<product id> in hex, e.g. /dev/hidraw77:0525:A4AC) names one: a path (a pseudo-terminal bridged to
+// the reader stand-in by stubs/ReaderSim/start.sh <model> <port> <n> hid) that carries the device's reports whole, one
+// a read and one a write. Mono does not end a read waiting on a handle when the handle is closed, as Windows does, so
+// the path's reads must end on their own now and then (the pty's after 0.2 s without data) for a close to finish.
+// src/DeviceMan.csproj imports HIDApiAdapterNugetCSharp for the whole program, as the code names its types both
+// qualified and unqualified.
 using System;
+using System.Globalization;
+using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 
@@ -82,6 +88,21 @@ namespace DeviceMan
     public HIDD_ATTRIBUTES DeviceAttributes;
     public HIDP_CAPS Capabilities;
 
+    // Both readers' input reports are 61 bytes: the report id, the data length and the data.
+    private const short InputReportLength = 61;
+
+    // The device named by DEVICEMAN_HID_DEVICE (<path>:<vendor id>:<product id>, hex), or null without one.
+    internal static HIDD_ATTRIBUTES? Device(out string APath) {
+      string[] AParts = (Environment.GetEnvironmentVariable("DEVICEMAN_HID_DEVICE") ?? "").Split(':');
+      APath = string.Join(":", AParts, 0, Math.Max(AParts.Length - 2, 0));
+      if ((AParts.Length < 3) || !ushort.TryParse(AParts[AParts.Length - 2], NumberStyles.HexNumber, null, out ushort AVendor) ||
+          !ushort.TryParse(AParts[AParts.Length - 1], NumberStyles.HexNumber, null, out ushort AProduct)) return null;
+      return new HIDD_ATTRIBUTES { VendorID = AVendor, ProductID = AProduct };
+    }
+
+    // Whether the handle is an open one of the named device: FileIO.CreateFile opens no other path.
+    private static bool IsDevice(SafeFileHandle AHandle) => (AHandle != null) && !AHandle.IsInvalid && !AHandle.IsClosed && Device(out _).HasValue;
+
     // The GUID of the HID device interface class, as Windows defines it.
     private static readonly Guid HidClassGuid = new Guid("4D1E55B2-F16F-11CF-88CB-001111000030");
 
@@ -89,14 +110,17 @@ namespace DeviceMan
       AHidGuid = HidClassGuid;
     }
 
-    // Reads vendor and product ID of the device behind an open handle. FileIO.CreateFile opens no device here, so no
-    // handle reaches one.
+    // Reads vendor and product ID of the device behind an open handle.
     public static bool HidD_GetAttributes(SafeFileHandle AHandle, ref HIDD_ATTRIBUTES AAttributes) {
-      return false;
+      if (!IsDevice(AHandle)) return false;
+      HIDD_ATTRIBUTES ADevice = Device(out _).Value;
+      AAttributes.VendorID = ADevice.VendorID;
+      AAttributes.ProductID = ADevice.ProductID;
+      return true;
     }
 
     public HIDP_CAPS GetDeviceCapabilities(SafeFileHandle AHandle) {
-      return new HIDP_CAPS();
+      return new HIDP_CAPS { InputReportByteLength = IsDevice(AHandle) ? InputReportLength : (short)0 };
     }
   }
 
@@ -108,10 +132,23 @@ namespace DeviceMan
 
     private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
-    // Opens a device path. HID device paths name Windows device interfaces, which do not exist here, so the handle
-    // given back is INVALID_HANDLE_VALUE, as for any path that cannot be opened.
+    private const uint GENERIC_WRITE = 0x40000000;
+
+    // Opens a device path. HID device paths name Windows device interfaces, which do not exist here: only the path of
+    // the device named by DEVICEMAN_HID_DEVICE opens; for any other, as for a path that cannot be opened, the handle
+    // given back is INVALID_HANDLE_VALUE. Mono's FileStream reads and writes only a handle of its own file layer, so
+    // the path is opened through a FileStream whose handle is handed on: the stream is let go without closing it, the
+    // handle is closed by its new owner.
     public static SafeFileHandle CreateFile(string AFileName, uint ADesiredAccess, uint AShareMode, IntPtr ASecurityAttributes, uint ACreationDisposition, uint AFlagsAndAttributes, int ATemplateFile) {
-      return new SafeFileHandle(INVALID_HANDLE_VALUE, true);
+      try {
+        if ((Hid.Device(out string APath) == null) || (AFileName != APath)) throw new FileNotFoundException();
+        var AStream = new FileStream(AFileName, FileMode.Open, ((ADesiredAccess & GENERIC_WRITE) != 0) ? FileAccess.ReadWrite : FileAccess.Read, FileShare.ReadWrite, 1);
+        GC.SuppressFinalize(AStream);
+        return AStream.SafeFileHandle;
+      }
+      catch {
+        return new SafeFileHandle(INVALID_HANDLE_VALUE, true);
+      }
     }
   }
 
@@ -140,10 +177,13 @@ namespace DeviceMan
     }
 
     // Fills ADevicePaths with the paths of the present devices of the interface class and tells whether any was
-    // found. No device of any class is present here.
+    // found. The one device present here is the one DEVICEMAN_HID_DEVICE names, of the HID class, while its path exists.
     public bool FindDeviceFromGuid(Guid AClassGuid, ref string[] ADevicePaths) {
-      ADevicePaths = new string[0];
-      return false;
+      Guid AHidGuid = Guid.Empty;
+      Hid.HidD_GetHidGuid(ref AHidGuid);
+      bool F_Found = Hid.Device(out string APath).HasValue && (AClassGuid == AHidGuid) && File.Exists(APath);
+      ADevicePaths = F_Found ? new[] { APath } : new string[0];
+      return F_Found;
     }
 
     // Device arrival and removal messages come from the Windows device manager, which is not here, so no
