@@ -1,8 +1,8 @@
 // ReaderSim: a plain stand-in of a reader at the other end of DeviceMan's link, so that the device
 // jobs can run here without the device; not the maker's firmware. It keeps one reader's state and
 // answers on 127.0.0.1:<port> (the program's TCP/IP connect; start.sh also bridges a /dev/ttyUSB<N>
-// pseudo-terminal to it with socat for the serial connect). With --firmware it writes the folder
-// that firmware-server.sh serves.
+// pseudo-terminal to it with socat for the serial connect; with --link hid it speaks in USB HID
+// reports, tSimHID.cs). With --firmware it writes the folder that firmware-server.sh serves.
 using System;
 using System.Globalization;
 using System.IO;
@@ -16,7 +16,7 @@ namespace ReaderSim
     {
         private static void Usage()
         {
-            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>]");
+            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>] [--link hid]");
             Console.Error.WriteLine("       ReaderSim.exe --firmware <folder>");
         }
 
@@ -26,6 +26,7 @@ namespace ReaderSim
             string AFirmwareFolder = null;
             int APort = 0;
             double? AClockOffset = null;
+            bool F_HID = false;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -34,6 +35,7 @@ namespace ReaderSim
                     case "--port": APort = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
                     case "--clock-offset": AClockOffset = double.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
                     case "--firmware": AFirmwareFolder = args[i + 1]; break;
+                    case "--link": F_HID = args[i + 1] == "hid"; break;
                 }
             }
             if (AFirmwareFolder != null)
@@ -49,6 +51,11 @@ namespace ReaderSim
                 return 2;
             }
             if (AClockOffset.HasValue) AReader.ClockOffset = TimeSpan.FromSeconds(AClockOffset.Value);
+            if (F_HID && ((AReader = tSimHID.Create(AModel, AReader)) == null))
+            {
+                Usage();
+                return 2;
+            }
 
             var AListener = new TcpListener(IPAddress.Loopback, APort);
             AListener.Start();
