@@ -703,6 +703,8 @@ namespace DeviceMan
                     while (receivedByteHID < MAX_DEV_LEN && USBDevice.HIDRecQueue.TryDequeue(out rec))
                     {
                         receivedByteHID++;
+                        // While the low-level protocol is on, its frames are decoded as on the other links.
+                        if (F_EnableVelnoriaLowLevelProtocol) { DoRecBytes(new[] { rec }, 1); continue; }
                         DoProcessByteReceived(rec);
                         if (!F_TrafBoxHideReceived)
                         {
