@@ -67,6 +67,7 @@ namespace DeviceMan.Tests
       tFirmwareUpdatesDownloader.UpdateCatalogURL = tFirmwareUpdatesDownloader.UpdatesURL = ADefaultURL;
       Environment.SetEnvironmentVariable("XDG_DATA_HOME", AOldData);
       Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AOldConfig);
+      Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", null);
       try { Directory.Delete(AHome, true); } catch { }
     }
 
@@ -125,6 +126,15 @@ namespace DeviceMan.Tests
         Assert.True(PumpUntil(() => File.Exists(Tty), 5000), "no pty");
       }
       return APort;
+    }
+
+    // The stand-in in its USB HID mode behind a socat pty whose reads end after 0.2 s without data, named with the
+    // reader's vendor and product ID (e.g. "0525:A4AC") to the HID stand-in (stubs/Hid.cs) by DEVICEMAN_HID_DEVICE.
+    public void StartHID(string AModel, string AVendorProduct) {
+      string APath = Path.Combine(Directory.CreateDirectory(AHome).FullName, "hidraw");
+      AProcesses.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + APath + ",raw,echo=0,min=0,time=2 tcp:127.0.0.1:" + StartSim(AModel, false, "--link hid")) { UseShellExecute = false }));
+      Assert.True(PumpUntil(() => File.Exists(APath), 5000), "no pty");
+      Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", APath + ":" + AVendorProduct);
     }
 
     // The program started, the reader chosen.
