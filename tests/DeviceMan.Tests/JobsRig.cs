@@ -71,6 +71,7 @@ namespace DeviceMan.Tests
       Environment.SetEnvironmentVariable("PATH", AOldPath);
       Environment.SetEnvironmentVariable("OUTSIDE_TRACE", null);
       Directory.SetCurrentDirectory(AOldDir);
+      Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", null);
       try { Directory.Delete(AHome, true); } catch { }
     }
 
@@ -141,6 +142,15 @@ namespace DeviceMan.Tests
       Environment.SetEnvironmentVariable("OUTSIDE_TRACE", Trace);
       Directory.CreateDirectory(AHome);
       Directory.SetCurrentDirectory(AHome);
+    }
+
+    // The stand-in in its USB HID mode behind a socat pty whose reads end after 0.2 s without data, named with the
+    // reader's vendor and product ID (e.g. "0525:A4AC") to the HID stand-in (stubs/Hid.cs) by DEVICEMAN_HID_DEVICE.
+    public void StartHID(string AModel, string AVendorProduct) {
+      string APath = Path.Combine(Directory.CreateDirectory(AHome).FullName, "hidraw");
+      AProcesses.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + APath + ",raw,echo=0,min=0,time=2 tcp:127.0.0.1:" + StartSim(AModel, false, "--link hid")) { UseShellExecute = false }));
+      Assert.True(PumpUntil(() => File.Exists(APath), 5000), "no pty");
+      Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", APath + ":" + AVendorProduct);
     }
 
     // The program started, the reader chosen.
