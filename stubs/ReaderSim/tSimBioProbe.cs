@@ -7,7 +7,10 @@
 // terminal), a status report goes out every Status Reports Delay seconds, "MFE" (the tag memory)
 // and "MEE" (the entire memory) erase after "Y", and the tag download is the framed request
 // A5 0B A4 71 <first 4> <count 2> 0D, answered as the BLE Data Logger answers it
-// (tSimReader.DoSendTagsBatch); a batch asked for again is sent again from the same position.
+// (tSimReader.DoSendTagsBatch); a batch asked for again is sent again from the same position. Its
+// bootloader is the Measuring board's (tSimBoardBootloader) with the frame code 0xA9 of
+// FormAppProg.7.cs/8.cs (Code1858Prog): after programming the board runs the new application and
+// reports its version.
 using System;
 using System.Globalization;
 
@@ -15,11 +18,11 @@ namespace ReaderSim
 {
     public class tSimBioProbe : tSimStatusReader
     {
-        private const string FirmwareVersion = "1.3.5";
         private const int MemorySize = 50000;
 
         private DateTime Calibrated = DateTime.MinValue;
         private DateTime LastStatusReport = DateTime.Now;
+        private readonly tSimBoardBootloader Boot = new tSimBoardBootloader(0xA9, 0x1858, 2311, "1.3.5");
 
         public tSimBioProbe()
         {
@@ -41,10 +44,11 @@ namespace ReaderSim
 
         /// <summary>
         /// The board sends a short status report every Status Reports Delay seconds (0 sends
-        /// none), and runs its erases.
+        /// none), and runs its erases, while its application runs.
         /// </summary>
         public override void OnTick()
         {
+            if (Boot.F_BootMode) return;
             int ADelay = Item("SRD").Value;
             if ((ADelay > 0) && (LastStatusReport.AddSeconds(ADelay) <= DateTime.Now))
             {
@@ -58,8 +62,8 @@ namespace ReaderSim
 
         public override void OnByte(byte AByte)
         {
-            if (DoCollectCommandFrame(AByte, DoCommandFrame)) return;
-            base.OnByte(AByte);
+            if (DoCollectCommandFrame(AByte, DoCommandFrame, tSimBoardBootloader.MaxFrameLength)) return;
+            if (!Boot.F_BootMode) base.OnByte(AByte);
         }
 
         protected override void OnLine(string ALine)
@@ -68,7 +72,7 @@ namespace ReaderSim
             {
                 case "RFS":
                     SendLine("INF: Full Status Report");
-                    SendLine("  Application Version: " + FirmwareVersion);
+                    SendLine("  Application Version: " + Boot.FirmwareVersion);
                     DoReportDateLines();
                     DoReportItems();
                     SendLine("  Tags In Memory: " + Tags.Count.ToString(CultureInfo.InvariantCulture));
@@ -76,7 +80,7 @@ namespace ReaderSim
                     SendLine("INF: End Of Full Status Report");
                     return;
                 case "RFV":
-                    SendLine("INF: Application Version: " + FirmwareVersion);
+                    SendLine("INF: Application Version: " + Boot.FirmwareVersion);
                     return;
                 case "RDT":
                     SendLine("INF: Date/Time");
@@ -102,11 +106,13 @@ namespace ReaderSim
         }
 
         /// <summary>
-        /// The tag download; other codes are not the board's and go unanswered.
+        /// The bootloader's frames, and the tag download while the application runs; other codes
+        /// are not the board's and go unanswered.
         /// </summary>
         private void DoCommandFrame(byte ACode, byte[] AData)
         {
-            if (ACode == TagsBatchRequestCode) DoSendTagsBatch(AData, ReaderID);
+            if (Boot.DoFrame(ACode, AData, Send)) LineBuilder.Clear();
+            else if ((ACode == TagsBatchRequestCode) && !Boot.F_BootMode) DoSendTagsBatch(AData, ReaderID);
         }
     }
 }

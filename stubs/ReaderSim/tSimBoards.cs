@@ -1,9 +1,10 @@
 // ReaderSim: stand-in of the fish Measuring board and of the USB Data Logger board (not the maker's
 // firmware). Their commands are those of SettingsManager_MeasuringBoard.cs, SettingsManager_USBLogger.cs
 // and MainForm.15.cs/16.cs: "RFS" answers with the full status report that the settings classes
-// read line by line until its end marker, and each setting has its own command. The USB Data
-// Logger also answers its bootloader's frames (FormAppProg.10.cs), so its firmware can be updated,
-// and passes everything on to the IS1001 cabled to it while its direct channel is open.
+// read line by line until its end marker, and each setting has its own command. Both also answer
+// their bootloader's frames (FormAppProg.8.cs/9.cs, FormAppProg.10.cs), so their firmware can be
+// updated; the Measuring board's bootloader is also the BioProbe board's. The USB Data Logger
+// passes everything on to the IS1001 cabled to it while its direct channel is open.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,43 +14,59 @@ using DeviceMan;
 namespace ReaderSim
 {
     /// <summary>
-    /// The Measuring board. Its bootloader takes the frames of FormAppProg.8.cs/9.cs (Code1859Prog):
-    /// 0xA5, the frame's length, 0xA4, 170, the serial number (4 bytes), the command, its data, the
-    /// CRC-16 over serial and command, CR; it answers 0xA4, length, 170, its serial, the command
-    /// and status, the CRC-16 over all of that, CR. Its application header sits at 0x4FC0.
+    /// The bootloader of the Measuring board (FormAppProg.8.cs/9.cs Code1859Prog: frame code 170,
+    /// application code 0x1859) and of the BioProbe board (FormAppProg.7.cs/8.cs Code1858Prog:
+    /// frame code 0xA9, application code 0x1858). It takes the frames 0xA5, the frame's length,
+    /// 0xA4, the code, the serial number (4 bytes), the command, its data, the CRC-16 over serial
+    /// and command, CR; it answers 0xA4, length, the code, its serial, the command and status, the
+    /// CRC-16 over all of that, CR. The application header sits at 0x4FC0.
     /// </summary>
-    public class tSimMeasuringBoard : tSimReader
+    public class tSimBoardBootloader
     {
-        private bool F_ShortOutput = false;
-        private DateTime Calibrated = DateTime.MinValue;
+        /// <summary>
+        /// The longest frame: a line of 128 bytes (FormAppProg's Send1858LoadLine/Send1859LoadLine).
+        /// </summary>
+        public const int MaxFrameLength = 141;
 
-        private static readonly uint Serial = 1207;
         private const uint AppHeader = 0x4FC0;
+        private readonly byte Code;
+        private readonly ushort AppCode;
+        private readonly uint Serial;
+        private readonly string FactoryVersion;
         private readonly byte[] Flash = new byte[0x80000];
         private readonly byte[] Page = new byte[0x200];
-        private bool F_BootMode = false, F_Programmed = false;
-        private readonly List<byte> BootFrame = new List<byte>();
+        private bool F_Programmed = false;
 
-        private string FirmwareVersion => F_Programmed ?
-            (Flash[AppHeader + 0x34] | (Flash[AppHeader + 0x35] << 8)) + "." + (Flash[AppHeader + 0x36] | (Flash[AppHeader + 0x37] << 8)) + "." + (Flash[AppHeader + 0x38] | (Flash[AppHeader + 0x39] << 8)) : "1.4.7";
+        /// <summary>
+        /// Set while the bootloader runs instead of the application.
+        /// </summary>
+        public bool F_BootMode { get; private set; } = false;
 
-        public override void OnByte(byte AByte)
+        public tSimBoardBootloader(byte ACode, ushort AAppCode, uint ASerial, string AFactoryVersion)
         {
-            if ((BootFrame.Count == 0) && (AByte != 0xA5))
-            {
-                if (!F_BootMode) base.OnByte(AByte);
-                return;
-            }
-            BootFrame.Add(AByte);
-            if ((BootFrame.Count == 2) && (AByte < 12)) BootFrame.Clear();
-            else if ((BootFrame.Count > 2) && (BootFrame.Count == BootFrame[1]))
-            {
-                byte[] AFrame = BootFrame.ToArray();
-                BootFrame.Clear();
-                if ((AFrame[2] == 0xA4) && (AFrame[3] == 170) && (AFrame[AFrame.Length - 1] == 0x0D) &&
-                    (tCRC16.CalcArray(AFrame, 4, AFrame.Length - 7) == ((AFrame[AFrame.Length - 3] << 8) | AFrame[AFrame.Length - 2])))
-                    DoBootCommand((uint)((AFrame[4] << 24) | (AFrame[5] << 16) | (AFrame[6] << 8) | AFrame[7]), AFrame.Skip(8).Take(AFrame.Length - 11).ToArray());
-            }
+            Code = ACode;
+            AppCode = AAppCode;
+            Serial = ASerial;
+            FactoryVersion = AFactoryVersion;
+        }
+
+        /// <summary>
+        /// The version of the application the board runs: the one it left the factory with, or
+        /// the one in the header of the application programmed into it.
+        /// </summary>
+        public string FirmwareVersion => F_Programmed ?
+            (Flash[AppHeader + 0x34] | (Flash[AppHeader + 0x35] << 8)) + "." + (Flash[AppHeader + 0x36] | (Flash[AppHeader + 0x37] << 8)) + "." + (Flash[AppHeader + 0x38] | (Flash[AppHeader + 0x39] << 8)) : FactoryVersion;
+
+        /// <summary>
+        /// A low-level frame's code and what follows it up to the CR (tSimReader.DoCollectCommandFrame):
+        /// true when it is this bootloader's frame, whose CRC holds.
+        /// </summary>
+        public bool DoFrame(byte ACode, byte[] AData, Action<byte[]> ASend)
+        {
+            if ((ACode != Code) || (AData.Length < 7) ||
+                (tCRC16.CalcArray(AData, 0, AData.Length - 2) != ((AData[AData.Length - 2] << 8) | AData[AData.Length - 1]))) return false;
+            DoBootCommand((uint)((AData[0] << 24) | (AData[1] << 16) | (AData[2] << 8) | AData[3]), AData.Skip(4).Take(AData.Length - 6).ToArray(), ASend);
+            return true;
         }
 
         /// <summary>
@@ -58,48 +75,68 @@ namespace ReaderSim
         /// the 512-byte page, 0xFB writes the page at its address, 0xFF restarts: the application
         /// runs when its header is in place.
         /// </summary>
-        private void DoBootCommand(uint ASerial, byte[] ACommand)
+        private void DoBootCommand(uint ASerial, byte[] ACommand, Action<byte[]> ASend)
         {
             if ((ACommand.Length == 0) || ((ASerial != Serial) && !((ACommand[0] == 0xF8) && ((ASerial == 0) || (ASerial == 0xFFFFFFFF))))) return;
             switch (ACommand[0])
             {
                 case 0xF8:
                     F_BootMode = true;
-                    SendBootReply(0xF8);
+                    SendBootReply(ASend, 0xF8);
                     return;
                 case 0xF9:
                     if (!F_BootMode) return;
                     for (int i = 0x4000; i < Flash.Length; i++) Flash[i] = 0xFF;
-                    SendBootReply(0xF9, 0);
+                    SendBootReply(ASend, 0xF9, 0);
                     return;
                 case 0xFA:
                     if (!F_BootMode || (ACommand.Length != 130)) return;
                     Array.Copy(ACommand, 2, Page, (ACommand[1] & 0x03) * 128, 128);
-                    SendBootReply(0xFA, 0);
+                    SendBootReply(ASend, 0xFA, 0);
                     return;
                 case 0xFB:
                     if (!F_BootMode || (ACommand.Length != 4)) return;
                     int AAddress = (ACommand[1] << 16) | (ACommand[2] << 8) | ACommand[3];
                     bool F_Inside = (AAddress >= 0x4000) && ((AAddress & 0x1FF) == 0) && (AAddress + Page.Length <= Flash.Length);
                     if (F_Inside) Array.Copy(Page, 0, Flash, AAddress, Page.Length);
-                    SendBootReply(0xFB, (byte)(F_Inside ? 0 : 1));
+                    SendBootReply(ASend, 0xFB, (byte)(F_Inside ? 0 : 1));
                     return;
                 case 0xFF:
                     if (!F_BootMode) return;
                     F_BootMode = false;
-                    F_Programmed = (Flash[AppHeader + 0x30] == 0x59) && (Flash[AppHeader + 0x31] == 0x18);
-                    LineBuilder.Clear();
+                    F_Programmed = (Flash[AppHeader + 0x30] == (byte)AppCode) && (Flash[AppHeader + 0x31] == (byte)(AppCode >> 8));
                     return;
             }
         }
 
-        private void SendBootReply(params byte[] AData)
+        private void SendBootReply(Action<byte[]> ASend, params byte[] AData)
         {
-            var AFrame = new List<byte> { 0xA4, (byte)(AData.Length + 7), 170, (byte)(Serial >> 24), (byte)(Serial >> 16), (byte)(Serial >> 8), (byte)Serial };
+            var AFrame = new List<byte> { 0xA4, (byte)(AData.Length + 7), Code, (byte)(Serial >> 24), (byte)(Serial >> 16), (byte)(Serial >> 8), (byte)Serial };
             AFrame.AddRange(AData);
             ushort ACRC = tCRC16.CalcArray(AFrame.ToArray(), 0, AFrame.Count);
             AFrame.AddRange(new byte[] { (byte)(ACRC >> 8), (byte)ACRC, 0x0D });
-            Send(AFrame.ToArray());
+            ASend(AFrame.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// The Measuring board, with its bootloader (tSimBoardBootloader, code 170).
+    /// </summary>
+    public class tSimMeasuringBoard : tSimReader
+    {
+        private bool F_ShortOutput = false;
+        private DateTime Calibrated = DateTime.MinValue;
+
+        private readonly tSimBoardBootloader Boot = new tSimBoardBootloader(170, 0x1859, 1207, "1.4.7");
+
+        /// <summary>
+        /// Bootloader frames are binary and start with 0xA5; the commands are text, which the
+        /// bootloader does not take.
+        /// </summary>
+        public override void OnByte(byte AByte)
+        {
+            if (DoCollectCommandFrame(AByte, (ACode, AData) => { if (Boot.DoFrame(ACode, AData, Send)) LineBuilder.Clear(); }, tSimBoardBootloader.MaxFrameLength)) return;
+            if (!Boot.F_BootMode) base.OnByte(AByte);
         }
 
         protected override void OnLine(string ALine)
@@ -109,7 +146,7 @@ namespace ReaderSim
                 case "RFS":
                     SendLine("INF: Full Status Report");
                     SendLine("  Model: MB-2 Rev. C");
-                    SendLine("  Application Version: " + FirmwareVersion);
+                    SendLine("  Application Version: " + Boot.FirmwareVersion);
                     SendLine("  Output Format: " + (F_ShortOutput ? "Short" : "Full"));
                     SendLine("  Last Calibration: " + ((Calibrated == DateTime.MinValue) ? "N/A" : Calibrated.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)));
                     SendLine("INF: End Of Full Status Report");

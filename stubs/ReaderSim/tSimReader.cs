@@ -135,13 +135,13 @@ namespace ReaderSim
         /// <summary>
         /// The Velnoria low-level command frames (SettingsManager_IS1001.CreateCommandFrame): 0xA5,
         /// the length of the whole frame, 0xA4, the code, its data, CR. True when the byte belongs
-        /// to one; a whole frame goes to OnCommand with its code and data.
+        /// to one; a whole frame (of at most AMaxLength bytes) goes to OnCommand with its code and data.
         /// </summary>
-        protected bool DoCollectCommandFrame(byte AByte, Action<byte, byte[]> OnCommand)
+        protected bool DoCollectCommandFrame(byte AByte, Action<byte, byte[]> OnCommand, int AMaxLength = 64)
         {
             if ((CommandFrame.Count == 0) && (AByte != 0xA5)) return false;
             CommandFrame.Add(AByte);
-            if ((CommandFrame.Count == 2) && ((AByte < 5) || (AByte > 64))) CommandFrame.Clear();
+            if ((CommandFrame.Count == 2) && ((AByte < 5) || (AByte > AMaxLength))) CommandFrame.Clear();
             else if ((CommandFrame.Count > 2) && (CommandFrame.Count == CommandFrame[1]))
             {
                 byte[] AFrame = CommandFrame.ToArray();
