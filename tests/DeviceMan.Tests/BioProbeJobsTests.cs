@@ -55,5 +55,23 @@ namespace DeviceMan.Tests
       Rig.Call("DeviceManager_BioProbe_RefreshSettings");
       Assert.True(PumpUntil(() => Settings.AllValid && (Settings.TagsMemoryCount.ParamValue == 0)), Rig.Seen);
     }
+
+    [Fact]
+    public void BioProbe_newer_firmware_from_the_catalogue_offered_after_the_settings_read_and_programmed() {
+      Rig.DoServeFirmware(tReader.ReaderType.BioProbe);
+      // The offer, the chooser and the memory warning answered, then Start Programming in FormAppProg
+      // (it closes itself when done); the board is read again after its restart. Should the board not
+      // answer, FormAppProg retries for good: the user closes it (its Cancel? answered Yes).
+      bool F_Started = false;
+      Rig.OnForm["FormAppProg"] = f => {
+        if (!F_Started) F_Started = ClickButton(f, "buttonProg");
+        else if (Rig.Messages.Any(x => x.Contains("responding"))) { f.BeginInvoke(new MethodInvoker(f.Close)); return true; }
+        return false;
+      };
+      Rig.DoConnect(tReader.ReaderType.BioProbe, "bioprobe");
+      Assert.True(PumpUntil(() => Settings.ReaderInformation.VersionStr == "BioProbe Board CS451/MUX v.1.4.0", 60000), Rig.Seen);
+      Assert.Contains(Rig.Messages, x => x.Contains("Newer BioProbe board firmware version is available:") && x.Contains("v.1.4.0"));
+      Assert.Contains(Rig.Messages, x => x.StartsWith("Application Update - Success"));
+    }
   }
 }
