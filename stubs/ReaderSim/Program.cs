@@ -2,7 +2,8 @@
 // jobs can run here without the device; not the maker's firmware. It keeps one reader's state and
 // answers on 127.0.0.1:<port> (the program's TCP/IP connect; start.sh also bridges a /dev/ttyUSB<N>
 // pseudo-terminal to it with socat for the serial connect). With --firmware it writes the folder
-// that firmware-server.sh serves.
+// that firmware-server.sh serves. With --discovery it also answers the network devices search
+// (tSimDiscovery).
 using System;
 using System.Globalization;
 using System.IO;
@@ -16,7 +17,7 @@ namespace ReaderSim
     {
         private static void Usage()
         {
-            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>]");
+            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>] [--discovery]");
             Console.Error.WriteLine("       ReaderSim.exe --firmware <folder>");
         }
 
@@ -26,6 +27,8 @@ namespace ReaderSim
             string AFirmwareFolder = null;
             int APort = 0;
             double? AClockOffset = null;
+            bool F_Discovery = Array.IndexOf(args, "--discovery") >= 0;
+            args = Array.FindAll(args, (AArg) => AArg != "--discovery");
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -53,6 +56,7 @@ namespace ReaderSim
             var AListener = new TcpListener(IPAddress.Loopback, APort);
             AListener.Start();
             Console.WriteLine("ReaderSim " + AModel + " listening on 127.0.0.1:" + ((IPEndPoint)AListener.LocalEndpoint).Port.ToString(CultureInfo.InvariantCulture));
+            if (F_Discovery) new tSimDiscovery(AModel.ToUpperInvariant(), ((IPEndPoint)AListener.LocalEndpoint).Port).DoStart();
             Console.Out.Flush();
 
             // What the reader does on its own runs every 100 ms.

@@ -3,7 +3,8 @@
 # reader model on 127.0.0.1:<port> (the program's TCP/IP connect) and bridges a pseudo-terminal
 # named /dev/ttyUSB<n> to it with socat (the program's serial connect; SerialPort.GetPortNames
 # lists it). Runs until stopped with Ctrl+C.
-#   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77]
+#   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77] [--discovery]
+#   (--discovery: it also answers the program's network devices search, see tSimDiscovery.cs)
 #   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650 blerm310
 #           is1001 is1001mux is1001mc bleis1001 blealeis bioprobe
 set -euo pipefail
@@ -16,7 +17,7 @@ out=$here/bin/Release/net48
 dotnet build "$here/ReaderSim.csproj" -c Release -nologo -v q >/dev/null
 gcc -shared -fPIC -o "$out/libptyshim.so" "$here/ptyshim.c" -ldl
 
-mono "$out/ReaderSim.exe" --model "$model" --port "$port" &
+mono "$out/ReaderSim.exe" --model "$model" --port "$port" "${@:4}" &
 sim=$!
 # socat holds the pty open and passes what the program writes to it on to the stand-in and back;
 # should it end, the loop lays the pty out again.
