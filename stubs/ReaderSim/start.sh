@@ -2,10 +2,12 @@
 # ReaderSim start script: builds the reader stand-in and the pty shim, starts the stand-in for one
 # reader model on 127.0.0.1:<port> (the program's TCP/IP connect) and bridges a pseudo-terminal
 # named /dev/ttyUSB<n> to it with socat (the program's serial connect; SerialPort.GetPortNames
-# lists it). Runs until stopped with Ctrl+C. With hid (hprplus, is1001) the reader speaks in USB HID
-# reports on /dev/hidraw<n> instead, a pty whose reads end after 0.2 s without data (the program's HID
-# reads wait on them); the program finds it through the setting DEVICEMAN_HID_DEVICE (stubs/Hid.cs).
-#   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77] [hid]
+# lists it). Runs until stopped with Ctrl+C. Further arguments are the stand-in's options (ReaderSim.exe's usage):
+# with --link hid (hprplus, is1001) the reader speaks in USB HID reports on /dev/hidraw<n> instead, a pty
+# whose reads end after 0.2 s without data (the program's HID reads wait on them); the program finds it
+# through the setting DEVICEMAN_HID_DEVICE (stubs/Hid.cs). With --discovery it also answers the program's
+# network devices search (tSimDiscovery.cs).
+#   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77] [options]
 #   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650 blerm310
 #           is1001 is1001mux is1001mc bleis1001 blealeis bioprobe
 set -euo pipefail
@@ -13,14 +15,14 @@ here=$(cd "$(dirname "$0")" && pwd)
 model=${1:?usage: start.sh <model> [port] [ttyUSB number]}
 port=${2:-10001}
 tty=/dev/ttyUSB${3:-77}
-hid=${4:-}
-[ -z "$hid" ] || tty=/dev/hidraw${3:-77}
+hid=
+[[ " ${*:4} " != *" --link hid "* ]] || { hid=hid; tty=/dev/hidraw${3:-77}; }
 out=$here/bin/Release/net48
 
 dotnet build "$here/ReaderSim.csproj" -c Release -nologo -v q >/dev/null
 gcc -shared -fPIC -o "$out/libptyshim.so" "$here/ptyshim.c" -ldl
 
-mono "$out/ReaderSim.exe" --model "$model" --port "$port" ${hid:+--link hid} &
+mono "$out/ReaderSim.exe" --model "$model" --port "$port" "${@:4}" &
 sim=$!
 # socat holds the pty open and passes what the program writes to it on to the stand-in and back;
 # should it end, the loop lays the pty out again.
