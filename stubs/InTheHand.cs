@@ -1,13 +1,17 @@
 // Stand-in for 32feet.NET Bluetooth classic (InTheHand.Net, .Sockets, .Bluetooth), used by tBTDiscovererClass.cs,
 // tBTDevice.cs, FormBluetooth.cs and MainForm.25/27.cs. The served package (InTheHand.Net.Bluetooth 4.2.5) lacks
-// members the code calls and needs the Windows socket stack. This machine has no Bluetooth radio: creating a
+// members the code calls and needs the Windows socket stack. The radio and the devices in its range are those of
+// BluetoothRange.cs (the setting DEVICEMAN_BLUETOOTH). Without the setting there is no radio: creating a
 // BluetoothClient throws as it does when no radio is present, which MainForm.27.cs DoStartBluetooth takes as "radio
-// turned off or not available"; discovery finds no device and pairing fails.
+// turned off or not available". With it, discovery reports the classic devices in range, pairing pairs one, and
+// connecting to its Serial Port service opens a TCP connection to the reader stand-in behind it.
 using System;
 using System.Linq;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using InTheHand.Net;
 using InTheHand.Net.Sockets;
+using Stubs;
 
 namespace InTheHand.Net
 {
@@ -16,7 +20,7 @@ namespace InTheHand.Net
   /// </summary>
   public class BluetoothAddress
   {
-    private readonly ulong Address;
+    internal readonly ulong Address;
 
     internal BluetoothAddress(ulong AAddress) {
       Address = AAddress & 0xFFFFFFFFFFFFUL;
@@ -54,7 +58,9 @@ namespace InTheHand.Net.Sockets
     private string Pin;
 
     public BluetoothClient() {
-      throw new PlatformNotSupportedException("No supported Bluetooth protocol stack found: no Bluetooth radio is available.");
+      if (!BluetoothRange.RadioPresent) {
+        throw new PlatformNotSupportedException("No supported Bluetooth protocol stack found: no Bluetooth radio is available.");
+      }
     }
 
     public bool Connected => (ClientSocket != null) && ClientSocket.Connected;
@@ -65,8 +71,17 @@ namespace InTheHand.Net.Sockets
       Pin = APin;
     }
 
+    // Opens an RFCOMM link to the service of the device; the reader behind a classic device in range offers only the
+    // Serial Port service.
     public void Connect(BluetoothAddress AAddress, Guid AService) {
-      throw new SocketException((int)SocketError.NetworkDown);
+      var ADevice = BluetoothRange.Find(false, d => d.Address == AAddress.Address);
+      if (ADevice == null) {
+        throw new SocketException((int)SocketError.HostUnreachable);
+      }
+      if (AService != InTheHand.Net.Bluetooth.BluetoothService.SerialPort) {
+        throw new SocketException((int)SocketError.ConnectionRefused);
+      }
+      ClientSocket = ADevice.Open();
     }
 
     public NetworkStream GetStream() {
@@ -97,8 +112,13 @@ namespace InTheHand.Net.Sockets
     public string DeviceName { get; private set; }
     public bool Authenticated { get; private set; }
 
-    // Re-reads name and pairing state from the radio; with no radio there is nothing newer to read.
+    // Re-reads name and pairing state from the radio; a device gone out of range keeps what was read last.
     public void Refresh() {
+      var ADevice = BluetoothRange.Find(false, d => d.Address == DeviceAddress.Address);
+      if (ADevice != null) {
+        DeviceName = ADevice.Name;
+      }
+      Authenticated = BluetoothRange.IsPaired(DeviceAddress.Address);
     }
   }
 }
@@ -124,17 +144,30 @@ namespace InTheHand.Net.Bluetooth
 
     public event EventHandler<DiscoverDevicesEventArgs> DiscoverDevicesProgress;
 
-    // Starts an inquiry that reports each batch of devices found through DiscoverDevicesProgress. Without a radio
-    // the inquiry finds none, so no batch is reported.
+    // Starts an inquiry that reports each batch of devices found through DiscoverDevicesProgress: the inquiry takes a
+    // second and finds the classic devices in range, which come as one batch; when it finds none, no batch is reported.
     public void DiscoverDevicesAsync(int AMaxDevices, bool AAuthenticated, bool ARemembered, bool AUnknown, bool ADiscoverableOnly, object AState) {
+      Task.Run(async () =>
+      {
+        await Task.Delay(1000);
+        var AFound = BluetoothRange.Devices.Where(d => !d.IsBle).Take(AMaxDevices)
+          .Select(d => new BluetoothDeviceInfo(new BluetoothAddress(d.Address), d.Name)).ToArray();
+        if (AFound.Length > 0) {
+          DiscoverDevicesProgress?.Invoke(this, new DiscoverDevicesEventArgs(AFound));
+        }
+      });
     }
   }
 
   public static class BluetoothSecurity
   {
-    // Pairing needs the radio to reach the device; without one it fails.
+    // Pairing needs the radio to reach the device: a classic device in range is paired with the PIN given.
     public static bool PairRequest(BluetoothAddress ADevice, string APin) {
-      return false;
+      if (BluetoothRange.Find(false, d => d.Address == ADevice.Address) == null) {
+        return false;
+      }
+      BluetoothRange.Pair(ADevice.Address);
+      return true;
     }
   }
 
