@@ -1,11 +1,20 @@
 // Stand-in for the Windows Runtime Bluetooth LE API (Windows.Devices.Bluetooth, .GenericAttributeProfile,
 // Windows.Devices.Enumeration, Windows.Storage.Streams, Windows.Foundation.TypedEventHandler and the IBuffer.CopyTo
 // extension of System.Runtime.InteropServices.WindowsRuntime), used by CommClass_BLE.cs and FormBluetooth.cs. No
-// package serves it for .NET Framework and it cannot run on Mono. This machine has no Bluetooth LE radio: a device
-// watcher starts, finds no device and completes its enumeration; opening a device by id finds none.
+// package serves it for .NET Framework and it cannot run on Mono. The radio and the devices in its range are those of
+// BluetoothRange.cs (the setting DEVICEMAN_BLUETOOTH); without the setting a device watcher starts, finds no device
+// and completes its enumeration, and opening a device by id finds none. A Bluetooth LE device in range offers one GATT
+// service, the serial terminal service CommClass_BLE.cs looks for first, with a write characteristic and a report
+// characteristic (Notify): its GATT connection is a TCP connection to the reader stand-in behind it, what is written
+// goes to that connection and what comes back is notified in pieces of at most 20 bytes (the default ATT MTU of 23
+// less the notification header).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
+using Stubs;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Windows.Foundation;
 using Windows.Storage.Streams;
@@ -107,7 +116,7 @@ namespace Windows.Devices.Enumeration
 
   public class DeviceInformation
   {
-    private DeviceInformation(string AId, string AName) {
+    internal DeviceInformation(string AId, string AName) {
       Id = AId;
       Name = AName;
     }
@@ -127,8 +136,8 @@ namespace Windows.Devices.Enumeration
   }
 
   /// <summary>
-  /// Enumerates the devices in range on a worker thread: each found device is reported through Added, then
-  /// EnumerationCompleted is raised. With no radio none is found. Stop ends the watch and raises Stopped.
+  /// Enumerates the devices in range on a worker thread: each Bluetooth LE device in range is reported through Added,
+  /// then EnumerationCompleted is raised. With no radio none is found. Stop ends the watch and raises Stopped.
   /// </summary>
   public class DeviceWatcher
   {
@@ -154,6 +163,12 @@ namespace Windows.Devices.Enumeration
       }
       Task.Run(() =>
       {
+        foreach (var ADevice in BluetoothRange.Devices.Where(d => d.IsBle)) {
+          if (Status != DeviceWatcherStatus.Started) {
+            return;
+          }
+          Added?.Invoke(this, new DeviceInformation(ADevice.Id, ADevice.Name));
+        }
         lock (Lock) {
           if (Status != DeviceWatcherStatus.Started) {
             return;
@@ -198,7 +213,14 @@ namespace Windows.Devices.Bluetooth
 
   public class BluetoothLEDevice : IDisposable
   {
-    private BluetoothLEDevice() {
+    private readonly BluetoothRangeDevice Device;
+    private Socket Link;
+    private GattDeviceService Service;
+
+    private BluetoothLEDevice(BluetoothRangeDevice ADevice) {
+      Device = ADevice;
+      Name = ADevice.Name;
+      BluetoothAddress = ADevice.Address;
     }
 
     public string Name { get; private set; }
@@ -213,14 +235,66 @@ namespace Windows.Devices.Bluetooth
 
     // Opens the device with the given id, or gives null when no such device is in range; with no radio none is.
     public static Task<BluetoothLEDevice> FromIdAsync(string ADeviceId) {
-      return Task.FromResult<BluetoothLEDevice>(null);
+      var ADevice = BluetoothRange.Find(true, d => d.Id == ADeviceId);
+      return Task.FromResult((ADevice == null) ? null : new BluetoothLEDevice(ADevice));
     }
 
+    // Reading the services connects to the device; a device that cannot be reached gives Unreachable and no service.
     public Task<GattDeviceServicesResult> GetGattServicesAsync(BluetoothCacheMode ACacheMode) {
-      return Task.FromResult(new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new GattDeviceService[0]));
+      lock (Device) {
+        if (ConnectionStatus != BluetoothConnectionStatus.Connected) {
+          try {
+            Link = Device.Open();
+          }
+          catch (SocketException) {
+            return Task.FromResult(new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new GattDeviceService[0]));
+          }
+          Service = new GattDeviceService(this);
+          ConnectionStatus = BluetoothConnectionStatus.Connected;
+          var AThread = new Thread(DoReceive) { IsBackground = true };
+          AThread.Start(Link);
+        }
+      }
+      return Task.FromResult(new GattDeviceServicesResult(GattCommunicationStatus.Success, new[] { Service }));
+    }
+
+    // What the device sends is notified on the report characteristic until the connection ends.
+    private void DoReceive(object ALink) {
+      var ABuffer = new byte[4096];
+      int ARead;
+      try {
+        while ((ARead = ((Socket)ALink).Receive(ABuffer)) > 0) {
+          Service.Report.Notify(ABuffer.Take(ARead).ToArray());
+        }
+      }
+      catch (Exception) {
+      }
+      Disconnect((Socket)ALink);
+    }
+
+    internal bool Write(byte[] AData) {
+      try {
+        return (ConnectionStatus == BluetoothConnectionStatus.Connected) && (Link.Send(AData) == AData.Length);
+      }
+      catch (Exception) {
+        return false;
+      }
+    }
+
+    private void Disconnect(Socket ALink) {
+      lock (Device) {
+        ALink.Close();
+        if (Link == ALink) {
+          ConnectionStatus = BluetoothConnectionStatus.Disconnected;
+          Service.Session.SessionStatus = GattSessionStatus.Closed;
+        }
+      }
     }
 
     public void Dispose() {
+      if (Link != null) {
+        Disconnect(Link);
+      }
       ConnectionStatus = BluetoothConnectionStatus.Disconnected;
     }
   }
@@ -246,6 +320,8 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
   public enum GattCharacteristicProperties : uint
   {
     None = 0,
+    WriteWithoutResponse = 0x04,
+    Write = 0x08,
     Notify = 0x10
   }
 
@@ -278,16 +354,26 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
     public GattSessionStatus SessionStatus { get; internal set; } = GattSessionStatus.Closed;
   }
 
+  /// <summary>
+  /// The serial terminal service of a connected device: its write and report characteristics.
+  /// </summary>
   public class GattDeviceService
   {
-    private GattDeviceService() {
+    internal readonly GattCharacteristic Write;
+    internal readonly GattCharacteristic Report;
+
+    internal GattDeviceService(BluetoothLEDevice ADevice) {
+      Uuid = new Guid("b6498fa6-9f9c-4225-953d-2935f2518140");
+      Write = new GattCharacteristic(ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518141"), GattCharacteristicProperties.Write | GattCharacteristicProperties.WriteWithoutResponse);
+      Report = new GattCharacteristic(ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518142"), GattCharacteristicProperties.Notify);
+      Session.SessionStatus = GattSessionStatus.Active;
     }
 
     public Guid Uuid { get; private set; }
     public GattSession Session { get; } = new GattSession();
 
     public Task<GattCharacteristicsResult> GetCharacteristicsAsync(BluetoothCacheMode ACacheMode) {
-      return Task.FromResult(new GattCharacteristicsResult(new GattCharacteristic[0]));
+      return Task.FromResult(new GattCharacteristicsResult(new[] { Write, Report }));
     }
   }
 
@@ -320,7 +406,15 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
   public class GattCharacteristic
   {
-    private GattCharacteristic() {
+    // The most a notification carries: the default ATT MTU (23) less its 3-byte header.
+    private const int NotificationSize = 20;
+    private readonly BluetoothLEDevice Device;
+    private GattClientCharacteristicConfigurationDescriptorValue Configuration;
+
+    internal GattCharacteristic(BluetoothLEDevice ADevice, Guid AUuid, GattCharacteristicProperties AProperties) {
+      Device = ADevice;
+      Uuid = AUuid;
+      CharacteristicProperties = AProperties;
     }
 
     public Guid Uuid { get; private set; }
@@ -328,12 +422,25 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
     public event TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> ValueChanged;
 
+    // The client configuration (CCCD) turns the characteristic's notifications on or off.
     public Task<GattWriteResult> WriteClientCharacteristicConfigurationDescriptorWithResultAsync(GattClientCharacteristicConfigurationDescriptorValue AValue) {
-      return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Unreachable));
+      if (Device.ConnectionStatus != BluetoothConnectionStatus.Connected) {
+        return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Unreachable));
+      }
+      Configuration = AValue;
+      return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Success));
     }
 
     public Task<GattWriteResult> WriteValueWithResultAsync(IBuffer AValue, GattWriteOption AOption) {
-      return Task.FromResult(new GattWriteResult(GattCommunicationStatus.Unreachable));
+      return Task.FromResult(new GattWriteResult(Device.Write(((ByteBuffer)AValue).Data) ? GattCommunicationStatus.Success : GattCommunicationStatus.Unreachable));
+    }
+
+    // The device's data, in notification-sized pieces while notifications are on; dropped while they are off.
+    internal void Notify(byte[] AData) {
+      for (int i = 0; (i < AData.Length) && (Configuration == GattClientCharacteristicConfigurationDescriptorValue.Notify); i += NotificationSize) {
+        var APiece = AData.Skip(i).Take(NotificationSize).ToArray();
+        ValueChanged?.Invoke(this, new GattValueChangedEventArgs(new ByteBuffer(APiece)));
+      }
     }
   }
 }
