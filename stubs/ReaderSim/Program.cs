@@ -3,7 +3,8 @@
 // answers on 127.0.0.1:<port> (the program's TCP/IP connect; start.sh also bridges a /dev/ttyUSB<N>
 // pseudo-terminal to it with socat for the serial connect; with --link hid it speaks in USB HID
 // reports, tSimHID.cs). With --firmware it writes the folder that firmware-server.sh serves. With
-// --discovery it also answers the network devices search (tSimDiscovery).
+// --discovery it also answers the network devices search (tSimDiscovery). With --aes-key or --password
+// its links are those of a network module set up for AES-256 or a password (tSimNetModule).
 using System;
 using System.Globalization;
 using System.IO;
@@ -17,7 +18,7 @@ namespace ReaderSim
     {
         private static void Usage()
         {
-            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>] [--link hid] [--discovery]");
+            Console.Error.WriteLine("usage: ReaderSim.exe --model <" + string.Join("|", tSimReader.Models) + "> [--port <n>] [--clock-offset <seconds>] [--link hid] [--discovery] [--aes-key \"<key line 1> <2> <3> <4>\"] [--password <password>]");
             Console.Error.WriteLine("       ReaderSim.exe --firmware <folder>");
         }
 
@@ -39,6 +40,8 @@ namespace ReaderSim
                     case "--clock-offset": AClockOffset = double.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
                     case "--firmware": AFirmwareFolder = args[i + 1]; break;
                     case "--link": F_HID = args[i + 1] == "hid"; break;
+                    case "--aes-key": tSimNetModule.AESKey = tSimNetModule.DoParseKey(args[i + 1]); break;
+                    case "--password": tSimNetModule.Password = args[i + 1]; break;
                 }
             }
             if (AFirmwareFolder != null)
@@ -84,8 +87,9 @@ namespace ReaderSim
         {
             using (AClient)
             {
-                NetworkStream AStream = AClient.GetStream();
-                Action<byte[]> AOutput = (ABytes) => { try { AStream.Write(ABytes, 0, ABytes.Length); } catch { } };
+                var AModule = new tSimNetModule(AClient.GetStream());
+                Action<byte[]> AOutput = (ABytes) => { try { AModule.Write(ABytes); } catch { } };
+                if (!AModule.DoOpen()) return;
                 lock (AReader)
                 {
                     AReader.Output = AOutput;
@@ -95,7 +99,7 @@ namespace ReaderSim
                 try
                 {
                     int ARead;
-                    while ((ARead = AStream.Read(ABuffer, 0, ABuffer.Length)) > 0)
+                    while ((ARead = AModule.Read(ABuffer)) > 0)
                         lock (AReader)
                         {
                             AReader.Output = AOutput;

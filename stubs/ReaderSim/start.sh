@@ -6,7 +6,8 @@
 # with --link hid (hprplus, is1001) the reader speaks in USB HID reports on /dev/hidraw<n> instead, a pty
 # whose reads end after 0.2 s without data (the program's HID reads wait on them); the program finds it
 # through the setting DEVICEMAN_HID_DEVICE (stubs/Hid.cs). With --discovery it also answers the program's
-# network devices search (tSimDiscovery.cs).
+# network devices search (tSimDiscovery.cs); with --aes-key "<4 key lines>" or --password <pw> it is a network module set
+# up for AES-256 or a password (tSimNetModule.cs).
 #   usage: stubs/ReaderSim/start.sh <model> [port, default 10001] [n of /dev/ttyUSB<n>, default 77] [options]
 #   models: hprplus hprlite gprplus bpr3001 rs601 pocket measuringboard usblogger bleasr650 blerm310
 #           is1001 is1001mux is1001mc bleis1001 blealeis bioprobe
