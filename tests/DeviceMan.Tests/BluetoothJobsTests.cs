@@ -15,10 +15,7 @@ namespace DeviceMan.Tests
   public class BluetoothJobsTests : IDisposable
   {
     readonly tJobsRig Rig = new tJobsRig();
-    public void Dispose() {
-      Rig.Dispose();
-      Environment.SetEnvironmentVariable("DEVICEMAN_BLUETOOTH", null);
-    }
+    public void Dispose() => Rig.Dispose();
 
     void DoConnect(tReader.ReaderType AReader, string AModel, string AKind) {
       Environment.SetEnvironmentVariable("DEVICEMAN_BLUETOOTH", AKind + "," + AModel + ",127.0.0.1:" + Rig.StartSim(AModel));

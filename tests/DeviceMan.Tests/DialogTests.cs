@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using DeviceMan;
 using Xunit;
+using static DeviceMan.Tests.tJobsRig;
 
 namespace DeviceMan.Tests
 {
@@ -25,10 +26,6 @@ namespace DeviceMan.Tests
       return AResult;
     }
 
-    static T Find<T>(Form AForm, string AName) where T : Control {
-      return (T)AForm.Controls.Find(AName, true)[0];
-    }
-
     [Fact]
     public void Process_cancel_asks_OnCancel_and_closes_only_when_it_says_so() {
       // As MainForm's operations do: the first Cancel only asks the worker to stop and the window
@@ -41,7 +38,7 @@ namespace DeviceMan.Tests
       };
       bool F_OpenAfterCancel = false;
       DoShowDialog(AProcessForm, () => {
-        Find<Button>(AProcessForm, "buttonCancel").PerformClick();
+        FindControl<Button>(AProcessForm, "buttonCancel").PerformClick();
         F_OpenAfterCancel = AProcessForm.Visible && !AProcessForm.IsDisposed;
         Task.Run(() => {
           cts.Token.WaitHandle.WaitOne();
@@ -53,7 +50,7 @@ namespace DeviceMan.Tests
 
       int ACalls = 0;
       var AAutoClose = new FProcess("Settings") { OnCancel = () => { ACalls++; return true; } };
-      DoShowDialog(AAutoClose, () => Find<Button>(AAutoClose, "buttonCancel").PerformClick());
+      DoShowDialog(AAutoClose, () => FindControl<Button>(AAutoClose, "buttonCancel").PerformClick());
       Assert.Equal(1, ACalls);
     }
 
@@ -61,10 +58,10 @@ namespace DeviceMan.Tests
     public void StartDownload_returns_the_chosen_options() {
       var AStartDownload = new FStartDownload(true) { F_DownloadDuplicates = false, F_DownloadTestTags = true, F_ModemConnection = false };
       var AResult = DoShowDialog(AStartDownload, () => {
-        Find<CheckBox>(AStartDownload, "checkBoxDownloadDuplicates").Checked = true;
-        Find<CheckBox>(AStartDownload, "checkBoxDownloadTestTags").Checked = false;
-        Find<CheckBox>(AStartDownload, "checkBoxModemConnection").Checked = true;
-        Find<Button>(AStartDownload, "buttonOK").PerformClick();
+        FindControl<CheckBox>(AStartDownload, "checkBoxDownloadDuplicates").Checked = true;
+        FindControl<CheckBox>(AStartDownload, "checkBoxDownloadTestTags").Checked = false;
+        FindControl<CheckBox>(AStartDownload, "checkBoxModemConnection").Checked = true;
+        FindControl<Button>(AStartDownload, "buttonOK").PerformClick();
       });
       Assert.Equal(DialogResult.OK, AResult);
       Assert.True(AStartDownload.F_DownloadDuplicates);
@@ -75,8 +72,8 @@ namespace DeviceMan.Tests
       var ANoModem = new FStartDownload(true) { F_ModemConnection = null };
       bool F_ModemOffered = true;
       DoShowDialog(ANoModem, () => {
-        F_ModemOffered = Find<CheckBox>(ANoModem, "checkBoxModemConnection").Visible;
-        Find<Button>(ANoModem, "buttonOK").PerformClick();
+        F_ModemOffered = FindControl<CheckBox>(ANoModem, "checkBoxModemConnection").Visible;
+        FindControl<Button>(ANoModem, "buttonOK").PerformClick();
       });
       Assert.False(F_ModemOffered);
       Assert.Null(ANoModem.F_ModemConnection);
@@ -99,12 +96,12 @@ namespace DeviceMan.Tests
       bool F_FirstTaken = false, F_BadTaken = true;
       string ABadReason = "";
       var AResult = DoShowDialog(AForm, () => {
-        var AUpdates = Find<ListView>(AForm, "listViewUpdates");
-        var AOK = Find<Button>(AForm, "buttonOK");
+        var AUpdates = FindControl<ListView>(AForm, "listViewUpdates");
+        var AOK = FindControl<Button>(AForm, "buttonOK");
         F_FirstTaken = AOK.Enabled && AForm.SelectedFilePath == AFiles[0];
         AUpdates.Items[2].Selected = true;
         F_BadTaken = AOK.Enabled || AForm.SelectedFilePath.Length > 0;
-        ABadReason = Find<Label>(AForm, "labelFileStatus").Text;
+        ABadReason = FindControl<Label>(AForm, "labelFileStatus").Text;
         AUpdates.Items[1].Selected = true;
         AOK.PerformClick();
       });
@@ -121,19 +118,19 @@ namespace DeviceMan.Tests
       var AConverter = new FTagConverter();
       var AResults = new List<string>();
       DoShowDialog(AConverter, () => {
-        var AFormat = Find<ComboBox>(AConverter, "comboBoxFormat");
-        var AConvert = Find<Button>(AConverter, "buttonConvert");
-        var AList = Find<ListView>(AConverter, "listViewResult");
+        var AFormat = FindControl<ComboBox>(AConverter, "comboBoxFormat");
+        var AConvert = FindControl<Button>(AConverter, "buttonConvert");
+        var AList = FindControl<ListView>(AConverter, "listViewResult");
         foreach (var AInput in new[] { "DEC|999 000000012345", "HEX|1D60075BCD15", "DEC|", "DEC|982 00012345678X" }) {
           var AParts = AInput.Split('|');
           AFormat.SelectedItem = Enum.Parse(typeof(tTagClass.tTagDisplayFormat), AParts[0]);
-          Find<TextBox>(AConverter, "textBoxTagID").Text = AParts[1];
+          FindControl<TextBox>(AConverter, "textBoxTagID").Text = AParts[1];
           AConvert.PerformClick();
-          string AShown = Find<Label>(AConverter, "labelResult").Text;
+          string AShown = FindControl<Label>(AConverter, "labelResult").Text;
           foreach (ListViewItem AItem in AList.Items) AShown += AItem.SubItems[0].Text + "=" + AItem.SubItems[1].Text + ";";
           AResults.Add(AShown);
         }
-        Find<Button>(AConverter, "buttonClose").PerformClick();
+        FindControl<Button>(AConverter, "buttonClose").PerformClick();
       });
       Assert.Equal("HEX=3E7 0000003039;DEC=999 000000012345;", AResults[0]);
       Assert.Equal("HEX=1D6 00075BCD15;DEC=470 000123456789;", AResults[1]);
@@ -162,9 +159,9 @@ namespace DeviceMan.Tests
           }
         };
         AUserInSaveDialog.Start();
-        Find<Button>(AReportForm, "buttonSave").PerformClick();
+        FindControl<Button>(AReportForm, "buttonSave").PerformClick();
         AUserInSaveDialog.Dispose();
-        Find<Button>(AReportForm, "buttonClose").PerformClick();
+        FindControl<Button>(AReportForm, "buttonClose").PerformClick();
       });
       Assert.Equal("ASR650_258", AOfferedName);
       Assert.Equal(APage, File.ReadAllText(AFileName));

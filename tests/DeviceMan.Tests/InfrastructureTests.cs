@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using DeviceMan;
 using Xunit;
+using static DeviceMan.Tests.tJobsRig;
 
 namespace DeviceMan.Tests
 {
@@ -84,10 +85,6 @@ namespace DeviceMan.Tests
       Assert.NotEqual(tEncryptionServices.DoAESEncryptString("x", AKey), tEncryptionServices.DoAESEncryptString("x", AKey));
       // A password left in plain text throws, and AppSettings_Load then resets it to empty.
       Assert.ThrowsAny<Exception>(() => tEncryptionServices.DoAESDecryptString("plain password", AKey));
-    }
-
-    static T FindControl<T>(Control AParent, string AName) where T : Control {
-      return (T)AParent.Controls.Find(AName, true).Single();
     }
 
     [Fact]

@@ -72,6 +72,7 @@ namespace DeviceMan.Tests
       Environment.SetEnvironmentVariable("OUTSIDE_TRACE", null);
       Directory.SetCurrentDirectory(AOldDir);
       Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", null);
+      Environment.SetEnvironmentVariable("DEVICEMAN_BLUETOOTH", null);
       try { Directory.Delete(AHome, true); } catch { }
     }
 
@@ -85,6 +86,8 @@ namespace DeviceMan.Tests
       ((CancellationTokenSource)typeof(MainForm).GetField("cts_rec_q", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AForm)).Cancel();
       AForm.Dispose();
     }
+
+    public static T FindControl<T>(Control AParent, string AName) where T : Control => (T)AParent.Controls.Find(AName, true).Single();
 
     public static bool ClickButton(Control AParent, string AButton) {
       var AFound = All(AParent).OfType<Button>().FirstOrDefault(b => b.Name == AButton && b.Visible && b.Enabled);
@@ -126,10 +129,15 @@ namespace DeviceMan.Tests
       if (F_Serial) {
         while (File.Exists("/dev/ttyUSB" + NextTty)) NextTty++;
         Tty = "/dev/ttyUSB" + NextTty++;
-        AProcesses.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + Tty + ",raw,echo=0 tcp:127.0.0.1:" + APort) { UseShellExecute = false }));
-        Assert.True(PumpUntil(() => File.Exists(Tty), 5000), "no pty");
+        DoBridge(Tty, "", APort);
       }
       return APort;
+    }
+
+    // A socat pty at APath (with its further options) bridged to the stand-in's port.
+    void DoBridge(string APath, string AOptions, int APort) {
+      AProcesses.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + APath + ",raw,echo=0" + AOptions + " tcp:127.0.0.1:" + APort) { UseShellExecute = false }));
+      Assert.True(PumpUntil(() => File.Exists(APath), 5000), "no pty");
     }
 
     // The outside programs' stand-ins (stubs/outside) on PATH, as the README starts the program, each adding its
@@ -148,8 +156,7 @@ namespace DeviceMan.Tests
     // reader's vendor and product ID (e.g. "0525:A4AC") to the HID stand-in (stubs/Hid.cs) by DEVICEMAN_HID_DEVICE.
     public void StartHID(string AModel, string AVendorProduct) {
       string APath = Path.Combine(Directory.CreateDirectory(AHome).FullName, "hidraw");
-      AProcesses.Add(Process.Start(new ProcessStartInfo("socat", "pty,link=" + APath + ",raw,echo=0,min=0,time=2 tcp:127.0.0.1:" + StartSim(AModel, false, "--link hid")) { UseShellExecute = false }));
-      Assert.True(PumpUntil(() => File.Exists(APath), 5000), "no pty");
+      DoBridge(APath, ",min=0,time=2", StartSim(AModel, false, "--link hid"));
       Environment.SetEnvironmentVariable("DEVICEMAN_HID_DEVICE", APath + ":" + AVendorProduct);
     }
 
@@ -166,12 +173,13 @@ namespace DeviceMan.Tests
       return Form;
     }
 
-    // The serial port list refreshed, the stand-in's pty picked and opened.
-    public void DoOpenSerial() {
+    // The serial port list refreshed, the entry AEntry starts with (by default the stand-in's pty) picked and opened.
+    public void DoOpenSerial(string AEntry = null) {
+      AEntry = AEntry ?? Tty + " ";
       Get<Button>("buttonComRefresh").PerformClick();
       var AList = Get<ComboBox>("comboBoxSerial");
-      Assert.True(PumpUntil(() => AList.Items.Cast<object>().Any(x => x.ToString().StartsWith(Tty + " "))), "the port is not listed");
-      AList.SelectedIndex = AList.Items.Cast<object>().ToList().FindIndex(x => x.ToString().StartsWith(Tty + " "));
+      Assert.True(PumpUntil(() => AList.Items.Cast<object>().Any(x => x.ToString().StartsWith(AEntry))), "the port is not listed");
+      AList.SelectedIndex = AList.Items.Cast<object>().ToList().FindIndex(x => x.ToString().StartsWith(AEntry));
       Get<Button>("buttonComOpen").PerformClick();
       Assert.True(PumpUntil(() => IsConnected), "not connected");
     }

@@ -20,8 +20,6 @@ namespace DeviceMan.Tests
       Rig.Run(() => Rig.Call("DoOpenSettings", FormSettings.tSettingsPages.CommTCPIP));
     }
 
-    static T Find<T>(Form AForm, string AName) where T : Control => (T)AForm.Controls.Find(AName, true).Single();
-
     SettingsManager_IS1001.tSettings Settings => Rig.Get<SettingsManager_IS1001.tSettings>("Settings_IS1001");
 
     // Connects to the stand-in started with AArgs: true when the settings read is answered.
@@ -48,9 +46,9 @@ namespace DeviceMan.Tests
       Rig.DoStart(tReader.ReaderType.IS1001);
       string[] ALines = null;
       DoSettings(f => {
-        Find<CheckBox>(f, "checkBoxTCPPortAES256").Checked = true;
-        Find<Button>(f, "buttonTCPAES256GenerateRandomKey").PerformClick();
-        ALines = Enumerable.Range(1, 4).Select(i => Find<MaskedTextBox>(f, "maskedTextBoxTCPPortAES256Key" + i).Text).ToArray();
+        FindControl<CheckBox>(f, "checkBoxTCPPortAES256").Checked = true;
+        FindControl<Button>(f, "buttonTCPAES256GenerateRandomKey").PerformClick();
+        ALines = Enumerable.Range(1, 4).Select(i => FindControl<MaskedTextBox>(f, "maskedTextBoxTCPPortAES256Key" + i).Text).ToArray();
       });
       Assert.Equal(64, string.Concat(ALines).Count(Uri.IsHexDigit));
 
@@ -73,13 +71,13 @@ namespace DeviceMan.Tests
     public void Password_link_reads_with_the_right_password_and_a_wrong_one_gets_no_answer() {
       Rig.DoStart(tReader.ReaderType.IS1001);
       DoSettings(f => {
-        Find<CheckBox>(f, "checkBoxTCPPortPassword").Checked = true;
-        Find<TextBox>(f, "textBoxTCPPortPassword").Text = "barn4";
+        FindControl<CheckBox>(f, "checkBoxTCPPortPassword").Checked = true;
+        FindControl<TextBox>(f, "textBoxTCPPortPassword").Text = "barn4";
       });
       Assert.False(DoConnect("--password barn3"), Rig.Seen);
       DoDisconnect();
 
-      DoSettings(f => Find<TextBox>(f, "textBoxTCPPortPassword").Text = "barn3");
+      DoSettings(f => FindControl<TextBox>(f, "textBoxTCPPortPassword").Text = "barn3");
       Assert.True(DoConnect("--password barn3"), Rig.Seen);
     }
   }

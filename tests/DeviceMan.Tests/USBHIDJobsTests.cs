@@ -16,11 +16,8 @@ namespace DeviceMan.Tests
     void DoOpenHID(string AModel, string AVendorProduct, tReader.ReaderType AReader, string AEntry) {
       Rig.StartHID(AModel, AVendorProduct);
       Rig.DoStart(AReader);
-      Rig.Get<Button>("buttonComRefresh").PerformClick();
-      var AList = Rig.Get<ComboBox>("comboBoxSerial");
-      Assert.True(PumpUntil(() => AList.Items.Contains(AEntry)), "not listed");
-      AList.SelectedItem = AEntry;
-      Rig.Click(Rig.Get<Button>("buttonComOpen"));
+      Rig.DoOpenSerial(AEntry);
+      Rig.Run(() => { });
     }
 
     [Fact]
