@@ -61,6 +61,10 @@ namespace DeviceMan.Tests
       // The window goes first: the program keeps its port, link and protocol state in static fields,
       // and a window left open goes on taking the next test's bytes.
       try { if ((Form != null) && !Form.IsDisposed) DoClose(Form); } catch { }
+      // The test's fonts are let go here, while no window draws: libgdiplus's font release on Mono's
+      // finalizer thread, run beside the next test's drawing, has crashed the runner natively.
+      GC.Collect();
+      GC.WaitForPendingFinalizers();
       MainForm.F_EnableAgridentBytesProtocol = false;
       MainForm.F_EnableVelnoriaLowLevelProtocol = false;
       foreach (var P in AProcesses) try { P.Kill(); P.WaitForExit(3000); } catch { }
