@@ -116,11 +116,15 @@ namespace DeviceMan.Tests
       return ACondition();
     }
 
-    public static string SimExe() {
+    // The project's stubs/ folder, found upwards from the tests' build folder.
+    static string StubsDir() {
       string ADir = AppDomain.CurrentDomain.BaseDirectory;
       while (!Directory.Exists(Path.Combine(ADir, "stubs", "ReaderSim"))) ADir = Path.GetDirectoryName(ADir);
-      return Directory.GetFiles(Path.Combine(ADir, "stubs", "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
+      return Path.Combine(ADir, "stubs");
     }
+
+    public static string SimExe() =>
+      Directory.GetFiles(Path.Combine(StubsDir(), "ReaderSim", "bin"), "ReaderSim.exe", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
 
     // Starts the stand-in model (with its further arguments) on a free port, which it gives; with
     // F_Serial, a socat pty Tty (/dev/ttyUSB<n>, n not in use and not used by an earlier test, as the
@@ -148,9 +152,7 @@ namespace DeviceMan.Tests
     // line to Trace (their OUTSIDE_TRACE); the program's working directory, where it leaves them files, AHome.
     public string Trace => Path.Combine(AHome, "outside.trace");
     public void DoPutOutsideOnPath() {
-      string ADir = AppDomain.CurrentDomain.BaseDirectory;
-      while (!Directory.Exists(Path.Combine(ADir, "stubs", "outside"))) ADir = Path.GetDirectoryName(ADir);
-      Environment.SetEnvironmentVariable("PATH", Path.Combine(ADir, "stubs", "outside") + ":" + AOldPath);
+      Environment.SetEnvironmentVariable("PATH", Path.Combine(StubsDir(), "outside") + ":" + AOldPath);
       Environment.SetEnvironmentVariable("OUTSIDE_TRACE", Trace);
       Directory.CreateDirectory(AHome);
       Directory.SetCurrentDirectory(AHome);
@@ -201,6 +203,13 @@ namespace DeviceMan.Tests
       Get<TextBox>("textBoxIPAddress").Text = "127.0.0.1";
       Get<TextBox>("textBoxPortNumber").Text = APort.ToString();
       Get<Button>("buttonConnect").PerformClick();
+    }
+
+    // Disconnect pressed, and the link's end let through the message loop, as it is before a user's next click.
+    public void DoDisconnectTCP() {
+      Get<Button>("buttonConnect").PerformClick();
+      Assert.True(PumpUntil(() => !IsConnected), Seen);
+      Pump(500);
     }
 
     // The firmware folder (tSimFirmware) served with Python's HTTP server on a free port, as

@@ -41,8 +41,7 @@ namespace DeviceMan.Tests
         Rig.Run(() => AMenu.PerformClick());
         Assert.True(PumpUntil(() => Rig.IsConnected && Rig.Get<SettingsManager_IS1001MUX.tSettings>("Settings_IS1001MUX").AllValid), AGroup + "\n" + Rig.Seen);
         Assert.Equal("127.0.0.1:" + APort, Rig.Get<TextBox>("textBoxIPAddress").Text + ":" + Rig.Get<TextBox>("textBoxPortNumber").Text);
-        Rig.Get<Button>("buttonConnect").PerformClick();
-        Assert.True(PumpUntil(() => !Rig.IsConnected), "still connected");
+        Rig.DoDisconnectTCP();
       }
       string AMac = (APort >> 8).ToString("X2") + "." + (APort & 0xFF).ToString("X2");
       foreach (string ADetail in new[] { "IS1001MUX", "0001." + APort, "02.00.00.01." + AMac, "Reader: " + APort, "xPort-03/04", "00-20-4A-00-" + AMac.Replace('.', '-'), "00.00." + AMac })

@@ -34,13 +34,6 @@ namespace DeviceMan.Tests
       return F_Read;
     }
 
-    void DoDisconnect() {
-      Rig.Get<Button>("buttonConnect").PerformClick();
-      Assert.True(PumpUntil(() => !Rig.IsConnected), Rig.Seen);
-      // the link's worker reports its end through the message loop, as it does before a user's next click
-      Pump(500);
-    }
-
     [Fact]
     public void AES_256_link_with_the_generated_key_reads_changes_and_downloads_and_a_differing_key_line_gets_no_answer() {
       Rig.DoStart(tReader.ReaderType.IS1001);
@@ -54,7 +47,7 @@ namespace DeviceMan.Tests
 
       string AOther = string.Join(" ", ALines.Take(3)) + " " + (ALines[3].StartsWith("0") ? "1" : "0") + ALines[3].Substring(1);
       Assert.False(DoConnect("--aes-key \"" + AOther + "\""), Rig.Seen);
-      DoDisconnect();
+      Rig.DoDisconnectTCP();
 
       Assert.True(DoConnect("--aes-key \"" + string.Join(" ", ALines) + "\""), Rig.Seen);
       var ARow = All(Rig.Get<Panel>("panelDeviceControlIS1001Reader")).OfType<SettingsManager_Layouts.ParameterComboBox>().First(c => c.Items.Cast<string>().SequenceEqual(Settings.TagDisplayFormat.Values));
@@ -75,7 +68,7 @@ namespace DeviceMan.Tests
         FindControl<TextBox>(f, "textBoxTCPPortPassword").Text = "barn4";
       });
       Assert.False(DoConnect("--password barn3"), Rig.Seen);
-      DoDisconnect();
+      Rig.DoDisconnectTCP();
 
       DoSettings(f => FindControl<TextBox>(f, "textBoxTCPPortPassword").Text = "barn3");
       Assert.True(DoConnect("--password barn3"), Rig.Seen);
