@@ -44,13 +44,18 @@ namespace DeviceMan
             {
                 // A second Connect while one is running or connected returns at once and never
                 // calls OnComplete.
-                if (IsConnected || IsConnecting) { return; }
+                lock (connectLock)
+                {
+                    if (IsConnected || IsConnecting) { return; }
+                    isConnecting.State = true;
+                }
                 // Asks an earlier session to stop and gives it 100 ms to leave its loop; nothing
                 // waits for it to actually finish.
                 if (isActive.State) { DoDisconnect(); await Task.Delay(100); }
 
                 GattDeviceService TerminalService = null;
                 BluetoothLEDevice device = null;
+                Windows.Devices.Bluetooth.GenericAttributeProfile.GattDeviceServicesResult servicesList = null;
 
                 bool IsLinkActive()
                 {
@@ -102,21 +107,24 @@ namespace DeviceMan
                     connectingStartTime = DateTime.Now;
                     parentControl.Invoke(new Action(() => OnStatusUpdate("")));
 
-                    Windows.Devices.Bluetooth.GenericAttributeProfile.GattDeviceServicesResult servicesList = null;
                     SemaphoreClass isComplete = new SemaphoreClass();
 
                     // init 1st device
                     async void InitDevice()
                     {
-                        device = await BluetoothLEDevice.FromIdAsync(DeviceId);
-                        // If the device cannot be opened, isComplete stays false and the poll
-                        // below only ends on DoDisconnect.
-                        if (device == null) { return; }
-                        servicesList = await device.GetGattServicesAsync(BluetoothCacheMode.Uncached);
-                        if (servicesList != null && servicesList.Status == GattCommunicationStatus.Success && servicesList.Services != null)
+                        try
                         {
-                            isComplete.State = true;
+                            device = await BluetoothLEDevice.FromIdAsync(DeviceId);
+                            // If the device cannot be opened, isComplete stays false and the poll
+                            // below only ends on DoDisconnect.
+                            if (device == null) { return; }
+                            servicesList = await device.GetGattServicesAsync(BluetoothCacheMode.Uncached);
+                            if (servicesList != null && servicesList.Status == GattCommunicationStatus.Success && servicesList.Services != null)
+                            {
+                                isComplete.State = true;
+                            }
                         }
+                        catch { }
                     }
 
                     InitDevice();
@@ -142,7 +150,7 @@ namespace DeviceMan
                                 // The handler is attached before notifications are enabled so that
                                 // no early packet is lost. Each notification is queued as a
                                 // separate array, and empty ones are dropped.
-                                reportCharacteristic.ValueChanged += (characteristic, args) =>
+                                Windows.Foundation.TypedEventHandler<GattCharacteristic, GattValueChangedEventArgs> onValueChanged = (characteristic, args) =>
                                 {
                                     IBuffer buffer = DataReader.FromBuffer(args.CharacteristicValue).ReadBuffer(args.CharacteristicValue.Length);
                                     if (buffer != null && buffer.Length > 0)
@@ -152,6 +160,7 @@ namespace DeviceMan
                                         RecQueue.Enqueue(readBuffer);
                                     }
                                 };
+                                reportCharacteristic.ValueChanged += onValueChanged;
 
                                 // BT_Code: Must write the CCCD in order for server to send notifications.
                                 // We receive them in the ValueChanged event handler.
@@ -183,6 +192,7 @@ namespace DeviceMan
                                 {
                                     Trace.WriteLineIf(true, "Error registering for value changes: " + result.Status);
                                 }
+                                reportCharacteristic.ValueChanged -= onValueChanged;
                             }
                         }
                     }
@@ -195,6 +205,15 @@ namespace DeviceMan
                     }
                 }
                 catch (Exception ex) { parentControl.Invoke(new Action(() => OnStatusUpdate("[DoConnect]" + ex.Message))); }
+                try
+                {
+                    if (servicesList != null && servicesList.Services != null)
+                    {
+                        foreach (var service in servicesList.Services) { service.Dispose(); }
+                    }
+                    device?.Dispose();
+                }
+                catch { }
                 // OnComplete runs before the flags are cleared, so code in it still sees IsActive
                 // as true.
                 parentControl.Invoke(new Action(() => OnComplete()));
@@ -245,8 +264,8 @@ namespace DeviceMan
         /// </summary>
         private static async Task SendData(GattCharacteristic characteristic, byte[] buf, bool response)
         {
-            // Failed writes are retried at once with no limit or delay, and any exception is
-            // swallowed.
+            // A write that finds the device unreachable is retried at once while the GATT session
+            // stays active; other failures end the send, and any exception is swallowed.
             try
             {
                 var writeOption = GattWriteOption.WriteWithResponse;
@@ -260,7 +279,7 @@ namespace DeviceMan
                     var writer = new DataWriter();
                     writer.WriteBytes(buf);
                     result = await characteristic.WriteValueWithResultAsync(writer.DetachBuffer(), writeOption);
-                } while (result.Status != GattCommunicationStatus.Success);
+                } while (result.Status == GattCommunicationStatus.Unreachable && characteristic.Service.Session.SessionStatus == GattSessionStatus.Active);
             }
             catch { }
         }
@@ -294,6 +313,7 @@ namespace DeviceMan
         private SemaphoreClass isConnecting = new SemaphoreClass();
         private SemaphoreClass DisconnectReq = new SemaphoreClass();
         private DateTime connectingStartTime = DateTime.MinValue;
+        private readonly object connectLock = new object();
 
         /// <summary>
         /// Callers fill this queue; it is drained only while a session is connected, and bytes left

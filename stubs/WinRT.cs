@@ -357,15 +357,15 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
   /// <summary>
   /// The serial terminal service of a connected device: its write and report characteristics.
   /// </summary>
-  public class GattDeviceService
+  public class GattDeviceService : IDisposable
   {
     internal readonly GattCharacteristic Write;
     internal readonly GattCharacteristic Report;
 
     internal GattDeviceService(BluetoothLEDevice ADevice) {
       Uuid = new Guid("b6498fa6-9f9c-4225-953d-2935f2518140");
-      Write = new GattCharacteristic(ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518141"), GattCharacteristicProperties.Write | GattCharacteristicProperties.WriteWithoutResponse);
-      Report = new GattCharacteristic(ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518142"), GattCharacteristicProperties.Notify);
+      Write = new GattCharacteristic(this, ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518141"), GattCharacteristicProperties.Write | GattCharacteristicProperties.WriteWithoutResponse);
+      Report = new GattCharacteristic(this, ADevice, new Guid("b6498fa6-9f9c-4225-953d-2935f2518142"), GattCharacteristicProperties.Notify);
       Session.SessionStatus = GattSessionStatus.Active;
     }
 
@@ -374,6 +374,11 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
     public Task<GattCharacteristicsResult> GetCharacteristicsAsync(BluetoothCacheMode ACacheMode) {
       return Task.FromResult(new GattCharacteristicsResult(new[] { Write, Report }));
+    }
+
+    // Releasing the service ends its session; the device's connection ends when the device is released.
+    public void Dispose() {
+      Session.SessionStatus = GattSessionStatus.Closed;
     }
   }
 
@@ -411,12 +416,14 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
     private readonly BluetoothLEDevice Device;
     private GattClientCharacteristicConfigurationDescriptorValue Configuration;
 
-    internal GattCharacteristic(BluetoothLEDevice ADevice, Guid AUuid, GattCharacteristicProperties AProperties) {
+    internal GattCharacteristic(GattDeviceService AService, BluetoothLEDevice ADevice, Guid AUuid, GattCharacteristicProperties AProperties) {
+      Service = AService;
       Device = ADevice;
       Uuid = AUuid;
       CharacteristicProperties = AProperties;
     }
 
+    public GattDeviceService Service { get; }
     public Guid Uuid { get; private set; }
     public GattCharacteristicProperties CharacteristicProperties { get; private set; }
 
