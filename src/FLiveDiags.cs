@@ -228,11 +228,17 @@ namespace DeviceMan
       {
         item.DoClearList();
       }
+      Control[] OldTableControls = panelTables.Controls.Cast<Control>().ToArray();
       panelTables.Controls.Clear();
+      foreach (Control item in OldTableControls)
+      {
+        item.Dispose();
+      }
       tablesList.Clear();
       foreach (tChartView item in chartsList)
       {
         item.DoClearChart();
+        item.Dispose();
       }
       panelCharts.Controls.Clear();
       chartsList.Clear();
@@ -425,7 +431,7 @@ namespace DeviceMan
       {
         // The image is captured before the dialog opens, so the saved file shows the chart as it
         // was when Save was clicked.
-        Bitmap ChartImage = ANewChart.CaptureChartImage();
+        using (Bitmap ChartImage = ANewChart.CaptureChartImage())
         using (SaveFileDialog SaveDialog = new SaveFileDialog())
         {
           SaveDialog.CreatePrompt = false;
@@ -495,8 +501,8 @@ namespace DeviceMan
         // The fingerprint joins each group's ColumnHeadersVisible with the value names of every
         // parameter. A new group, parameter or value name, or a new AppCode, clears all views so
         // they are rebuilt from this snapshot.
-        string CurHeadersConfig = tObjectSerializer.SerializeToString(ADiagsData.Groups.Select(x => x.ColumnHeadersVisible).ToList()) +
-                                  tObjectSerializer.SerializeToString(ADiagsData.Groups.Select(x => x.Params.Select(y => y.ParamValues.Select(z => z.ValueName).ToList()).ToList()).ToList());
+        string CurHeadersConfig = tObjectSerializer.SerializeToString((ADiagsData.Groups ?? Enumerable.Empty<tLiveDiagsParamsGroup>()).Select(x => x.ColumnHeadersVisible).ToList()) +
+                                  tObjectSerializer.SerializeToString((ADiagsData.Groups ?? Enumerable.Empty<tLiveDiagsParamsGroup>()).Select(x => (x.Params ?? Enumerable.Empty<tLiveDiagsDataParam>()).Select(y => y.ParamValues.Select(z => z.ValueName).ToList()).ToList()).ToList());
         if ((CurAppCode != ADiagsData.AppCode) || (LastHeadersConfig != CurHeadersConfig))
         {
           DoClearAll();
