@@ -310,6 +310,7 @@ namespace DeviceMan
                     // and goes straight to the restart.
                     ProgAddress = 0x4000;
                     AIterations = 10;
+                    ProgBlockRetries = 10;
                     AAutomate++;
                     break;
 
@@ -411,13 +412,15 @@ namespace DeviceMan
                         // one.
                         if (ConnectionControl.MessageData[1] == 0)
                         {
+                            ProgBlockRetries = 10;
                             AAutomate = 21;
                             break;
                         }
                         // A non-zero status with retries left moves back 512 bytes, so the whole
                         // block is sent again from its first line.
-                        if (AIterations != 0)
+                        if (ProgBlockRetries != 0)
                         {
+                            ProgBlockRetries--;
                             ProgAddress -= 512;
                             AAutomate = 21;
                             break;

@@ -21,6 +21,8 @@ namespace DeviceMan
 
     byte[] AppProgLineBuffer = new byte[16];
     uint AAutomate, AIterations, ProgAddress, AppProgLineLen;
+    // Retries left for the check of the 512-byte block being written, in the bootloaders that check each block.
+    uint ProgBlockRetries;
     byte ProgBlockNumber;
     byte[] CommRecBuf;
     ushort ProgDateCode;
