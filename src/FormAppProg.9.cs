@@ -286,6 +286,7 @@ namespace DeviceMan
 					ProgAddress = 0x04000; // Must start at even 512 bytes
 					
 					AIterations = 10;
+					ProgBlockRetries = 10;
 					AAutomate++;
 					break;
 				case 21:
@@ -384,15 +385,17 @@ namespace DeviceMan
 					{
 						if (ConnectionControl.MessageData[1] == 0)
 						{
+							ProgBlockRetries = 10;
 							AAutomate=21;
 						}
 						else
 						{
 					 		// Try this address again
-							if (AIterations != 0)
+							if (ProgBlockRetries != 0)
 							{
 								// Rewinds to the start of the rejected block so that all four of
 								// its lines are written again.
+								ProgBlockRetries--;
 								ProgAddress-= 0x200;
 								AAutomate=21;
 							}
@@ -473,9 +476,11 @@ namespace DeviceMan
 					
 					richTextBoxProgress.AppendText(Environment.NewLine+TempS+Environment.NewLine);
 					
+					MainForm.F_CommToAppProg = false;
+					buttonProg.Enabled = true;
 					MessageBox.Show(TempS, "Application Update - Lost Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					AAutomate = 0;
-					break;
+					return false;
 				default:
 					
 					TempS = "Application update error. Error code: 299."+Environment.NewLine+"Programming terminated.";
