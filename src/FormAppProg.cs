@@ -522,10 +522,9 @@ namespace DeviceMan
         }
         else
         {
-          // Keeps the form open and lets the update go on, but F_CommToAppProg is still cleared
-          // below.
+          // Keeps the form open and lets the update go on, so F_CommToAppProg stays set below.
           e.Cancel = true;
-          MainForm.F_CommToAppProg = false;
+          MainForm.F_CommToAppProg = true;
         }
       }
       else
