@@ -274,7 +274,7 @@ namespace DeviceMan {
                 labelDeviceSerialValue.Text = pd.SerialStr;
                 // When GetDevicePorts returns zero, the Connect button, the port box and its label
                 // are disabled. The Enter key and double-click handlers also check this button's
-                // Enabled state.
+                // Enabled state while a Lantronix unit is shown.
                 buttonDeviceConnect.Enabled = (n > 0);
                 textBoxSerialPort.Enabled = (n > 0);
                 labelConnectPort.Enabled = (n > 0);
@@ -412,7 +412,7 @@ namespace DeviceMan {
         private void treeViewDevices_DoubleClick(object sender, EventArgs e) {
             if(treeViewDevices.SelectedNode != null) {
                 if(treeViewDevices.SelectedNode.Tag is int) {
-                    if(buttonDeviceConnect.Enabled) {
+                    if(buttonDeviceConnect.Enabled || AActivePanel == 4) {
                         try {
                             int n = (int)treeViewDevices.SelectedNode.Tag;
                             if(n < DiscoveredDevicesList.Count) {
@@ -442,7 +442,7 @@ namespace DeviceMan {
             if(e.KeyCode == Keys.Return) {
                 if(treeViewDevices.SelectedNode != null) {
                     if(treeViewDevices.SelectedNode.Tag is int) {
-                        if(buttonDeviceConnect.Enabled) {
+                        if(buttonDeviceConnect.Enabled || AActivePanel == 4) {
                             try {
                                 int n = (int)treeViewDevices.SelectedNode.Tag;
                                 if(n < DiscoveredDevicesList.Count) {
