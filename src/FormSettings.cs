@@ -234,8 +234,8 @@ namespace DeviceMan
                 switch (Settings.ComPortHandshake)
                 {
                     case Handshake.RequestToSend: radioButtonComHandshakeRTS.Checked = true; break;
-                    case Handshake.RequestToSendXOnXOff: radioButtonComHandshakeXO.Checked = true; break;
-                    case Handshake.XOnXOff: radioButtonComHandshakeRTSXO.Checked = true; break;
+                    case Handshake.RequestToSendXOnXOff: radioButtonComHandshakeRTSXO.Checked = true; break;
+                    case Handshake.XOnXOff: radioButtonComHandshakeXO.Checked = true; break;
                     default: radioButtonComHandshakeNone.Checked = true; break;
                 }
                 checkBoxSettingsComDTREnabled.Checked = Settings.F_DTREnabled;
@@ -303,8 +303,8 @@ namespace DeviceMan
             }
             catch (Exception e)
             {
-                MessageBox.Show(string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle), 
-                                "Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.App] + "\r\n" + e.Message,
+                MessageBox.Show("Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.App] + "\r\n" + e.Message,
+                                string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle),
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -315,8 +315,8 @@ namespace DeviceMan
             }
             catch (Exception e)
             {
-                MessageBox.Show(string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle), 
-                                "Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.Comm] + "\r\n" + e.Message,
+                MessageBox.Show("Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.Comm] + "\r\n" + e.Message,
+                                string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle),
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -354,16 +354,16 @@ namespace DeviceMan
                 if (radioButtonComHandshakeRTS.Checked)
                     Settings.ComPortHandshake = Handshake.RequestToSend;
                 else if (radioButtonComHandshakeXO.Checked)
-                    Settings.ComPortHandshake = Handshake.RequestToSendXOnXOff;
-                else if (radioButtonComHandshakeRTSXO.Checked)
                     Settings.ComPortHandshake = Handshake.XOnXOff;
+                else if (radioButtonComHandshakeRTSXO.Checked)
+                    Settings.ComPortHandshake = Handshake.RequestToSendXOnXOff;
                 else
                     Settings.ComPortHandshake = Handshake.None;
             }
             catch (Exception e)
             {
-                MessageBox.Show(string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle), 
-                                "Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.CommSerial] + "\r\n" + e.Message,
+                MessageBox.Show("Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.CommSerial] + "\r\n" + e.Message,
+                                string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle),
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -445,8 +445,8 @@ namespace DeviceMan
             }
             catch (Exception e)
             {
-                MessageBox.Show(string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle), 
-                                "Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.CommTCPIP] + "\r\n" + e.Message,
+                MessageBox.Show("Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.CommTCPIP] + "\r\n" + e.Message,
+                                string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle),
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -463,8 +463,8 @@ namespace DeviceMan
             }
             catch (Exception e)
             {
-                MessageBox.Show(string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle), 
-                                "Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.Terminal] + "\r\n" + e.Message,
+                MessageBox.Show("Unable to save settings:\r\n    " + SettingsNodes[(int)tSettingsPages.Terminal] + "\r\n" + e.Message,
+                                string.Format("{0} - Settings Error", tAssemblyAttributes.AssemblyTitle),
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
