@@ -265,6 +265,7 @@ namespace DeviceMan
 			// the chosen antenna's settings, where x is the zero-based antenna index 0 to 5.
 			NavigatorPanel AntennaNavigator =  new NavigatorPanel(i++, this.components, new string[] {"Antenna 1", "Antenna 2", "Antenna 3", "Antenna 4", "Antenna 5", "Antenna 6"}, x => 
 				{
+					Settings_IS1001MUX_CurrentAntennaIndex = x;
 					// Controls are matched to settings by position. Child control j gets
 					// AntennaSettings[x].Settings[j], so the order of the AddRange call below must
 					// line up with the order of that Settings list.
