@@ -35,7 +35,10 @@ namespace DeviceMan
                         List<int> offsetList = new List<int>();
                         for (int x = 0; x < Count; x += DownloadListPageSize)
                             offsetList.Add(x);
+                        int position = bindingSourceDownloadNavigator.Position;
                         bindingSourceDownloadNavigator.DataSource = offsetList;
+                        if (position > 0 && position < offsetList.Count)
+                            bindingSourceDownloadNavigator.Position = position;
 
                         int offset = (int)bindingSourceDownloadNavigator.Current;
                         int last = offset + DownloadListPageSize;
