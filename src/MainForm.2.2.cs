@@ -115,8 +115,10 @@ namespace DeviceMan
             // The handler is subscribed before ShowDialog and removed right after it returns. That
             // way no later serial data reaches a finished operation.
             DeviceManager_Pocket_DataReceivedEvent += EvHandler;
-            AProcessForm.ShowDialog();
+            FProcess ShownForm = AProcessForm;
+            ShownForm.ShowDialog();
             DeviceManager_Pocket_DataReceivedEvent -= EvHandler;
+            ShownForm.Dispose();
         }
 
         private void DeviceManager_PocketReader_DownloadEntireMemory()
@@ -158,8 +160,10 @@ namespace DeviceMan
             );
 
             DeviceManager_Pocket_DataReceivedEvent += EvHandler;
-            AProcessForm.ShowDialog();
+            FProcess ShownForm = AProcessForm;
+            ShownForm.ShowDialog();
             DeviceManager_Pocket_DataReceivedEvent -= EvHandler;
+            ShownForm.Dispose();
         }
 
         private void DeviceManager_PocketReader_EraseEntireMemory()
@@ -205,8 +209,10 @@ namespace DeviceMan
                 );
 
                 DeviceManager_Pocket_DataReceivedEvent += EvHandler;
-                AProcessForm.ShowDialog();
+                FProcess ShownForm = AProcessForm;
+                ShownForm.ShowDialog();
                 DeviceManager_Pocket_DataReceivedEvent -= EvHandler;
+                ShownForm.Dispose();
             }
         }
 
@@ -254,8 +260,10 @@ namespace DeviceMan
             );
 
             DeviceManager_Pocket_DataReceivedEvent += EvHandler;
-            AProcessForm.ShowDialog();
+            FProcess ShownForm = AProcessForm;
+            ShownForm.ShowDialog();
             DeviceManager_Pocket_DataReceivedEvent -= EvHandler;
+            ShownForm.Dispose();
         }
 
         private void DeviceManager_PocketReader_SetMemoryParam(bool F_Enabled)
@@ -306,8 +314,10 @@ namespace DeviceMan
             );
 
             DeviceManager_Pocket_DataReceivedEvent += EvHandler;
-            AProcessForm.ShowDialog();
+            FProcess ShownForm = AProcessForm;
+            ShownForm.ShowDialog();
             DeviceManager_Pocket_DataReceivedEvent -= EvHandler;
+            ShownForm.Dispose();
         }
     }
 }
