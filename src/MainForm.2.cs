@@ -85,6 +85,7 @@ namespace DeviceMan
             // The SetupDi calls check cbSize against the struct layout they expect, so this value
             // has to match that layout.
             did.cbSize = 28;
+            if (IntPtr.Size == 8) { did.cbSize = 32; }
             did.DevInst = 0;     // devinst handle
             did.ClassGuid = Guid.Empty;
             did.Reserved = 0;
@@ -135,23 +136,33 @@ namespace DeviceMan
                 // pattern unescaped, so they should be plain hex digits.
                 Regex re = new Regex(string.Format("^VID_{0}.PID_{1}", VID, PID), RegexOptions.IgnoreCase); // {0} = VID, {1} = PID
 
-                Microsoft.Win32.RegistryKey rk1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum");
-                foreach (String s3 in rk1.GetSubKeyNames())
+                using (Microsoft.Win32.RegistryKey rk1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum"))
                 {
-                    Microsoft.Win32.RegistryKey rk2 = rk1.OpenSubKey(s3);
-                    foreach (String s in rk2.GetSubKeyNames())
+                    foreach (String s3 in rk1.GetSubKeyNames())
                     {
-                        if (re.Match(s).Success)
+                        using (Microsoft.Win32.RegistryKey rk2 = rk1.OpenSubKey(s3))
                         {
-                            Microsoft.Win32.RegistryKey rk3 = rk2.OpenSubKey(s);
-                            foreach (String s2 in rk3.GetSubKeyNames())
+                            foreach (String s in rk2.GetSubKeyNames())
                             {
-                                // An instance with no "Device Parameters" key throws here, and
-                                // that ends the whole scan through the outer catch.
-                                string name = (string)rk3.OpenSubKey(s2).OpenSubKey("Device Parameters").GetValue("PortName");
-                                if (!string.IsNullOrEmpty(name))
+                                if (re.Match(s).Success)
                                 {
-                                    comports.Add(name);
+                                    using (Microsoft.Win32.RegistryKey rk3 = rk2.OpenSubKey(s))
+                                    {
+                                        foreach (String s2 in rk3.GetSubKeyNames())
+                                        {
+                                            // An instance with no "Device Parameters" key throws here, and
+                                            // that ends the whole scan through the outer catch.
+                                            using (Microsoft.Win32.RegistryKey rk4 = rk3.OpenSubKey(s2))
+                                            using (Microsoft.Win32.RegistryKey rk5 = rk4.OpenSubKey("Device Parameters"))
+                                            {
+                                                string name = (string)rk5.GetValue("PortName");
+                                                if (!string.IsNullOrEmpty(name))
+                                                {
+                                                    comports.Add(name);
+                                                }
+                                            }
+                                        }
+                                    }
                                 }
                             }
                         }
@@ -205,11 +216,11 @@ namespace DeviceMan
                                     break;
                                 }
                             }
-                            // Mono has no WMI: no retry, so the mutex is released on the thread that took it.
+                            // Mono has no WMI: no retry.
                             catch (NotImplementedException) { break; }
                             catch { }
 
-                            await Task.Delay(100);
+                            System.Threading.Thread.Sleep(100);
                         }
                     }
                     catch { }
@@ -658,6 +669,8 @@ namespace DeviceMan
                 string AMessage1 = "Saving database...";
                 string AMessage2 = "Writing backup file...";
 
+                DataSet ASnapshot = dataSetTags.Copy();
+
                 Task.Factory.StartNew
                 (
                     async () =>
@@ -689,7 +702,7 @@ namespace DeviceMan
                                 Directory.CreateDirectory(ADatabasePath);
                             }
 
-                            dataSetTags.WriteXml(ADatabaseFileName);
+                            ASnapshot.WriteXml(ADatabaseFileName);
                             res = true;
                         }
                         catch
@@ -760,10 +773,14 @@ namespace DeviceMan
                                         if (res)
                                         {
                                             // Changes are accepted only after both the write and
-                                            // the backup succeed. A failed backup leaves the data
+                                            // the backup succeed, and only if the table was not
+                                            // edited meanwhile. A failed backup leaves the data
                                             // marked as changed, so the next call saves and backs
                                             // up again.
-                                            dataSetTags.AcceptChanges();
+                                            if (dataSetTags.GetXml() == ASnapshot.GetXml())
+                                            {
+                                                dataSetTags.AcceptChanges();
+                                            }
                                         }
                                     }
                                 )
