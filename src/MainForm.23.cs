@@ -66,11 +66,10 @@ namespace DeviceMan
                             RowsCounter++;
                             try
                             {
-                                // Null formatted values are dropped rather than kept as blanks, so
-                                // after a null cell the values slide one column left and may be
-                                // measured against the wrong width.
+                                // Null formatted values are kept as blanks, so each value stays
+                                // in its own column and is measured against that column's width.
                                 string[] CellsResult = AViewRows[i].Cells.Cast<DataGridViewCell>().Where(x => x.Visible == true)
-                                    .Select(x => x.FormattedValue).Where(x => x != null).Select(x => x.ToString()).ToArray();
+                                    .Select(x => x.FormattedValue).Select(x => x == null ? string.Empty : x.ToString()).ToArray();
                                 for (int j = 0; j < AGridColumns.Length; j++)
                                 {
                                     if (j < CellsResult.Length)
@@ -181,7 +180,7 @@ namespace DeviceMan
                             try
                             {
                                 string[] CellsResult = AViewRows[AViewRowsCounter].Cells.Cast<DataGridViewCell>().Where(x => x.Visible == true)
-                                    .Select(x => x.FormattedValue).Where(x => x != null).Select(x => x.ToString()).ToArray();
+                                    .Select(x => x.FormattedValue).Select(x => x == null ? string.Empty : x.ToString()).ToArray();
                                 StringBuilder ARow = new StringBuilder();
                                 for (int j = 0; j < AGridColumns.Length; j++)
                                 {
@@ -687,10 +686,11 @@ namespace DeviceMan
                             }
                         }
 
+                        List<DataGridViewRow> AllRowsList = dataGridViewDownload.Rows.Cast<DataGridViewRow>().ToList();
                         AProcessForm = new FProcess(title);
                         Task.Factory.StartNew(async () =>
                         {
-                            await DoLoadRows_SelectedRows(ARowsList: dataGridViewDownload.Rows.Cast<DataGridViewRow>().ToList(), ADataTable: ADataTable,
+                            await DoLoadRows_SelectedRows(ARowsList: AllRowsList, ADataTable: ADataTable,
                                 F_SheetNameFromFileName: F_SheetNameFromFileName, SheetNameColumnIndex: SheetNameColumnIndex,
                                 DefaultSheetName: DefaultSheetName, headersListVisible: headersListVisible, tablesList: tablesList,
                                 OnProgress: OnProgress, OnComplete: () => { this.Invoke(new MethodInvoker(() => { AProcessForm?.Close(); AProcessForm = null; })); });
@@ -818,7 +818,7 @@ namespace DeviceMan
 		}
 
         /// <summary>
-        /// This runs on a thread-pool thread yet reads grid rows and cells, and it adds to
+        /// This runs on a thread-pool thread and reads grid cells through Invoke on the UI thread, and it adds to
         /// tablesList, which the caller reads only after the dialog closes. OnComplete must always
         /// run, or the modal dialog stays open.
         /// </summary>
@@ -849,7 +849,7 @@ namespace DeviceMan
                         // FormattedValue.ToString() throws when a cell has no formatted value, and
                         // the catch below then drops the whole row, so a row with any null visible
                         // cell is left out of the workbook.
-                        List<string> row = ARow.Cells.Cast<DataGridViewCell>().Where(x => x.Visible == true).Select(x => x.FormattedValue.ToString()).ToList();
+                        List<string> row = (List<string>)this.Invoke(new Func<List<string>>(() => ARow.Cells.Cast<DataGridViewCell>().Where(x => x.Visible == true).Select(x => x.FormattedValue.ToString()).ToList()));
                         if (F_SheetNameFromFileName)
                         {
                             if (SheetNameColumnIndex >= 0)
@@ -858,7 +858,7 @@ namespace DeviceMan
                                 // hidden, because SheetNameColumnIndex was found in the full
                                 // header list; the row values themselves come only from visible
                                 // cells.
-                                List<string> rowsAll = ARow.Cells.Cast<DataGridViewCell>().Select(x => x.FormattedValue.ToString()).ToList();
+                                List<string> rowsAll = (List<string>)this.Invoke(new Func<List<string>>(() => ARow.Cells.Cast<DataGridViewCell>().Select(x => x.FormattedValue.ToString()).ToList()));
                                 if (rowsAll.Count > 0 && rowsAll.Count > SheetNameColumnIndex)
                                 {
                                     string sheetName = rowsAll[SheetNameColumnIndex];
