@@ -716,7 +716,7 @@ namespace DeviceMan
                         RecCollection.Enqueue(System.Convert.ToBase64String(ABuffer, 0, ALengthBuffer));
 
                         // if enabled, push on the raw frame array for display on the traffic box!
-                        if (!F_TrafBoxHideTransmitted && F_DisplayRawCommunication)
+                        if (!F_TrafBoxHideReceived && F_DisplayRawCommunication)
                         {
                             for (int i = 0; i < ALengthRawBuffer; ++i)
                             {
