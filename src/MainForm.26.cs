@@ -78,6 +78,11 @@ namespace DeviceMan
                     }
                     Idx++;
 
+                    if (ARow.RowState == DataRowState.Deleted)
+                    {
+                        continue;
+                    }
+
                     ulong ATagID = ARow.TagID;
                     // The mask 0xF00FFFFFFFFFFFFF clears bits 52 to 59 before lookup, so two IDs
                     // that differ only in those eight bits count as the same tag. The same mask is
@@ -833,6 +838,7 @@ namespace DeviceMan
                         break;
                 }
             }
+            StartDownload.Dispose();
         }
         /// <summary>
         /// This is used for line-based readers. It sends the start commands and then watches
@@ -1008,6 +1014,7 @@ namespace DeviceMan
             // This blocks until the polling task closes the dialog. Meanwhile received lines are
             // handled while the modal dialog pumps messages.
             AProcessForm.ShowDialog();
+            AProcessForm.Dispose();
         }
         #endregion
     }
