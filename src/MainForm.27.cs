@@ -789,6 +789,7 @@ namespace DeviceMan
                 // Creating a client throws when no Bluetooth radio is available. The instance is
                 // used only for that probe.
                 var btClient = new BluetoothClient();
+                btClient.Dispose();
             }
             catch
             {
