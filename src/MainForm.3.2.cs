@@ -182,6 +182,7 @@ namespace DeviceMan
                         // are not read back here.
                         if(AppProgDialog.F_ReconnectReq)
                         {
+                            AppProgDialog.Dispose();
                             DoStop();
                             break;
                         }
@@ -209,6 +210,7 @@ namespace DeviceMan
                                 DeviceManager_IS1001MUX_DoUponConnection();
                             }
                         }
+                        AppProgDialog.Dispose();
                         break;
                     }
                     // Reached only when the file path is empty or the file fails to load; the file
