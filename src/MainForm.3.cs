@@ -364,7 +364,9 @@ namespace DeviceMan
                                                                                                                      // The old controls are cleared before the new ones
                                                                                                                      // are added, so repeated reads do not stack
                                                                                                                      // duplicate antenna panels.
+                                                                                                                     Control[] AOldControls = panelDeviceControlBLEASR650ASR650Antennas.Controls.Cast<Control>().ToArray();
                                                                                                                      panelDeviceControlBLEASR650ASR650Antennas.Controls.Clear();
+                                                                                                                     foreach (Control AOldControl in AOldControls) AOldControl.Dispose();
                                                                                                                      // The controls are added in reverse, presumably
                                                                                                                      // because the panel docks the last-added control at
                                                                                                                      // the top, which keeps the on-screen order the same
@@ -389,6 +391,7 @@ namespace DeviceMan
             DeviceManager_BLEASR650_DataReceivedEvent += AEvent;
             AProcessForm.ShowDialog();
             DeviceManager_BLEASR650_DataReceivedEvent -= AEvent;
+            AProcessForm.Dispose();
         }
 
         void DeviceManager_BLEASR650_ASR650Reader_GetDiagsAsync()
