@@ -277,7 +277,7 @@ namespace DeviceMan
             bool Result = false;
             string AMessage = "";
             var files_list = new List<string>();
-            string Title = "BPR 3001 Reader Date/Time";
+            string Title = "BPR 3001 Reader Files List";
             var cts = new CancellationTokenSource();
 
             AProcessForm = new FProcess(Title)
@@ -313,6 +313,7 @@ namespace DeviceMan
 
             DeviceManager_BPR3001_DataReceivedEvent += _SetDataReceivedEvent;
             AProcessForm.ShowDialog();
+            AProcessForm.Dispose();
 
             DeviceManager_BPR3001_DataReceivedEvent -= _SetDataReceivedEvent;
 
