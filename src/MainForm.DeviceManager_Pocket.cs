@@ -76,6 +76,8 @@ namespace DeviceMan
             // received data for exactly the life of the dialog and is removed afterwards.
             AProcessForm.ShowDialog();
             DeviceManager_Pocket_DataReceivedEvent -= AHandler;
+            AProcessForm.Dispose();
+            cts.Dispose();
         }
 
     }
