@@ -366,9 +366,9 @@ namespace DeviceMan
             try
             {
                 string AFileName = Path.GetFileName(FirmwareFileName);
-                // A name shorter than 42 characters cannot hold every field checked below, so it
+                // A name shorter than 40 characters cannot hold every field checked below, so it
                 // is rejected before splitting.
-                if (AFileName.Length < 42)
+                if (AFileName.Length < 40)
                     return DeviceManager_InvalidFirmwareMessage;
                 // Splitting on both '_' and '.' puts the extension in the last element, so the
                 // expected layout is HPR-Lite_Vmaj-min-bld_PNddddd_xxx_yyyyMMdd.hex; for example
@@ -632,7 +632,7 @@ namespace DeviceMan
                                                         {
                                                             RecQueueGPRPlus.Enqueue(AString);
                                                         };
-                                                        DeviceManager_GPRPlus_DataReceivedEvent += OnDataReceived;
+                                                        DeviceManager_HPRLite_DataReceivedEvent += OnDataReceived;
                                                         Task.Factory.StartNew(async () =>
                                                         {
                                                             try
@@ -662,12 +662,14 @@ namespace DeviceMan
                                                                     // program can reach the reader.
                                                                     DoStop();
                                                                 }));
-                                                                // Every .hex file in the working directory is
-                                                                // removed before and after the run, so the
-                                                                // bootloader only finds the file copied here.
+                                                                // Every .hex file in the working directory is removed
+                                                                // before and after the run, so no stale image is left
+                                                                // for the bootloader; the selected file itself is kept.
                                                                 DirectoryInfo di = new DirectoryInfo(Directory.GetCurrentDirectory());
                                                                 foreach (System.IO.FileInfo file in di.GetFiles("*.hex").ToArray())
                                                                 {
+                                                                    if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                                        continue;
                                                                     try
                                                                     {
                                                                         File.Delete(file.FullName);
@@ -686,7 +688,7 @@ namespace DeviceMan
                                                                     }
                                                                 }
                                                                 await Task.Delay(500);
-                                                                Process AProcess = Process.Start("HIDBootLoader.exe");
+                                                                using Process AProcess = Process.Start("HIDBootLoader.exe");
                                                                 this.Invoke(new MethodInvoker(delegate
                                                                 {
                                                                     // The UI thread is kept responding while the
@@ -699,6 +701,8 @@ namespace DeviceMan
                                                                 }));
                                                                 foreach (System.IO.FileInfo file in di.GetFiles("*.hex").ToArray())
                                                                 {
+                                                                    if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                                        continue;
                                                                     try
                                                                     {
                                                                         File.Delete(file.FullName);
@@ -710,10 +714,16 @@ namespace DeviceMan
                                                                     MessageBox.Show("Firmware update complete.", "Firmware Update", MessageBoxButtons.OK, MessageBoxIcon.Information);
                                                                 }));
                                                             }
-                                                            catch { }
+                                                            catch (Exception err)
+                                                            {
+                                                                this.Invoke(new MethodInvoker(delegate
+                                                                {
+                                                                    MessageBox.Show("Error updating firmware:\r\n" + err.Message, "Firmware Update", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                                                                }));
+                                                            }
                                                             finally 
                                                             {
-                                                                DeviceManager_GPRPlus_DataReceivedEvent -= OnDataReceived;
+                                                                DeviceManager_HPRLite_DataReceivedEvent -= OnDataReceived;
                                                             }
                                                         });
                                                         // The update runs on in the background; the dialog
