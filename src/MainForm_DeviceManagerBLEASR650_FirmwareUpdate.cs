@@ -189,6 +189,7 @@ namespace DeviceMan
                                 else
                                     DeviceManager_BLEASR650_DoUponDisconnection();
                             }
+                            FormApplicationProgramming.Dispose();
                         }
                         else
                         {
