@@ -492,7 +492,7 @@ namespace DeviceMan
         private void DeviceManager_BLEIS1001_BLELogger_GetSettingsAsync()
         {
             System.Threading.CancellationTokenSource cts = new System.Threading.CancellationTokenSource();
-            AProcessForm = new FProcess("BLE Data Logger Settings");
+            var AReadProcessForm = AProcessForm = new FProcess("BLE Data Logger Settings");
             AProcessForm.Message = "Reading present BLE Data Logger settings...";
             AProcessForm.OnCancel = () =>
             {
@@ -587,6 +587,11 @@ namespace DeviceMan
             AProcessForm.ShowDialog();
             DeviceManager_BLEIS1001_DataReceivedEvent -= MyCombinedDataReceivedEvents.DataReceivedEvent;
             DeviceManager_BLEIS1001_LowLevelDataReceivedEvent -= MyCombinedDataReceivedEvents.LowLevelDataReceivedEvent;
+            if (AProcessForm == AReadProcessForm)
+            {
+                AProcessForm = null;
+            }
+            AReadProcessForm.Dispose();
         }
     }
 }
