@@ -443,7 +443,7 @@ namespace DeviceMan
                             }
                             else { Settings_IS1001MC.GatewayInformation.FirmwareUpToDate = true; }
                         }
-                        for (int i = 0; i < SPDRP_FRIENDLYNAME; i++)
+                        for (int i = 0; i < Settings_IS1001MC.NodeReaderInformation.Length; i++)
                         {
                             if ((Settings_IS1001MC.NodeReaderInformation[i].AppCode != 0) && Settings_IS1001MC.NodeReaderInformation[i].FirmwareVersionAvailable)
                             {
