@@ -10,6 +10,8 @@ namespace DeviceMan
     public partial class MainForm : Form
     {
         #region IS1001MC: Load Settings
+        private Action IS1001MC_RemoveUpdateParamsHandler;
+
         /// <summary>
         /// Builds the IS1001MC node panels. Every row is bound to node 0 at build time, and both
         /// sends and refreshes use the current node index.
@@ -104,8 +106,10 @@ namespace DeviceMan
                 panelDeviceControlIS1001MCNodesParamsChild.Visible = F_NodeConnected;
             }
 
-            // This handler is never removed, so each rebuild adds another one.
-            DeviceManager_IS1001MC_UpdateParamsEvent += (F_ShowWarnings) => DoUpdateNodeParams(F_ShowWarnings);
+            // The handler from the previous build is removed before the new one is added.
+            IS1001MC_RemoveUpdateParamsHandler?.Invoke();
+            DeviceManager_IS1001MC_UpdateParamsEvent += DoUpdateNodeParams;
+            IS1001MC_RemoveUpdateParamsHandler = () => { DeviceManager_IS1001MC_UpdateParamsEvent -= DoUpdateNodeParams; };
             #endregion
         }
         #endregion
@@ -123,6 +127,7 @@ namespace DeviceMan
             {
                 // The previous window's settings are cloned so they carry over to the new window.
                 ALiveDiagsSettings = (tLiveDiagsSettings)AForm_LiveDiags.LiveDiagsSettings.Clone();
+                AForm_LiveDiags.F_CanClose = true;
                 AForm_LiveDiags.Close();
             }
 
@@ -150,19 +155,22 @@ namespace DeviceMan
             DeviceManager_IS1001MC_LiveDiagsStatusEvent += async (ANewStatus) =>
             {
                 // Process Status
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessStatus(ANewStatus); }));
             };
             DeviceManager_IS1001MC_LiveDiagsDataEvent += async (ANewDiagsData) =>
             {
                 // Process Diags
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessDiags(ANewDiagsData); }));
             };
             DeviceManager_IS1001MC_DisconnectEvent += async () =>
             {
                 // Process Diconnect
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate 
                 {
                     // F_CanClose must be set before Close so the form accepts the close that a
