@@ -2041,6 +2041,9 @@ namespace DeviceMan
                                 if (((int)ADiags.ActiveAntennas.ParamValue & (1 << i)) != 0)
                                 {
                                     ADiags.AntennaDiags[i].AntennaIndex = i;
+                                    ADiags.AntennaDiags[i].ParamReported = false;
+                                    ADiags.AntennaDiags[i].HDXSignalParamReported = false;
+                                    ADiags.AntennaDiags[i].FDXSignalParamReported = false;
 
                                     TimeOut = DateTime.Now;
                                     // The 0x8F request uses the one-based antenna number. Antennas
@@ -2588,25 +2591,32 @@ namespace DeviceMan
                         }
                         AReaderStatusReport.HTMLPage = AReaderStatusReport.HTMLPage.Replace("DISP_BACKGROUNDTUNING", ASettings.BackgroundTuning.ParamValueStr);
 
-                        TimeOut = DateTime.Now;
-                        OnSendArray?.Invoke(CreateASR650Frame(new byte[] { 0x29, 0x47 }));  // get RSSI
-                        while ((!ASettings.RSSI.ParamDetected) && (TimeOut.AddMilliseconds(5000) > DateTime.Now))
+                        if (ASettings.FirmwareVersion.VersionJoint >= 2015)
                         {
-                            Thread.Sleep(10);  // wait 10ms for another RX Fragment
-                            if (ct.IsCancellationRequested) return;
-                            if (RecQueue.TryDequeue(out ARecStr))
-                                ASettings.RSSI.ParseValue(ARecStr);
-                        }
-                        if (!ASettings.RSSI.ParamValid)
-                        {
-                            if (--Attempts <= 0)
+                            TimeOut = DateTime.Now;
+                            OnSendArray?.Invoke(CreateASR650Frame(new byte[] { 0x29, 0x47 }));  // get RSSI
+                            while ((!ASettings.RSSI.ParamDetected) && (TimeOut.AddMilliseconds(5000) > DateTime.Now))
                             {
-                                AReaderStatusReport.ErrorMessage = "Unable to detect ASR650 RSSI.";
-                                return;
+                                Thread.Sleep(10);  // wait 10ms for another RX Fragment
+                                if (ct.IsCancellationRequested) return;
+                                if (RecQueue.TryDequeue(out ARecStr))
+                                    ASettings.RSSI.ParseValue(ARecStr);
                             }
-                            continue;
+                            if (!ASettings.RSSI.ParamValid)
+                            {
+                                if (--Attempts <= 0)
+                                {
+                                    AReaderStatusReport.ErrorMessage = "Unable to detect ASR650 RSSI.";
+                                    return;
+                                }
+                                continue;
+                            }
+                            AReaderStatusReport.HTMLPage = AReaderStatusReport.HTMLPage.Replace("DISP_RSSI", ASettings.RSSI.ParamValueStr);
                         }
-                        AReaderStatusReport.HTMLPage = AReaderStatusReport.HTMLPage.Replace("DISP_RSSI", ASettings.RSSI.ParamValueStr);
+                        else
+                        {
+                            AReaderStatusReport.HTMLPage = AReaderStatusReport.HTMLPage.Replace("DISP_RSSI", "N/A");
+                        }
 
                         TimeOut = DateTime.Now;
                         OnSendArray?.Invoke(CreateASR650Frame(new byte[] { 0x51 }));  // get Input Voltage
