@@ -39,6 +39,12 @@ namespace DeviceMan
 
                 ((ISupportInitialize)this).EndInit();
             }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing && toolTip != null) { toolTip.Dispose(); }
+                base.Dispose(disposing);
+            }
         }
 
         public class ParameterTitleLabel : Label
@@ -113,13 +119,14 @@ namespace DeviceMan
                 this.Checked = AValue;
             }
 
+            private static readonly System.Drawing.Font BoldFont = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            private static readonly System.Drawing.Font RegularFont = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+
             public void SetEnabled(bool F_Enabled)
             {
                 this.Enabled = F_Enabled;
-                // Bold marks the antennas that are enabled; a new Font is created on each call.
-                this.Font = F_Enabled ?
-                    new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0))) :
-                    new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                // Bold marks the antennas that are enabled; two shared fonts are reused.
+                this.Font = F_Enabled ? BoldFont : RegularFont;
             }
         }
 
@@ -221,8 +228,8 @@ namespace DeviceMan
             }
 
             /// <summary>
-            /// The default value is not applied, so the slider starts at TrackBar's own initial
-            /// value clamped into the range. Min and max are truncated to int.
+            /// The default value is applied when it lies in the range; otherwise the slider starts
+            /// at TrackBar's own initial value clamped into the range. Min and max are truncated to int.
             /// </summary>
             public ParameterTrackBar(decimal ADefaulr, decimal AMinimum, decimal AMaximum, decimal AIncrement, int ATabIndex)
             {
@@ -234,6 +241,7 @@ namespace DeviceMan
                 // to match; the next line then sets the real maximum.
                 this.Minimum = (int)AMinimum;
                 this.Maximum = (int)AMaximum;
+                this.ParamValue = ADefaulr;
                 this.TickFrequency = (int)AIncrement;
                 this.MouseWheel += new MouseEventHandler(onMouseWheel);
             }
@@ -388,10 +396,9 @@ namespace DeviceMan
 		        {
 			        isON = !isON;
 			        IsOn = isON;
-			        // Raises the click event by hand, because the state change already happens on
-			        // mouse down.
-			        base.OnMouseClick(e);
 		        }
+		        // The state changes on mouse down; the click event follows on release as usual.
+		        base.OnMouseDown(e);
 	        }
 
 	        protected override void OnPaint(PaintEventArgs e)
@@ -424,6 +431,7 @@ namespace DeviceMan
                             height = TextRenderer.MeasureText(OffTex, f).Height;
                             leftMargin = (diameter - height) / 2F;
                             e.Graphics.DrawString(OffTex, f, text, diameter + 2, leftMargin + 1);
+                            text.Dispose();
                         }
                         using (SolidBrush bb = new SolidBrush(Color.White))
                         {
@@ -489,12 +497,12 @@ namespace DeviceMan
 			    }
 			    else
 			    {
-				    // The off branch only redraws when the knob snaps to the end; the intermediate
-				    // positions are painted only by other invalidations.
+				    // The off branch redraws each intermediate position, like the on branch.
 				    if (x - artis >= 1)
 				    {
 					    x -= artis;
 					    circle = new RectangleF(x, 1, diameter, diameter);
+					    this.Invalidate();
 				    }
 				    else
 				    {
