@@ -101,7 +101,7 @@ namespace DeviceMan
                 _astatus = "Connecting " + _TCPPortParameters.AAddress + ":" + _TCPPortParameters.APort.ToString();
                 StatusDelegate?.Invoke();
 
-                client = new TcpClient();
+                client = new TcpClient(ipAddress.AddressFamily);
                 client.Connect(ipendPoint);
 
                 if (!client.Connected)
@@ -418,7 +418,7 @@ namespace DeviceMan
 
         /// <summary>
         /// Completes one async read, queues its bytes and starts the next read until cancellation;
-        /// a read error counts as zero bytes and the loop continues.
+        /// a read error counts as zero bytes, and a zero-byte read ends the session.
         /// </summary>
         private void ReadCallback(IAsyncResult ar)
         {
@@ -440,6 +440,11 @@ namespace DeviceMan
                     {
                         _TCPPortRec.Enqueue(_rec_buffer[i]);
                     }
+                }
+                else
+                {
+                    _f_Connected = false;
+                    _cts.Cancel();
                 }
 
                 if (!_cts.IsCancellationRequested)
@@ -478,6 +483,11 @@ namespace DeviceMan
                     {
                         _TCPPortRec.Enqueue(_cryptorec_buffer[i]);
                     }
+                }
+                else
+                {
+                    _f_Connected = false;
+                    _cts.Cancel();
                 }
 
                 if (!_cts.IsCancellationRequested)
