@@ -838,12 +838,13 @@ namespace DeviceMan
 
         private void DoSearchPicDevices(IPAddress ipAddress, UInt16 VelnoriaDeviceTerminalID, UInt16 PicDiscoveryIdentifier)
         {
+            UdpClient client = null;
             try
             {
                 // Binding to the interface's own address on the discovery port makes the broadcast
                 // leave through that interface, and replies to that port come back to this socket.
                 // One socket is opened per IPv4 address of the host.
-                UdpClient client = new UdpClient(new IPEndPoint(ipAddress, 48724));
+                client = new UdpClient(new IPEndPoint(ipAddress, 48724));
                 client.Client.SendTimeout = 2000;
                 client.Client.ReceiveTimeout = 2000;
                 // A first broadcast goes to serial 0xFFFF with message type 3 and carries the
@@ -944,6 +945,10 @@ namespace DeviceMan
             }
             finally
             {
+                if (client != null)
+                {
+                    client.Close();
+                }
                 lock (LockingObject)
                 {
                     // The > 0 guard keeps the counter from going negative if Search has reset it
@@ -964,9 +969,10 @@ namespace DeviceMan
 
         private void DoSearchLantronixDevices(IPAddress ipAddress)
         {
+            UdpClient client = null;
             try
             {
-                UdpClient client = new UdpClient(new IPEndPoint(ipAddress, 30718));
+                client = new UdpClient(new IPEndPoint(ipAddress, 30718));
                 client.Client.SendTimeout = 2000;
                 client.Client.ReceiveTimeout = 2000;
                 client.Send(MessageDiscoveryLantronix, MessageDiscoveryLantronix.Length, new IPEndPoint(IPAddress.Broadcast, 30718));
@@ -1024,6 +1030,10 @@ namespace DeviceMan
             }
             finally
             {
+                if (client != null)
+                {
+                    client.Close();
+                }
                 lock (LockingObject)
                 {
                     // The guard is the same as in the other search: the count never drops below 0,
@@ -1066,7 +1076,10 @@ namespace DeviceMan
                 IPAddress ip = _IPAddresses[i];
                 if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    this.PicTasksCount += 1;
+                    lock (LockingObject)
+                    {
+                        this.PicTasksCount += 1;
+                    }
                     UInt16 VelnoriaDeviceTerminalID;
                     // A value of zero is drawn again, so the terminal ID is always nonzero.
                     // rand.Next() is cut down to its low 16 bits by the cast.
@@ -1086,7 +1099,10 @@ namespace DeviceMan
                     while (PicDiscoveryIdentifier == 0);
                     Task.Factory.StartNew(() => this.DoSearchPicDevices(ip, VelnoriaDeviceTerminalID, PicDiscoveryIdentifier));
 
-                    this.LantronixTasksCount += 1;
+                    lock (LockingObject)
+                    {
+                        this.LantronixTasksCount += 1;
+                    }
                     Task.Factory.StartNew(() => this.DoSearchLantronixDevices(ip));
                 }
             }
@@ -1264,6 +1280,9 @@ namespace DeviceMan
             PIBReader.XmlResolver = null;
             _Builder.Clear();
 
+            try
+            {
+
             while (PIBReader.Read())
             {
                 if (PIBReader.NodeType == System.Xml.XmlNodeType.EndElement)
@@ -1355,6 +1374,11 @@ namespace DeviceMan
                 }
                 // Yields the rest of the thread's time slice after each node.
                 System.Threading.Thread.Sleep(0);
+            }
+            }
+            finally
+            {
+                PIBReader.Close();
             }
 
             using (System.IO.StreamWriter sw = new System.IO.StreamWriter(AOutputFileName))
