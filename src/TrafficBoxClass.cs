@@ -209,10 +209,12 @@ namespace DeviceMan
 
             if (e.Control && !e.Shift && e.KeyCode == Keys.C)
             {
+                e.SuppressKeyPress = true;
                 DoCopyToClipboard();
             }
             else if (e.Control && !e.Shift && e.KeyCode == Keys.V)
             {
+                e.SuppressKeyPress = true;
                 DoPasteFromClipboard();
             }
         }
