@@ -52,10 +52,10 @@ namespace DeviceMan
     public static ConcurrentQueue<byte> HIDRecQueue = new ConcurrentQueue<byte>();
 
     // hid FileStream read result
-    private static volatile IAsyncResult hidReadResult = null;
+    private volatile IAsyncResult hidReadResult = null;
 
     // hid rxbuf
-    private static volatile byte[] rxbuf = null;
+    private volatile byte[] rxbuf = null;
 
 
 
@@ -402,6 +402,7 @@ namespace DeviceMan
     
     // I/O functions
     private void hidReadReady(IAsyncResult readResult) {
+      bool failed = false;
       if (readResult != null) {
         lock (hidLock) {
           try {
@@ -422,11 +423,16 @@ namespace DeviceMan
               }
             }
           }
-          catch { } // ignore
+          catch { failed = true; }
         }
       }
 
-      // The read is re-armed even after an exception, so one bad report does not stop reception.
+      if (failed) {
+        disconnect();
+        return;
+      }
+
+      // The read is re-armed after each report, including reports that are dropped.
       lock (hidLock) {
         try {
           if (hidDataStream != null) {
