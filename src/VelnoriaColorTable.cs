@@ -70,19 +70,20 @@ namespace DeviceMan
             if (Enabled)
             {
                 Color color = Color.White;
-                // A new Font is created on every paint and is never disposed.
+                // A new Font is created on every paint and is disposed after drawing.
                 Font font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
                 TextFormatFlags flags = (TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
-                // Draws to ClipRectangle rather than ClientRectangle, so a partial repaint lays
-                // the text out inside the invalidated area only.
-                TextRenderer.DrawText(e.Graphics, Text, font, e.ClipRectangle, color, BackColor, flags);
+                // Draws to ClientRectangle, so the text is laid out over the whole control.
+                TextRenderer.DrawText(e.Graphics, Text, font, ClientRectangle, color, BackColor, flags);
+                font.Dispose();
             }
             else
             {
                 Color color = Color.DarkGray;
                 Font font = new Font("Microsoft Sans Serif", 12, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
                 TextFormatFlags flags = (TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
-                TextRenderer.DrawText(e.Graphics, Text, font, e.ClipRectangle, color, BackColor, flags);
+                TextRenderer.DrawText(e.Graphics, Text, font, ClientRectangle, color, BackColor, flags);
+                font.Dispose();
             }
         }
 
@@ -130,20 +131,22 @@ namespace DeviceMan
         {
             base.OnPaint(e);
             System.Windows.Forms.TextFormatFlags flags = System.Windows.Forms.TextFormatFlags.HorizontalCenter | System.Windows.Forms.TextFormatFlags.VerticalCenter | System.Windows.Forms.TextFormatFlags.WordBreak;
-            // Text is drawn again over the base painting, centred and bold; the Font is not
-            // disposed.
-            TextRenderer.DrawText(e.Graphics, this.Text, new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold), e.ClipRectangle, this.ForeColor, this.BackColor, flags);
+            // Text is drawn again over the base painting, centred and bold; the Font is
+            // disposed after drawing.
+            using (Font font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold))
+                TextRenderer.DrawText(e.Graphics, this.Text, font, this.ClientRectangle, this.ForeColor, this.BackColor, flags);
             // A null image passed to the constructor makes this call throw on every paint. The
             // image is drawn at a fixed offset of 16, 10 and is not scaled.
             e.Graphics.DrawImageUnscaled(_image, new Point(16, 10));
             // Draw Border
-            if (this.DesignMode || ShowBorder == false)
+            if (this.DesignMode || ShowBorder)
             {
                 Pen p = new Pen(this.FlatAppearance.BorderColor);
                 // Width and height are reduced by 1 because DrawRectangle includes the far edge,
                 // so the last pixel row and column stay inside the control.
                 Rectangle displayRectange = new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1);
                 e.Graphics.DrawRectangle(p, displayRectange);
+                p.Dispose();
             }
         }
         /// <summary>
