@@ -94,7 +94,7 @@ namespace DeviceMan
 
                 string Filter = ".hex files (*.hex)|*.hex";
 
-                FFirmwareUpdate FormFirmwareUpdate = new FFirmwareUpdate(
+                using FFirmwareUpdate FormFirmwareUpdate = new FFirmwareUpdate(
                     PresentFirmwareList,
                     LocalUpdateFiles,
                     InitialFilePath,
@@ -206,13 +206,15 @@ namespace DeviceMan
 
                                         // The bootloader is started from the current directory and
                                         // the firmware is copied there as gprfw.hex, so every .hex
-                                        // file in that folder is deleted first to leave only the
-                                        // selected image. Files that cannot be deleted are
-                                        // skipped.
+                                        // file in that folder but the selected one is deleted first
+                                        // to leave only the selected image. Files that cannot be
+                                        // deleted are skipped.
                                         DirectoryInfo TheFolder = new DirectoryInfo(Directory.GetCurrentDirectory());
 
                                         foreach (FileInfo file in TheFolder.GetFiles("*.hex").ToArray())
                                             {
+                                            if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                continue;
                                             try
                                                 {
                                                 File.Delete(file.FullName);
@@ -231,7 +233,7 @@ namespace DeviceMan
 
                                         await Task.Delay(500);
 
-                                        var p = Process.Start("HIDBootLoader.exe");
+                                        using var p = Process.Start("HIDBootLoader.exe");
                                         // This blocks the UI thread with a DoEvents loop until the
                                         // bootloader exits; the form keeps painting but the worker
                                         // waits here, so the cleanup and completion message come
@@ -246,6 +248,8 @@ namespace DeviceMan
                                         // picks up a stale gprfw.hex.
                                         foreach (FileInfo file in TheFolder.GetFiles("*.hex").ToArray())
                                             {
+                                            if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                continue;
                                             try
                                                 {
                                                 File.Delete(file.FullName);
@@ -265,8 +269,16 @@ namespace DeviceMan
 
                                             }));
                                         }
-                                    catch
+                                    catch (Exception Ex)
                                         {
+                                        Invoke(new MethodInvoker(() =>
+                                            {
+                                            MessageBox.Show(
+                                                "Error updating firmware:\r\n" + Ex.Message,
+                                                "Firmware Update",
+                                                MessageBoxButtons.OK,
+                                                MessageBoxIcon.Hand);
+                                            }));
                                         }
                                     }
                                 finally
