@@ -52,6 +52,7 @@ namespace DeviceMan
             this.DiscoverComponentInRange = new BluetoothComponent(this.BT_Client);
             this.DevicesConnectQueue = new ConcurrentQueue<BluetoothDeviceInfo>();
             this.DiscoverComponentInRange.DiscoverDevicesProgress += new EventHandler<DiscoverDevicesEventArgs>(this.DiscoverDevicesProgressInRange);
+            this.DiscoverComponentInRange.DiscoverDevicesComplete += new EventHandler<DiscoverDevicesEventArgs>(this.DiscoverDevicesCompleteInRange);
             // The task runs under cts.Token, so calling DoStop before DoStart leaves it cancelled,
             // and Start then throws.
             Action<object> action = (Action<object>)(obj => this.MainThread());
@@ -123,8 +124,8 @@ namespace DeviceMan
                                 this.Thread_State = tBTDiscovererClass.tBT_ThreadState.Pair;
                                 break;
                             }
-                            // At most three discovery requests are started through this counter.
-                            // After that, Disc2 only watches the queue.
+                            // At most three discovery requests run at once through this counter.
+                            // While three are running, Disc2 only watches the queue.
                             lock (this.LockingObject)
                             {
                                 if (this.ActiveDiscoveryThreadsInRange < 3)
@@ -225,7 +226,7 @@ namespace DeviceMan
                                     // right after this pass.
                                     this.Thread_State = tBTDiscovererClass.tBT_ThreadState.Idling;
                                 }
-                                else if ((counter = counter - 1) < 1)
+                                else if (counter - 1 < 1)
                                 {
                                     this.CallerForm.MessageUI("   Unable to connect to " + this.BT_Device.DeviceName);
                                     this.Thread_State = tBTDiscovererClass.tBT_ThreadState.Disc;
@@ -239,7 +240,7 @@ namespace DeviceMan
                             {
                                 // Exceptions from Connect count as failed attempts rather than
                                 // ending the loop.
-                                if ((counter = counter - 1) < 1)
+                                if (counter - 1 < 1)
                                 {
                                     this.CallerForm.MessageUI("   Unable to connect to " + this.BT_Device.DeviceName);
                                     this.Thread_State = tBTDiscovererClass.tBT_ThreadState.Disc;
@@ -278,9 +279,9 @@ namespace DeviceMan
         {
             Task.Factory.StartNew((System.Action)(() =>
             {
-                try
+                foreach (BluetoothDeviceInfo device in e.Devices)
                 {
-                    foreach (BluetoothDeviceInfo device in e.Devices)
+                    try
                     {
                         device.Refresh();
                         // The ID joins a fixed prefix with the name and address, so a device whose
@@ -295,11 +296,17 @@ namespace DeviceMan
                         if (!atDevice.DeviceName.Equals(atDevice.DeviceAddress))
                             this.CallerForm.ClassicDeviceUI(atDevice);
                     }
-                }
-                catch
-                {
+                    catch
+                    {
+                    }
                 }
             }));
+        }
+
+        private void DiscoverDevicesCompleteInRange(object sender, DiscoverDevicesEventArgs e)
+        {
+            lock (this.LockingObject)
+                --this.ActiveDiscoveryThreadsInRange;
         }
 
         /// <summary>

@@ -143,9 +143,11 @@ namespace InTheHand.Net.Bluetooth
     }
 
     public event EventHandler<DiscoverDevicesEventArgs> DiscoverDevicesProgress;
+    public event EventHandler<DiscoverDevicesEventArgs> DiscoverDevicesComplete;
 
     // Starts an inquiry that reports each batch of devices found through DiscoverDevicesProgress: the inquiry takes a
     // second and finds the classic devices in range, which come as one batch; when it finds none, no batch is reported.
+    // DiscoverDevicesComplete then ends the inquiry with all it found.
     public void DiscoverDevicesAsync(int AMaxDevices, bool AAuthenticated, bool ARemembered, bool AUnknown, bool ADiscoverableOnly, object AState) {
       Task.Run(async () =>
       {
@@ -155,6 +157,7 @@ namespace InTheHand.Net.Bluetooth
         if (AFound.Length > 0) {
           DiscoverDevicesProgress?.Invoke(this, new DiscoverDevicesEventArgs(AFound));
         }
+        DiscoverDevicesComplete?.Invoke(this, new DiscoverDevicesEventArgs(AFound));
       });
     }
   }
