@@ -281,8 +281,15 @@ namespace DeviceMan
 					chart.Series[ASeriesName].XValueType = ChartValueType.DateTime;
 					chart.Series[ASeriesName].YValueType = ChartValueType.Double;
 					chart.Series[ASeriesName].YAxisType = AAxisType;
-					// The title goes to the primary Y axis, whichever axis the new series uses.
-					chartArea1.AxisY.Title = AAxizTitle;
+					// The title goes to the Y axis the new series uses.
+					if (AAxisType == AxisType.Secondary)
+					{
+						chartArea1.AxisY2.Title = AAxizTitle;
+					}
+					else
+					{
+						chartArea1.AxisY.Title = AAxizTitle;
+					}
 				}
 			}
 			catch
