@@ -89,7 +89,12 @@ namespace DeviceMan
                 // The download replaces the cached catalog only if it parses, so a bad server
                 // response leaves the old one in use.
                 if (ReadCatalogFile(DownloadedFilePath_Catalog) != null) {
-                  File.Copy(DownloadedFilePath_Catalog, AFilePath, true);
+                  try {
+                    File.Copy(DownloadedFilePath_Catalog, AFilePath, true);
+                  }
+                  catch {
+                    // A failed copy keeps the last good cached catalog in use.
+                  }
                 }
               }
 
@@ -213,6 +218,7 @@ namespace DeviceMan
       foreach (Velnoria_FirmwareAutoUpdateFile files in AvailableFiles) {
         try {
           var zipFile = ZipStorer.Open(AutoUpdateLocalDir + Path.DirectorySeparatorChar + files.ZipFileName, FileAccess.Read);
+          try {
 
           foreach (var zipEntry in zipFile.ReadCentralDir()) {
             // The entry name must match FirmwareFileName exactly, including case.
@@ -227,7 +233,10 @@ namespace DeviceMan
             }
           }
 
-          zipFile.Close();
+          }
+          finally {
+            zipFile.Close();
+          }
         }
         catch {
         }
