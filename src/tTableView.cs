@@ -142,11 +142,12 @@ namespace DeviceMan
         /// </summary>
         public void DoSelectRow(int ARow)
         {
+            DataGridViewColumn FirstVisibleColumn = this.dataGridView.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
             if (ARow < this.dataGridView.Rows.Count &&
-                this.dataGridView.Columns.Count > 0 &&
-                this.dataGridView.Rows[ARow].Cells.Count > 0)
+                FirstVisibleColumn != null &&
+                this.dataGridView.Rows[ARow].Cells.Count > FirstVisibleColumn.Index)
             {
-                this.dataGridView.CurrentCell = this.dataGridView.Rows[ARow].Cells[0];
+                this.dataGridView.CurrentCell = this.dataGridView.Rows[ARow].Cells[FirstVisibleColumn.Index];
             }
         }
 
