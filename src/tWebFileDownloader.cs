@@ -27,6 +27,7 @@ namespace DeviceMan
           WebClient AWebClient = new WebClient();
 
           AWebClient.DownloadFileCompleted += (sender, e) => {
+            AWebClient.Dispose();
             if (e.Cancelled) {
               OnComplete?.Invoke(false, "Operation cancelled", ALocalFilePath);
               return;
