@@ -336,6 +336,7 @@ namespace DeviceMan
           // Programming begins at address 16384, and memory below it is never written.
           ProgAddress = 16384;
           AIterations = 3;
+          ProgBlockRetries = 3;
           AAutomate += 1;
           break;
         case 21:
@@ -434,15 +435,17 @@ namespace DeviceMan
             if (ConnectionControl.MessageData[1] == 0)
             {
               // Step 21 decides whether another block is needed.
+              ProgBlockRetries = 3;
               AAutomate = 21;
               break;
             }
 
             // Reload the block while iterations remain
-            if (AIterations != 0)
+            if (ProgBlockRetries != 0)
             {
               // A failed check rewinds to the start of the block, so all four lines are written
               // again before the next check.
+              ProgBlockRetries -= 1;
               ProgAddress -= 0x200;
               AAutomate = 21;
               break;

@@ -313,6 +313,7 @@ namespace DeviceMan
 				ProgAddress = 0x00004000;
 
 				AIterations = 10;
+				ProgBlockRetries = 10;
 				AAutomate++;
 				break;
 
@@ -413,14 +414,16 @@ namespace DeviceMan
 				{
 					if (ConnectionControl.MessageData[1] == 0)
 					{
+						ProgBlockRetries = 10;
 						AAutomate = 21;
 					}
 					else
 					{
-						if (AIterations != 0)
+						if (ProgBlockRetries != 0)
 						{
 							// A non-zero status steps back to the start of the page, so all four
 							// lines of that page are sent again.
+							ProgBlockRetries--;
 							ProgAddress -= 512;
 							AAutomate = 21;
 						}
