@@ -527,7 +527,7 @@ namespace DeviceMan
           richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
 
           MessageBox.Show(S, "Application Update - No Connection", MessageBoxButtons.OK, MessageBoxIcon.Stop);
-          // Both connection errors go back to step 0 instead of ending. The firmware check is done
+          // A board not found goes back to step 0 instead of ending. The firmware check is done
           // again and the search starts over.
           AAutomate = 0;
           break;
@@ -539,10 +539,12 @@ namespace DeviceMan
           S = "BLE Data Logger stopped responding, process terminated";
           richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
 
+          MainForm.F_CommToAppProg = false;
+          buttonProg.Enabled = true;
           MessageBox.Show(S, "Application Update - Lost Connection",
                                   MessageBoxButtons.OK, MessageBoxIcon.Stop);
           AAutomate = 0;
-          break;
+          return false;
 
 
         // Unexpected Error

@@ -503,11 +503,11 @@ namespace DeviceMan
                     progressBarProgress.Style = ProgressBarStyle.Blocks;
                     st = "BioProbe Reader board stopped responding, process terminated";
                     richTextBoxProgress.AppendText(Environment.NewLine + st + Environment.NewLine);
+                    MainForm.F_CommToAppProg = false;
+                    buttonProg.Enabled = true;
                     MessageBox.Show(st, "Application Update - Lost Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    // The update starts again from step 0 here too, which means a board that is
-                    // only partly written is erased and written again.
                     AAutomate = 0;
-                    break;
+                    return false;
 
                 //  Internal error 
                 default:

@@ -491,7 +491,7 @@ namespace DeviceMan
 				S = "BioProbe Reader board not responding";
 				richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
 				MessageBox.Show(S, "Application Update - No Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// Both error states set AAutomate to 0 and return true, so the process starts
+				// A board not found sets AAutomate to 0 and returns true, so the process starts
 				// again from the firmware check.
 				AAutomate = 0;
 				break;
@@ -501,9 +501,11 @@ namespace DeviceMan
 				progressBarProgress.Style = ProgressBarStyle.Blocks;
 				S = "BioProbe Reader board stopped responding, process terminated";
 				richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
+				MainForm.F_CommToAppProg = false;
+				buttonProg.Enabled = true;
 				MessageBox.Show(S, "Application Update - Lost Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				AAutomate = 0;
-				break;
+				return false;
 
 			default:
 				// Error, wrong automatization state
