@@ -145,11 +145,17 @@ namespace DeviceMan
                 TagDisplayFormatParam.UpdateValue(Settings_BLEIS1001_IS1001.TagDisplayFormat, F_ShowWarnings);
                 SyncModeParam.UpdateValue(Settings_BLEIS1001_IS1001.SyncMode, F_ShowWarnings);
                 // A "12V" model has its voltage ranges pinned before the values are loaded, and
-                // the control stays disabled for it and while the model is not known.
+                // the control stays disabled for it and while the model is not known; any other
+                // model gets the parameters' own ranges back.
                 if (Settings_BLEIS1001_IS1001.ReaderModel.ParamValid && Settings_BLEIS1001_IS1001.ReaderModel.ParamValue.Contains("12V"))
                 {
                     AutoStandbyVoltagesParam.OverrideMinMax1(10, 10);
                     AutoStandbyVoltagesParam.OverrideMinMax2(11, 11);
+                }
+                else
+                {
+                    AutoStandbyVoltagesParam.OverrideMinMax1(Settings_BLEIS1001_IS1001.AutoStandbyVoltageLow.MinimumValue, Settings_BLEIS1001_IS1001.AutoStandbyVoltageLow.MaximumValue);
+                    AutoStandbyVoltagesParam.OverrideMinMax2(Settings_BLEIS1001_IS1001.AutoStandbyVoltageHigh.MinimumValue, Settings_BLEIS1001_IS1001.AutoStandbyVoltageHigh.MaximumValue);
                 }
                 AutoStandbyVoltagesParam.UpdateValues(Settings_BLEIS1001_IS1001.AutoStandbyVoltageLow, Settings_BLEIS1001_IS1001.AutoStandbyVoltageHigh, F_ShowWarnings);
                 AutoStandbyVoltagesParam.Enabled = (Settings_BLEIS1001_IS1001.ReaderModel.ParamValid && !Settings_BLEIS1001_IS1001.ReaderModel.ParamValue.Contains("12V"));

@@ -586,11 +586,16 @@ namespace DeviceMan
                 ASyncModeParam.UpdateValue(Settings_USBLoggerIS1001_IS1001.SyncMode, F_ShowWarnings);
                 // On a model whose name contains "12V" the voltage ranges are pinned to single
                 // values (10 and 11) before the values are loaded, so that loading does not fall
-                // outside the allowed limits.
+                // outside the allowed limits; any other model gets the parameters' own ranges back.
                 if (Settings_USBLoggerIS1001_IS1001.ReaderModel.ParamValid && Settings_USBLoggerIS1001_IS1001.ReaderModel.ParamValue.Contains("12V"))
                 {
                     AAutoStandbyVoltagesParam.OverrideMinMax1(10, 10);
                     AAutoStandbyVoltagesParam.OverrideMinMax2(11, 11);
+                }
+                else
+                {
+                    AAutoStandbyVoltagesParam.OverrideMinMax1(Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageLow.MinimumValue, Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageLow.MaximumValue);
+                    AAutoStandbyVoltagesParam.OverrideMinMax2(Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageHigh.MinimumValue, Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageHigh.MaximumValue);
                 }
                 AAutoStandbyVoltagesParam.UpdateValues(Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageLow, Settings_USBLoggerIS1001_IS1001.AutoStandbyVoltageHigh, F_ShowWarnings);
                 // The voltage control stays disabled both for "12V" models and while the reader
