@@ -570,9 +570,9 @@ namespace DeviceMan
             {
                 var FNam = Path.GetFileName(FirmwareFileName);
 
-                // Names shorter than 41 characters are rejected first. The field checks below
-                // would not reject all of them, because version numbers can be longer.
-                if (FNam.Length < 41) 
+                // A name shorter than 39 characters cannot hold every field checked below, so it
+                // is rejected first; "GPRplus_V1-2-3_PN30005_0A1_20200101.hex" is the shortest.
+                if (FNam.Length < 39) 
                     return DeviceManager_InvalidFirmwareMessage;
 
                 // Both '_' and '.' split the name, so exactly six pieces must come out: product,
