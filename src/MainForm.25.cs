@@ -1138,23 +1138,26 @@ namespace DeviceMan
 
         private System.Collections.Generic.IEnumerable<DataSetTags.DataTableDownloadRow> DoGetSortedDownloadRows()
         {
+            // Rows removed since the last save stay in the table, marked deleted, until the save
+            // accepts the changes; they are not listed.
+            var ARows = dataSetTags.DataTableDownload.Where(x => x.RowState != System.Data.DataRowState.Deleted);
             switch (DownloadListSortItem)
             {
                 case tDownloadSortItem.SortItem.SI_ID:
                     // Sorting by ID masks out bits 52..59 of TagID, so tags that differ only in
                     // those bits sort together.
-                    return dataSetTags.DataTableDownload.OrderBy(x => x.TagID & 0xF00FFFFFFFFFFFFF);
+                    return ARows.OrderBy(x => x.TagID & 0xF00FFFFFFFFFFFFF);
                 case tDownloadSortItem.SortItem.SI_ScanDateTime:
-                    return dataSetTags.DataTableDownload.OrderBy(x => x.ScanDateTime);
+                    return ARows.OrderBy(x => x.ScanDateTime);
                 case tDownloadSortItem.SortItem.SI_DownloadDateTime:
-                    return dataSetTags.DataTableDownload.OrderBy(x => x.DownloadDateTime);
+                    return ARows.OrderBy(x => x.DownloadDateTime);
                 case tDownloadSortItem.SortItem.SI_IsDuplicate:
-                    return dataSetTags.DataTableDownload.OrderBy(x => x.IsDuplicate);
+                    return ARows.OrderBy(x => x.IsDuplicate);
                 case tDownloadSortItem.SortItem.SI_FileName:
-                    return dataSetTags.DataTableDownload.OrderBy(x => x.FileName);
+                    return ARows.OrderBy(x => x.FileName);
                 default:
                     // When the sort item is unknown, rows keep their table order.
-                    return dataSetTags.DataTableDownload;
+                    return ARows;
             }
         }
 
