@@ -440,6 +440,7 @@ namespace DeviceMan
                 // The settings are cloned before Close so the new form does not share an object
                 // with the form being closed.
                 ALiveDiagsSettings = (tLiveDiagsSettings)AForm_LiveDiags.LiveDiagsSettings.Clone();
+                AForm_LiveDiags.F_CanClose = true;
                 AForm_LiveDiags.Close();
             }
 
@@ -470,19 +471,22 @@ namespace DeviceMan
             DeviceManager_BLEASR650_ASR650_LiveDiagsStatusEvent += async (ANewStatus) =>
             {
                 // Process Status
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessStatus(ANewStatus); }));
             };
             DeviceManager_BLEASR650_ASR650_LiveDiagsDataEvent += async (ANewDiagsData) =>
             {
                 // Process Diags
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessDiags(ANewDiagsData); }));
             };
             DeviceManager_BLEASR650_ASR650_DisconnectEvent += async () =>
             {
                 // Process Diconnect
-                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated) await Task.Delay(10);
+                if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
+                if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate 
                 {
                     // A disconnect also clears the IS1001 direct-connection flag. Setting
