@@ -60,6 +60,15 @@ namespace DeviceMan.Tests
       Pump(500);
       Rig.Call("DeviceManager_IS1001MUX_RefreshSettings");
       Assert.True(PumpUntil(() => Rig.Get<SettingsManager_IS1001MUX.tSettings>("Settings_IS1001MUX").TagDisplayFormat.ParamValue == ANew), Rig.Seen);
+      // The antennas section opened and its navigator moved on to antenna 2: its exciter level goes to antenna 2, and antenna 1's stays.
+      All(Rig.ReaderPanel).OfType<CheckBox>().First(c => c.Text == "Individual Antenna Settings").Checked = true;
+      All(Rig.ReaderPanel).OfType<SettingsManager_Layouts.NavigatorPanel>().Single().Controls.OfType<BindingNavigator>().Single().MoveNextItem.PerformClick();
+      var AAntennaRow = All(Rig.Get<Panel>("panelDeviceControlIS1001MUXAntennasParamsChild")).First(c => c.Controls.OfType<Label>().Any(l => l.Text == "Exciter Level:"));
+      All(AAntennaRow).OfType<NumericUpDown>().First().Value = 7;
+      Rig.Click(All(AAntennaRow).OfType<Button>().First(b => b.Text == "Set"));
+      Rig.Call("DeviceManager_IS1001MUX_RefreshSettings");
+      Assert.True(PumpUntil(() => Rig.Get<SettingsManager_IS1001MUX.tSettings>("Settings_IS1001MUX").AntennaSettings[1].AntennaExciterLevel.ParamValue == 7), Rig.Seen);
+      Assert.Equal(5, Rig.Get<SettingsManager_IS1001MUX.tSettings>("Settings_IS1001MUX").AntennaSettings[0].AntennaExciterLevel.ParamValue);
 
       Rig.Call("DeviceManager_IS1001MUX_SetDateTimeAsync", tMessageType.MTShort);
       Rig.Call("buttonDownloadDownload_Click", null, EventArgs.Empty);
