@@ -60,6 +60,26 @@ namespace DeviceMan.Tests
       Assert.Equal(ATagIDs.OrderBy(x => x), Listed().Take(3));
     }
 
+    // Remove Selected Tag ID on a saved list: the tag leaves the list, and the tag left of a pair is no longer a duplicate.
+    [Fact]
+    public void Remove_selected_tag_leaves_the_list_and_the_duplicates_of_the_tags_left() {
+      var ATable = Rig.Get<DataSetTags>("dataSetTags").DataTableDownload;
+      var ACopy = ATable.NewDataTableDownloadRow();
+      ACopy.TagID = ATagIDs[1];
+      ATable.AddDataTableDownloadRow(ACopy);
+      ATable.AcceptChanges();
+      Rig.Call("DoUpdateDownloadDuplicates");
+      Sort("None");
+      Assert.Equal(1, Rig.Get<int>("DownloadDuplicates"));
+      AGrid.ClearSelection();
+      AGrid.Rows[1].Selected = true;
+      Rig.Run(() => Rig.Get<ToolStripMenuItem>("toolStripMenuItemDownloadDeleteSelected").PerformClick());
+      Assert.Equal(new[] { ATagIDs[0], ATagIDs[2], ATagIDs[1] }, Listed());
+      Assert.Equal(0, Rig.Get<int>("DownloadDuplicates"));
+      Assert.DoesNotContain(AGrid.Rows.Cast<DataGridViewRow>(), r => ((DataSetTags.DataTableDownloadRow)r.DataBoundItem).IsDuplicate);
+      Assert.Contains("Remove Selected Tag ID: Removed 1 tag ID.", Rig.Messages);
+    }
+
     // The browser stand-in (stubs/outside/IExplore.exe, on PATH) gets the map of the one tag selected; a tag
     // without a position gets the program's message instead.
     [Fact]
