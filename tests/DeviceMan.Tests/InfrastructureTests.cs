@@ -97,6 +97,7 @@ namespace DeviceMan.Tests
           FindControl<CheckBox>(AForm, "checkBoxTCPPortPassword").Checked = true;
           FindControl<TextBox>(AForm, "textBoxTCPPortPassword").Text = "pw";
           FindControl<ComboBox>(AForm, "comboBoxDateTimeFormat").SelectedIndex = (int)tAppSettings.tDateFormat.ISO;
+          FindControl<RadioButton>(AForm, "radioButtonComHandshakeXO").Checked = true;
           FindControl<Button>(AForm, "buttonOk").PerformClick();
         };
         Assert.Equal(DialogResult.OK, AForm.ShowDialog());
@@ -104,6 +105,7 @@ namespace DeviceMan.Tests
         Assert.True(AForm.Settings.TCPPasswordEnabled);
         Assert.Equal("pw", AForm.Settings.TCPPassword);
         Assert.Equal((int)tAppSettings.tDateFormat.ISO, AForm.Settings.DateFormat);
+        Assert.Equal(System.IO.Ports.Handshake.XOnXOff, AForm.Settings.ComPortHandshake);
       }
       Assert.Equal("", AAppSettings.TCPPassword);
       Assert.Equal((int)tAppSettings.tDateFormat.MDY, AAppSettings.DateFormat);
