@@ -120,11 +120,12 @@ namespace DeviceMan.Tests
 
     // The update from a file: the reader sent to its bootloader, the file copied into the program's working
     // directory for the bootloader tool (stubs/outside/HIDBootLoader.exe, on PATH), which the program waits for.
+    // The file has the shortest name that its layout allows.
     [Fact]
     public void Firmware_update_from_a_file_hands_its_bytes_to_the_bootloader_tool() {
       Rig.DoPutOutsideOnPath();
       string AFile = Path.Combine(Directory.CreateDirectory(Path.Combine(Rig.AHome, "update")).FullName,
-        Name == "HPRLite" ? "HPR-Lite_V01-04-0_PN30012_xA2_20260101.hex" : "GPRplus_V01-05-0_PN30005_0A1_20260101.hex");
+        Name == "HPRLite" ? "HPR-Lite_V1-4-0_PN30012_xA2_20260101.hex" : "GPRplus_V1-5-0_PN30005_0A1_20260101.hex");
       File.WriteAllText(AFile, ":020000040000FA\r\n:0400000001020304F2\r\n:00000001FF\r\n");
       Rig.OnForm["FFirmwareUpdate"] = f => {
         f.GetType().GetMethod("DoSelectFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { AFile });
