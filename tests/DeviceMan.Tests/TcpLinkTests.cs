@@ -44,6 +44,8 @@ namespace DeviceMan.Tests
           var sb = new StringBuilder();
           Assert.True(PumpUntil(() => { sb.Append(APort.GetReceivedASCIIString()); return sb.ToString() == "INF: OK\r\n"; }, 5000));
         }
+        // The peer closed the link: the port sees it.
+        Assert.True(PumpUntil(() => !APort.IsConnected, 5000));
       }
       finally {
         APort.DoStop();
