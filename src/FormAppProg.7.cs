@@ -310,6 +310,7 @@ namespace DeviceMan
                     // and goes straight to the restart.
                     ProgAddress = 0x4000;
                     AIterations = 10;
+                    ProgBlockRetries = 10;
                     AAutomate++;
                     break;
 
@@ -411,13 +412,15 @@ namespace DeviceMan
                         // one.
                         if (ConnectionControl.MessageData[1] == 0)
                         {
+                            ProgBlockRetries = 10;
                             AAutomate = 21;
                             break;
                         }
                         // A non-zero status with retries left moves back 512 bytes, so the whole
                         // block is sent again from its first line.
-                        if (AIterations != 0)
+                        if (ProgBlockRetries != 0)
                         {
+                            ProgBlockRetries--;
                             ProgAddress -= 512;
                             AAutomate = 21;
                             break;
@@ -500,11 +503,11 @@ namespace DeviceMan
                     progressBarProgress.Style = ProgressBarStyle.Blocks;
                     st = "BioProbe Reader board stopped responding, process terminated";
                     richTextBoxProgress.AppendText(Environment.NewLine + st + Environment.NewLine);
+                    MainForm.F_CommToAppProg = false;
+                    buttonProg.Enabled = true;
                     MessageBox.Show(st, "Application Update - Lost Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    // The update starts again from step 0 here too, which means a board that is
-                    // only partly written is erased and written again.
                     AAutomate = 0;
-                    break;
+                    return false;
 
                 //  Internal error 
                 default:

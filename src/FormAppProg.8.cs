@@ -313,6 +313,7 @@ namespace DeviceMan
 				ProgAddress = 0x00004000;
 
 				AIterations = 10;
+				ProgBlockRetries = 10;
 				AAutomate++;
 				break;
 
@@ -413,14 +414,16 @@ namespace DeviceMan
 				{
 					if (ConnectionControl.MessageData[1] == 0)
 					{
+						ProgBlockRetries = 10;
 						AAutomate = 21;
 					}
 					else
 					{
-						if (AIterations != 0)
+						if (ProgBlockRetries != 0)
 						{
 							// A non-zero status steps back to the start of the page, so all four
 							// lines of that page are sent again.
+							ProgBlockRetries--;
 							ProgAddress -= 512;
 							AAutomate = 21;
 						}
@@ -488,7 +491,7 @@ namespace DeviceMan
 				S = "BioProbe Reader board not responding";
 				richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
 				MessageBox.Show(S, "Application Update - No Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// Both error states set AAutomate to 0 and return true, so the process starts
+				// A board not found sets AAutomate to 0 and returns true, so the process starts
 				// again from the firmware check.
 				AAutomate = 0;
 				break;
@@ -498,9 +501,11 @@ namespace DeviceMan
 				progressBarProgress.Style = ProgressBarStyle.Blocks;
 				S = "BioProbe Reader board stopped responding, process terminated";
 				richTextBoxProgress.AppendText(Environment.NewLine + S + Environment.NewLine);
+				MainForm.F_CommToAppProg = false;
+				buttonProg.Enabled = true;
 				MessageBox.Show(S, "Application Update - Lost Connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				AAutomate = 0;
-				break;
+				return false;
 
 			default:
 				// Error, wrong automatization state

@@ -21,6 +21,8 @@ namespace DeviceMan
 
     byte[] AppProgLineBuffer = new byte[16];
     uint AAutomate, AIterations, ProgAddress, AppProgLineLen;
+    // Retries left for the check of the 512-byte block being written, in the bootloaders that check each block.
+    uint ProgBlockRetries;
     byte ProgBlockNumber;
     byte[] CommRecBuf;
     ushort ProgDateCode;
@@ -520,10 +522,9 @@ namespace DeviceMan
         }
         else
         {
-          // Keeps the form open and lets the update go on, but F_CommToAppProg is still cleared
-          // below.
+          // Keeps the form open and lets the update go on, so F_CommToAppProg stays set below.
           e.Cancel = true;
-          MainForm.F_CommToAppProg = false;
+          MainForm.F_CommToAppProg = true;
         }
       }
       else
