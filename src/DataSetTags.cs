@@ -1,7 +1,8 @@
 //------------------------------------------------------------------------------
 // Typed DataSet of the tag database: one table, DataTableDownload, one row per downloaded tag.
-// Written in the form of a designer-generated typed DataSet; MainForm.2.cs reads and writes it as
-// XML (DataBaseManager_DoLoadDatabase / DataBaseManager_DoSaveDatabase), so the table and column
+// Written in the form of a designer-generated typed DataSet;
+// MainForm.PortLookup.AppSettings.Database.cs reads and writes it as XML
+// (DataBaseManager_DoLoadDatabase / DataBaseManager_DoSaveDatabase), so the table and column
 // names below are the element names of tags.records.
 //------------------------------------------------------------------------------
 
@@ -190,8 +191,9 @@ namespace DeviceMan {
         
         /// <summary>
         /// One row per downloaded tag. Index_Tag is the key the grid's selection is deleted by
-        /// (MainForm.26.cs); Temperature is the byte kept by older databases, converted into
-        /// NewTemperature (degrees) when the database is loaded (MainForm.2.cs).
+        /// (MainForm.Download.cs); Temperature is the byte kept by older databases, converted
+        /// into NewTemperature (degrees) when the database is loaded
+        /// (MainForm.PortLookup.AppSettings.Database.cs).
         /// </summary>
         [global::System.Serializable()]
         [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedTableSchema")]

@@ -4,8 +4,9 @@
  * reader over a direct channel, as the BLE Data Loggers do: opening an IS1001 section opens the
  * channel, opening the logger section or collapsing a reader section closes it again. While the
  * channel is open the logger stores no tags, which the red bar says. The IS1001 memory, reports and
- * diagnostics sections and the reader's settings read are in MainForm.16.cs, the firmware updates
- * in MainForm.17.cs.
+ * diagnostics sections and the reader's settings read are in
+ * MainForm.USBLoggerIS1001.IS1001Reader.cs, the firmware updates in
+ * MainForm.USBLoggerIS1001.Firmware.USBEvents.cs.
  */
 using System;
 using System.Drawing;
@@ -474,8 +475,8 @@ namespace DeviceMan
 
         /// <summary>
         /// The attached IS1001 reader's own settings: the same rows as on a directly connected
-        /// IS1001 (MainForm.10.cs), bound to the attached reader's settings and sent through the
-        /// direct channel.
+        /// IS1001 (MainForm.HPRPlusReader.IS1001.cs), bound to the attached reader's settings
+        /// and sent through the direct channel.
         /// </summary>
         private Control[] DeviceManager_USBLoggerIS1001_IS1001Reader_InitializeSettings()
         {

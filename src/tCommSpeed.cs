@@ -4,8 +4,9 @@ namespace DeviceMan
     {
     /// <summary>
     /// Serial port speeds offered in the speed combo box. The combo index is the CommSpeed value
-    /// (MainForm.18.cs), and CommSpeedStr and CommSpeedValue are indexed by it, so the three stay in
-    /// the same order. tAppSettings.ComSpeed_Index defaults to 9, the CS_115200 entry.
+    /// (MainForm.Fields.EventHandlers.cs), and CommSpeedStr and CommSpeedValue are indexed by it, so
+    /// the three stay in the same order. tAppSettings.ComSpeed_Index defaults to 9, the CS_115200
+    /// entry.
     /// </summary>
     public static class tCommSpeed
         {

@@ -4,7 +4,7 @@ namespace DeviceMan
     {
     /// <summary>
     /// One tag record read from a reader's memory, as tTagClass.DoParseDownloadRecord or a framed
-    /// download gives it to MainForm.26.cs DoAddNewDownloadTag, which copies it into a
+    /// download gives it to MainForm.Download.cs DoAddNewDownloadTag, which copies it into a
     /// DataTableDownload row. A TagID of 0 means the line was no tag record.
     /// </summary>
     public class tDecodedTag

@@ -3,8 +3,9 @@ using System;
 namespace DeviceMan
     {
     /// <summary>
-    /// Sort order of the tag list, picked in the grid's context menu (MainForm.18.cs) and applied
-    /// in MainForm.25.cs DoGetSortedDownloadRows.
+    /// Sort order of the tag list, picked in the grid's context menu
+    /// (MainForm.Fields.EventHandlers.cs) and applied in MainForm.SendReceive.Export.cs
+    /// DoGetSortedDownloadRows.
     /// </summary>
     public class tDownloadSortItem
         {

@@ -5,7 +5,7 @@ namespace DeviceMan
     {
     /// <summary>
     /// Set of 64-bit values looked up in constant time; the download list keeps the IDs of the tags
-    /// already in the list here to mark duplicates (MainForm.26.cs).
+    /// already in the list here to mark duplicates (MainForm.Download.cs).
     /// </summary>
     public class tFastUInt64Lookup
         {

@@ -182,7 +182,8 @@ namespace DeviceMan
         /// <summary>
         /// COM ports of the VID_25E5&amp;PID_0139 USB device listed. They are kept out of the regular
         /// list for every other reader. HPR Lite and GPR Plus share the boot loader and commands;
-        /// the USB Data Logger has the same VID and PID (MainForm.17.cs) and no other port.
+        /// the USB Data Logger has the same VID and PID
+        /// (MainForm.USBLoggerIS1001.Firmware.USBEvents.cs) and no other port.
         /// </summary>
         public static bool[] HPRLiteAllowed =
             {
@@ -231,7 +232,8 @@ namespace DeviceMan
 
         /// <summary>
         /// Modem link offered in the download dialog: the readers downloaded in framed batches,
-        /// whose batch size drops to 16 records over a modem (MainForm.26.cs DoStartDownload).
+        /// whose batch size drops to 16 records over a modem (MainForm.Download.cs
+        /// DoStartDownload).
         /// </summary>
         public static bool[] ModemConnectionPossible =
             {

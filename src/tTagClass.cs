@@ -7,7 +7,7 @@ namespace DeviceMan
     /// ISO 11784 tag IDs and the tag records readers send from their memory.
     /// A tag ID is kept in a UInt64: bits 0-37 hold the national ID, bits 38-47 the country code.
     /// Framed readers may set flag bits above bit 47; bits 52-59 are left out when duplicates are
-    /// looked for (MainForm.26.cs).
+    /// looked for (MainForm.Download.cs).
     /// </summary>
     public static class tTagClass
         {
@@ -127,14 +127,16 @@ namespace DeviceMan
             }
 
         /// <summary>
-        /// Reads one line a reader sends while its memory is downloaded (MainForm.26.cs
-        /// DoProcessDownloadReceived). Any line that is not a tag record gives a tag with TagID 0.
+        /// Reads one line a reader sends while its memory is downloaded
+        /// (MainForm.Download.cs DoProcessDownloadReceived). Any line that is not a tag
+        /// record gives a tag with TagID 0.
         ///
         /// HPR, HPR Lite, GPR Plus, BPR 3001, RS601 and Pocket reader memory records:
         ///     &lt;record number&gt; &lt;date&gt; &lt;time&gt; &lt;tag ID&gt; [&lt;temperature&gt; C] [&lt;latitude&gt; &lt;longitude&gt;]
         ///     0012 03/05/2024 14:05:09 999 000000012345 38.5 C +45.123456 -75.654321
         /// IS1001, IS1001-MC, IS1001-MUX, the BLE data loggers and the other readers send tag lines
-        /// in the form MainForm.3.cs writes for the ASR650 (antenna or node, then reader ID):
+        /// in the form MainForm.BLEASR650.ASR650Reader.cs writes for the ASR650 (antenna or node,
+        /// then reader ID):
         ///     TAG: &lt;antenna&gt; &lt;reader ID&gt; &lt;date&gt; &lt;time&gt; &lt;tag ID&gt; [&lt;level&gt; mV] [&lt;temperature&gt; C]
         ///     TAG: 002 016 03/05/2024 14:05:09 982 000123456789 3200 mV 24.5 C
         /// The date is in the order of ADateFormat (tAppSettings.tDateFormat; the HPR, HPR Lite and

@@ -1,8 +1,8 @@
 // Stand-in for the Accordion control that InterfaceClass.cs (AccordionPanel, tDeviceControlAccordion) and
-// MainForm.2.cs (DeviceManager_AddDeviceAccordionPanel) use to stack the device settings sections. No registry
-// serves it. It keeps one header CheckBox per content control, stacked top to bottom: checking a header shows its
-// content below it, unchecking hides it, and with OpenOneOnly checking one header unchecks the others. Open
-// sections share the height left by the headers by their fill weight.
+// MainForm.PortLookup.AppSettings.Database.cs (DeviceManager_AddDeviceAccordionPanel) use to stack the device
+// settings sections. No registry serves it. It keeps one header CheckBox per content control, stacked top to
+// bottom: checking a header shows its content below it, unchecking hides it, and with OpenOneOnly checking one
+// header unchecks the others. Open sections share the height left by the headers by their fill weight.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,7 @@
 // Stand-in for the ADOX and ADODB COM libraries (Microsoft ADO Ext. / ActiveX Data Objects) that the MS Access export
-// in MainForm.23.cs uses. They need the Access database engine, which this machine does not have: creating a Catalog
-// fails with "class not registered" as it does on a Windows machine without the engine, so the caller takes its own
-// "requires a copy of MS Access" path and never reaches the OleDb part (which Mono does not implement).
+// in MainForm.Export.cs uses. They need the Access database engine, which this machine does not have: creating a
+// Catalog fails with "class not registered" as it does on a Windows machine without the engine, so the caller takes
+// its own "requires a copy of MS Access" path and never reaches the OleDb part (which Mono does not implement).
 // DataTypeEnum is declared in ADOX only: the caller imports both namespaces.
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
-// Stand-in for System.Deployment.Application (ClickOnce), used by MainForm.25.cs DoCheckUpdates. Mono's
-// System.Deployment.dll holds no types, so the framework assembly is not referenced; here the program is never
-// network-deployed, so IsNetworkDeployed is false and there is no current deployment to check or update.
+// Stand-in for System.Deployment.Application (ClickOnce), used by MainForm.SendReceive.Export.cs
+// DoCheckUpdates. Mono's System.Deployment.dll holds no types, so the framework assembly is not referenced;
+// here the program is never network-deployed, so IsNetworkDeployed is false and there is no current deployment
+// to check or update.
 using System;
 
 namespace System.Deployment.Application

@@ -1,10 +1,12 @@
 // Stand-in for 32feet.NET Bluetooth classic (InTheHand.Net, .Sockets, .Bluetooth), used by tBTDiscovererClass.cs,
-// tBTDevice.cs, FormBluetooth.cs and MainForm.25/27.cs. The served package (InTheHand.Net.Bluetooth 4.2.5) lacks
-// members the code calls and needs the Windows socket stack. The radio and the devices in its range are those of
+// tBTDevice.cs, FormBluetooth.cs and MainForm.SendReceive.Export.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs. The served package (InTheHand.Net.Bluetooth 4.2.5) lacks members
+// the code calls and needs the Windows socket stack. The radio and the devices in its range are those of
 // BluetoothRange.cs (the setting DEVICEMAN_BLUETOOTH). Without the setting there is no radio: creating a
-// BluetoothClient throws as it does when no radio is present, which MainForm.27.cs DoStartBluetooth takes as "radio
-// turned off or not available". With it, discovery reports the classic devices in range, pairing pairs one, and
-// connecting to its Serial Port service opens a TCP connection to the reader stand-in behind it.
+// BluetoothClient throws as it does when no radio is present, which MainForm.Erase.DownloadColumns.Bluetooth.cs
+// DoStartBluetooth takes as "radio turned off or not available". With it, discovery reports the classic devices
+// in range, pairing pairs one, and connecting to its Serial Port service opens a TCP connection to the reader
+// stand-in behind it.
 using System;
 using System.Linq;
 using System.Net.Sockets;

@@ -1,6 +1,6 @@
-// Stand-in for ZipStorer, the single-file zip library that the database backup (MainForm.2.cs) and the firmware
-// cache (tFirmwareUpdatesDownloader.cs) use. No registry serves it; this keeps the members those callers use and
-// hands the work on to System.IO.Compression.
+// Stand-in for ZipStorer, the single-file zip library that the database backup
+// (MainForm.PortLookup.AppSettings.Database.cs) and the firmware cache (tFirmwareUpdatesDownloader.cs) use. No
+// registry serves it; this keeps the members those callers use and hands the work on to System.IO.Compression.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,12 +1,13 @@
 // ReaderSim: stand-in of the BLE Data Logger (not the maker's firmware), the logger of the BLE
 // RM310, BLE IS1001, BLE ASR650 and BLE ALEIS readers. Its own commands are those of SettingsManager_BLE.cs and
-// MainForm.5.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>" lines ending
-// with "LOGGER: End Of Full Status Report"), each setting has a command ("RTD1", "ROFS", "EUD15",
-// "LAR1" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "MFE" and "MEE" each
-// erase a memory after "Y", and the tag download is the framed request A5 0B A4 71 <first 4>
+// MainForm.BLERM310.cs, MainForm.Download.cs, MainForm.Erase.DownloadColumns.Bluetooth.cs: "RFS"
+// gives the full status report ("  <Label>: <value>" lines ending with
+// "LOGGER: End Of Full Status Report"), each setting has a command ("RTD1", "ROFS", "EUD15",
+// "LAR1" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "MFE" and "MEE"
+// each erase a memory after "Y", and the tag download is the framed request A5 0B A4 71 <first 4>
 // <count 2> 0D, answered with low-level frames (tCommProtocolClass: A4, length, payload, CRC-16,
-// CR) of one 0x71 record per tag and a 0x72 <count 2> batch end. "cdc" opens the direct channel
-// to the attached reader and the QUIT bytes 11 15 09 14 close it (MainForm.5.cs
+// CR) of one 0x71 record per tag and a 0x72 <count 2> batch end. "cdc" opens the direct channel to
+// the attached reader and the QUIT bytes 11 15 09 14 close it (MainForm.BLERM310.cs
 // OpenDirectConnection/CloseDirectConnection); in between the logger passes every byte to the
 // reader, which the subclass stands in for.
 using System;

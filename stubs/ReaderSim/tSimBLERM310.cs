@@ -1,9 +1,9 @@
 // ReaderSim: stand-in of a BLE Data Logger with an RM310 reader attached (not the maker's
 // firmware). The logger is tSimBLELogger; behind its direct channel the RM310 takes the one-letter
-// commands of SettingsManager_RM310.cs and MainForm.5.cs, as the RS601 does: a letter and its value
-// ended by CR sets a setting ("N12\r", "U2\r", "W30\r"), the letter in lower case sent alone asks
-// for it ("n"), and both are answered with "*", the letter and the value held ("*N12"); "C\r"
-// erases its memory buffer ("*C") and "l" gives the number of tags in it ("*L0002").
+// commands of SettingsManager_RM310.cs and MainForm.BLERM310.cs, as the RS601 does: a letter and
+// its value ended by CR sets a setting ("N12\r", "U2\r", "W30\r"), the letter in lower case sent
+// alone asks for it ("n"), and both are answered with "*", the letter and the value held ("*N12");
+// "C\r" erases its memory buffer ("*C") and "l" gives the number of tags in it ("*L0002").
 using System;
 using System.Collections.Generic;
 using System.Globalization;

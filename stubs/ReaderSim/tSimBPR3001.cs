@@ -1,8 +1,10 @@
 // ReaderSim: stand-in of the BPR 3001 reader (not the maker's firmware). Its commands are those of
-// SettingsManager_BPR3001.cs, tBPR3001ReaderInformation.cs and MainForm.6.cs/7.cs/26.cs/27.cs: a
-// setting command per setting, "RFS" (full status report), "RFV", "RHV", "RDT", "RNS", "RDD",
-// "SDT<yyyy-MM-dd,HH:mm:ss>", "FDP" (factory defaults), and its tag files: "MFL" lists them,
-// "MED" downloads all, "MFD<n>" one, "MFE<n>" erases one and "MEE" all after 'y'.
+// SettingsManager_BPR3001.cs, tBPR3001ReaderInformation.cs and MainForm.BPR3001.cs,
+// MainForm.BPR3001Reader.Generic.GPRPlus.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs: a setting command per setting, "RFS" (full status
+// report), "RFV", "RHV", "RDT", "RNS", "RDD", "SDT<yyyy-MM-dd,HH:mm:ss>", "FDP" (factory
+// defaults), and its tag files: "MFL" lists them, "MED" downloads all, "MFD<n>" one, "MFE<n>"
+// erases one and "MEE" all after 'y'.
 using System;
 using System.Globalization;
 using System.Linq;

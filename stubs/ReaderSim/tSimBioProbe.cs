@@ -1,16 +1,18 @@
 // ReaderSim: stand-in of the BioProbe board (not the maker's firmware). Its commands are those of
-// SettingsManager_BioProbe.cs and MainForm.14.cs/15.cs/26.cs/27.cs: "RFS" gives the full status
-// report ("  <Label>: <value>" lines ending with "INF: End Of Full Status Report", as the Measuring
-// board ends its), each setting row has a command ("RID12", "RTD1", "SRD60"), "SDT<yyyy-MM-dd,
-// HH:mm:ss>" sets the clock and "RDT" reports it, "RFV" and "RMS" report, "CAL" calibrates the
-// board (as the Measuring board's "CAL"; the program has no button for it, it is typed in the
-// terminal), a status report goes out every Status Reports Delay seconds, "MFE" (the tag memory)
-// and "MEE" (the entire memory) erase after "Y", and the tag download is the framed request
-// A5 0B A4 71 <first 4> <count 2> 0D, answered as the BLE Data Logger answers it
-// (tSimReader.DoSendTagsBatch); a batch asked for again is sent again from the same position. Its
-// bootloader is the Measuring board's (tSimBoardBootloader) with the frame code 0xA9 of
-// FormAppProg.7.cs/8.cs (Code1858Prog): after programming the board runs the new application and
-// reports its version.
+// SettingsManager_BioProbe.cs and MainForm.RS601Reader.BioProbe.cs,
+// MainForm.BioProbeReader.MeasuringBoard.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs: "RFS" gives the full status report
+// ("  <Label>: <value>" lines ending with "INF: End Of Full Status Report", as the Measuring
+// board ends its), each setting row has a command ("RID12", "RTD1", "SRD60"),
+// "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "RFV" and "RMS" report,
+// "CAL" calibrates the board (as the Measuring board's "CAL"; the program has no button for it,
+// it is typed in the terminal), a status report goes out every Status Reports Delay seconds,
+// "MFE" (the tag memory) and "MEE" (the entire memory) erase after "Y", and the tag download is
+// the framed request A5 0B A4 71 <first 4> <count 2> 0D, answered as the BLE Data Logger
+// answers it (tSimReader.DoSendTagsBatch); a batch asked for again is sent again from the same
+// position. Its bootloader is the Measuring board's (tSimBoardBootloader) with the frame code
+// 0xA9 of FormAppProg.7.cs/8.cs (Code1858Prog): after programming the board runs the new
+// application and reports its version.
 using System;
 using System.Globalization;
 

@@ -1,10 +1,11 @@
 // ReaderSim: stand-in of the fish Measuring board and of the USB Data Logger board (not the maker's
 // firmware). Their commands are those of SettingsManager_MeasuringBoard.cs, SettingsManager_USBLogger.cs
-// and MainForm.15.cs/16.cs: "RFS" answers with the full status report that the settings classes
-// read line by line until its end marker, and each setting has its own command. Both also answer
-// their bootloader's frames (FormAppProg.8.cs/9.cs, FormAppProg.10.cs), so their firmware can be
-// updated; the Measuring board's bootloader is also the BioProbe board's. The USB Data Logger
-// passes everything on to the IS1001 cabled to it while its direct channel is open.
+// and MainForm.BioProbeReader.MeasuringBoard.cs, MainForm.USBLoggerIS1001.IS1001Reader.cs: "RFS"
+// answers with the full status report that the settings classes read line by line until its end
+// marker, and each setting has its own command. Both also answer their bootloader's frames
+// (FormAppProg.8.cs/9.cs, FormAppProg.10.cs), so their firmware can be updated; the Measuring
+// board's bootloader is also the BioProbe board's. The USB Data Logger passes everything on to
+// the IS1001 cabled to it while its direct channel is open.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,15 +1,17 @@
 // ReaderSim: stand-in of the IS1001 and IS1001-MUX readers (not the maker's firmware). Their
 // commands are those of SettingsManager_IS1001.cs, SettingsManager_IS1001MUX.cs and
-// MainForm.IS1001.cs/12.cs/26.cs/27.cs: "RFS" gives the full status report ("  <Label>: <value>"
-// lines up to "READER: End Of Full Status Report"), each setting has a command ("RID12", "TDF1",
-// "SL05", "RSV18,22", "RPS07,03", and the MUX's "ASQ1236", "S3L05", "SAL05" ...),
-// "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "RFV", "RNS" and "RDD" report,
-// "FDP" restores the defaults, "MFE" (the tag memory) and "MEE" (the entire memory) erase after
-// "Y", "MED"/"MTD"/"MSD" list the memory as "TAG:" lines, "AFT" full-tunes the IS1001's antenna
-// and "AFTA"/"AFT<n>" the MUX's, and the low-level command frames 0x71 (the tag download, as the
-// BLE Data Logger's) and 0x70 (the 113-byte diagnostics report) are answered in low-level frames;
-// the bootloader takes a new application. The IS1001 is also the reader behind the USB Data
-// Logger's and the BLE IS1001 logger's direct channel (tSimUSBLogger, tSimBLEIS1001).
+// MainForm.IS1001.cs, MainForm.Init.IS1001MUX.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs: "RFS" gives the full status report
+// ("  <Label>: <value>" lines up to "READER: End Of Full Status Report"), each setting has a
+// command ("RID12", "TDF1", "SL05", "RSV18,22", "RPS07,03", and the MUX's "ASQ1236", "S3L05",
+// "SAL05" ...), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports it, "RFV", "RNS" and
+// "RDD" report, "FDP" restores the defaults, "MFE" (the tag memory) and "MEE" (the entire
+// memory) erase after "Y", "MED"/"MTD"/"MSD" list the memory as "TAG:" lines, "AFT" full-tunes
+// the IS1001's antenna and "AFTA"/"AFT<n>" the MUX's, and the low-level command frames 0x71 (the
+// tag download, as the BLE Data Logger's) and 0x70 (the 113-byte diagnostics report) are
+// answered in low-level frames; the bootloader takes a new application. The IS1001 is also the
+// reader behind the USB Data Logger's and the BLE IS1001 logger's direct channel (tSimUSBLogger,
+// tSimBLEIS1001).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,15 +1,17 @@
 // ReaderSim: stand-in of the IS1001-MC Master Controller with its gateway and IS1001 nodes (not the
 // maker's firmware). Its commands are those of SettingsManager_IS1001MC.cs and
-// MainForm.Init.IS1001MC.cs/26.cs/27.cs: "RFS" gives the full status report (the controller's,
-// gateway's and nodes' lines up to "CONTROLLER: End Of Full Status Report"), each setting has a
-// command ("CID1F", "NSP123", "NAM1", "EFD12" ...), a node's settings go as N<node, 2 hex
-// digits><letter><value> ("N03L05"), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock and "RDT" reports
-// it, "RFV", "RNA", "RSS", "RNS", "RMS", "RDD", "RCS" and "RDS" report, "FDP" restores the
-// defaults, "NFTA"/"NFT<nn>" full-tune the nodes' antennas, "NRS" resets the node network,
-// "MED"/"MTD"/"MBD" list the tag and backup tag memories as "TAG:" lines (the other memories hold
-// nothing), "MEW" writes the memory to the external file, "MFE"/"MEE" (the tag memory, the entire
-// memory) and "MBE" (the backup tag memory) erase after "Y", and the low-level command frames
-// 0x71 (the tag download) and 0x70 (the 162-byte diagnostics report) are answered.
+// MainForm.Init.IS1001MC.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs: "RFS" gives the full status report (the
+// controller's, gateway's and nodes' lines up to "CONTROLLER: End Of Full Status Report"),
+// each setting has a command ("CID1F", "NSP123", "NAM1", "EFD12" ...), a node's settings go as
+// N<node, 2 hex digits><letter><value> ("N03L05"), "SDT<yyyy-MM-dd,HH:mm:ss>" sets the clock
+// and "RDT" reports it, "RFV", "RNA", "RSS", "RNS", "RMS", "RDD", "RCS" and "RDS" report,
+// "FDP" restores the defaults, "NFTA"/"NFT<nn>" full-tune the nodes' antennas, "NRS" resets
+// the node network, "MED"/"MTD"/"MBD" list the tag and backup tag memories as "TAG:" lines
+// (the other memories hold nothing), "MEW" writes the memory to the external file, "MFE"/"MEE"
+// (the tag memory, the entire memory) and "MBE" (the backup tag memory) erase after "Y", and
+// the low-level command frames 0x71 (the tag download) and 0x70 (the 162-byte diagnostics
+// report) are answered.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,8 +1,9 @@
 // ReaderSim: stand-in of the Pocket reader (not the maker's firmware). It has no command line but a
-// menu, as SettingsManager_Pocket.cs and MainForm.25.cs/26.cs/27.cs drive it: ESC wakes it, CR
-// lists the menu with the settings' values in one column ("  Memory:            enabled" ...),
-// 'm', 'b' and 't' toggle a setting and answer with its line ("  Memory: enabled"), 'd' downloads
-// the memory ending with "Done", 'e' then 'y' erases it ("DELETING... Done"), both answered
+// menu, as SettingsManager_Pocket.cs and MainForm.SendReceive.Export.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs drive it: ESC wakes it, CR lists the menu with
+// the settings' values in one column ("  Memory:            enabled" ...), 'm', 'b' and 't'
+// toggle a setting and answer with its line ("  Memory: enabled"), 'd' downloads the memory
+// ending with "Done", 'e' then 'y' erases it ("DELETING... Done"), both answered
 // "  Memory: disabled" with the memory off, and 'x' leaves the download or erase, or the menu.
 using System;
 using System.Globalization;

@@ -1,9 +1,10 @@
 // ReaderSim: stand-in of the RS601 reader (not the maker's firmware). Its commands are those of
-// SettingsManager_RS601.cs and MainForm.14.cs/26.cs/27.cs: the settings are packed words set with a
-// letter and a value ended by CR ("A5", "Z10", "O1E", "I0123", "Y12", "S07", "B8D02CC"; "D<ddMMyy>"
-// and "T<HHmmss>" set the clock, "C" erases the memory) and answered with "*" and the letter and
-// value now held; the lower case letter alone queries a word. "G" downloads the memory ("GV" with
-// the date and time of each tag) and ends with "*PR"; "l" and "f" give the fill and free levels.
+// SettingsManager_RS601.cs and MainForm.RS601Reader.BioProbe.cs, MainForm.Download.cs,
+// MainForm.Erase.DownloadColumns.Bluetooth.cs: the settings are packed words set with a letter and
+// a value ended by CR ("A5", "Z10", "O1E", "I0123", "Y12", "S07", "B8D02CC"; "D<ddMMyy>" and
+// "T<HHmmss>" set the clock, "C" erases the memory) and answered with "*" and the letter and value
+// now held; the lower case letter alone queries a word. "G" downloads the memory ("GV" with the
+// date and time of each tag) and ends with "*PR"; "l" and "f" give the fill and free levels.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -207,7 +207,7 @@ namespace ReaderSim
         /// <summary>
         /// Set while a data logger's direct channel to the reader cabled to it is open ("cdc"):
         /// the logger then passes every byte on to the reader until the QUIT bytes 11 15 09 14
-        /// (MainForm.25.cs DoSendQUIT) close it.
+        /// (MainForm.SendReceive.Export.cs DoSendQUIT) close it.
         /// </summary>
         protected bool F_DirectChannelOpen = false;
 

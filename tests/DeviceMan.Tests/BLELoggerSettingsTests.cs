@@ -7,10 +7,11 @@ using Xunit;
 
 namespace DeviceMan.Tests
 {
-  // The BLE Data Logger's and its attached RM310's settings jobs, run as MainForm.4.cs and
-  // MainForm.5.cs run them: the job's receive handler is attached, and a fake logger answers what
-  // the job sends. While its direct channel is open the fake logger passes everything to the
-  // fake RM310, as the real one does.
+  // The BLE Data Logger's and its attached RM310's settings jobs, run as
+  // MainForm.BLEIS1001Firmware.BLERM310.cs and MainForm.BLERM310.cs run them: the job's
+  // receive handler is attached, and a fake logger answers what the job sends. While its
+  // direct channel is open the fake logger passes everything to the fake RM310, as the real
+  // one does.
   public class BLELoggerSettingsTests
   {
     class tFakeLogger
@@ -114,7 +115,8 @@ namespace DeviceMan.Tests
       Assert.Equal(12, AReader.ReaderID.ParamValue);
 
       // DeviceManager_BLERM310_BLELogger_CloseDirectConnection: CR, QUIT, CR; the logger's notice
-      // is what MainForm.4.cs ProcessReceived waits for, then the logger section's read.
+      // is what MainForm.BLEIS1001Firmware.BLERM310.cs ProcessReceived waits for, then the logger
+      // section's read.
       var ALines = new List<string>();
       ALogger.Receive = ALines.Add;
       foreach (byte AByte in new byte[] { 13, 0x11, 0x15, 0x09, 0x14, 13 }) ALogger.SendByte(AByte);
@@ -140,7 +142,7 @@ namespace DeviceMan.Tests
     [Fact]
     public void Malformed_replies_leave_the_settings_not_valid_with_the_message_the_panels_show() {
       // An "N/A" is an answer but not a valid one; a count that is no number is no answer, so the
-      // download is then not bounded by it (MainForm.5.cs passes 0).
+      // download is then not bounded by it (MainForm.BLERM310.cs passes 0).
       var ALogger = new tFakeLogger { Report = LoggerReport.Select(x => x.Replace("15 Sec", "N/A").Replace("1234", "lots")).ToArray() };
       var ASettings = ReadLogger(ALogger, tReader.ReaderType.BLERM310);
       Assert.False(ASettings.AllValid);

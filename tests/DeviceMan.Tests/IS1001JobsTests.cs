@@ -32,8 +32,9 @@ namespace DeviceMan.Tests
     }
 
     // The USB Data Logger's port is found as Windows lists a USB serial device, by its vendor and
-    // product ID in the registry (MainForm.2.cs ComPortNamesByVIDPID); Mono keeps that registry in
-    // files, and the test writes the stand-in's pty there for the time of the test.
+    // product ID in the registry (MainForm.PortLookup.AppSettings.Database.cs
+    // ComPortNamesByVIDPID); Mono keeps that registry in files, and the test writes the stand-in's
+    // pty there for the time of the test.
     const string LoggerKey = @"SYSTEM\CurrentControlSet\Enum\USB\VID_25E5&PID_0139";
     void DoRegisterLoggerPort(string ATty) {
       using (var AKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(LoggerKey + @"\ReaderSim\Device Parameters"))
