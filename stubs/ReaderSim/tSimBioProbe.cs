@@ -11,8 +11,8 @@
 // the framed request A5 0B A4 71 <first 4> <count 2> 0D, answered as the BLE Data Logger
 // answers it (tSimReader.DoSendTagsBatch); a batch asked for again is sent again from the same
 // position. Its bootloader is the Measuring board's (tSimBoardBootloader) with the frame code
-// 0xA9 of FormAppProg.7.cs/8.cs (Code1858Prog): after programming the board runs the new
-// application and reports its version.
+// 0xA9 of FormAppProg.Code1857.Code1858.cs, FormAppProg.Code1858.Code1859.cs (Code1858Prog):
+// after programming the board runs the new application and reports its version.
 using System;
 using System.Globalization;
 

@@ -3,9 +3,10 @@
 // and MainForm.BioProbeReader.MeasuringBoard.cs, MainForm.USBLoggerIS1001.IS1001Reader.cs: "RFS"
 // answers with the full status report that the settings classes read line by line until its end
 // marker, and each setting has its own command. Both also answer their bootloader's frames
-// (FormAppProg.8.cs/9.cs, FormAppProg.10.cs), so their firmware can be updated; the Measuring
-// board's bootloader is also the BioProbe board's. The USB Data Logger passes everything on to
-// the IS1001 cabled to it while its direct channel is open.
+// (FormAppProg.Code1858.Code1859.cs, FormAppProg.Code1859.Code186x.cs,
+// FormAppProg.Code186x.Code1841.cs), so their firmware can be updated; the Measuring board's
+// bootloader is also the BioProbe board's. The USB Data Logger passes everything on to the
+// IS1001 cabled to it while its direct channel is open.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,12 +16,14 @@ using DeviceMan;
 namespace ReaderSim
 {
     /// <summary>
-    /// The bootloader of the Measuring board (FormAppProg.8.cs/9.cs Code1859Prog: frame code 170,
-    /// application code 0x1859) and of the BioProbe board (FormAppProg.7.cs/8.cs Code1858Prog:
-    /// frame code 0xA9, application code 0x1858). It takes the frames 0xA5, the frame's length,
-    /// 0xA4, the code, the serial number (4 bytes), the command, its data, the CRC-16 over serial
-    /// and command, CR; it answers 0xA4, length, the code, its serial, the command and status, the
-    /// CRC-16 over all of that, CR. The application header sits at 0x4FC0.
+    /// The bootloader of the Measuring board (FormAppProg.Code1858.Code1859.cs,
+    /// FormAppProg.Code1859.Code186x.cs Code1859Prog: frame code 170, application code 0x1859)
+    /// and of the BioProbe board (FormAppProg.Code1857.Code1858.cs,
+    /// FormAppProg.Code1858.Code1859.cs Code1858Prog: frame code 0xA9, application code 0x1858).
+    /// It takes the frames 0xA5, the frame's length, 0xA4, the code, the serial number (4 bytes),
+    /// the command, its data, the CRC-16 over serial and command, CR; it answers 0xA4, length,
+    /// the code, its serial, the command and status, the CRC-16 over all of that, CR. The
+    /// application header sits at 0x4FC0.
     /// </summary>
     public class tSimBoardBootloader
     {
@@ -169,8 +172,8 @@ namespace ReaderSim
     /// <summary>
     /// The USB Data Logger's own part: its settings, clock and tag memory. Tags go out as the
     /// "TAG:" lines tTagClass.DoParseDownloadRecord reads (antenna, reader ID, date, time, tag ID,
-    /// level, temperature). Its bootloader takes the frames of FormAppProg.10.cs (Code1841Prog):
-    /// 0xAC, length, command, data, CRC-16; it answers 0xAD frames the same way.
+    /// level, temperature). Its bootloader takes the frames of FormAppProg.Code186x.Code1841.cs
+    /// (Code1841Prog): 0xAC, length, command, data, CRC-16; it answers 0xAD frames the same way.
     /// </summary>
     public class tSimUSBLogger : tSimReader
     {

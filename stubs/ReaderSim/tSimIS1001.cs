@@ -55,12 +55,13 @@ namespace ReaderSim
         private readonly uint FDXBDetections;
 
         /// <summary>
-        /// The application firmware and its bootloader (FormAppProg.3.cs/4.cs, Code1830Prog): the
-        /// low-level command 0x90 (the MUX's 0x92) hands over to the bootloader, which takes
-        /// 0xA5 frames (connect 2B 92, the MUX's 2B 96; erase 7C 14; 128 bytes at an address
-        /// 63 2E with their CRC-16; exit E7 F8) and answers each with 'Z', the length, the reply
-        /// and CR. On exit the application written runs when its header's CRC-16 holds (over
-        /// 0..0xFBF and 0x3000 to its size, as tSimFirmware writes it), with the version there.
+        /// The application firmware and its bootloader (FormAppProg.Code1820.Code1830.cs,
+        /// FormAppProg.Code1830.cs, Code1830Prog): the low-level command 0x90 (the MUX's 0x92)
+        /// hands over to the bootloader, which takes 0xA5 frames (connect 2B 92, the MUX's 2B 96;
+        /// erase 7C 14; 128 bytes at an address 63 2E with their CRC-16; exit E7 F8) and answers
+        /// each with 'Z', the length, the reply and CR. On exit the application written runs when
+        /// its header's CRC-16 holds (over 0..0xFBF and 0x3000 to its size, as tSimFirmware
+        /// writes it), with the version there.
         /// </summary>
         private string FirmwareVersion;
         private readonly byte[] Flash = new byte[0x20000];
