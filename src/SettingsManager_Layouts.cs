@@ -231,7 +231,7 @@ namespace DeviceMan
             /// The default value is applied when it lies in the range; otherwise the slider starts
             /// at TrackBar's own initial value clamped into the range. Min and max are truncated to int.
             /// </summary>
-            public ParameterTrackBar(decimal ADefaulr, decimal AMinimum, decimal AMaximum, decimal AIncrement, int ATabIndex)
+            public ParameterTrackBar(decimal ADefault, decimal AMinimum, decimal AMaximum, decimal AIncrement, int ATabIndex)
             {
                 this.TabIndex = ATabIndex;
                 this.Dock = DockStyle.Fill;
@@ -241,7 +241,7 @@ namespace DeviceMan
                 // to match; the next line then sets the real maximum.
                 this.Minimum = (int)AMinimum;
                 this.Maximum = (int)AMaximum;
-                this.ParamValue = ADefaulr;
+                this.ParamValue = ADefault;
                 this.TickFrequency = (int)AIncrement;
                 this.MouseWheel += new MouseEventHandler(onMouseWheel);
             }

@@ -248,7 +248,7 @@ namespace DeviceMan
 		/// Creates the series only if no series has exactly this name (a case-sensitive match). A
 		/// repeat call leaves the series' existing axis and the axis title unchanged.
 		/// </summary>
-		private void AddSeries(string ASeriesName, AxisType AAxisType, string AAxizTitle)
+		private void AddSeries(string ASeriesName, AxisType AAxisType, string AAxisTitle)
 		{
 			try
 			{
@@ -284,11 +284,11 @@ namespace DeviceMan
 					// The title goes to the Y axis the new series uses.
 					if (AAxisType == AxisType.Secondary)
 					{
-						chartArea1.AxisY2.Title = AAxizTitle;
+						chartArea1.AxisY2.Title = AAxisTitle;
 					}
 					else
 					{
-						chartArea1.AxisY.Title = AAxizTitle;
+						chartArea1.AxisY.Title = AAxisTitle;
 					}
 				}
 			}
@@ -377,11 +377,11 @@ namespace DeviceMan
 		/// casts Tag back to long, so points added to the series by other means must carry the same
 		/// kind of tag.
 		/// </summary>
-		public void AddPoint(string ASeriesName, DateTime ADateTime, double AValue, AxisType AAxisType, string AAxizTitle)
+		public void AddPoint(string ASeriesName, DateTime ADateTime, double AValue, AxisType AAxisType, string AAxisTitle)
 		{
 			try
 			{
-				AddSeries(ASeriesName, AAxisType, AAxizTitle);
+				AddSeries(ASeriesName, AAxisType, AAxisTitle);
 				int index = chart.Series[ASeriesName].Points.AddXY(ADateTime, AValue);
 				chart.Series[ASeriesName].Points[index].Tag = ADateTime.Ticks;
 				// Shows the legend once a second series exists and removes it when at most one
