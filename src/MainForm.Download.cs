@@ -319,7 +319,7 @@ namespace DeviceMan
                 bool F_Duplicate = InternalDownloadList.LookupValue(ATag.TagID & 0xF00FFFFFFFFFFFFFUL, false);
                 if (F_Duplicate)
                 {
-                    DownloadedDuplictesCount++;
+                    DownloadedDuplicatesCount++;
                 }
                 bool F_TestTag = tTagClass.IsTagTestTag(ATag.TagID);
                 if (F_TestTag)
@@ -562,7 +562,7 @@ namespace DeviceMan
 
             DownloadedTagsCount = 0;
             DownloadedTestTagsCount = 0;
-            DownloadedDuplictesCount = 0;
+            DownloadedDuplicatesCount = 0;
 
             DownloadedAddedToListTagsCount = 0;
             DownloadedAddedToListTestTagsCount = 0;
@@ -993,7 +993,7 @@ namespace DeviceMan
                             "                                \r\n\r\nDownloaded tag IDs:" + 
                             "\r\n    Total: " + DownloadedTagsCount.ToString() +
                             "\r\n    Test Tags: " + DownloadedTestTagsCount.ToString() +
-                            "\r\n    Duplicates: " + DownloadedDuplictesCount.ToString() +
+                            "\r\n    Duplicates: " + DownloadedDuplicatesCount.ToString() +
                             "\r\n\r\nAdded to the list:" +
                             "\r\n    Total: " + DownloadedAddedToListTagsCount.ToString() +
                             "\r\n    Test Tags: " + DownloadedAddedToListTestTagsCount.ToString() +

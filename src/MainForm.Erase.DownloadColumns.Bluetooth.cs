@@ -190,7 +190,7 @@ namespace DeviceMan
                     "Downloaded tag IDs:" + Environment.NewLine +
                     "    Total: " + DownloadedTagsCount.ToString() + Environment.NewLine +
                     "    Test Tags: " + DownloadedTestTagsCount.ToString() + Environment.NewLine +
-                    "    Duplicates: " + DownloadedDuplictesCount.ToString() + Environment.NewLine + Environment.NewLine +
+                    "    Duplicates: " + DownloadedDuplicatesCount.ToString() + Environment.NewLine + Environment.NewLine +
                     "Added to the list:" + Environment.NewLine +
                     "    Total: " + DownloadedAddedToListTagsCount.ToString() + Environment.NewLine +
                     "    Test Tags: " + DownloadedAddedToListTestTagsCount.ToString() + Environment.NewLine +

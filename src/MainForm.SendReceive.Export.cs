@@ -753,7 +753,7 @@ namespace DeviceMan
                 {
                     DoProcessDownloadReceived(AString);
                     CommStatus = "Downloaded Tags: " + DownloadedTagsCount.ToString() +
-                        ", Duplicates: " + DownloadedDuplictesCount.ToString() +
+                        ", Duplicates: " + DownloadedDuplicatesCount.ToString() +
                         ", Test Tags: " + DownloadedTestTagsCount.ToString();
                 }
                 else if (F_EraseActive)

@@ -363,7 +363,7 @@ namespace DeviceMan
         bool F_SavingDatabase = false;
 
         int DownloadDuplicates = 0;
-        int DownloadedTagsCount = 0, DownloadedTestTagsCount = 0, DownloadedDuplictesCount = 0;
+        int DownloadedTagsCount = 0, DownloadedTestTagsCount = 0, DownloadedDuplicatesCount = 0;
 
         int DownloadedAddedToListTagsCount = 0;
         int DownloadedAddedToListTestTagsCount = 0, DownloadedAddedToListDuplicatesCount = 0;
