@@ -210,10 +210,11 @@ namespace DeviceMan
                                         // to leave only the selected image. Files that cannot be
                                         // deleted are skipped.
                                         DirectoryInfo TheFolder = new DirectoryInfo(Directory.GetCurrentDirectory());
+                                        string ASelectedFile = Path.GetFullPath(AFirmwareUpdate.UpdateFilePath);
 
                                         foreach (FileInfo file in TheFolder.GetFiles("*.hex").ToArray())
                                             {
-                                            if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                            if (string.Equals(file.FullName, ASelectedFile, StringComparison.OrdinalIgnoreCase))
                                                 continue;
                                             try
                                                 {
@@ -248,7 +249,7 @@ namespace DeviceMan
                                         // picks up a stale gprfw.hex.
                                         foreach (FileInfo file in TheFolder.GetFiles("*.hex").ToArray())
                                             {
-                                            if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                            if (string.Equals(file.FullName, ASelectedFile, StringComparison.OrdinalIgnoreCase))
                                                 continue;
                                             try
                                                 {

@@ -666,9 +666,10 @@ namespace DeviceMan
                                                                 // before and after the run, so no stale image is left
                                                                 // for the bootloader; the selected file itself is kept.
                                                                 DirectoryInfo di = new DirectoryInfo(Directory.GetCurrentDirectory());
+                                                                string ASelectedFile = Path.GetFullPath(AFirmwareUpdate.UpdateFilePath);
                                                                 foreach (System.IO.FileInfo file in di.GetFiles("*.hex").ToArray())
                                                                 {
-                                                                    if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                                    if (string.Equals(file.FullName, ASelectedFile, StringComparison.OrdinalIgnoreCase))
                                                                         continue;
                                                                     try
                                                                     {
@@ -701,7 +702,7 @@ namespace DeviceMan
                                                                 }));
                                                                 foreach (System.IO.FileInfo file in di.GetFiles("*.hex").ToArray())
                                                                 {
-                                                                    if (string.Equals(file.FullName, Path.GetFullPath(AFirmwareUpdate.UpdateFilePath), StringComparison.OrdinalIgnoreCase))
+                                                                    if (string.Equals(file.FullName, ASelectedFile, StringComparison.OrdinalIgnoreCase))
                                                                         continue;
                                                                     try
                                                                     {
