@@ -764,6 +764,9 @@ namespace DeviceMan
                         }
                         finally
                         {
+                            // The snapshot's XML is made here, off the UI thread; the table's own is
+                            // made there, where the table is edited.
+                            string ASnapshotXml = res ? ASnapshot.GetXml() : null;
                             Invoke
                             (
                                 new MethodInvoker
@@ -777,7 +780,7 @@ namespace DeviceMan
                                             // edited meanwhile. A failed backup leaves the data
                                             // marked as changed, so the next call saves and backs
                                             // up again.
-                                            if (dataSetTags.GetXml() == ASnapshot.GetXml())
+                                            if (dataSetTags.GetXml() == ASnapshotXml)
                                             {
                                                 dataSetTags.AcceptChanges();
                                             }
