@@ -61,6 +61,9 @@ namespace DeviceMan.Tests
       Rig.Call("DeviceManager_IS1001MUX_RefreshSettings");
       Assert.True(PumpUntil(() => Rig.Get<SettingsManager_IS1001MUX.tSettings>("Settings_IS1001MUX").TagDisplayFormat.ParamValue == ANew), Rig.Seen);
       // The antennas section opened and its navigator moved on to antenna 2: its exciter level goes to antenna 2, and antenna 1's stays.
+      // The read above has ended and shown its values, so they do not overwrite the level typed below.
+      Assert.True(PumpUntil(() => Application.OpenForms.Count == 1, 20000), Rig.Seen);
+      Pump(300);
       All(Rig.ReaderPanel).OfType<CheckBox>().First(c => c.Text == "Individual Antenna Settings").Checked = true;
       All(Rig.ReaderPanel).OfType<SettingsManager_Layouts.NavigatorPanel>().Single().Controls.OfType<BindingNavigator>().Single().MoveNextItem.PerformClick();
       var AAntennaRow = All(Rig.Get<Panel>("panelDeviceControlIS1001MUXAntennasParamsChild")).First(c => c.Controls.OfType<Label>().Any(l => l.Text == "Exciter Level:"));
