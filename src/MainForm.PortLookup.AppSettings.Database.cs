@@ -123,8 +123,8 @@ namespace DeviceMan
         /// <summary>
         /// Scans every enumerator under the Enum key for device keys that start with VID_xxxx, any
         /// single character, then PID_yyyy, for example "VID_0403&amp;PID_6001". It collects each
-        /// instance's PortName. Any registry error ends the scan silently, and the names gathered
-        /// so far are returned, possibly none.
+        /// instance's PortName. An enumerator whose keys can't be read is passed over silently, and
+        /// any other registry error ends the scan with the names gathered so far, possibly none.
         /// </summary>
         private List<string> ComPortNamesByVIDPID(string VID, string PID)
         {
@@ -140,31 +140,38 @@ namespace DeviceMan
                 {
                     foreach (String s3 in rk1.GetSubKeyNames())
                     {
-                        using (Microsoft.Win32.RegistryKey rk2 = rk1.OpenSubKey(s3))
+                        // An enumerator key that can't be read (access denied) is passed over, not
+                        // the rest of the scan.
+                        try
                         {
-                            foreach (String s in rk2.GetSubKeyNames())
+                            using (Microsoft.Win32.RegistryKey rk2 = rk1.OpenSubKey(s3))
                             {
-                                if (re.Match(s).Success)
+                                foreach (String s in rk2.GetSubKeyNames())
                                 {
-                                    using (Microsoft.Win32.RegistryKey rk3 = rk2.OpenSubKey(s))
+                                    if (re.Match(s).Success)
                                     {
-                                        foreach (String s2 in rk3.GetSubKeyNames())
+                                        using (Microsoft.Win32.RegistryKey rk3 = rk2.OpenSubKey(s))
                                         {
-                                            // An instance with no "Device Parameters" key throws here, and
-                                            // that ends the whole scan through the outer catch.
-                                            using (Microsoft.Win32.RegistryKey rk4 = rk3.OpenSubKey(s2))
-                                            using (Microsoft.Win32.RegistryKey rk5 = rk4.OpenSubKey("Device Parameters"))
+                                            foreach (String s2 in rk3.GetSubKeyNames())
                                             {
-                                                string name = (string)rk5.GetValue("PortName");
-                                                if (!string.IsNullOrEmpty(name))
+                                                // An instance with no "Device Parameters" key gives no name.
+                                                using (Microsoft.Win32.RegistryKey rk4 = rk3.OpenSubKey(s2))
+                                                using (Microsoft.Win32.RegistryKey rk5 = rk4.OpenSubKey("Device Parameters"))
                                                 {
-                                                    comports.Add(name);
+                                                    string name = (string)rk5?.GetValue("PortName");
+                                                    if (!string.IsNullOrEmpty(name))
+                                                    {
+                                                        comports.Add(name);
+                                                    }
                                                 }
                                             }
                                         }
                                     }
                                 }
                             }
+                        }
+                        catch
+                        {
                         }
                     }
                 }

@@ -58,6 +58,9 @@ namespace DeviceMan.Tests
     public void USB_Data_Logger_setting_changed_and_read_back_and_the_attached_IS1001_read_clock_set_and_erased() {
       Rig.StartSim("usblogger", true);
       DoRegisterLoggerPort(Rig.Tty);
+      // An instance with no Device Parameters key, listed before the stand-in's, does not end the search.
+      using (var AKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(LoggerKey))
+        for (int i = 0; AKey.GetSubKeyNames()[0].Equals("ReaderSim", StringComparison.OrdinalIgnoreCase); i++) AKey.CreateSubKey("Removed" + i).Dispose();
       Rig.DoStart(tReader.ReaderType.USBLoggerIS1001);
       Rig.DoOpenSerial();
       Assert.True(PumpUntil(() => Rig.Get<SettingsManager_USBLogger.tSettings>("Settings_USBLoggerIS1001_Logger").AllValid));
