@@ -463,26 +463,30 @@ namespace DeviceMan
             ALiveDiagsForm.FormClosed += (s, evt) =>
             {
                 AForm_LiveDiags = null;
+                // The handlers below capture this form, so they are removed with it.
+                DeviceManager_BLEASR650_ASR650_LiveDiagsStatusEvent -= DoLiveDiagsStatus;
+                DeviceManager_BLEASR650_ASR650_LiveDiagsDataEvent -= DoLiveDiagsData;
+                DeviceManager_BLEASR650_ASR650_DisconnectEvent -= DoLiveDiagsDisconnect;
             };
 
             ALiveDiagsForm.OnSendStart += () => ALiveDiagsForm.Invoke(new MethodInvoker(SendLiveDiags));
-            // The handlers capture this particular form and are never removed, so each opening
-            // adds another set of handlers to these events.
-            DeviceManager_BLEASR650_ASR650_LiveDiagsStatusEvent += async (ANewStatus) =>
+            async void DoLiveDiagsStatus(tLiveDiagsStatus ANewStatus)
             {
                 // Process Status
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
                 if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessStatus(ANewStatus); }));
-            };
-            DeviceManager_BLEASR650_ASR650_LiveDiagsDataEvent += async (ANewDiagsData) =>
+            }
+            DeviceManager_BLEASR650_ASR650_LiveDiagsStatusEvent += DoLiveDiagsStatus;
+            async void DoLiveDiagsData(tLiveDiagsData ANewDiagsData)
             {
                 // Process Diags
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
                 if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessDiags(ANewDiagsData); }));
-            };
-            DeviceManager_BLEASR650_ASR650_DisconnectEvent += async () =>
+            }
+            DeviceManager_BLEASR650_ASR650_LiveDiagsDataEvent += DoLiveDiagsData;
+            async void DoLiveDiagsDisconnect()
             {
                 // Process Diconnect
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
@@ -495,7 +499,8 @@ namespace DeviceMan
                     ALiveDiagsForm.F_CanClose = true;
                     ALiveDiagsForm.Close();
                 }));
-            };
+            }
+            DeviceManager_BLEASR650_ASR650_DisconnectEvent += DoLiveDiagsDisconnect;
             ALiveDiagsForm.OnCancelLiveDiagsThread += () => cts.Cancel();
             ALiveDiagsForm.OnStoreLiveDiagsSettings += (ALiveDiagsSettings) =>
             {

@@ -147,26 +147,30 @@ namespace DeviceMan
             ALiveDiagsForm.FormClosed += (s, evt) =>
             {
                 AForm_LiveDiags = null;
+                // The handlers below capture this form, so they are removed with it.
+                DeviceManager_IS1001MC_LiveDiagsStatusEvent -= DoLiveDiagsStatus;
+                DeviceManager_IS1001MC_LiveDiagsDataEvent -= DoLiveDiagsData;
+                DeviceManager_IS1001MC_DisconnectEvent -= DoLiveDiagsDisconnect;
             };
 
             ALiveDiagsForm.OnSendStart += () => ALiveDiagsForm.Invoke(new MethodInvoker(SendLiveDiags));
-            // These subscriptions capture this form and are never removed, so they pile up each
-            // time the window is reopened.
-            DeviceManager_IS1001MC_LiveDiagsStatusEvent += async (ANewStatus) =>
+            async void DoLiveDiagsStatus(tLiveDiagsStatus ANewStatus)
             {
                 // Process Status
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
                 if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessStatus(ANewStatus); }));
-            };
-            DeviceManager_IS1001MC_LiveDiagsDataEvent += async (ANewDiagsData) =>
+            }
+            DeviceManager_IS1001MC_LiveDiagsStatusEvent += DoLiveDiagsStatus;
+            async void DoLiveDiagsData(tLiveDiagsData ANewDiagsData)
             {
                 // Process Diags
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
                 if (ALiveDiagsForm.IsDisposed) return;
                 ALiveDiagsForm.Invoke(new MethodInvoker(delegate { ALiveDiagsForm.DoProcessDiags(ANewDiagsData); }));
-            };
-            DeviceManager_IS1001MC_DisconnectEvent += async () =>
+            }
+            DeviceManager_IS1001MC_LiveDiagsDataEvent += DoLiveDiagsData;
+            async void DoLiveDiagsDisconnect()
             {
                 // Process Diconnect
                 if (!ALiveDiagsForm.InvokeRequired) while (!ALiveDiagsForm.IsHandleCreated && !ALiveDiagsForm.IsDisposed) await Task.Delay(10);
@@ -178,7 +182,8 @@ namespace DeviceMan
                     ALiveDiagsForm.F_CanClose = true;
                     ALiveDiagsForm.Close();
                 }));
-            };
+            }
+            DeviceManager_IS1001MC_DisconnectEvent += DoLiveDiagsDisconnect;
             ALiveDiagsForm.OnCancelLiveDiagsThread += () => cts.Cancel();
             ALiveDiagsForm.OnStoreLiveDiagsSettings += (ALiveDiagsSettings) =>
             {
