@@ -37,7 +37,7 @@ namespace DeviceMan
         private static extern int FindWindow(String lpClassName, String lpWindowName);
 
         [DllImport("User32.dll")]
-        static extern void switchToThisWindow(int _hwnd, bool _altTab);
+        static extern void SwitchToThisWindow(int _hwnd, bool _altTab);
 
         [DllImport("user32.dll")]
         private static extern bool ShowWindow(int hWnd, int nCmdShow);
